@@ -1,0 +1,833 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Forms;
+using AppCommonClassLibrary.AppCommonClass;
+
+using VelriFen.Globals;
+using VelriFen.CtrlRelCls;
+using VelriFen.WorkFlow;
+
+using VelriFen.ControllerFrame.MoldVerEx;
+using VelriFen.ControllerFrame.UIValidate;
+using VelriFen.ControllerFrame.Interface;
+using VelriFen.ControllerFrame.MemUIRefEx;
+using VelriFen.ControllerFrame.WorkEnvironment;
+
+namespace VelriFen.ControllerFrame
+{
+    /// <summary>
+    /// Base for controllers that bind UI controls to memory addresses. ctrlDics maps each control
+    /// to its property Hashtable, uiElePsr resolves names, and changes are broadcast through
+    /// mems.mainForm.
+    /// </summary>
+    public class ControllerBase
+    {
+        #region MemsManager
+        protected Dictionary<object, System.Collections.Hashtable> ctrlDics;
+        public bool bInitialed;
+        protected IMsgBroadCastor msgToOtherController;
+        protected string id;
+        protected UICntEleParser uiElePsr;
+        protected MemsManager mems;
+        public CWorkEnvironment env;
+        protected bool bLoading;
+        public virtual void MsgHandlerBody(CMsg msg)
+        {
+        }
+        /// <summary>
+        /// Log is looked up through the "MainForm" entry of mems, so mems and that entry must exist
+        /// before Initial runs.
+        /// </summary>
+        public virtual void Initial()
+        {
+            Log.InitialEnvironment();
+        }
+        /// <summary>
+        /// The control is registered under its "UIRef.id" when present, and always under "UIRef."
+        /// with its instanceName. instanceName is then split at the last dot into group and member.
+        /// Example: "axis.speed" goes to uiElePsr["axis"]["speed"], and "speed" becomes
+        /// "null.speed". Names of one character or less stop after the "UIRef." registration.
+        /// </summary>
+        public virtual void AddUIEle(object ctrl, System.Collections.Hashtable ctrlDic)
+        {
+            if (ctrlDic.ContainsKey("UIRef.id"))
+            {
+                uiElePsr.AddUIEle((string)ctrlDic["UIRef.id"], null, ctrl);
+            }
+            string memT0;
+            if (ctrlDic.ContainsKey("instanceName"))
+            {
+                string objID = (string)ctrlDic["instanceName"];
+                {
+                    memT0 = "UIRef.";
+                    uiElePsr.AddUIEle(memT0, objID, ctrl);
+                }
+                if (objID.Length <= 1)
+                {
+                    return;
+                }
+                int index = objID.LastIndexOf('.');
+                // Also covers a leading dot. Example: ".x" becomes "null..x" and splits into
+                // "null." and "x".
+                if (index <= 0)
+                {
+                    objID = "null." + objID;
+                    index = objID.LastIndexOf('.');
+                }
+                memT0 = objID.Substring(0, index);
+                string memT1 = objID.Substring(index + 1, objID.Length - index - 1);
+                // A trailing dot gives an empty member name. Example: "axis." maps to
+                // uiElePsr["axis"][""].
+                uiElePsr[memT0][memT1] = ctrl;
+            }
+        }
+        public virtual void InvokeAfterProcessOnMainForm(afterProcess processor, object para, object retPara)
+        {
+            uiElePsr.InvokeAfterProcessOnMainForm(processor, para, retPara);
+        }
+        public virtual void InvokeWaitCallBackOnMainForm(WaitCallback callback, object para)
+        {
+            uiElePsr.InvokeWaitCallBackOnMainForm(callback, para);
+        }
+        /// <summary>
+        /// Removes the control first, then its children recursively, depth first.
+        /// </summary>
+        public virtual void RemoveControl(Control ctrl)
+        {
+            RemoveUIEle(ctrl);
+            foreach (Control c in (ctrl as Control).Controls)
+            {
+                RemoveControl(c);
+            }
+        }
+        /// <summary>
+        /// Controls not in ctrlDics are ignored. The name splitting mirrors AddUIEle, so a change
+        /// to the key scheme must be made in both methods.
+        /// </summary>
+        public virtual void RemoveUIEle(object ctrl)
+        {
+            if (!ctrlDics.ContainsKey(ctrl))
+            {
+                return;
+            }
+            System.Collections.Hashtable ctrlDic = ctrlDics[ctrl];
+            if (ctrlDic.ContainsKey("UIRef.id"))
+            {
+                uiElePsr.RemoveUIEle((string)ctrlDic["UIRef.id"]);
+            }
+            string memT0;
+            if (ctrlDic.ContainsKey("instanceName"))
+            {
+                string objID = (string)ctrlDic["instanceName"];
+                {
+                    memT0 = "UIRef.";
+                    uiElePsr.RemoveUIEle(memT0 + objID);
+                }
+
+                if (objID.Length <= 1)
+                {
+                    return;
+                }
+                int index = objID.LastIndexOf('.');
+                if (index <= 0)
+                {
+                    objID = "null." + objID;
+                    index = objID.LastIndexOf('.');
+                }
+                memT0 = objID.Substring(0, index);
+                string memT1 = objID.Substring(index + 1, objID.Length - index - 1);
+                uiElePsr[memT0].RemoveUIEle( memT1);
+            }
+        }
+        public IMsgBroadCastor MsgToOtherController
+        {
+            get { return msgToOtherController; }
+            set { msgToOtherController = value; }
+        }
+        // 向别的控制器广播一个消息
+        protected void BroadMsgToOtherControllers(CMsg msg)
+        {
+            // Does nothing when no broadcaster is set. "to" is cleared on the Copy() result, not
+            // on msg itself.
+            if (msgToOtherController != null)
+            {
+                CMsg msgT = (msg as CMsg).Copy();
+                msgT.to = null;
+                msgToOtherController.BroadcastMsg(msgT);
+            }
+        }
+        public virtual CusStrResourceCulture StrRes
+        {
+            get
+            {
+                return (CusStrResourceCulture)mems.GetMem("StrRes");
+            }
+            set
+            {
+                mems.SetMem("StrRes", value);
+            }
+        }
+        public string ID
+        {
+            get { return id; }
+            set { id = value; }
+        }
+        public UICntEleParser UIElePsr
+        {
+            get { return uiElePsr; }
+            set { uiElePsr = value; }
+        }
+        public virtual MemsManager Mems
+        {
+            get { return mems; }
+            set { mems = value; }
+        }
+        public SimpleCfgFile AppCfg
+        {
+            get { return (SimpleCfgFile)mems.GetMem("AppCfg"); }
+        }
+        public LogFileWraper Log
+        {
+            // Log and UIValidateMan both resolve through the "MainForm" entry of mems.
+            get{return (LogFileWraper)mems.GetMem("MainForm").GetMem("Log");}
+        }
+        public ValidateProcessMan UIValidateMan
+        {
+            get
+            {
+                return (ValidateProcessMan)mems.GetMem("MainForm").GetMem("uiValidateMan");
+            }
+        }
+        public virtual ControllerBase GeneralRefCon
+        {
+            get{ return (ControllerBase)mems.GetMem("MainForm.GeneralRefCon"); }
+            set{ mems.SetMem("MainForm.dicController.GeneralRefCon", value);}
+        }
+        #endregion
+        #region send msg
+        #region sendMsg
+        /// <summary>
+        /// Sends one message per element from Start up to but not including End, using the range's
+        /// Addr. Example: Start 2, End 5 sends for elements 2, 3 and 4. End &lt;= Start sends
+        /// nothing. Indices are cast to ushort, so values above 65535 wrap.
+        /// </summary>
+        public void SendMemChangeMsg(List<MemRange> ranges, List<object> keepCtrls = null, object para3 = null, IMsgBroadCastor msgInPipe = null)
+        {
+            System.Collections.Hashtable ctrlDic;
+            // One MemSpell instance is reused, and Addr and Ele are overwritten for every element.
+            MemSpell memSpell = new MemSpell();
+            foreach (MemRange range in ranges)
+            {
+                for (int i = range.Start; i < range.End; i++)
+                {
+                    memSpell.Ele = (ushort)i;
+                    memSpell.Addr = range.Addr.Addr;
+                    ctrlDic = mems.dicUIRef.GetCopy(memSpell);
+                    SendMemChangeMsg(ctrlDic, keepCtrls, para3, msgInPipe);
+                }
+            }
+        }
+        /// <summary>
+        /// Iterates the same way, but sends through c's SendMemChangeMsg, so c's overrides and mems
+        /// apply. No msgInPipe is passed.
+        /// </summary>
+        public void SendMemChangeMsgSync2Controller(List<MemRange> ranges, ControllerBase c, List<object> keepCtrls = null, object para3 = null)
+        {
+            System.Collections.Hashtable ctrlDic;
+            MemSpell memSpell = new MemSpell();
+            foreach (MemRange range in ranges)
+            {
+                for (int i = range.Start; i < range.End; i++)
+                {
+                    memSpell.Addr = range.Addr.Addr;
+                    memSpell.Ele = (ushort)i;
+                    ctrlDic = mems.dicUIRef.GetCopy(memSpell);
+                    c.SendMemChangeMsg(ctrlDic, keepCtrls, para3);
+                }
+            }
+        }
+        /// <summary>
+        /// A null address is ignored. The keepCtrl parameter is typed object, so this call resolves
+        /// to the SingleCtrl overload.
+        /// </summary>
+        public void SendMemChangeMsg(MemAddress addr, object keepCtrl = null, object para3 = null, IMsgBroadCastor msgInPipe = null)
+        {
+            if (addr == null)
+            {
+                return;
+            }
+            System.Collections.Hashtable ctrlDic = mems.dicUIRef.GetCopy(addr);
+            SendMemChangeMsg(ctrlDic, keepCtrl, para3, msgInPipe);
+        }
+        /// <summary>
+        /// A null or empty dictionary sends nothing. Without msgInPipe the message goes to the main
+        /// form. With it, dictionaries holding "ServerProcessName" are wrapped in a ForwardCma
+        /// first.
+        /// </summary>
+        protected virtual void SendMemChangeMsg(System.Collections.Hashtable ctrlDic, List<object> keepCtrls = null, object para3 = null, IMsgBroadCastor msgInPipe = null)
+        {
+            if (ctrlDic != null && ctrlDic.Count > 0)
+            {
+                MemChangedMsg msg = new MemChangedMsg();
+                msg.ctrlDic = ctrlDic;
+                msg.keepCtrls = keepCtrls;
+                msg.other = para3;
+                if (msgInPipe == null)
+                {
+                    mems.mainForm.BroadcastMsg(msg);
+                }
+                else
+                {
+                    if (msg.ctrlDic.ContainsKey("ServerProcessName"))
+                    {
+                        Globals.ForwardCma CMA = new Globals.ForwardCma();
+                        CMA.msg = msg;
+                        msgInPipe.BroadcastMsg(CMA.MakeCMsg());
+                    }
+                    else
+                    {
+                        msgInPipe.BroadcastMsg(msg);
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// Overloads are chosen by static type. A list typed as object lands here in SingleCtrl,
+        /// not in keepCtrls.
+        /// </summary>
+        protected virtual void SendMemChangeMsg(System.Collections.Hashtable ctrlDic, object keepCtrl, object para3 = null, IMsgBroadCastor msgInPipe = null)
+        {
+            if (ctrlDic != null && ctrlDic.Count > 0)
+            {
+                MemChangedMsg msg = new MemChangedMsg();
+                msg.ctrlDic = ctrlDic;
+                msg.SingleCtrl = keepCtrl;
+                msg.other = para3;
+                if (msgInPipe == null)
+                {
+                    mems.mainForm.BroadcastMsg(msg);
+                }
+                else
+                {
+                    if (msg.ctrlDic.ContainsKey("ServerProcessName"))
+                    {
+                        Globals.ForwardCma CMA = new Globals.ForwardCma();
+                        CMA.msg = msg;
+                        msgInPipe.BroadcastMsg(CMA.MakeCMsg());
+                    }
+                    else
+                    {
+                        msgInPipe.BroadcastMsg(msg);
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// Sends only when the address's SortVer equals the "VerMachineDefault" or
+        /// "VerMachineHasSelf" entry of env.state.DicSortVer and status.DataTransfer is set. env
+        /// must be assigned beforehand.
+        /// </summary>
+        protected virtual void SendMemChangeMsgDependFlag(System.Collections.Hashtable ctrlDic, List<object> keepCtrls = null, object para3 = null, IMsgBroadCastor msgInPipe = null)
+        {
+            if (ctrlDic != null && ctrlDic.Count > 0)
+            {
+                // ctrlDic must hold a MemAddress under "memAddress". A missing or different entry
+                // makes this line throw NullReferenceException.
+                int sortVer = (ctrlDic["memAddress"] as MemAddress).SortVer;
+                if (
+                    (sortVer == env.state.DicSortVer.GetMem("VerMachineDefault")
+                    || sortVer == env.state.DicSortVer.GetMem("VerMachineHasSelf"))
+                    &&
+                    (((MemAddress)ctrlDic["memAddress"]).status.DataTransfer))
+                {
+                    MemChangedMsg msg = new MemChangedMsg();
+                    msg.ctrlDic = ctrlDic;
+                    msg.keepCtrls = keepCtrls;
+                    msg.other = para3;
+                    if (msgInPipe == null)
+                    {
+                        mems.mainForm.BroadcastMsg(msg);
+                    }
+                    else
+                    {
+                        if (msg.ctrlDic.ContainsKey("ServerProcessName"))
+                        {
+                            Globals.ForwardCma CMA = new Globals.ForwardCma();
+                            CMA.msg = msg;
+                            msgInPipe.BroadcastMsg(CMA.MakeCMsg());
+                        }
+                        else
+                        {
+                            msgInPipe.BroadcastMsg(msg);
+                        }
+                    }
+                }
+            }
+        }
+        protected virtual void SendMemChangeMsgDependFlag(System.Collections.Hashtable ctrlDic, object keepCtrl, object para3 = null, IMsgBroadCastor msgInPipe = null)
+        {
+            if (ctrlDic != null && ctrlDic.Count > 0)
+            {
+                int sortVer = (ctrlDic["memAddress"] as MemAddress).SortVer;
+                if (
+                    (sortVer == env.state.DicSortVer.GetMem("VerMachineDefault")
+                    || sortVer == env.state.DicSortVer.GetMem("VerMachineHasSelf"))
+                    &&
+                    (((MemAddress)ctrlDic["memAddress"]).status.DataTransfer))
+                {
+                    MemChangedMsg msg = new MemChangedMsg();
+                    msg.ctrlDic = ctrlDic;
+                    msg.SingleCtrl = keepCtrl;
+                    msg.other = para3;
+                    if (msgInPipe == null)
+                    {
+                        mems.mainForm.BroadcastMsg(msg);
+                    }
+                    else
+                    {
+                        if (msg.ctrlDic.ContainsKey("ServerProcessName"))
+                        {
+                            Globals.ForwardCma CMA = new Globals.ForwardCma();
+                            CMA.msg = msg;
+                            msgInPipe.BroadcastMsg(CMA.MakeCMsg());
+                        }
+                        else
+                        {
+                            msgInPipe.BroadcastMsg(msg);
+                        }
+                    }
+                }
+            }
+        }
+        #endregion
+        #endregion
+        #region UI processing DataGridView
+        #region combox
+        /// <summary>
+        /// Only a ComboBox that has a selection and an entry in ctrlDics is saved. The selected
+        /// index is written into the value only when ValueT.Offset is 0; otherwise the stored value
+        /// is sent unchanged.
+        /// </summary>
+        protected virtual void SaveCombox(object cmb)
+        {
+            if (cmb as ComboBox == null)
+            {
+                return;
+            }
+            ComboBox ctrl = cmb as ComboBox;
+            if ((ctrl.SelectedIndex) < 0)
+            {
+                return;
+            }
+            if (!ctrlDics.ContainsKey(cmb))
+            {
+                return;
+            }
+            System.Collections.Hashtable ctrlDic = (System.Collections.Hashtable)ctrlDics[cmb];
+            MemAddress ma;
+            ma = (MemAddress)ctrlDic["memAddress"];
+
+            CMsg msgT0;
+            msgT0 = new CMsg();
+            msgT0.type = CMsg.enumType.DicSortVerChanged;
+            if (((MemAddress)ctrlDic["memAddress"]).ValueT.Offset != 0)
+            {
+            }
+            else
+            {
+                ((MemAddress)ctrlDic["memAddress"]).ValueT.Value = (ulong)((ComboBox)cmb).SelectedIndex;
+            }
+
+            // Clearing DataTransfer makes the DependFlag check fail, so with SortVer 2 nothing is
+            // sent. The previous flag is restored right after.
+            bool old = ma.status.DataTransfer;
+
+            if (ma.SortVer == 2)
+            {
+                ma.status.DataTransfer = false;
+            }
+            SendMemChangeMsgDependFlag(ctrlDic, cmb);
+            ma.status.DataTransfer = old;
+
+
+            // Only write-only, non-read-only addresses go on to re-sort the version and announce
+            // DicSortVerChanged.
+            if ((ma.WriteOnly) && (!ma.ReadOnly))
+            {
+                ma.AutoSortVer();
+                msgT0.PropertiesClear();
+                // env is refreshed from "CurrentEnv" only here, after the send above has already
+                // used the earlier env.
+                env = (CWorkEnvironment)mems.GetMem("CurrentEnv");
+                // After AutoSortVer, SortVer 2 again suppresses the send and announces
+                // "VerMachineDefault". Any other version announces "VerNoChanged".
+                if (ma.SortVer == 2)
+                {
+                    old = ma.status.DataTransfer;
+                    ma.status.DataTransfer = false;
+                    SendMemChangeMsgDependFlag(ctrlDic, cmb);
+                    ((MemAddress)ctrlDic["memAddress"]).status.DataTransfer = old;
+                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                }
+                else
+                {
+                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerNoChanged")));
+                }
+                // Other controllers get a copy, and the main form gets msgT0 itself.
+                BroadMsgToOtherControllers(msgT0);
+                mems.mainForm.BroadcastMsg(msgT0);
+            }
+        }
+        #endregion
+        #region button
+        protected virtual void SaveCusBtn(UCs.CusButton btn)
+        {
+            SaveCusBtn(btn as object);
+        }
+        /// <summary>
+        /// Only registered CusButtons are handled. DialogResult Cancel marks a press as already
+        /// processed, and every path past these checks sets Cancel before returning.
+        /// </summary>
+        protected virtual void SaveCusBtn(object btn)
+        {
+            if (btn as UCs.CusButton == null)
+            {
+                return;
+            }
+            System.Collections.Hashtable ctrlDic;
+            if (ctrlDics.ContainsKey(btn))
+            {
+                ctrlDic = ctrlDics[btn];
+            }
+            else
+            {
+                return;
+            }
+            if ((btn as UCs.CusButton).DialogResult == DialogResult.Cancel)
+            {
+                return;
+            }
+            MemAddress ma;
+            ma = (MemAddress)ctrlDic["memAddress"];
+
+            CMsg msgT0;
+            msgT0 = new CMsg();
+            msgT0.type = CMsg.enumType.DicSortVerChanged;
+
+            // AutoSortVer runs before the value is written, and verOri keeps that result for the
+            // branch below.
+            ma.AutoSortVer();
+            int verOri = ma.SortVer;
+
+            if (((MemAddress)ctrlDic["memAddress"]).ValueT.Offset != 0)
+            {
+            }
+            else
+            {
+                ((MemAddress)ctrlDic["memAddress"]).ValueT.Value = (ulong)((UCs.CusButton)btn).ButtonTag;
+            }
+
+            // Version 3 path. For Common or Debug addresses that transfer data, it sends once and
+            // shows a stop notice. Tag then decides further sends: 1 sends once more, 2 sends
+            // none, 3 sends twice. No DicSortVerChanged message is sent on this path. Tag must be
+            // a boxed int, or the cast throws.
+            if (verOri == 3)
+            {
+                if (
+                    ((ma.status.Common) || (ma.status.Debug))
+                    && (ma.status.DataTransfer)
+                    )
+                {
+                    SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                    // The modal box blocks this handler until dismissed, so the Tag-specific sends
+                    // wait for the user.
+                    MessageBox.Show((string)mems.MainForm.GetMem("StrRes").GetMem("ButtonStrJobWillBeStop"));
+                }
+                switch ((int)(btn as UCs.CusButton).Tag)
+                {
+                    case 1:
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                        break;
+                    case 2:
+                        break;
+                    case 3:
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                        if (
+                            ((ma.status.Common) || (ma.status.Debug))
+                            && (ma.status.DataTransfer)
+                            )
+                        {
+                            MessageBox.Show((string)mems.MainForm.GetMem("StrRes").GetMem("ButtonStrJobWillBeResume"));
+                        }
+                        break;
+                }
+                ((UCs.CusButton)btn).DialogResult = DialogResult.Cancel;
+                return;
+            }
+
+            // Other versions: Tag 1 sends once, then announces SortVer after
+            // AutoSortVer(Write2Plc, 1). Tag 3 repeats this with 1 and then 2. The raw SortVer is
+            // added, unlike SaveCombox, which passes it through Globals.IntShort.
+            if (
+                ((int)((btn as UCs.CusButton).Tag)) == 1
+                )
+            {
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                ma.AutoSortVer(OpValType.Write2Plc, 1);
+                msgT0.PropertiesClear();
+                msgT0.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(msgT0);
+                mems.mainForm.BroadcastMsg(msgT0);
+            }
+            if (
+                ((int)((btn as UCs.CusButton).Tag)) == 3
+                )
+            {
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                ma.AutoSortVer(OpValType.Write2Plc, 1);
+                msgT0.PropertiesClear();
+                msgT0.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(msgT0);
+                mems.mainForm.BroadcastMsg(msgT0);
+
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                ma.AutoSortVer(OpValType.Write2Plc, 2);
+                msgT0.PropertiesClear();
+                msgT0.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(msgT0);
+                mems.mainForm.BroadcastMsg(msgT0); 
+            }
+            ((UCs.CusButton)btn).DialogResult = DialogResult.Cancel;
+        }
+
+        #endregion
+        #endregion
+        #region UI processing scrollbar numerupdown
+
+        #region common
+
+        public virtual void LoadScrollBarEx(Control ctrl, System.Collections.Hashtable ctrlDic)
+        {
+            if (ctrl is ScrollBar)
+            {
+                LoadScrollBarEx((object)ctrl, ctrlDic);
+            }
+        }
+        /// <summary>
+        /// Range values must be boxed doubles, or the casts throw. Maximum is Max minus Initial.
+        /// Example: Min 0, Max 100, Initial 10 gives 0..90. Value comes from element 0, and setting
+        /// it outside Minimum..Maximum throws ArgumentOutOfRangeException.
+        /// </summary>
+        public virtual void LoadScrollBarEx(object ctrl, System.Collections.Hashtable ctrlDic)
+        {
+            int iMem = 0;
+            if (ctrl is HScrollBar)
+            {
+                (ctrl as HScrollBar).Minimum = (Int32)(Double)ctrlDic["instanceRange.Min"];
+                (ctrl as HScrollBar).Maximum = (Int32)(Double)ctrlDic["instanceRange.Max"] - (Int32)(Double)ctrlDic["instanceRange.Initial"];
+
+                if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
+                {
+                    ((HScrollBar)ctrl).Value = (Int32)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
+                }
+            }
+            else if (ctrl is VScrollBar)
+            {
+                (ctrl as VScrollBar).Minimum = (Int32)(Double)ctrlDic["instanceRange.Min"];
+                (ctrl as VScrollBar).Maximum = (Int32)(Double)ctrlDic["instanceRange.Max"] - (Int32)(Double)ctrlDic["instanceRange.Initial"];
+
+                if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
+                {
+                    (ctrl as VScrollBar).Value = (Int32)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
+                }
+            }
+            // The validator setup runs for every ctrl, including ones that are neither scroll bar.
+            UIValidateMan.SetFactorVer(UIValidate.ValidateProcessMan.EnumFactorVer.UCsExLineSpeedDefatult);
+            Validaters uivl = UIValidateMan.GetValidaters(ctrl as Control,"");
+            if (
+                uivl is UIValidate.Validated.UCsExScrollbarHorVerValidater
+                )
+            {
+                (uivl as UIValidate.Validated.UCsExScrollbarHorVerValidater).EnumStyleChange(
+                    UIValidate.Validated.UCsExScrollbarHorVerValidater.EnumStyle.Leglimited);
+                uivl.ParaIn();
+                (uivl as UIValidate.Validated.UCsExScrollbarHorVerValidater).SetRangeToLimited();
+            }
+        }
+        /// <summary>
+        /// LoadScrollBarEx already sets the validator style to Leglimited. This method sets it
+        /// again to TfBgTracbar, so the track-bar style is the one left in place.
+        /// </summary>
+        public virtual void LoadTrackBar(object ctrl, System.Collections.Hashtable ctrlDic)
+        {
+            LoadScrollBarEx(ctrl, ctrlDic);
+            UIValidateMan.SetFactorVer(UIValidate.ValidateProcessMan.EnumFactorVer.UCsExLineSpeedDefatult);
+            Validaters uivl = UIValidateMan.GetValidaters(ctrl as Control,"");
+            if (
+                uivl is UIValidate.Validated.UCsExScrollbarHorVerValidater
+                )
+            {
+                (uivl as UIValidate.Validated.UCsExScrollbarHorVerValidater).EnumStyleChange(
+                    UIValidate.Validated.UCsExScrollbarHorVerValidater.EnumStyle.TfBgTracbar);
+                uivl.ParaIn();
+                (uivl as UIValidate.Validated.UCsExScrollbarHorVerValidater).SetRangeToLimited();
+            }
+        }
+        #endregion
+        #region NumericUpdown
+        public virtual void LoadNumericUpdown(Control ctrl, System.Collections.Hashtable ctrlDic)
+        {
+            if (ctrl is NumericUpDown)
+            {
+                LoadNumericUpdown((object)ctrl, ctrlDic);
+            }
+        }
+        /// <summary>
+        /// Unlike scroll bars, Maximum is Max itself, with no subtraction of Initial. A value from
+        /// element 0 outside the range throws ArgumentOutOfRangeException.
+        /// </summary>
+        public virtual void LoadNumericUpdown(object ctrl, System.Collections.Hashtable ctrlDic)
+        {
+            int iMem = 0;
+            if (
+                (ctrl as NumericUpDown) != null
+                )
+            {
+                (ctrl as NumericUpDown).Minimum = (Decimal)(Double)ctrlDic["instanceRange.Min"];
+                (ctrl as NumericUpDown).Maximum = (Decimal)(Double)ctrlDic["instanceRange.Max"];
+
+                if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
+                {
+                    (ctrl as NumericUpDown).Value = (Decimal)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
+                }
+            }
+            
+            UIValidateMan.SetFactorVer(UIValidate.ValidateProcessMan.EnumFactorVer.CusNumericUpDownDefault);
+            Validaters uivl = UIValidateMan.GetValidaters(ctrl as Control, "");
+            if (
+                uivl is UIValidate.Validated.UCNumericUpDownValidater
+                )
+            {
+                (uivl as UIValidate.Validated.UCNumericUpDownValidater).SetRangeToLimited();
+            }
+        }
+        #endregion
+        #endregion
+        #region UI processing Read MC
+        /// <summary>
+        /// ul is converted through the entry's Format and stored in the first value. A message goes
+        /// out only at "VerMachineDefault", and DataTransfer must also be set. ctrl must be in
+        /// ctrlDics, or KeyNotFoundException is thrown.
+        /// </summary>
+        public virtual void SaveUlong2Addr0(ulong ul, object ctrl)
+        {
+            (ctrlDics[ctrl]["memAddress"] as MemAddress).ValueT.Value =
+            (ctrlDics[ctrl]["memAddress"] as MemAddress).Enty.Format.GetDataValue(ul);
+            if ((ctrlDics[ctrl]["memAddress"] as MemAddress).SortVer == env.state.DicSortVer.GetMem("VerMachineDefault"))
+            {
+                SendMemChangeMsgDependFlag(ctrlDics[ctrl], ctrl);
+            }
+        }
+        #endregion
+        #region common MainForm Response
+        public virtual void MemRelateResponse(System.Collections.Hashtable ctrlDic)
+        {
+        }
+        #endregion
+        #region reverse point
+        public MemAddress GetAddrFrmUIRef(string key)
+        {
+            return (MemAddress)(mems.GetMem(key));
+        }
+        #endregion
+        #region uiele parser
+        /// <summary>
+        /// ctrlDics is refreshed before parsing, so ParseController runs against the current shared
+        /// collection.
+        /// </summary>
+        public void UpdateCtrlDicAndParseController()
+        {
+            UpdateCtrlDic();
+            uiElePsr.ParseController(this);
+        }
+        public void UpdateCtrlDic()
+        {
+            // ctrlDics comes from the UCsExCollection singleton rather than being built per
+            // controller.
+            ctrlDics = UCsExCollection.GetInstance().ucCollection;
+        }
+        #endregion
+        #region handle msg SortVerChange
+        protected virtual void SortVerChangeMsg(CMsg msg)
+        {
+        }
+        protected virtual void SortVerChangeMsgBody(CMsg msg)
+        {
+        }
+        #endregion
+        #region saveControl/load Control
+        /// <summary>
+        /// Only controls whose "dataIOPlace" is 64 are saved. "dataIOType" 256 goes to SaveCombox,
+        /// 512 to SaveCusBtn, and anything else is ignored. A missing entry converts to 0 and is
+        /// skipped.
+        /// </summary>
+        public void TrySaveControlCfgDataEach(Control ctrl)
+        {
+            if (!ctrlDics.ContainsKey(ctrl))
+                return;
+            Int32 n = Convert.ToInt32(ctrlDics[ctrl]["dataIOPlace"]);
+            if (n != 64)
+                return;
+            n = Convert.ToInt32(ctrlDics[ctrl]["dataIOType"]);
+            switch (n)
+            {
+                case 256 :
+                    {
+                        SaveCombox((object)ctrl);
+                        break;
+                    }
+                case 512 :
+                    {
+                        SaveCusBtn((object)ctrl);
+                        break;
+                    }
+                default:
+                    {
+                        break;
+                    }
+            }
+        }
+        /// <summary>
+        /// Load counterpart: type 1024 loads as a track bar and 2048 as a numeric up-down.
+        /// </summary>
+        public void TryLoadControlCfgDataEach(Control ctrl)
+        {
+            if (!ctrlDics.ContainsKey(ctrl))
+                return;
+            Int32 n = Convert.ToInt32(ctrlDics[ctrl]["dataIOPlace"]);
+            if (n != 64)
+                return;
+            n = Convert.ToInt32(ctrlDics[ctrl]["dataIOType"]);
+            switch (n)
+            {
+                case 1024:
+                    {
+                        LoadTrackBar((object)ctrl, ctrlDics[(object)ctrl]);
+                        break;
+                    }
+                case 2048:
+                    {
+                        LoadNumericUpdown((object)ctrl, (System.Collections.Hashtable)ctrlDics[(object)ctrl]);
+                        break;
+                    }
+                default:
+                    {
+                        break;
+                    }
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections;
+using System.Windows.Forms;
+using VelriFen.WorkFlow;
+using VelriFen.Globals;
+using VelriFen.ControllerFrame.MemUIRefEx;
+using VelriFen.ControllerFrame.MemBaseEx;
+using VelriFen.ControllerFrame.MoldVerEx;
+using VelriFen.ControllerFrame.UIValidate;
+using VelriFen.ControllerFrame.Interface;
+
+using MyIvTextBoxNameSpace;
+using VelriFen.ControllerFrame.MemBaseEx.DRDisplay.Controllers;
+using VelriFen.ControllerFrame.Contexts;
+using AppCommonClassLibrary.AppCommonClass;
+using Spring.Context;
+namespace VelriFen.ControllerFrame.Controllers
+{
+    namespace ConRefObj
+    {
+        /// <summary>
+        /// Formats a memory value as label text. Other controllers reuse it through
+        /// IGetTextFromHashTable.
+        /// </summary>
+        public class LabelViewCon : MemChangedCon,IGetTextFromHashTable
+        {
+            public override void AddUIEle(object ctrl, Hashtable ctrlDic)
+            {
+                // Any SortVer set earlier on a label's address is overwritten with 2 before
+                // registration.
+                if (ctrl is Label)
+                {
+                    (ctrlDic["memAddress"] as MemAddress).SortVer = 2;
+                }
+                base.AddUIEle(ctrl, ctrlDic);
+            }
+            public override void MsgHandlerBody(CMsg msg)                
+            {
+                switch (msg.type)
+                {
+                    case CMsg.enumType.MemChanged:
+                        {
+                            System.Collections.Hashtable ctrlDic = ((MemChangedMsg)msg).ctrlDic;
+                            if (ctrlDic == null) return;
+                            // ctrlDics is null until UpdateCtrlDic has run, and then no label is
+                            // updated.
+                            System.Collections.Generic.Dictionary<object, Hashtable> dic = ctrlDics;
+                            if (dic == null)
+                            {
+                                return;
+                            }
+                            foreach (object ctrl in dic.Keys)
+                            {
+                                if (ctrlDics[ctrl]["memAddress"] == ctrlDic["memAddress"])
+                                {
+                                    MemChangedControl(ctrl, ctrlDic);
+                                }
+                            }
+                            break;
+                        }
+                    default:
+                        {
+                            break;
+                        }
+                }
+            }
+            #region UI Changed Response
+            protected override void MemChangedControl(object ctrl, System.Collections.Hashtable ctrlDic)
+            {
+                if (
+                    ctrl is Label
+                    )
+                {
+                    (ctrl as Label).Text = GetText(ctrlDic);
+                }
+            }
+
+
+
+            #region DataIO
+            /// <summary>
+            /// A "&lt;runtime type name&gt;Format" entry in ctrlDic overrides all other formatting.
+            /// Example: a LabelViewDateTime looks for "LabelViewDateTimeFormat". Otherwise Base64
+            /// types go to "DicFormatFunc0.ByBase64" and all others to DRFashion.FormatValue with
+            /// dataIOType.
+            /// </summary>
+            protected virtual string GetText(System.Collections.Hashtable ctrlDic)
+            {
+                MemAddress mdrs = ((MemAddress)ctrlDic["memAddress"]);
+                string formatOut;
+                if (!ctrlDic.Contains(this.GetType().Name + "Format"))
+                {
+                    if (mems.dicFormatOutInstance.Dots.Contains(mdrs.Addr))
+                    {
+                        // The converted value replaces ValueT.Value on the address itself, not
+                        // only in the returned text.
+                        mdrs.ValueT.Value = mdrs.Enty.Format.GetDataValue(mdrs.ValueT.Value);
+                    }
+
+                    if ((TxtBoxDecimalType)ctrlDic["dataIOType"] == TxtBoxDecimalType.Base64)
+                    {
+                        formatFuncRouteToBase64 func = (formatFuncRouteToBase64)
+                        mems.GetMem("DicFormatFunc0.ByBase64");
+                        formatOut = (string)func(mems, mdrs.ValueT.Value.Value.ToString(), null);
+                    }
+                    else
+                    {
+                        formatOut = DRFashion.FormatValue(mdrs.ValueT.Value.Value, (TxtBoxDecimalType)ctrlDic["dataIOType"]);
+                    }
+                }
+                else
+                {
+                    formatOut = (string)((IGetFormatHandler)ctrlDic[this.GetType().Name + "Format"]).
+                        FormatHandler(mdrs.ValueT.Value.Value.ToString());
+                }
+                return formatOut;
+            }
+            #endregion
+            #endregion
+            #region implement iinterface
+            public string GetTextFromCtrlDic(System.Collections.Hashtable ctrlDic)
+            {
+                return GetText(ctrlDic);
+            }
+            #endregion
+        }
+    }
+}

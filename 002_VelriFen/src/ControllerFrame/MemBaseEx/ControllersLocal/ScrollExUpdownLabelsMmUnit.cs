@@ -1,0 +1,156 @@
+/********************************************************************
+	created:	2013年11月26日
+	filename: 	ScrollExUpdownLabelsMmUnit.cs
+*********************************************************************/
+using System;
+using System.Collections;
+using System.Windows.Forms;
+
+
+using VelriFen.CtrlEx.LocalCtrlEx;
+using VelriFen.ControllerFrame.Controllers;
+using VelriFen.WorkFlow;
+using VelriFen.CtrlEx.MemBaseEx;
+using VelriFen.PrimitiveModule;
+using VelriFen.ControllerFrame.MemBaseEx.Controllers;
+
+
+namespace VelriFen.ControllerFrame.MemBaseEx.ControllersLocal
+{
+    public class ScrollExUpdownLabelsMmUnit : ScrollExUpdownLabelBase
+    {
+        /// <summary>
+        /// Reads the key from the part of the control name after the first underscore, so a name
+        /// with no underscore throws.
+        /// </summary>
+        public override void LoadNumericUpdown(Control ctrl, Hashtable ctrlDic)
+        {
+            MachineUnitNumUpDown nuDown = (MachineUnitNumUpDown)ctrl;
+            string key;
+            SubGroup sg;
+
+            key = nuDown.Name.Split('_')[1];
+
+            sg = (SubGroup)ctrlDic[EnumCtrlDicKey.SUBGROUP];
+            // With no scroll bar linked, the sub groups are filled from the unit's capability list
+            // instead.
+            if (null == sg.scroll)//尝试由配置信息中获取
+            {
+
+                object[] param = nuDown.Name.Split('_');
+                int capabilityDim = nuDown.MachineUnit.CapabilityList.FieldNames.Length;
+                int itemDim = nuDown.MachineUnit.CapabilityList.Length;
+                int sgIndex;
+
+                // The name must have exactly one underscore-separated part more than the list has
+                // items; otherwise nothing is loaded and only the first sub group is picked.
+                if (param.Length - 1 == itemDim)
+                {
+
+                    object[] paraS = new object[capabilityDim];
+
+                    for (int iLoop = 0; iLoop < itemDim; iLoop++)
+                    {
+                        // Column 0 takes the name part at the same index; the other columns come
+                        // from capability fields keyed "1", "2" and so on.
+                        paraS[0] = param[iLoop];
+
+                        for (int j = 1; j < capabilityDim; j++)
+                            paraS[j] = nuDown.MachineUnit.CapabilityList[iLoop][j.ToString()];
+
+                        // A negative index means no sub group matches that name, and the item is
+                        // skipped.
+                        sgIndex = SubGroupInSgs.FindSg((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS], (string)paraS[0]);
+                        if (sgIndex >= 0)
+                        {
+                            ((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[sgIndex].value = Convert.ToDouble(paraS[1]);
+                            ((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[sgIndex].upDown.Maximum = Convert.ToDecimal(paraS[2]);
+                            ((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[sgIndex].upDown.Minimum = Convert.ToDecimal(paraS[3]);
+                            ((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[sgIndex].upDown.Value = (decimal)(((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[sgIndex].value * Convert.ToDouble(paraS[4]));
+                            ((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[sgIndex].upDown.Tag = paraS[4];
+
+                            string str;
+
+                            str = paraS[5].ToString();
+
+
+                            ((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[sgIndex].upDown.Name = str;
+                            ((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[sgIndex].label.Tag = str;
+
+
+                        }
+                    }
+                }
+                // The first sub group then gets this number box, whether or not any item matched.
+                sg = ((SubGroup[])ctrlDic[EnumCtrlDicKey.SUBGROUPS])[0];
+
+            }
+            
+            sg.upDown = nuDown;
+
+        }
+
+        public override void LoadScrollBarEx(Control ctrl, Hashtable ctrlDic)
+        {
+        }
+
+        public override string GetLabelText(Hashtable ctrlDic)
+        {
+            return "";
+        }
+
+        public override double GetOldB(object sender, SubGroup sg)
+        {
+
+            return 0;
+        }
+
+        public override void GetOldAndNewValue(object sender, SubGroup sg, ref double C2, ref double C)
+        {
+         
+
+        }
+
+        //根据C1获取B1数值
+        public override double ComputeNB1fromNC1(object sender, SubGroup sg)
+        {
+            double NB1 = 0;
+             
+
+
+            return NB1;
+        }
+
+        //前台控件先按照C1和B1进行绘制，待数字框和滑块呢小数值发生变化再发送指令
+        public override bool NeedSendMsg2Sender(object sender, SubGroup sg, double NB, double C, double B)
+        {
+
+            // A message is only needed when the new value differs from the current one; equal
+            // values send nothing.
+            return (C != NB);
+        }
+
+        public override void SaveChangedValue(object sender, ScrollExUpdownLabelBase.SubGroup sg)
+        {
+
+
+        }
+
+
+        public override bool GetInterval(Control ctrl, Hashtable ctrlDic, ref double interval)
+        {
+
+
+            return true;
+        }
+
+        //比较C1进度是否超过XX1   &&  比较C2进度是否超过XX2
+        public override bool CmpNBandB(object sender, ScrollExUpdownLabelBase.SubGroup sgTrigger, double NB, double B)
+        {
+      
+
+            return true;
+        }
+
+    }
+}

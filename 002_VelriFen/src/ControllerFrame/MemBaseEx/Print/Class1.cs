@@ -1,0 +1,12 @@
+using VelriFen.ControllerFrame.MemBaseEx;
+using VelriFen.ControllerFrame.Data;
+using System.Windows.Forms;
+namespace VelriFen.ControllerFrame.MemBaseEx.Print
+{
+    /// <summary>
+    /// Declares no members and is internal to this assembly.
+    /// </summary>
+    class Class1
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using VelriFen.Globals;
+using VelriFen.WorkFlow;
+using VelriFen.ControllerFrame.WorkEnvironment;
+
+namespace VelriFen.ControllerFrame.WorkFlowNew
+{
+    public class CWorkFlowEnv : CWorkFlow
+    {
+        /// <summary>
+        /// Shared environment, separate from the one in GeneralProcessFlowEnv.
+        /// </summary>
+        protected readonly static CWorkEnvironment env;
+
+        /// <summary>
+        /// Built once per process, before the class is first used.
+        /// </summary>
+        static CWorkFlowEnv()
+        {
+            env = new CWorkEnvironment();
+        }
+    }
+}

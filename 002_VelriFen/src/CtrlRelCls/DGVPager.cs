@@ -1,0 +1,375 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using System.Data;
+
+namespace VelriFen.CtrlRelCls
+{
+    public class DGVPager : PagerBase
+    {
+        public DataGridView dgvObj;
+        private DataTable _dtInfo;
+        public DataTable dtInfo
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                if (listOfRow!=null && listOfRow.Count >0)
+                    return listOfRow[0].Table;
+                return _dtInfo;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { _dtInfo = value; }
+        }
+        public List<DataRow> listOfRow;
+        public bool bIsBinding = false;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public virtual void InitialBind(DataGridView dgvObj, DataTable dtInfo, int initialPage, int pageSize)
+        {
+            this.dgvObj = dgvObj;
+            this.dtInfo = dtInfo;
+            this.pageSize = pageSize;
+            this.bShowAll = false;
+            listOfRow = dtInfo.Rows.Cast<DataRow>().ToList();
+
+            InitialBind(initialPage);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public virtual void InitialBind(int bindPageCount)
+        {
+            //将待绑定数据指示转换为绑定记录数           
+            this.pageBindNow = bindPageCount;
+            int? bindRecordBegin = null, bindRecordEnd = null;
+
+
+            estimatePageRecordsRange(pageBindNow, out bindRecordBegin, out bindRecordEnd);
+
+            //绑定数据指示不支持，直接返回
+            if (bindRecordBegin == null || bindRecordEnd == null)
+                return;
+            try
+            {
+                bIsBinding = true;
+                dgvObj.SuspendLayout();
+                dgvObj.VirtualMode = true;
+                DataTable dt = (DataTable)dgvObj.DataSource;
+                dgvObj.DataSource = null;
+                if (dt != null)
+                {
+                    dgvObj.Columns.Clear();
+                    dt.Clear();
+                    FormMsgBox.Show("LisbOfPagerDataGridViewObject:DataGridViewGeneral_InitialBind  需要调试修改！");
+                }               
+                //为dataGridView创建列包包括绑定和生成表     
+                DataTable dtInfo = this.dtInfo;
+                {
+                    dtInfo.Clear();
+                    for (var colIndex = 0; colIndex < dgvObj.Columns.Count; colIndex++)
+                    {
+                        var oneColumn = dgvObj.Columns[colIndex];
+                        dtInfo.Columns.Add(oneColumn.HeaderText);
+                    }
+                }               
+
+                //填充数据    
+                for (var rowIndex = 0; rowIndex < listOfRow.Count; rowIndex++)
+                {
+                    dtInfo.Rows.Add(listOfRow[rowIndex].ItemArray);
+                }     
+                dgvObj.DataSource = dtInfo;
+                dgvObj.ResumeLayout(false);   
+                bIsBinding = false;
+            }
+            catch (Exception ex)
+            {
+                FormExceptionError.Show(ex);
+            }
+        }        
+        protected string cmpColumnName;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void SortList(string columnName, SortOrder s)
+        {
+            bool bReverse = s == SortOrder.Descending;
+            cmpColumnName = columnName;
+            if (bReverse)
+                listOfRow.Sort(CompareABDesc);
+            else
+                listOfRow.Sort(CompareAB);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected int CompareABDesc(DataRow x, DataRow y)
+        {
+            return string.Compare(y[this.cmpColumnName].ToString() , x[this.cmpColumnName].ToString(), StringComparison.Ordinal);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected int CompareAB(DataRow x, DataRow y)
+        {
+            return string.Compare(x[this.cmpColumnName].ToString(), y[this.cmpColumnName].ToString(), StringComparison.Ordinal);
+        }
+
+        protected string curIDs;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public virtual void AddRecord(DataRow dr)
+        {
+            this.IDS();
+            if (this.dgvObj.Visible)
+                this.dgvObj.CurrentCell = null;
+            listOfRow.Add(dr);
+            if (!bShowAll)
+                SortList(pagerSortByColumn, sortType);
+            InitialBind(dgvObj, dtInfo, pageNow, pageSize);
+            this.dgvObj.ClearSelection();
+            if (this.dgvObj.Visible)
+            {
+                if (CurrentPager.QueryInfoOpt == QueryInfoType.FILTER)
+                {
+                    DataGridViewCell ce = this.getCell(this.cmpColumnName, this.curIDs);
+                    if (ce != null)
+                    {
+                        this.dgvObj.CurrentCell = ce;
+                    }
+                }
+                else
+                {
+                    try
+                    {
+                        this.dgvObj.CurrentCell = this.dgvObj[0, listOfRow.Count - 1];
+                    }
+                    catch
+                    { ;}
+                }
+            }
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public virtual void UpdateRecord(DataRow dr)
+        {
+            SortList(pagerSortByColumn, sortType);
+            bShowAll = false;
+            bClearCondit = true;
+            InitialBind(dgvObj, dtInfo, 1, pageSize);
+            try
+            {
+                this.dgvObj.Focus();
+                if (this.dgvObj.Visible)
+                {
+                    DataGridViewCell ce = this.getCell(cmpColumnName, curIDs);
+                    try
+                    {
+                        this.dgvObj.CurrentCell = ce;
+                    }
+                    catch
+                    { ;}
+                }
+                InitialBind(dgvObj, dtInfo, pageNow, pageSize);
+            }
+            catch
+            {
+                this.dgvObj.Focus();
+                this.SkipPage(EnumPager.LASTBUTTON);
+            }
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public virtual void UpdateRecord(DataRow dr, string value)
+        {
+            SortList(pagerSortByColumn, sortType);
+            bShowAll = false;
+            bClearCondit = true;
+            InitialBind(dgvObj, dtInfo, 1, pageSize);
+            try
+            {
+                this.dgvObj.Focus();
+                if (this.dgvObj.Visible)
+                {
+                    DataGridViewCell ce = this.getCell(cmpColumnName, value);
+                    try
+                    {
+                        this.dgvObj.CurrentCell = ce;
+                    }
+                    catch
+                    { ;}
+                }
+                InitialBind(dgvObj, dtInfo, pageNow, pageSize);
+            }
+            catch
+            {
+                this.dgvObj.Focus();
+                this.SkipPage(EnumPager.LASTBUTTON);
+            }
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public virtual void RemoveRecord(DataRow dr, string value)
+        {
+            int errCount = 0;
+            foreach (DataGridViewRow dgvr in this.dgvObj.SelectedRows)
+            {
+                try
+                {
+                    DataRow drThis = ((DataRowView)dgvr.DataBoundItem).Row;
+                    listOfRow.Remove(drThis);                   
+                }
+                catch
+                {
+                    errCount ++;
+                    continue;
+                }                
+            }
+            if (errCount >0)
+            {
+                FormMsgBox.Show("删除异常");
+            }
+            dgvObj.SuspendLayout();
+            dgvObj.VirtualMode = false;
+            this.dgvObj.CurrentCell = null;
+            InitialBind(this.dgvObj, this.dtInfo, pageNow, pageSize);
+            InitialBind(pageNow);
+
+            this.dgvObj.Focus();            
+            try
+            {
+               DataGridViewCell ce = this.getCell(cmpColumnName, value);
+               
+                this.dgvObj.CurrentCell = ce; 
+        
+            }
+            catch
+            {
+                int currentPage = pageNow;
+                try
+                {
+                    InitialBind(currentPage);
+                    if (CurrentPager.QueryInfoOpt == QueryInfoType.FILTER)
+                    {
+                        if (bDataContinue)
+                        {
+                            DataGridViewRow row = this.dgvObj.Rows[dgvObj.RowCount - 1];
+                            this.dgvObj.CurrentCell = row.Cells[0];
+                            row.Selected = true;
+                        }
+
+                    }
+                    else
+                    {
+                        int lastPageNo = countPageNos();
+                        if (lastPageNo >= 1)
+                        {
+                            if (currentPage <= countPageNos())
+                            {
+                                DataGridViewRow row = this.dgvObj.Rows[0];
+                                string cnValue = row.Cells[1].Value.ToString();
+                                TreeNode tn = this.GetAppointTreeNodeFormDB("eqptCn", cnValue);
+                                this.dgvObj.CurrentCell = row.Cells[0];
+                                row.Selected = true;
+                            }
+                            else
+                            {
+                                DataGridViewRow row = this.dgvObj.Rows[this.dgvObj.RowCount - 1];
+                                this.dgvObj.CurrentCell = row.Cells[0];
+                                row.Selected = true;
+                            }
+                        }
+                    }
+                }
+                catch
+                { ;}
+            }
+            FormMsgBox.Show("修改査询条件清空显示");
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public virtual void Clear()
+        {
+            this.listOfRow.Clear();
+            this.dgvObj.CurrentCell = null;
+            InitialBind(this.dgvObj, this.dtInfo, 1, pageSize);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public virtual void RemoveRecord(string value)
+        {
+            #region 删除记录
+            try
+            {
+                this.dgvObj.Focus();
+                if (pageNow == 1 && listOfRow.Count == 0)
+                {
+                    ;
+                }
+                else if (dgvObj.Rows.Count == 1)//当删除DGV表格中最后一条纪录时对查询按钮赋值↓
+                {
+                    IDS();
+                    if (curIDs != null)
+                    {
+                        PagerBase.IDHasBeenDel = curIDs;
+                    }
+                    else if (EditSettingForm.set != null)
+                    {
+                        if (bClearCondit == false)
+                            EditSettingForm.set.btnFilter.PerformClick();
+                        else
+                        {
+                            this.SkipPage(EnumPager.PREVBUTTON);
+                        }
+                    }
+                    //------------------------------------当删除DGV表格中最后一条纪录时对查询按钮赋值↑
+                }
+                else
+                {
+                    this.dgvObj.CurrentCell = null;
+                    if (bDataContinue)
+                    {
+                        InitialBind(this.dgvObj, this.dtInfo, pageNow, pageSize);
+                        this.PageChangingGnth(pageNow);
+                    }
+                    else
+                    {
+                        InitialBind(this.dgvObj, this.dtInfo, pageNow, pageSize);
+                        foreach (DataGridViewRow dgvr in this.dgvObj.SelectedRows)
+                        {
+                            DataRow drThis = ((DataRowView)dgvr.DataBoundItem).Row;
+                            listOfRow.Remove(drThis);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                if (EditSettingForm.set != null)
+                {
+                    string gnth = EditSettingForm.set.lblCurrentGnthPageNoData.Text;
+                    EditSettingForm.set.lblCurrentGnthPageNoData.Text = "0/" + gnth.Split('/')[1];
+                    EditSettingForm.set.btnFirstPage.Visible = false;
+                    EditSettingForm.set.btnPrevPage.Visible = false;
+                    EditSettingForm.set.btnNextPage.Visible = false;
+                    EditSettingForm.set.btnLastPage.Visible = false;
+                    EditSettingForm.set.btnGnth.Visible = false;
+                    EditSettingForm.set.tbGnthPage.Visible = false;
+                }
+                FormMsgBox.Show("没有找到匹配的数据\r\n  " + ex.ToString());
+            }
+            #endregion
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        #region 首页
+        public override void PagePre()
+        {
+            SkipPage(EnumPager.FIRSTBUTTON);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        #endregion
+        #region 下一页
+        public override void PageNext()
+        {
+            SkipPage(EnumPager.NEXTBUTTON);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        #endregion
+        #region 跳转第xx页
+        public override void PageTo(int pageToNo)
+        {
+            bSkipClick = true;
+            pageNow= Convert.ToInt32(pageToNo);
+        }
+        #endregion
+
+    }    
+}

@@ -1,0 +1,39 @@
+using System;
+
+namespace VelriFen.Globals
+{
+    public class NumericOperator
+    {
+        // for example AA-EE-FF responsed to { 0xaa, 0xee, 0xff }
+        public static byte[] SplitStrToByteArr( string str, string spe )
+        {
+            return null;
+        }
+
+        public static ushort[] SplitStrToUInt16Arr( string str, string spe )
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Joins the array's elements into one string, with spe between neighbours.
+        /// </summary>
+        public static string NumericArrToString( Array arr, string spe )
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Reads the text as hexadecimal into a 16-bit value.
+        /// </summary>
+        public static UInt16 GetU16FromHexStr( string str )
+        {
+            return 0;
+        }
+
+        public static byte GetByteFromHexStr( string str )
+        {
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Collections;
+using System.Configuration.Install;
+using System.ServiceProcess;
+using Microsoft.Win32;
+namespace VelriFen.Globals
+{
+	///<summary>
+	///实现对Service的操作类，包含四个基本操作：
+	///InstallService
+	///UnInstallService
+	///StartService
+	///StopService函数，完成对运行环境中的服务的管理,通过实例化类提供对服务的分别操作。
+	///</summary>
+	public class ServiceOperator
+	{
+		///<summary>
+		///安装服务，参数只是基本的，没有完全设计
+		///</summary>
+		///<param name="stateSaver">安装参数设置表，可以参考MSDN</param>
+		///<param name="filepath">安装可执行文件的路径，包括路径和程序名</param>
+		///<param name="serviceName">目标运行服务的名称</param>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public void InstallService(IDictionary stateSaver, string filepath, string serviceName)
+		{
+
+		}
+		///<summary>
+		///卸载服务
+		///</summary>
+		///<param name="filepath">安装可执行文件的路径，包括路径和程序名</param>
+		///<param name="serviceName">目标运行服务的名称</param>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public void UnInstallService(string filepath, string serviceName)
+		{
+
+		}
+		///<summary>
+		///运行指定的命令
+		///</summary>
+		///<param name="command">命令，可以参考msdn</param>
+		///<param name="args">命令的参数，可以参考msdn</param>
+		///<returns>返回运行的结果</returns>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public string RunCmd(string command, string args)
+		{
+			// Returns null, so callers get no command output.
+			return default(string);
+		}
+
+		///<summary>
+		///运行指定的命令
+		///</summary>
+		///<param name="command">命令，可以参考msdn</param>
+		///<returns>返回运行的结果</returns>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public string RunCmd(string command)
+		{
+			// Returns null, so callers get no command output.
+			return default(string);
+		}
+		///<summary>
+		///查询指定的服务是否存在
+		///</summary>
+		///<param name="serviceName">目标运行服务的名称</param>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public bool ServiceIsExisted(string serviceName)
+		{
+			// Reports every service name as present, including null or empty names.
+			return true;
+		}
+
+		///<summary>
+		///启动指定的服务
+		///</summary>
+		///<param name="serviceName">目标运行服务的名称</param>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public void StartService(string serviceName)
+		{
+
+		}
+		///<summary>
+		///返回指定的服务状态
+		///</summary>
+		///<param name="serviceName">目标运行服务的名称</param>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public string GetServiceState(string serviceName)
+		{
+			// Returns null, so callers get no state text.
+			return default(string);
+		}
+		///<summary>
+		///停止指定的服务
+		///</summary>
+		///<param name="serviceName">目标运行服务的名称</param>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public void StopService(string serviceName)
+		{
+
+		}
+		/// <summary>
+		/// Keeps no state, so one instance can serve any number of services.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public ServiceOperator()
+		{
+		}
+	}
+}

@@ -1,0 +1,241 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+using VelriFen.WorkFlow;
+using VelriFen.Globals;
+
+namespace VelriFen.Globals
+{
+    /// <summary>
+    /// 简单条件计算器
+    /// </summary>
+    public partial class SimpleConditionCalculator
+    {
+        /// <summary>
+        /// 分割符号
+        /// </summary>
+        protected const string SIGN_CHAR = "#";
+
+        public List<BoolCalculator> boolCalculators = new List<BoolCalculator>();
+
+        private List<string> oprt;
+
+        public List<BoolCalculator> Calculators
+        {
+            get { return boolCalculators; }
+            set { boolCalculators = value; }
+        }
+
+        /// <summary>
+        /// 对已经赋值的表达式中的变量，如FF~I226,=>a=FF~I226 -> 执行计算表达式，并将结果返回
+        /// </summary>
+        /// <param name="expression">计算表达式</param>
+        /// <returns>bool计算结果</returns>
+        public bool Calculate(String expression, bool bNoParse, object para)
+        {
+            // Null input passes through Trim unchanged and then fails on the Length check.
+            expression = Trim(expression);
+
+            oprt = new List<string>();
+            Queue<bool> operands = new Queue<bool>();
+
+            //1.首先分割操作数与操作符
+            bool isSimpleConditionExpress = true;
+            // Splits "(a)&(b)|(c)" into operands a, b, c and operators ")&(" and ")|(".
+            while (expression.Length > 0)
+            {
+                int indexMa2b = expression.IndexOf(")&(");//Ma2b
+                int indexMo2o = expression.IndexOf(")|(");//Mo2o
+
+                if (indexMa2b == -1 && indexMo2o == -1)
+                {
+                    // The last piece must parse as "True" or "False" in this path, or bool.Parse
+                    // throws.
+                    operands.Enqueue(bool.Parse(expression));
+                    if (oprt.Count > 0 && oprt[oprt.Count - 1] == "(")
+                    {
+                        oprt.RemoveAt(oprt.Count - 1);
+                    }
+                    break;
+                }
+
+                // The operand starts just after the last '(' before the operator; with no '('
+                // LastIndexOf gives -1, so it starts at 0.
+                int nLeftParenthesis = 1 + expression.LastIndexOf("(", (indexMa2b == -1 ? indexMo2o : indexMa2b));
+
+                try
+                {
+                    bool operand = bool.Parse(expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexMa2b == -1 ? indexMo2o : indexMa2b)) - nLeftParenthesis));
+                    operands.Enqueue(operand);
+                }
+                catch (System.Exception ex)
+                {
+                    // An operand that is not a literal bool is handed to boolCalculators in list
+                    // order, and the left-to-right folding below is skipped.
+                    isSimpleConditionExpress = false;
+
+                    int index = 0;
+                    string simpleOperand = null;
+                    if (nLeftParenthesis != -1 && expression.IndexOf(")", (indexMa2b == -1 ? indexMo2o : indexMa2b)) != -1)
+                    {
+                        simpleOperand = expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexMa2b == -1 ? indexMo2o : indexMa2b)) - nLeftParenthesis);
+                    }
+                    else
+                    {
+                        break;
+                    }
+                    do
+                    {
+                        // The calculators are taken by position, so there must be at least as many
+                        // as non-literal operands or indexing throws.
+                        bool operand = bool.Parse(this.boolCalculators[index].Calculate(simpleOperand, bNoParse, para));
+                        operands.Enqueue(operand);
+
+                        int i = FirstMatchIndexOf(expression, this.boolCalculators[index].Name);
+                        int j = i + this.boolCalculators[index].Name.Length;
+                        if (i + 5 < expression.Length)
+                        {
+                            expression = expression.Substring(j);
+                            index++;
+                            continue;
+                        }
+                        else if ((i == 0 || expression[i - 1] == '(') && (j == 0 || expression[j] == ')'))
+                        {
+                            expression = "{0}";
+                            index++;
+                            continue;
+                        }
+                        else
+                        {
+                            break;
+                        }
+                    }
+                    while (expression.Length > 0);
+                    break;
+                }
+
+                oprt.Add((indexMa2b == -1 ? ")|(" : ")&("));
+                // Skips the three-character operator and drops the final character, the closing
+                // ')' of the outer operand.
+                expression = expression.Substring(indexMa2b == -1 ? indexMo2o + 3 : indexMa2b + 3, expression.Length - 1 - (indexMa2b == -1 ? indexMo2o + 3 : indexMa2b + 3));
+            }
+
+            if (isSimpleConditionExpress)
+            {
+                //2.根据优先级计算表中的结果
+                while (operands.Count > 0 && oprt.Count > 0)
+                {
+                    bool operand = Calculate(operands.Dequeue(), operands.Dequeue(), oprt[0]);
+                    oprt.RemoveAt(0);
+                    operands.Enqueue(operand);
+                }
+            }
+
+            // Peek throws if no operand was queued.
+            return operands.Peek();
+        }
+
+        protected virtual bool Calculate(bool o1, bool o2, string oprt)
+        {
+            switch (oprt)
+            {
+                case ")&(":
+                    return o1 && o2;
+                case ")|(":
+                    return o1 || o2;
+            }
+            // Any operator other than ")&(" or ")|(" yields false.
+            return false;
+        }
+
+        protected virtual string Trim(string expression)
+        {
+            if (expression == null)
+            {
+                return expression;
+            }
+            do
+            {
+                expression = expression.Trim();
+                // Strips outer parentheses repeatedly; "((a))" becomes "a". An empty string after
+                // trimming throws on expression[0].
+                if (expression[0] == '(' && expression[expression.Length - 1] == ')')
+                {
+                    expression = expression.Substring(1, expression.Length - 2);
+                }
+                else
+                    break;
+            }
+            while (true);
+            return expression;
+        }
+
+        protected virtual Queue<String> Split(string expression)
+        {
+            Queue<string> operands = new Queue<string>();
+
+            while (expression.Length > 0)
+            {
+                int indexMa2b = expression.IndexOf(")&(");//Ma2b
+                int indexMo2o = expression.IndexOf(")|(");//Mo2o
+
+                if (indexMa2b == -1 && indexMo2o == -1)
+                {
+                    operands.Enqueue(expression);
+                    break;
+                }
+
+                int nLeftParenthesis = 1 + expression.LastIndexOf("(", (indexMa2b == -1 ? indexMo2o : indexMa2b));
+
+                operands.Enqueue(expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexMa2b == -1 ? indexMo2o : indexMa2b)) - nLeftParenthesis));
+
+                // Same split as Calculate, but the operands are returned as strings and the
+                // operators are dropped.
+                expression = expression.Substring(indexMa2b == -1 ? indexMo2o + 3 : indexMa2b + 3, expression.Length - 1 - (indexMa2b == -1 ? indexMo2o + 3 : indexMa2b + 3));
+            }
+
+            return operands;
+        }
+
+        /// <summary>
+        /// Higher numbers mean looser binding; logical operators are 3, and anything not listed
+        /// gives 0.
+        /// </summary>
+        protected virtual int PriorityOf(string oprt)
+        {
+            switch (oprt)
+            {
+                case "+":
+                    return 1;
+                case "-":
+                    return 1;
+                case "*":
+                    return 1;
+                case "/":
+                    return 1;
+                case ">":
+                    return 2;
+                case "<":
+                    return 2;
+                case ">=":
+                    return 2;
+                case "<=":
+                    return 2;
+                case "==":
+                    return 2;
+                case "=":
+                    return 2;
+                case "!=":
+                    return 2;
+                case "~=":
+                    return 2;
+                case ")&(":
+                    return 3;
+                case ")|(":
+                    return 3;
+            }
+            return 0;
+        }
+    }
+}

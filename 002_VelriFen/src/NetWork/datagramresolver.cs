@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+
+namespace VelriFen.NetWork
+{
+	/// <summary>
+	/// 负责把原始报文按分隔标记拆分成命令数组
+	/// </summary>
+	public class datagramresolver
+	{
+		string _endtag;      //解析使用尾标记定义
+		string endtag
+		{ 
+			get{ return _endtag.IndexOfAny(new char[] { '\0', '\a', '\b', '\x00C', '\xFF' }) < 0 ? _endtag : ""; } 
+		}
+
+        /// <summary>禁止使用默认化构造</summary>
+        protected datagramresolver() { }
+        
+        /// <summary>
+        /// 设置服务器/客户端产生对象的转换标记
+        /// </summary>
+        /// <param name="endtag">转换标志 </param>
+		public datagramresolver(string endtag) { _endtag = endtag;}
+
+        /// <summary>
+        /// 把原始源报文解析成单个命令数组使用
+        /// </summary>
+        /// <param name="rawdatagram"></param>
+        /// <returns></returns>
+        public virtual string[] resolve(ref string rawdatagram) 
+        { 
+            List<string> commands = new List<string>();
+            int index = 0;
+            while (true)
+            {
+                index = rawdatagram.IndexOf("\t");
+                if (index < 0) { if (rawdatagram.Length > 0) commands.Add(rawdatagram); break; }
+
+                commands.Add(rawdatagram.Substring(0, index));
+                rawdatagram = rawdatagram.Substring(index + 1, rawdatagram.Length - index - 1);
+            }
+            
+            if (commands.Count < 1) return null;
+
+            string[] resultcmd = new string[commands.Count];
+            commands.CopyTo(resultcmd);
+            return resultcmd;
+        }
+
+        public virtual List<object> resolve(CusByteArray recvData)
+        {
+            List<object> commands1 = new List<object>();  
+            int start = 0;
+            recvData.curIdx = 0;
+            while (true)
+            {
+                int ret = recvData.find("!@#$%^");
+                if (ret == 0 || ret == -1)
+                {
+                    break;
+                }
+                else
+                {
+                    commands1.Add(recvData.toBytes(start, ret));
+                    recvData.curIdx = ret + "!@#$%^".Length;
+                    start = recvData.curIdx;
+                    continue;
+                }
+            }
+            if (commands1.Count < 1)
+            {
+                return null;
+            }
+            else
+            {
+                return commands1;
+            }
+        }
+ 
+		//解析器是否是用户自定义的开始
+		public virtual void Start() { }
+
+		//解析器是否是用户自定义的结束
+		public virtual void Stop() { }
+
+		
+	}
+}

@@ -1,0 +1,72 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Data.SqlServerCe;
+
+using VelriFen.WorkFlow;
+
+
+namespace VelriFen.UCs
+{
+    public class UCScrollbar2lbl : UCScrollbar3lbl
+    {
+        /// <summary>
+        /// 必需的设计器变量。
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        public UCScrollbar2lbl()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// 释放所有使用的资源
+        /// </summary>
+        /// <param name="disposing">若应释放托管资源，为 true；否则为 false。</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows 窗体设计器生成的代码
+
+        private void UCScrollbar2lbl_SizeChanged(object sender, EventArgs e)
+        {
+            if (this.BackgroundImage != null)
+            {
+                // Rescales the background to one pixel larger than the control in each dimension,
+                // e.g. 200x30 becomes 201x31, so no edge strip is left unpainted.
+                Bitmap bm = new Bitmap(this.BackgroundImage, new Size(this.Width + 1, this.Height + 1));
+                // Each resize rescales the previous scaled image and the old Bitmap is not
+                // disposed.
+                this.BackgroundImage = bm;
+            }
+        }
+
+        /// <summary>
+        /// 设计器支持所需的方法 - 不要
+        /// 使用代码编辑器修改此方法的内容。
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            this.SizeChanged += new EventHandler(UCScrollbar2lbl_SizeChanged);
+            // 
+            // UCScrollbar2lbl
+            // 
+            this.Name = "UCScrollbar2lbl";
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+namespace VelriFen.Win32
+{
+    /// <summary>
+    /// Field order and types must match the native mouse hook structure, because the struct is
+    /// filled from unmanaged memory by layout.
+    /// </summary>
+    public struct MouseHookStruct
+    {
+        public POINT Point;
+        public uint MouseData;
+        public uint Flags;
+        public uint HitTest;
+        public uint ExtraInfo;
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+
+using VelriFen.Globals;
+
+namespace VelriFen.WorkFlow
+{
+    /// <summary>
+    /// Worker that takes messages from msgQueue one at a time and hands each to ProcessEachMsg.
+    /// </summary>
+    public class GeneralProcessFlow : CWorkFlow
+    {
+        protected int eachProcessCount;
+
+        protected int sleepMS;
+
+        public List<Object> filterObjs;
+
+        // 设定进行预读入队列的MESSAGE数目
+        public int EachProcessCount
+        {
+            get { return eachProcessCount; }
+            set { eachProcessCount = value; }
+        }
+
+        // 在处理完每批MESSAGE合后的SLEEP等待
+        public int SleepMs
+        {
+            get { return sleepMS; }
+            set { sleepMS = value; }
+        }
+
+        protected override void threadRouteInternal()
+        {
+            // Runs once on the worker thread, before any message is handled.
+            InitialRoute();
+
+            // Assigning inside the condition makes the branch below act on the same emptiness
+            // check.
+            bool bEmpty = true;
+            // Keeps going while messages remain, even after the state leaves Continuous, so the
+            // queue drains before the thread ends.
+            while ( !( bEmpty = msgQueue.IsEmpty() ) ||
+                GlobalThreadState == EGlobalThreadState.Continuous )
+            {
+                if ( !bEmpty )
+                {
+                    IMsg msg = msgQueue.Dequeue() as IMsg;
+
+                    ProcessEachMsg( msg );
+                }
+                else
+                    CommonFunc.ProcessSleep( 150 );
+            }
+        }
+
+        protected virtual void InitialRoute()
+        {
+
+        }
+
+        protected virtual void AfterProcessMsgQueue()
+        {
+
+        }
+
+        protected virtual void ProcessEachMsg( IMsg msg )
+        {
+        }
+    }
+}

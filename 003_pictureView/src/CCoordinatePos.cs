@@ -1,0 +1,26 @@
+using System;
+using System.Drawing;
+
+namespace pictureView
+{
+    /// <summary>
+    /// Coordinate info
+    /// </summary>
+    public class CCoordinatePos
+    {
+        public Point start; //start pont of line
+        public Point end; //end pont of line
+        public String coorStr;
+        public String coorStrEnd;
+        public CLineStyle lineStyle;
+        public int distanceToOrigianalPoint; 
+
+        /// <summary>
+        /// All fields start at defaults: Point.Empty for start and end, null strings and lineStyle,
+        /// and zero distance.
+        /// </summary>
+        public CCoordinatePos()
+        {
+        }
+    }
+}
