@@ -1,4 +1,3 @@
-using AppCommonClassLibrary;
 using System.Windows.Forms;
 
 namespace VelriFen

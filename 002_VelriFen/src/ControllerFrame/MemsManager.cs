@@ -3,7 +3,6 @@ using VelriFen.LittleDB;
 using VelriFen.WorkFlow;
 using AppCommonClassLibrary.AppCommonClass;
 using VelriFen.Globals;
-using VelriFen.SimpClasses;
 namespace VelriFen.ControllerFrame
 {
 	///<summary>

@@ -6,9 +6,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using VelriFen.Globals;
 using VelriFen.LittleDB.MemDB;
-using VelriFen.IniCfgFilesControler;
-using VelriFen.FormatTransport;
-using VelriFen.GlobalParams;
 
 /*
  * 控件解析无需调用者进行lock,在Parse函数之间进行了lock

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using VelriFen.WorkFlow;
-using AppCommonClassLibrary.Log;
-using AppCommonClassLibrary.ControllerInfo;
 
 namespace VelriFen.ControllerFrame
 {

@@ -5,7 +5,6 @@ using System.Drawing;
 using VelriFen.Interfaces;
 using VelriFen.CustomExt;
 using VelriFen.Globals;
-using VelriFen.Communication.Sql100Byte;
 
 namespace VelriFen.Frms
 {

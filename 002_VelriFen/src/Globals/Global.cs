@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Data;
 using System.Data.SqlClient;
-using System.Data.SqlServerCe;
 using System.Data.OleDb;
 using System.Reflection;
 using System.Security.AccessControl;

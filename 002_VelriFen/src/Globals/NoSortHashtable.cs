@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 
-using Spring.Objects.Factory;
-using AppCommonClassLibrary;
 
 using VelriFen.Win32;
 using VelriFen.Frms;

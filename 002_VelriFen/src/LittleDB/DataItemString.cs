@@ -4,9 +4,7 @@ using System.Windows.Forms;
 
 using AppCommonClassLibrary.AppCommonClass;
 using VelriFen.ControllerFrame;
-using VelriFen.Communication.Sql100Byte;
 using VelriFen.Comm;
-using Spring.Objects.Factory;
 using VelriFen.Globals;
 using AppCommonClassLibrary.Comm;
 using VelriFen.Real_Mem_Ctrl;

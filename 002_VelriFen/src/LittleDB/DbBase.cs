@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using System.Data.SqlServerCe;
 
 namespace VelriFen.LittleDB
 {

@@ -6,7 +6,6 @@ using AppCommonClassLibrary.AppCommonClass;
 using System.Windows.Forms;
 using VelriFen.Comm;
 using VelriFen.AppConcreate;
-using Spring.Objects.Factory;
 using VelriFen.Globals;
 
 namespace VelriFen.NetWork

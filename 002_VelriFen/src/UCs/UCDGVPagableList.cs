@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Data.SqlServerCe;
 
 using VelriFen.CtrlRelCls;
 using VelriFen.WorkFlow;

@@ -10,7 +10,6 @@ using VelriFen.ControllerFrame.MemBase;
 using VelriFen.ControllerFrame.MemBaseEx.ControllersLocal;
 using VelriFen.WorkFlow;
 using VelriFen.LittleDB.MemDB;
-using VelriFen.LittleDB.CusCfgFileDB;
 using VelriFen.UCs;
 using CommManager.CusCls;
 using CommManager.CusCls.General;

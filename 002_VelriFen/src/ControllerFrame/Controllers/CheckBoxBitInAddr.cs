@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 
-using VelriFen.DynamicClient;
-using AppCommonClassLibrary;
 using System.Windows.Forms;
 
 namespace VelriFen.ControllerFrame.Controllers

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 
-using VelriFen.DynamicClient;
-using AppCommonClassLibrary;
 using VelriFen.PrimitiveModule;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-using VelriFen.ControllerFrame.Data;
 using VelriFen.ControllerFrame.WorkEnvironment;
 using System.Windows.Forms;
 using System.Collections;

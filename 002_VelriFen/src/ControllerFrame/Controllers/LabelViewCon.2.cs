@@ -7,7 +7,6 @@ using VelriFen.Globals;
 using ConversionHelper;
 using VelriFen.ControllerFrame.UIValidate;
 using System.Windows.Forms;
-using VelriFen.SimpClasses;
 using VelriFen.UCs;
 namespace VelriFen.ControllerFrame.Controllers
 {

@@ -3,7 +3,6 @@ using System.Collections;
 
 using VelriFen.ControllerFrame.Controllers;
 using WorkEnv = VelriFen.ControllerFrame.WorkEnvironment;
-using Spring.Context.Support;
 using Spring.Core.TypeConversion;
 using VelriFen.ControllerFrame.WorkEnvironment;
 using System.Runtime.CompilerServices;

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 
 using AppCommonClassLibrary.AppCommonClass;
 using VelriFen.ControllerFrame;
-using Spring.Objects.Factory;
 using VelriFen.ControllerFrame.MemBase;
 
 namespace VelriFen.LittleDB.MemDB

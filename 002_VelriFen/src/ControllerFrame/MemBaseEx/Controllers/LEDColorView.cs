@@ -2,7 +2,6 @@ using VelriFen.WorkFlow;
 using System.Collections;
 using System.Windows.Forms;
 using Spring.Context;
-using Spring.Context.Support;
 using VelriFen.Globals;
 using System.Runtime.CompilerServices;
 using VelriFen.ControllerFrame.Controllers;

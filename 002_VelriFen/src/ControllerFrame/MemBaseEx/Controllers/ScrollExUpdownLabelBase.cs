@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using VelriFen.ControllerFrame.Controllers;
 using VelriFen.WorkFlow;
 using VelriFen.CtrlEx.MemBaseEx;
-using AppCommonClassLibrary;
 using VelriFen.PrimitiveModule;
 
 namespace VelriFen.ControllerFrame.MemBaseEx.Controllers

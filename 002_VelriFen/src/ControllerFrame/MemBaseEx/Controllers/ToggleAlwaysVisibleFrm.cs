@@ -6,7 +6,6 @@ using VelriFen.WorkFlow;
 using AppCommonClassLibrary.AppCommonClass;
 using ConversionHelper;
 using VelriFen.LittleDB;
-using VelriFen.SimpClasses;
 using VelriFen.UCs;
 using System.Windows.Forms;
 namespace VelriFen.ControllerFrame.MemBaseEx.Controllers

@@ -1,5 +1,4 @@
 using VelriFen.ControllerFrame.MemBaseEx;
-using VelriFen.ControllerFrame.Data;
 using System.Windows.Forms;
 namespace VelriFen.ControllerFrame.MemBaseEx.Print
 {

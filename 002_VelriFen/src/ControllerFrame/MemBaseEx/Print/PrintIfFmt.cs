@@ -1,7 +1,6 @@
 using System.Collections;
 using VelriFen.LittleDB.MemDB;
 using VelriFen.ControllerFrame.Controllers.ConRefObj;
-using VelriFen.ControllerFrame.Controllers.ConPar;
 
 namespace VelriFen.ControllerFrame.MemBaseEx.Print
 {

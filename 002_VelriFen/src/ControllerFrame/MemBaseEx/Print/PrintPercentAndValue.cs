@@ -4,12 +4,10 @@ using System.Collections;
 using VelriFen.Globals;
 using VelriFen.ControllerFrame.WorkEnvironment;
 using VelriFen.ControllerFrame.Controllers;
-using VelriFen.Print;
 using VelriFen.WorkFlow;
 using AppCommonClassLibrary.AppCommonClass;
 using System.Windows.Forms;
 using ConversionHelper;
-using VelriFen.SimpClasses;
 using VelriFen.UCs;
 using VelriFen.ControllerFrame.MemBaseEx.Controllers;
 namespace VelriFen.ControllerFrame.MemBaseEx.Print

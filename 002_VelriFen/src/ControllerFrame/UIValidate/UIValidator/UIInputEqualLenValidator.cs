@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
-using AppCommonClassLibrary.Common;
 
 namespace VelriFen.ControllerFrame.UIValidate.UIValidator
 {
