@@ -42,9 +42,9 @@ namespace VelriFen.Globals
      
         public override void SetCurrentCulture(string resPath,string cultureName)
         {
-            // For zh-CN no table is built from the file, so for that culture htStrTable only
-            // changes here, when zh-CN is already the current culture.
-            if (cultureName == curCultureName)
+            // For zh-CN no table is built from the file, so on a change of culture htStrTable
+            // takes the shared table here; other cultures then replace it with the file's table.
+            if (cultureName != curCultureName)
             {
                 if (cultureName == "zh-CN")
                 {
@@ -56,12 +56,12 @@ namespace VelriFen.Globals
                 }
             }
 
-            // lsStrKey is kept across calls and never cleared, so keys from earlier loads also go
-            // into the new table.
+            // lsStrKey is emptied on every call, so keys of an earlier language do not stay.
             if(lsStrKey ==null)
             {
                 lsStrKey = new List<string>();
             }
+            lsStrKey.Clear();
             XmlDocument doc = null;
 
 
@@ -132,8 +132,9 @@ namespace VelriFen.Globals
         }
 
         /// <summary>
-        /// Writes each table entry as a data element named by its key. The text is written as
-        /// stored when bEncrypt is set, and decoded otherwise. Uses the system default encoding.
+        /// Writes each table entry as a data element named by its key, under one Language root. The
+        /// text is the key itself when bEncrypt is set (it stays hidden), and the value otherwise.
+        /// Uses the system default encoding.
         /// </summary>
         public void WriteKey2File(string path)
         {
@@ -141,7 +142,6 @@ namespace VelriFen.Globals
             xml.Formatting = Formatting.Indented;
             xml.WriteStartDocument(true);//true指定standalone为"yes"
             xml.WriteStartElement("Language");
-            xml.WriteEndElement();
 
             xml.WriteStartElement("root");//编写根元素
 
@@ -168,14 +168,15 @@ namespace VelriFen.Globals
                     xml.WriteAttributeString("xml", "name", null, "preserve");
                     xml.WriteStartElement("value");
                     xml.WriteString(bEncrypt ?
-                                            (string)de.Value
-                                            : (new DESSecurity()).Decode((string)de.Value));
+                                            (string)de.Key
+                                            : (string)de.Value);
 
                     xml.WriteEndElement();
 
                     xml.WriteEndElement();
                 }
             }
+            xml.WriteEndElement();
             xml.WriteEndElement();
             xml.Close();
 

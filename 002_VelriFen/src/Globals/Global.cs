@@ -17,10 +17,18 @@ namespace VelriFen.Globals {
   /// </summary>
   public class SimpleCfgFile{
     /// <summary>
-    /// Created only by Open, so Open must run before any get, set or write. Keys enumerates this
-    /// table, so every writer lists entries in its enumeration order.
+    /// Keys outside any [section]; Open replaces it. Keys enumerates this table, so every writer
+    /// lists entries in its enumeration order, followed by the sections.
     /// </summary>
-    protected NoSortHashtable htKeyValues;
+    protected NoSortHashtable htKeyValues = new NoSortHashtable();
+    /// <summary>
+    /// [section] 名稱 → 該段之 Name = Value 表, 依出現順序
+    /// </summary>
+    protected NoSortHashtable htSections = new NoSortHashtable();
+    /// <summary>
+    /// 資料庫連線, 由連線設定介面 (UCDCCLinkOption) 開啟並保存
+    /// </summary>
+    public dynamic dbo;
     protected string filePath;
     public bool bEncrypt;
     public bool BEncrypt
@@ -59,6 +67,7 @@ namespace VelriFen.Globals {
       // that path.
       BEncrypt = bEncrypt;
       htKeyValues = new NoSortHashtable();
+      htSections = new NoSortHashtable();
       this.filePath = filePath;
       if (!File.Exists(filePath))
       {
@@ -79,6 +88,8 @@ namespace VelriFen.Globals {
         }
         if (this.htKeyValues != null) htKeyValues.Clear();
         else htKeyValues = new NoSortHashtable();
+        // Lines before the first [section] header belong to no section.
+        NoSortHashtable cur = htKeyValues;
         foreach (string line in lines) {
           //判斷是否註解
           string tmpline;
@@ -90,6 +101,10 @@ namespace VelriFen.Globals {
             tmpline = line;
           }
           tmpline = tmpline.Trim();
+          if (tmpline.StartsWith("[") && tmpline.EndsWith("]")) {
+            cur = Section(tmpline.Substring(1, tmpline.Length - 2).Trim());
+            continue;
+          }
           // After trimming, a line needs at least three characters and an '='. "a=b" is the
           // shortest kept line; "k=" is skipped, while "ab=" is kept with an empty value.
           if (tmpline.Length < 3) {
@@ -103,7 +118,7 @@ namespace VelriFen.Globals {
             int idx = tmpline.IndexOf("=");
             string name = tmpline.Substring(0, idx).Trim(' ');
             string val = tmpline.Substring(idx + 1).Trim(' ');
-            this.htKeyValues[name] = val;
+            cur[name] = val;
           }
         }
         return true;
@@ -119,6 +134,7 @@ namespace VelriFen.Globals {
         {
           sw.WriteLine(key + "=" + this[key]);
         }
+        sw.Write(SectionLines());
         sw.Flush();
         sw.Close();
       }
@@ -130,6 +146,7 @@ namespace VelriFen.Globals {
         {
           sw_tmp.WriteLine(key + "=" + this[key]);
         }
+        sw_tmp.Write(SectionLines());
         // The writer must be flushed before ToArray, or buffered lines are missing from the bytes
         // that get encrypted.
         sw_tmp.Flush();
@@ -189,6 +206,7 @@ namespace VelriFen.Globals {
       foreach (string key in Keys) {
         sw.WriteLine(key + "=" + this[key]);
       }
+      sw.Write(SectionLines());
       sw.Flush();
       sw.Close();
     }
@@ -207,14 +225,16 @@ namespace VelriFen.Globals {
 
     public void OverWrite(string filePath, bool bEncrypt)
     {
-      // Plain text is appended to any existing file, one call per key. The encrypted branch
-      // replaces the file through FileMode.Create.
-      if (BEncrypt == false)
+      // Both branches replace any existing file: plain text is written one call per key after
+      // the file is emptied; the encrypted branch uses FileMode.Create.
+      if (bEncrypt == false)
       {
+        File.WriteAllText(filePath, "");
         foreach (string key in Keys)
         {
           File.AppendAllText(filePath, key + "=" + this[key] + Environment.NewLine);
         }
+        File.AppendAllText(filePath, SectionLines());
       }
       else
       {
@@ -224,6 +244,7 @@ namespace VelriFen.Globals {
         {
           sw.WriteLine(key + "=" + this[key]);
         }
+        sw.Write(SectionLines());
         sw.Flush();
         ArraySegment<Byte> encBytes = SecurityCls.Encrypt(ms.ToArray());
         FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
@@ -239,6 +260,7 @@ namespace VelriFen.Globals {
       // Clearing first makes this an exact copy of appCfg. OverWriteJustCnt keeps keys that appCfg
       // lacks and overwrites only the shared ones.
       htKeyValues.Clear();
+      htSections.Clear();
       OverWriteJustCnt(appCfg);
     }
 
@@ -246,6 +268,14 @@ namespace VelriFen.Globals {
     {
       foreach(string key in appCfg.Keys){
         htKeyValues[key] = appCfg[key];
+      }
+      foreach (string sec in appCfg.htSections.Keys)
+      {
+        NoSortHashtable src = (NoSortHashtable)appCfg.htSections[sec];
+        foreach (string key in src.Keys)
+        {
+          Section(sec)[key] = src[key];
+        }
       }
     }
 
@@ -260,8 +290,8 @@ namespace VelriFen.Globals {
 
     /// <summary>
     /// Collects dest's value for every key present in both whose values differ (ordinal string
-    /// comparison). E.g. source {a=1,b=2} and dest {a=1,b=3,c=4} give {b=3}; keys found on only one
-    /// side are ignored.
+    /// comparison), in each section as well. E.g. source {a=1,b=2} and dest {a=1,b=3,c=4} give
+    /// {b=3}; keys found on only one side are ignored.
     /// </summary>
     public static SimpleCfgFile ExactChanges(SimpleCfgFile source, SimpleCfgFile dest)
     {
@@ -271,6 +301,18 @@ namespace VelriFen.Globals {
         if (dest.Contains(key) && source[key] != dest[key])
         {
           result[key] = dest[key];
+        }
+      }
+      foreach (string sec in source.htSections.Keys)
+      {
+        NoSortHashtable src = (NoSortHashtable)source.htSections[sec];
+        foreach (string key in src.Keys)
+        {
+          string val = dest.ReadString(sec, key, null);
+          if (val != null && (string)src[key] != val)
+          {
+            result.Section(sec)[key] = val;
+          }
         }
       }
       return result;
@@ -283,7 +325,67 @@ namespace VelriFen.Globals {
       {
         result[key] = htKeyValues[key].ToString();
       }
+      result.OverWriteJustCnt(this);
       return result;
+    }
+
+    /// <summary>
+    /// 讀取指定段落 [section] 內之變數值, 段落或變數不存在時傳回 def
+    /// </summary>
+    public string ReadString(string section, string key, string def)
+    {
+      NoSortHashtable sec = (NoSortHashtable)htSections[section];
+      return sec != null && sec.ContainsKey(key) ? (string)sec[key] : def;
+    }
+
+    /// <summary>
+    /// 取得無段落之變數值, 不存在時傳回 def
+    /// </summary>
+    public string this[string key, string def]
+    {
+      get { return Contains(key) ? this[key] : def; }
+    }
+
+    // 無段落之變數表
+    public NoSortHashtable SectionKeyValueList
+    {
+      get { return htKeyValues; }
+    }
+
+    // 設定檔路徑, 未指定時為 ""
+    public string CfgFilePath
+    {
+      get { return filePath ?? ""; }
+    }
+
+    public void SaveToFile()
+    {
+      Flush();
+    }
+
+    protected NoSortHashtable Section(string name)
+    {
+      if (!htSections.ContainsKey(name))
+      {
+        htSections[name] = new NoSortHashtable();
+      }
+      return (NoSortHashtable)htSections[name];
+    }
+
+    // 各段落以 [section] 及其 Name=Value 行寫出
+    protected string SectionLines()
+    {
+      StringBuilder sb = new StringBuilder();
+      foreach (string sec in htSections.Keys)
+      {
+        sb.AppendLine("[" + sec + "]");
+        NoSortHashtable ht = (NoSortHashtable)htSections[sec];
+        foreach (string key in ht.Keys)
+        {
+          sb.AppendLine(key + "=" + ht[key]);
+        }
+      }
+      return sb.ToString();
     }
 
   }
@@ -301,12 +403,12 @@ namespace VelriFen.Globals {
     public virtual void SetCurrentCulture(string resPath, string cultureName) {
       //設定 Resource Manager 物件 rm 之設定檔路徑(BaseName)
       rm = new System.Resources.ResourceManager(resPath, System.Reflection.Assembly.LoadFile(
-      System.AppDomain.CurrentDomain.BaseDirectory + "bin\\" + resPath + ".dll"));
+      Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "bin", resPath + ".dll")));
 
       //指定使用之語言(according culture name)
       System.Globalization.CultureInfo myCulture = new System.Globalization.CultureInfo(cultureName);
       // Culture is set on the calling thread only, for both formatting and UI. The satellite
-      // assembly is loaded from <BaseDirectory>\bin\<resPath>.dll, so resPath is both the file
+      // assembly is loaded from <BaseDirectory>/bin/<resPath>.dll, so resPath is both the file
       // name and the resource base name.
       System.Threading.Thread.CurrentThread.CurrentCulture = myCulture;
       System.Threading.Thread.CurrentThread.CurrentUICulture = myCulture;
@@ -328,6 +430,31 @@ namespace VelriFen.Globals {
       // Reads the current thread, so it reflects SetCurrentCulture only on the thread that called
       // it.
       get { return System.Threading.Thread.CurrentThread.CurrentUICulture.ToString(); }
+    }
+
+    /// <summary>
+    /// 取得字串之語言內容, 無對應內容時傳回原字串
+    /// </summary>
+    public virtual string Parse(string str)
+    {
+      string s = GetString(str);
+      return string.IsNullOrEmpty(s) || s == "N/A" ? str : s;
+    }
+
+    /// <summary>
+    /// 依控件關聯表 dic 中 language 之表 (控件名稱 → 文字), 設定 control 及其子控件與 form 之文字
+    /// </summary>
+    public static void MatchCulture(System.Collections.Hashtable dic, string language, Control control, Form form)
+    {
+      System.Collections.Hashtable tb = dic == null ? null : dic[language] as System.Collections.Hashtable;
+      if (tb == null) return;
+      if (form != null && tb.ContainsKey(form.Name)) form.Text = (string)tb[form.Name];
+      if (control == null) return;
+      if (tb.ContainsKey(control.Name)) control.Text = (string)tb[control.Name];
+      foreach (Control c in control.Controls)
+      {
+        MatchCulture(dic, language, c, null);
+      }
     }
 
   }
