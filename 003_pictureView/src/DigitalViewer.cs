@@ -12,7 +12,7 @@ namespace pictureView
 		public System.Drawing.SolidBrush bgSbr;
 		public System.Drawing.SolidBrush frSbr;
 		public double topRemender,leftRemender,rightRemender,bottomRemender;
-		private bool bViewDPoint;
+		public bool bViewDPoint;
 		public double distanceFromDPointToBottomRight;
 		public double DPointRadius;
 		public double widthOfDigitalBar;
@@ -43,6 +43,10 @@ namespace pictureView
 			bottomRemender = 4;
 
 			bViewDPoint = true;
+			this.widthOfDigitalBar = 2;
+			this.pixelOfEmptyBetweenTwoBars = 3;
+			this.DPointRadius = 2;
+			this.distanceFromDPointToBottomRight = 10;
 			DrawDigitInitialize();
 		}
 		private void UCDigitalViewer_Click(object sender, System.EventArgs e)
@@ -62,24 +66,23 @@ namespace pictureView
 			int height = this.Height - (int)topRemender - (int)bottomRemender;
 
 			pLeftTop = new Point((int)leftRemender,(int)topRemender);
-			// The middle row is half the box height without adding topRemender, so it sits above
-			// the true centre by the top margin; for height 85 it is Round(42.0) = 42.
-			pLeftMedium = new Point((int)leftRemender,(int)Math.Round((height-1)/2d,0,MidpointRounding.AwayFromZero));
+			// The middle row is the top margin plus half the box height; for height 85 it is 4 + Round(42.0) = 46.
+			pLeftMedium = new Point((int)leftRemender,(int)(topRemender+Math.Round((height-1)/2d,0,MidpointRounding.AwayFromZero)));
 			pLeftBottom = new Point((int)leftRemender,(int)(height-1+topRemender));
 			// The right and bottom corners are the last pixel inside the box, hence the -1: width
 			// 120 with left margin 4 puts the right edge at x = 123.
 			pRightTop = new Point((int)(width-1+leftRemender),(int)topRemender);
-			pRightMedium = new Point((int)(width-1+leftRemender),(int)Math.Round((height-1)/2d,0,MidpointRounding.AwayFromZero));
+			pRightMedium = new Point((int)(width-1+leftRemender),(int)(topRemender+Math.Round((height-1)/2d,0,MidpointRounding.AwayFromZero)));
 			pRightBottom = new Point((int)(width-1+leftRemender),(int)(height-1+topRemender));
         
-
-			// Bar geometry is reset on every call, so values assigned to these public fields from
-			// outside are overwritten the next time the digit is laid out.
-			this.widthOfDigitalBar = 2;
-			this.pixelOfEmptyBetweenTwoBars = 3;
-			this.DPointRadius = 2;
-			this.distanceFromDPointToBottomRight = 10;
-        
+			// 绘图缓冲区随控件大小重建，由picBox显示
+			Size size = new Size(Math.Max(1,this.Width),Math.Max(1,this.Height));
+			if(btDrawArea == null || btDrawArea.Size != size)
+			{
+				btDrawArea = new Bitmap(size.Width,size.Height);
+				graphicObject = Graphics.FromImage(btDrawArea);
+				picBox.Image = btDrawArea;
+			}
 		}
 		private void UCDigitalViewer_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
@@ -95,8 +98,6 @@ namespace pictureView
 			}
 			else
 			{
-				// Toggling only redraws through DrawDigit, which reads bViewDPoint itself; the
-				// bool passed in is never consulted.
 				this.bViewDPoint =! this.bViewDPoint;
 				DrawDigit(this.drawNum,this.bViewDPoint);
 			}       
@@ -225,17 +226,18 @@ namespace pictureView
 					break;
 				}
 			}
+			picBox.Invalidate();
 		}
 		/// <summary>
-		/// Re-lays out, clears, draws the glyph, adds the decimal point if enabled, then copies
-		/// btDrawArea to the screen; the copy has to stay last so the finished frame is shown at
-		/// once.
+		/// Re-lays out, clears, draws the glyph, adds the decimal point if asked, then lets picBox
+		/// show btDrawArea; the refresh has to stay last so the finished frame is shown at once.
 		/// </summary>
 		public void DrawDigit(int digit,bool bDrawDPoint)
 		{
 			DrawDigitInitialize();
 			// Clearing has to come after DrawDigitInitialize so it uses the current size.
 			clearDrawArea();
+			this.drawNum = digit;
 			switch(digit)
 			{
 				case 0:	
@@ -339,11 +341,22 @@ namespace pictureView
             
 			// The point is not added to glyphs 16 and 17: 16 is already the point, and 17 is the
 			// minus sign shown by itself.
-			if(this.bViewDPoint && (digit!=16) && (digit!=17))
+			if(bDrawDPoint && (digit!=16) && (digit!=17))
 			{
 				this.drawDPoint();
 			}
-			graphicObject.DrawImage(btDrawArea,0,0);
+			picBox.Invalidate();
+		}
+		private void clearDrawArea()
+		{
+			graphicObject.FillRectangle(this.bgSbr,0,0,btDrawArea.Width,btDrawArea.Height);
+		}
+		/// <summary>
+		/// 用前景色填充以(x1,y1)和(x2,y2)为对角（含）的矩形
+		/// </summary>
+		private void displayArea(int x1,int y1,int x2,int y2)
+		{
+			graphicObject.FillRectangle(this.frSbr,x1,y1,x2-x1+1,y2-y1+1);
 		}
 
 		/// <summary>
@@ -551,6 +564,7 @@ namespace pictureView
 			// picBox
 			// 
 			this.picBox.Size = new System.Drawing.Size(140, 88);
+			this.picBox.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.picBox.Location = new System.Drawing.Point(0, 0);
 			this.picBox.BackColor = System.Drawing.Color.Black;
 			this.Controls.Add(this.picBox);
@@ -566,8 +580,7 @@ namespace pictureView
 	}
 
 	/// <summary>
-	/// Lets the designer expand a CStringStyle property; since GetProperties returns null, no
-	/// sub-properties are actually listed.
+	/// Lets the designer expand a CStringStyle property into its sub-properties.
 	/// </summary>
 	internal class MySelfTypeConverter : TypeConverter
 	{
@@ -577,7 +590,7 @@ namespace pictureView
 		}
 		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, Object value, Attribute[] filter) 
 		{
-			return null;
+			return TypeDescriptor.GetProperties(value, filter);
 		} 
 
 	}

@@ -16,7 +16,7 @@ namespace pictureView
         public Boolean bStuffZeroForHighDigit;//是否显示数字时在高位用0补齐
         public Color bgColor;//背景的颜色
         public Color frColor;//数字的颜色
-        public double dWidthOfDigitalBar;//数字柱占不包括空白空间的数字框的宽度的百分比，和方框长度所占的比例也相同
+        public double dWidthOfDigitalBar;//数字柱占不包括空白空间的数字框的宽度的百分比（0~1的比例），和方框长度所占的比例也相同
         public double dDistanceFromRBToDP;//数字右边到小数点的距离，单位像素
         public double dDPRadius;//小数点的半径，单位为像素
         public double topRemender, leftRemender, rightRemender, bottomRemender;//检测条的位移
@@ -49,6 +49,8 @@ namespace pictureView
         public void RefreshDigitalPannel()
         {
             // Requires DigitalPannelInitialize to have run first; otherwise digitsViewer is null.
+            foreach (UCDigitalViewer viewer in this.digitsViewer)
+                viewer.RefreshDigit();
             this.digitsViewer[0].Focus();
         }
         public void DigitalPannelInitialize()
@@ -60,16 +62,18 @@ namespace pictureView
             for (int i = 0; i < colInPannel; i++)
             {
                 this.digitsViewer[i] = new UCDigitalViewer();
-                this.digitsViewer[i].bgColor = this.bgColor;
-                this.digitsViewer[i].frColor = this.frColor;
-                this.digitsViewer[i].dPointFlag = false;//默认该数字下不带有小数点
-                this.digitsViewer[i].dWidthOfDigitalBar = dWidthOfDigitalBar;
+                int cellWidth = this.Width / digitNum;
+                this.digitsViewer[i].Bounds = new Rectangle(i * cellWidth, 0, cellWidth, this.Height);//数字框从左往右排列
+                this.digitsViewer[i].bgSbr.Color = this.bgColor;
+                this.digitsViewer[i].frSbr.Color = this.frColor;
+                this.digitsViewer[i].bViewDPoint = false;//默认该数字下不带有小数点
+                this.digitsViewer[i].widthOfDigitalBar = dWidthOfDigitalBar * (cellWidth - leftRemender - rightRemender);//比例换算为像素
                 this.digitsViewer[i].pixelOfEmptyBetweenTwoBars = pixelOfEmptyBetweenTwoBars;
                 this.digitsViewer[i].topRemender = this.topRemender;
                 this.digitsViewer[i].leftRemender = this.leftRemender;
                 this.digitsViewer[i].rightRemender = this.rightRemender;
                 this.digitsViewer[i].bottomRemender = this.bottomRemender;
-                this.digitsViewer[i].DigitalViewerInitialize();
+                this.digitsViewer[i].DrawDigitInitialize();
                 this.Controls.Add(this.digitsViewer[i]);
             }
         }
@@ -84,7 +88,7 @@ namespace pictureView
             }
             for (int i = 0; i < digitNum; i++)
             {
-                this.digitsViewer[i].DrawDigital(digits[i], viewPoint[i]);
+                this.digitsViewer[i].DrawDigit(digits[i], viewPoint[i]);
             }
             double dRate = this.dDPRadius / this.digitsViewer[0].Width;//小数点直径占数字框的百分比
             int wWithSameOpt = Math.Max(this.digitsViewer[0].Width, (int)this.pixelOfEmptyBetweenTwoBars);//所有拥有数字框的控件宽度，取数字带上空闲空间的最大值
@@ -97,8 +101,8 @@ namespace pictureView
             int aY = origrangeY - (int)(dDPRadius);//左上角点设置
             int bX = origrangeX + (int)(2 * dDPRadius + Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width));//右下角的X坐标
             int bY = origrangeY + (int)(2 * dDPRadius);//右下角的Y坐标
-            this.digitsViewer[digitNum + 1].Boundary = new Rectangle(aX, aY, bX - aX, bY - aY);//最后一个数字即为小括号中的数字 
-            this.digitsViewer[digitNum + 1].DrawDigital(digits[digitNum + 1], false);//结尾填充                    
+            this.digitsViewer[digitNum + 1].Bounds = new Rectangle(aX, aY, bX - aX, bY - aY);//最后一个数字即为小括号中的数字 
+            this.digitsViewer[digitNum + 1].DrawDigit(digits[digitNum + 1], false);//结尾填充                    
         }
         public void DrawFloat(float value, int DPointNum)
         {
@@ -106,26 +110,22 @@ namespace pictureView
             int nPow = (int)Math.Round(Math.Pow(10, DPointNum));
             int intPart = (int)value;
             int longIntPart = (int)Math.Round(value * nPow);
-            // Digit of the integer part at the 10^DPointNum place, reused for the last cell.
+            // Digit of the integer part at the 10^DPointNum place, for the last cell.
             int first = intPart / nPow % 10;
-            this.digitsViewer[0].DrawDigital(first, false);//第一位数
-            Console.WriteLine("B  " + first);
-            for (int i = 1; i < digitNum; i++)
+            for (int i = 0; i < digitNum; i++)
             {
-                // Flags the point after the cell at index DPointNum-1.
-                Boolean bPointFromLast = Convert.ToBoolean(i - 1 == DPointNum - 1);
-                if (bStuffZeroForHighDigit)
+                // Flags the point after the units cell, DPointNum cells before the last.
+                Boolean bPointFromLast = Convert.ToBoolean(DPointNum > 0 && i == digitNum - 1 - DPointNum);
+                int tmpDigit = Math.Abs(longIntPart) / (int)Math.Round(Math.Pow(10, digitNum - 1 - i)) % 10;
+                if (!bStuffZeroForHighDigit && i < digitNum - 1 - DPointNum && Math.Abs(longIntPart) < Math.Pow(10, digitNum - 1 - i))
                 {
-                    // Zero-fill mode takes digits from the integer part only; the other mode takes
-                    // them from the value scaled by 10^DPointNum.
-                    int tmpDigit = intPart / (int)Math.Round(Math.Pow(10, digitNum - 1 - i)) % 10;
-                    this.digitsViewer[i].DrawDigital(tmpDigit, bPointFromLast);
+                    tmpDigit = -1;//高位不补0时显示空白
                 }
-                else
+                if (i == 0 && value < 0)
                 {
-                    int tmpDigit = longIntPart / (int)Math.Round(Math.Pow(10, digitNum - 1 - i)) % 10;
-                    this.digitsViewer[i].DrawDigital(tmpDigit, bPointFromLast);
+                    tmpDigit = 17;//负数在最高位显示负号
                 }
+                this.digitsViewer[i].DrawDigit(tmpDigit, bPointFromLast);
             }
             //存储预览信息的真正X坐标
             double dRate = this.dDPRadius / this.digitsViewer[0].Width;
@@ -136,9 +136,9 @@ namespace pictureView
             int aY = origrangeY - (int)(dDPRadius);
             int bX = origrangeX + (int)(2 * dDPRadius + Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width));
             int bY = origrangeY + (int)(2 * dDPRadius);
-            this.digitsViewer[digitNum + 1].Boundary = new Rectangle(aX, aY, bX - aX, bY - aY);
+            this.digitsViewer[digitNum + 1].Bounds = new Rectangle(aX, aY, bX - aX, bY - aY);
             first = intPart / nPow % 10;                  
-            this.digitsViewer[digitNum + 1].DrawDigital(first, false);//00的显示
+            this.digitsViewer[digitNum + 1].DrawDigit(first, false);//00的显示
         }
     }
 }
