@@ -14,15 +14,20 @@ namespace pictureView.Properties
         {
             get
             {
-                return null;
+                if (object.ReferenceEquals(resourceMan, null))
+                {
+                    resourceMan = new global::System.Resources.ResourceManager("pictureView.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
             }
         }
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Globalization.CultureInfo Culture {
             get {
-                return null;
+                return resourceCulture;
             }
             set {
+                resourceCulture = value;
             }
         }
     }
