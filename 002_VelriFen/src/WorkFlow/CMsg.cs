@@ -1,3 +1,7 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
 namespace VelriFen.WorkFlow
 {
     public class CMsg : IMsg
@@ -157,6 +161,109 @@ namespace VelriFen.WorkFlow
             set {bPostProMsgOrdinal = value; }
         }
 
+        #region 各模块使用的消息字段
+        public enum enumType { MemChanged, DicSortVerChanged }
 
+        public const string MSG_KEY_LOADROBOT = "MSG_KEY_LOADROBOT";
+        public const int NET_RECV_PROTOCAL_BAG = 1;
+        public const int NET_RECV_PROTOCAL_BAG_ERR = 2;
+        public const int REFRESHING_MACDEVINFO = 3;
+        public const int REFRESHING_FASTINFO = 4;
+        public const int REFRESH_DATARECFILELIST = 5;
+        public const int CLI_NOT_READY = 6;
+        public const int BUSY_WAITTING = 7;
+        public const int BUSY_WAITTING_TIMEOUT = 8;
+
+        /// <summary>
+        /// 消息种类：enumType的值，或字符串（如"Control"、"TransData"）
+        /// </summary>
+        public object type;
+        public object from;
+        public object to;
+        public object sender;
+        public object note;
+        public Hashtable addiInfomation = new Hashtable();
+        public Hashtable msgData = new Hashtable();
+
+        public int msg;
+        public object wParam;
+        public object lParam;
+
+        public int msgId;
+        public object param;
+        public object paramObj;
+
+        public int msgCode;
+        public object msgRecevied;
+
+        /// <summary>
+        /// 消息属性，值以字节数组存放
+        /// </summary>
+        public class MsgProperty
+        {
+            public byte[] arrBytes;
+        }
+
+        protected Dictionary<string, MsgProperty> properties = new Dictionary<string, MsgProperty>();
+
+        public CMsg()
+        {
+        }
+
+        public CMsg(int msg, object wParam, object lParam)
+        {
+            this.msg = msg;
+            this.wParam = wParam;
+            this.lParam = lParam;
+        }
+
+        /// <summary>
+        /// 添加属性：byte[]原样存放，数值按小端字节序存放（arrBytes[0]为最低字节）
+        /// </summary>
+        public void PropertyAdd(string name, object value)
+        {
+            properties[name] = new MsgProperty { arrBytes = value as byte[] ?? BitConverter.GetBytes(Convert.ToInt64(value)) };
+        }
+
+        /// <summary>
+        /// 没有该属性时返回null
+        /// </summary>
+        public MsgProperty GetProperty(string name)
+        {
+            MsgProperty p;
+            properties.TryGetValue(name, out p);
+            return p;
+        }
+
+        public void PropertiesClear()
+        {
+            properties.Clear();
+        }
+
+        /// <summary>
+        /// 复制消息（保持派生类型），属性表另复制一份
+        /// </summary>
+        public CMsg Copy()
+        {
+            CMsg m = (CMsg)this.MemberwiseClone();
+            m.properties = new Dictionary<string, MsgProperty>(properties);
+            return m;
+        }
+
+        /// <summary>
+        /// 转发给下一批接收者用的副本
+        /// </summary>
+        public CMsg CloneForward()
+        {
+            return Copy();
+        }
+
+        /// <summary>
+        /// 工作流的工作线程执行该消息，派生类重写
+        /// </summary>
+        public virtual void Handling()
+        {
+        }
+        #endregion
     }
 }

@@ -8,6 +8,10 @@ namespace VelriFen.WorkFlow
         public void BroadcastMsg( CMsg msg )
         {
         }
+
+        public void AddMsg( CMsg msg )
+        {
+        }
     }
 
     /// <summary>

@@ -30,6 +30,12 @@ namespace VelriFen.WorkFlow
             set { sleepMS = value; }
         }
 
+        // 工作流未被要求停止(Stop)时为Continuous
+        protected EGlobalThreadState GlobalThreadState
+        {
+            get { return workFlowState == EWorkFlowState.STOPPING ? EGlobalThreadState.Stop : EGlobalThreadState.Continuous; }
+        }
+
         protected override void threadRouteInternal()
         {
             // Runs once on the worker thread, before any message is handled.
