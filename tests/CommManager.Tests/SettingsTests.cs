@@ -112,6 +112,19 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void ControlTextsFollowTheChosenLanguage()
+        {
+            var panel = new System.Windows.Forms.Panel { Name = "pnl" };
+            var button = new System.Windows.Forms.Button { Name = "btnStop", Text = "停止" };
+            panel.Controls.Add(button);
+            var dic = new System.Collections.Hashtable { { "ENG", new System.Collections.Hashtable { { "btnStop", "Stop" } } } };
+            ResourceCulture.MatchCulture(dic, "JPN", panel, null);
+            Assert.Equal("停止", button.Text);
+            ResourceCulture.MatchCulture(dic, "ENG", panel, null);
+            Assert.Equal("Stop", button.Text);
+        }
+
+        [Fact]
         public void LanguageChoiceIsSavedInTheSettings()
         {
             string path = Write("app.cfg", "DataCenterIP=127.0.0.1\n[setup]\nwriteLog=1\n");
