@@ -14,6 +14,12 @@ namespace pictureView
         public String coorStrEnd;
         public CLineStyle lineStyle;
         public int distanceToOrigianalPoint; 
+        /// <summary>
+        /// 刻度的位置、刻度值的文字及其样式
+        /// </summary>
+        public CCoordinate pos;
+        public String str;
+        public CStringStyle CoordinateStrStyle;
 
         /// <summary>
         /// All fields start at defaults: Point.Empty for start and end, null strings and lineStyle,

@@ -4,16 +4,32 @@ using System.Drawing;
 namespace pictureView
 {
     /// <summary>
+    /// 点的形状
+    /// </summary>
+    public enum EDrawPointType
+    {
+        Circle,
+        Square
+    }
+
+    /// <summary>
     /// 画点样式
     /// </summary>
     [TypeConverter(typeof(MySelfTypeConverter))]
     public class CDrawPointStyle
     {
         /// <summary>
-        /// Point shape; the base class stores it without drawing anything.
+        /// Point shape, read by CPicViewerBackGround.DrawPoint.
         /// </summary>
         protected EDrawPointType drawPointType;
         protected Color color;
+        protected Color colorIn;
+        //half of width
+        protected int halfWidth;
+        /// <summary>
+        /// 点在屏幕上的位置
+        /// </summary>
+        public CCoordinate pos = new CCoordinate();
 
         public virtual EDrawPointType DrawPointType
         {
@@ -27,8 +43,44 @@ namespace pictureView
             set { color = value; }
         }
 
+        /// <summary>
+        /// 填充色
+        /// </summary>
+        public Color ColorIn
+        {
+            get { return colorIn; }
+            set { colorIn = value; }
+        }
+
+        /// <summary>
+        /// The full marker size is twice these values; a marker drawn at a point spans HalfWidth on
+        /// each side of it.
+        /// </summary>
+        public int HalfWidth
+        {
+            get { return halfWidth; }
+            set { halfWidth = value; }
+        }
+
         public CDrawPointStyle()
         {
+        }
+
+        public CDrawPointStyle(CCoordinate pos, int halfWidth, Color color, Color colorIn)
+        {
+            this.pos = pos;
+            this.halfWidth = halfWidth;
+            this.color = color;
+            this.colorIn = colorIn;
+        }
+
+        /// <summary>
+        /// 同样式的点画在另一位置
+        /// </summary>
+        public CDrawPointStyle(CCoordinate pos, CDrawPointStyle pointStyle)
+            : this(pos, pointStyle.halfWidth, pointStyle.color, pointStyle.colorIn)
+        {
+            this.drawPointType = pointStyle.drawPointType;
         }
     }
 
@@ -49,13 +101,14 @@ namespace pictureView
         }
 
         /// <summary>
-        /// Leaves the radius at 0 and the point type and colour at their defaults.
+        /// Leaves the radius at 0 and the colour at its default.
         /// </summary>
         public CDrawPointCircle()
         {
+            drawPointType = EDrawPointType.Circle;
         }
 
-        public CDrawPointCircle(int radius)
+        public CDrawPointCircle(int radius) : this()
         {
             this.radius = radius;
         }

@@ -17,6 +17,10 @@ namespace pictureView
         /// </summary>
         protected float width;
         protected DashStyle style;
+        /// <summary>
+        /// 线段两端的屏幕坐标，由图的布局计算
+        /// </summary>
+        public int X1, Y1, X2, Y2;
 
         public virtual Color Color
         {
@@ -49,6 +53,10 @@ namespace pictureView
             this.color = color;
             this.style = style;
             this.width = width;
+        }
+
+        public CLineStyle(int width, Color color, DashStyle style) : this(color, style, width)
+        {
         }
     }
 }

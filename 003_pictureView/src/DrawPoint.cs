@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.ComponentModel;
+using System.Drawing.Text;
 using System.Windows.Forms; 
 
 namespace pictureView
@@ -12,6 +13,18 @@ namespace pictureView
 	{
 		protected Color color;
 		protected Font  font;
+		/// <summary>
+		/// 写字位置相对锚点的偏移；逐行写字时yOffSet随行下移
+		/// </summary>
+		public int xOffSet, yOffSet;
+		/// <summary>
+		/// 布局时加在位置上的固定偏移
+		/// </summary>
+		public int xAbsOffSet, YAbsOffSet;
+		/// <summary>
+		/// 逐行写字时行间多留的像素
+		/// </summary>
+		public float lineSpace;
 
 		public virtual Color Color {
 			get { return this.color; } 
@@ -29,6 +42,28 @@ namespace pictureView
 			this.color = color;
 			this.font  = font; 
 		}
+		/// <summary>
+		/// alpha为字的不透明度(0-255)，fontSize以像素计
+		/// </summary>
+		public CStringStyle(int xAbsOffSet, int yAbsOffSet, Color color, TextRenderingHint textRenderingHint, string fontName, int alpha, int fontSize, float lineSpace = 0f)
+			: this(Color.FromArgb(alpha, color), new Font(fontName, fontSize, GraphicsUnit.Pixel))
+		{
+			this.xAbsOffSet = xAbsOffSet;
+			this.YAbsOffSet = yAbsOffSet;
+			this.TextRenderingHint = textRenderingHint;
+			this.lineSpace = lineSpace;
+		}
+		public CStringStyle(CStringStyle strStyle)
+			: this(strStyle.color, strStyle.font)
+		{
+			this.xOffSet = strStyle.xOffSet;
+			this.yOffSet = strStyle.yOffSet;
+			this.xAbsOffSet = strStyle.xAbsOffSet;
+			this.YAbsOffSet = strStyle.YAbsOffSet;
+			this.TextRenderingHint = strStyle.TextRenderingHint;
+			this.lineSpace = strStyle.lineSpace;
+		}
+		public virtual TextRenderingHint TextRenderingHint { get; set; }
 	}
 
 	//for technical reason,
@@ -36,28 +71,17 @@ namespace pictureView
     
 	public class CDrawPointSquare : CDrawPointStyle
 	{
-		//half of width
-		protected int halfWidth;
 		//half of height
 		protected int halfHeight;
 
-		/// <summary>
-		/// The full marker size is twice these values; a marker drawn at a point spans HalfWidth on
-		/// each side of it.
-		/// </summary>
-		public int HalfWidth 
-		{
-			get { return halfWidth;	} 
-			set { halfWidth = value;}
-		}
-
-		public int HalfHeihgt 
+		public int HalfHeight 
 		{
 			get { return halfHeight; } 
 			set { halfHeight = value; }
 		}
 		public CDrawPointSquare()
 		{
+			drawPointType = EDrawPointType.Square;
 			halfWidth  = 2;
 			halfHeight = 2;
 		}
@@ -68,6 +92,7 @@ namespace pictureView
 		/// </summary>
 		public CDrawPointSquare(int hw,int hh)
 		{
+			drawPointType = EDrawPointType.Square;
 			halfWidth  = hw;
 			halfHeight = hh;
 		}

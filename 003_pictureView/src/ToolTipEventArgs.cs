@@ -3,6 +3,11 @@ using System.Windows.Forms;
 
 namespace pictureView
 {
+    public enum ToolTipType
+    {
+        CenterPi
+    }
+
     public class ToolTipEventArgs : EventArgs
     {
         /// <summary>
