@@ -24,8 +24,8 @@ namespace pictureView
         /// </summary>
         protected double originalPointXPercent = 0.0625;
         /// <summary>
-        /// Origin Y is measured from the bottom: 0.8542 puts the axis at about 14.6% of the height
-        /// from the top.
+        /// Origin Y as a fraction of picture height from the top: 0.8542 puts the axis near the
+        /// bottom, with the curve above it.
         /// </summary>
         protected double originalPointYPercent = 0.8542;
         /// <summary>
@@ -64,9 +64,10 @@ namespace pictureView
         /// </summary>
         public double xCoordinateLinePercent = 0.9;
         /// <summary>
-        /// Data Y range is spread over this fraction of picture height in CalPoint.
+        /// Data Y range is spread over this fraction of picture height in CalPoint, upward from the
+        /// axis row, so it must stay below OriginalPointYPercent to fit.
         /// </summary>
-        public double yCoordinateLinePercent = 1;
+        public double yCoordinateLinePercent = 0.8;
         protected CLineStyle picLineStyle = new CLineStyle(3, Color.GreenYellow, DashStyle.Solid);
         protected Color cursorBackGroundColor = Color.WhiteSmoke;
         protected ELeftMousePurpose leftMousePurpose = new ELeftMousePurpose();
@@ -239,9 +240,8 @@ namespace pictureView
             base.CalBackGround();
             #region 计算原点位置并设定原始坐标
             this.originalPoint.X = (int)(this.OriginalPointXPercent * PicScale.HorizontalPictureLengh);
-            // Screen Y grows downwards, hence 1 - percent. With a height of 480 and 0.8542 this
-            // gives Y = 69.
-            this.originalPoint.Y = (int)((1 - this.OriginalPointYPercent) * PicScale.VerticalPictureLengh);
+            // Screen Y grows downwards. With a height of 480 and 0.8542 this gives Y = 410.
+            this.originalPoint.Y = (int)(this.OriginalPointYPercent * PicScale.VerticalPictureLengh);
             this.coordinateLineStyle.X1 = this.originalPoint.X;
             this.coordinateLineStyle.X2 = (int)(PicScale.HorizontalPictureLengh * this.xCoordinateLinePercent);
             this.coordinateLineStyle.Y1 = this.coordinateLineStyle.Y2 = this.originalPoint.Y;
@@ -249,9 +249,11 @@ namespace pictureView
             this.picLineStyle.X1 = this.originalPoint.X;
             this.picLineStyle.X2 = this.coordinateLineStyle.X2;
             // Lower frame line sits at height*(1 - 0.15*YPercent). With 480 and 0.8542 that is
-            // 418, well below the axis at 69.
+            // 418, just below the axis at 410; the X ticks run down to it.
             this.picLineStyle.Y1 = (int)(this.PicScale.VerticalPictureLengh * (1 - this.OriginalPointYPercent * 0.15));
             this.picLineStyle.Y2 = this.picLineStyle.Y1;
+            // 曲线区：从原点到X轴末端、从顶到坐标轴，光标和区域放大的像素按它换算
+            this.rctPic = Rectangle.FromLTRB(this.originalPoint.X, 0, this.coordinateLineStyle.X2, this.originalPoint.Y);
             #endregion
         }
         #region 画背景图
@@ -275,7 +277,7 @@ namespace pictureView
             CCoordinate pos = new CCoordinate((int)(PicScale.HorizontalPictureLengh * 0.45), (int)(PicScale.VerticalPictureLengh * (this.OriginalPointYPercent * 0.7)));
             this.DrawString(pos, this.PicNameStrStyle, this.PicName, graphicsObject);
             #endregion
-            // Tick lists may be unset; the Y unit label is drawn only when X ticks exist.
+            // Tick lists are unset until there is data; the Y unit label is drawn only when X ticks exist.
             if (this.xPointCoordinatePos != null)
             {
                 #region 画X坐标
@@ -294,6 +296,16 @@ namespace pictureView
                 this.DrawString(pos, this.YUnitStrStyle, this.YCoordinateUnitName, graphicsObject);
                 #endregion
             }
+            #region 画Y坐标
+            if (this.yPointCoordinatePos != null)
+            {
+                foreach (CCoordinatePos tmpPos in this.yPointCoordinatePos)
+                {
+                    this.DrawLine(this.originalPoint.X, tmpPos.pos.y, this.coordinateLineStyle.X2, tmpPos.pos.y, graphicsObject, this.CoordinateLineColor);
+                    this.DrawString(tmpPos.pos, new CStringStyle(tmpPos.CoordinateStrStyle), tmpPos.str, graphicsObject, this.CoordinateFontColor);
+                }
+            }
+            #endregion
             #region X单位
             pos.x = (int)(PicScale.HorizontalPictureLengh * 0.95);
             pos.y = (int)(PicScale.VerticalPictureLengh * OriginalPointYPercent) + this.XUnitStrStyle.YAbsOffSet;
@@ -316,17 +328,17 @@ namespace pictureView
         /// <summary>
         /// Y坐标刻度的显示精度
         /// </summary>
-        [DefaultValue("0.00")]
+        [DefaultValue("0.0")]
         public virtual string YCoordinatePrecisionStr { get => this.yCoordinatePrecisionStr; set => this.yCoordinatePrecisionStr = value; }
         /// <summary>
         /// 光标在X坐标的显示精度
         /// </summary>
-        [DefaultValue("0.00")]
+        [DefaultValue("0.0")]
         public virtual string XCursorPrecisionStr { get => this.xCursorPrecisionStr; set => this.xCursorPrecisionStr = value; }
         /// <summary>
         /// 光标在Y坐标的显示精度
         /// </summary>
-        [DefaultValue("0.00")]
+        [DefaultValue("0.0")]
         public virtual string YCursorPrecisionStr { get => this.yCursorPrecisionStr; set => this.yCursorPrecisionStr = value; }
         public virtual CLineStyle PicLineStyle { get => this.picLineStyle; set => this.picLineStyle = value; }
         public virtual Color CursorBackGroundColor { get => this.cursorBackGroundColor; set => this.cursorBackGroundColor = value; }
@@ -566,17 +578,19 @@ namespace pictureView
             if (this.PicScale != null && this.arrLen > 0)
             {
                 // With a 1000 px width, XCoordinateLinePercent 0.9 and a 1-hour span (36e9 ticks),
-                // that is 40e6 ticks per pixel. If XMax equals XMin this is 0 and the divisions
-                // below yield non-finite values.
+                // that is 40e6 ticks per pixel. An empty span (one point, or equal min and max)
+                // gives 0, taken as 1 so those points sit on the origin or the axis row.
                 this.xValuePerPixel = (this.XMax.Ticks - this.XMin.Ticks) * 1.0 / (PicScale.HorizontalPictureLengh * this.XCoordinateLinePercent);
-                this.yValuePerPixel = (this.YMax - this.YMin) * 1.0 / (PicScale.VerticalPictureLengh * this.YCoordinateLinePercent);
+                // 对数坐标下每像素的Y值也按对数计
+                this.yValuePerPixel = (this.BXLogViewed ? Math.Log10(Math.Abs(this.YMax)) - Math.Log10(Math.Abs(this.YMin)) : this.YMax - this.YMin) * 1.0 / (PicScale.VerticalPictureLengh * this.YCoordinateLinePercent);
+                this.xValuePerPixel = this.xValuePerPixel == 0 ? 1 : this.xValuePerPixel;
+                this.yValuePerPixel = this.yValuePerPixel == 0 ? 1 : this.yValuePerPixel;
                 for (int i = 0; i < this.arrLen; i++)
                 {
                     this.pts[i].X = (int)((this.xArr[i].Ticks - this.XMin.Ticks) / this.xValuePerPixel + this.originalPoint.X);
                     if (this.BXLogViewed)
                     {
-                        // Log mode measures from log10|YMin| but still divides by the linear
-                        // per-pixel size; a zero Y value gives -infinity here.
+                        // Log mode measures from log10|YMin|; a zero Y value gives -infinity here.
                         this.pts[i].Y = (int)(this.originalPoint.Y - (Math.Log10(Math.Abs(this.yArr[i])) - Math.Log10(Math.Abs(this.YMin))) / this.yValuePerPixel);
                     }
                     else
@@ -586,6 +600,27 @@ namespace pictureView
                         this.pts[i].Y = (int)(this.originalPoint.Y - (this.yArr[i] - this.YMin) / this.yValuePerPixel);
                     }
                 }
+                #region 刻度
+                // X、Y轴各等分4段，刻度值由像素换算回数据，按刻度精度显示
+                this.xPointCoordinatePos = new LinkedList<CCoordinatePos>();
+                this.yPointCoordinatePos = new LinkedList<CCoordinatePos>();
+                int xLength = this.coordinateLineStyle.X2 - this.originalPoint.X;
+                int yLength = (int)(PicScale.VerticalPictureLengh * this.YCoordinateLinePercent);
+                for (int i = 0; i <= 4; i++)
+                {
+                    CCoordinatePos xPos = new CCoordinatePos();
+                    xPos.pos = new CCoordinate(this.originalPoint.X + xLength * i / 4, this.picLineStyle.Y1);
+                    xPos.str = precisionStr2Format(new DateTime((long)(this.XMin.Ticks + xLength * i / 4 * this.xValuePerPixel)), this.XCoordinatePrecisionStr);
+                    xPos.CoordinateStrStyle = this.coordinateStrStyle;
+                    this.xPointCoordinatePos.AddLast(xPos);
+                    CCoordinatePos yPos = new CCoordinatePos();
+                    yPos.pos = new CCoordinate(0, this.originalPoint.Y - yLength * i / 4);
+                    double yValue = yLength * i / 4 * this.yValuePerPixel;
+                    yPos.str = precisionStr2Format(this.BXLogViewed ? Math.Abs(this.YMin) * Math.Pow(10, yValue) : this.YMin + yValue, this.YCoordinatePrecisionStr);
+                    yPos.CoordinateStrStyle = this.coordinateStrStyle;
+                    this.yPointCoordinatePos.AddLast(yPos);
+                }
+                #endregion
             }
         }
         protected override void DrawContent(Graphics graphicsObject)
@@ -640,9 +675,8 @@ namespace pictureView
             }
             else
             {
-                double xCoordinateLineLengh = this.xCoordinateLinePercent * (xMax.Ticks - xMin.Ticks);
-                // Widens to 0.9 of the span plus 0.0001 of the original span, which still narrows
-                // while the 0.9 factor dominates.
+                // Widens to span/0.9 plus 0.0001 of the original span, about undoing one MakeXBigger step.
+                double xCoordinateLineLengh = (xMax.Ticks - xMin.Ticks) / this.xCoordinateLinePercent;
                 xCoordinateLineLengh += (xMaxOriginal.Ticks - xMinOriginal.Ticks) * 0.0001;
                 double centerCoordinate = this.xMin.Ticks + (this.xMax.Ticks - this.xMin.Ticks) / 2;
                 this.xMax = new DateTime((long)(centerCoordinate + xCoordinateLineLengh / 2));
@@ -679,8 +713,8 @@ namespace pictureView
         {
             if (this.yMax - this.yMin == 0)
             {
-                this.xMax = xMaxOriginal;
-                this.xMin = xMinOriginal;
+                this.yMax = yMaxOriginal;
+                this.yMin = yMinOriginal;
             }
             else
             {
@@ -698,8 +732,8 @@ namespace pictureView
         {
             if (this.yMax - this.yMin == 0)
             {
-                this.xMax = xMaxOriginal;
-                this.xMin = xMinOriginal;
+                this.yMax = yMaxOriginal;
+                this.yMin = yMinOriginal;
             }
             else
             {
@@ -723,7 +757,19 @@ namespace pictureView
         #region 鼠标光标
         private void C2DPicViewerXTime_MouseMove(object sender, MouseEventArgs e)
         {
-
+            switch (this.leftMousePurpose.MouseType)
+            {
+                case ELeftMouseType.AreaScale:
+                    this.AreaScale_LeftMouseMove(sender, e);
+                    break;
+                case ELeftMouseType.Cursor:
+                    // Paint画光标
+                    this.pictureView.Invalidate();
+                    break;
+                default:
+                    this.None_MouseMove(sender, e);
+                    break;
+            }
         }
         #endregion
         private void C2DPicViewerXTime_MouseHover(object sender, EventArgs e)
@@ -757,8 +803,22 @@ namespace pictureView
         }
         #endregion
         #region 左键菜单显示
+        private ContextMenuStrip leftMenu;
         private void C2DPicViewerXTime_MouseClick(object sender, MouseEventArgs e)
         {
+            // 左键在按下处抬起才弹出菜单，拖动（区域放大）不弹
+            if (e.Button != MouseButtons.Left || e.Location != this.leftMouseClickPos)
+            {
+                return;
+            }
+            if (this.leftMenu == null)
+            {
+                this.leftMenu = new ContextMenuStrip(this.components);
+                this.leftMenu.Items.Add("光标操作", null, (s, a) => this.AddCursorClicked());
+                this.leftMenu.Items.Add("区域放大", null, (s, a) => this.AreaScaleClicked());
+                this.leftMenu.Items.Add("对数坐标", null, (s, a) => { this.XLogViewClicked(); this.Invalidate(); });
+            }
+            this.leftMenu.Show(this, e.Location);
         }
         #endregion
         #endregion
@@ -855,11 +915,40 @@ namespace pictureView
         #endregion
         private void C2DPicViewerXTime_MouseDown(object sender, MouseEventArgs e)
         {
-
+            if (e.Button == MouseButtons.Right)
+            {
+                this.RightMouseDown(sender, e);
+                return;
+            }
+            if (e.Button != MouseButtons.Left)
+            {
+                return;
+            }
+            this.bLeftMouseClicked = true;
+            this.leftMouseClickPos = e.Location;
+            if (this.leftMousePurpose.MouseType == ELeftMouseType.AreaScale)
+            {
+                this.AreaScale_LeftMouseDown(sender, e);
+            }
+            else if (this.leftMousePurpose.MouseType == ELeftMouseType.None)
+            {
+                this.None_LeftMouseDown(sender, e);
+            }
         }
         private void C2DPicViewerXTime_MouseUp(object sender, MouseEventArgs e)
         {
-
+            if (e.Button != MouseButtons.Left)
+            {
+                return;
+            }
+            this.bLeftMouseClicked = false;
+            // 选框在按下处之外开始或已拖出曲线区时不放大
+            if (this.leftMousePurpose.MouseType == ELeftMouseType.AreaScale && this.leftMousePurpose.IsMouseDown)
+            {
+                this.AreaScale_LeftMouseUp(sender, e);
+                // 范围变了，整图重画
+                this.pictureView.Invalidate();
+            }
         }
         #endregion 
         #endregion
