@@ -13,42 +13,42 @@ namespace VelriFen.Win32
 	{
 		public static int SignedLOWORD(int n)
 		{
-			return 0;
+			return (short)(n & 0xFFFF);
 		}
 
 		public static int SignedHIWORD(nint n)
 		{
-			return 0;
+			return SignedHIWORD(unchecked((int)(long)n));
 		}
 
 		public static int SignedLOWORD(nint n)
 		{
-			return 0;
+			return SignedLOWORD(unchecked((int)(long)n));
 		}
 
 		public static int SignedHIWORD(int n)
 		{
-			return 0;
+			return (short)((n >> 16) & 0xFFFF);
 		}
 
 		public static int LOWORD(nint n)
 		{
-			return 0;
+			return LOWORD(unchecked((int)(long)n));
 		}
 
 		public static int LOWORD(int n)
 		{
-			return 0;
+			return n & 0xFFFF;
 		}
 
 		public static int HIWORD(nint n)
 		{
-			return 0;
+			return HIWORD(unchecked((int)(long)n));
 		}
 
 		public static int HIWORD(int n)
 		{
-			return 0;
+			return (n >> 16) & 0xFFFF;
 		}
 
 		/// <summary>

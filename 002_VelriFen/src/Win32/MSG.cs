@@ -18,7 +18,7 @@ namespace VelriFen.Win32
         /// <summary>
         /// Message time.
         /// </summary>
-        public Int64 Time;
+        public UInt32 Time;
 
         public POINT PT;
     }
