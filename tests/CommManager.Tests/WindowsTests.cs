@@ -1,4 +1,6 @@
 using System;
+using Microsoft.Win32;
+using VelriFen.Globals;
 using VelriFen.Win32;
 using Xunit;
 
@@ -6,6 +8,28 @@ namespace CommManager.Tests
 {
     public class WindowsTests
     {
+        [Fact]
+        public void MachineKeyIsCreatedWrittenAndReadBack()
+        {
+            // Mono emulates HKEY_LOCAL_MACHINE in files; a unique key keeps runs apart
+            string path = @"SOFTWARE\VelriFenTest_" + Guid.NewGuid().ToString("N");
+            try
+            {
+                Assert.False(RegiditHelper.ContainsMachineKey(path));
+                Assert.Null(RegiditHelper.OpenMachineKey(path));
+                Assert.True(RegiditHelper.CreateMachineKey(path));
+                Assert.True(RegiditHelper.ContainsMachineKey(path));
+                using (RegistryKey key = RegiditHelper.OpenMachineKey(path))
+                    key.SetValue("Port", "COM3");
+                using (RegistryKey key = RegiditHelper.OpenMachineKey(path))
+                    Assert.Equal("COM3", key.GetValue("Port"));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(path, false);
+            }
+        }
+
         [Fact]
         public void WordHelpersSplitNegativeAndLargeValues()
         {

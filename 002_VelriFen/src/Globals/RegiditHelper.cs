@@ -28,7 +28,13 @@ namespace VelriFen.Globals
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool ContainsMachineKey(string strSearch)
         {
-            return default(bool);
+            lock (objLock)
+            {
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(strSearch))
+                {
+                    return key != null;
+                }
+            }
         }
 
         /// <summary>
@@ -39,7 +45,13 @@ namespace VelriFen.Globals
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool CreateMachineKey(string strSearch)
         {
-            return default(bool);
+            lock (objLock)
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(strSearch))
+                {
+                    return key != null;
+                }
+            }
         }
 
         /// <summary>
@@ -50,7 +62,10 @@ namespace VelriFen.Globals
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static RegistryKey OpenMachineKey(string strSearch)
         {
-            return default(RegistryKey);
+            lock (objLock)
+            {
+                return Registry.LocalMachine.OpenSubKey(strSearch, true);
+            }
         }
 
         #endregion Methods 		
