@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using Microsoft.Win32;
 using VelriFen.Globals;
 using VelriFen.Win32;
@@ -28,6 +30,33 @@ namespace CommManager.Tests
             {
                 Registry.LocalMachine.DeleteSubKeyTree(path, false);
             }
+        }
+
+        [Fact]
+        public void ProgramInWorkingFolderIsFoundAndEndedById()
+        {
+            // a native program named *.exe in the working folder stands in for "my program"
+            string name = "VelriFenSleep_" + Guid.NewGuid().ToString("N");
+            string exe = Path.Combine(Environment.CurrentDirectory, name + ".exe");
+            File.Copy("/bin/sleep", exe);
+            Process p = Process.Start(exe, "30");
+            try
+            {
+                Assert.True(ProcessOp.DetectProcess(name + ".exe"));
+                Assert.True(ProcessOp.KillProcess(name + ".exe"));
+                Assert.True(p.WaitForExit(5000));
+            }
+            finally
+            {
+                if (!p.HasExited) p.Kill();
+                File.Delete(exe);
+            }
+        }
+
+        [Fact]
+        public void UnknownProgramIsNotEnded()
+        {
+            Assert.False(ProcessOp.KillProcess("NoSuchProgram_" + Guid.NewGuid().ToString("N"), false));
         }
 
         [Fact]

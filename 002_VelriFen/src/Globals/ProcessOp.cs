@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 
 namespace VelriFen.Globals
 {
@@ -52,7 +53,7 @@ namespace VelriFen.Globals
                 // The path comes from Environment.CurrentDirectory, not the folder of this
                 // executable, so the result depends on the working folder at call time. Equals
                 // compares case-sensitively, so the path's letter case must match exactly.
-                processTag = CurrentDir + "\\" + processName + ".exe";
+                processTag = Path.Combine(CurrentDir, processName + ".exe");
             }
             catch (Exception ex)
             {
@@ -138,7 +139,7 @@ namespace VelriFen.Globals
             {
                 processes = Process.GetProcesses();
                 CurrentDir = Environment.CurrentDirectory;
-                processTag = CurrentDir + "\\" + processName+ ".exe";
+                processTag = Path.Combine(CurrentDir, processName + ".exe");
             }
             catch (Exception ex)
             {
