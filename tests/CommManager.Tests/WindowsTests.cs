@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.ComponentModel;
 using System.IO;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using VelriFen.Globals;
 using VelriFen.Win32;
@@ -57,6 +59,48 @@ namespace CommManager.Tests
         public void UnknownProgramIsNotEnded()
         {
             Assert.False(ProcessOp.KillProcess("NoSuchProgram_" + Guid.NewGuid().ToString("N"), false));
+        }
+
+        class GridTarget
+        {
+            [Browsable(true)] public int Baud { get; set; }
+            [ReadOnly(false)] public string Port { get; set; }
+            public int Plain { get; set; }
+        }
+
+        static GridItem FindItem(GridItem item, string label)
+        {
+            if (item.Label == label) return item;
+            foreach (GridItem child in item.GridItems)
+            {
+                GridItem found = FindItem(child, label);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void PropertyIsHiddenAndMadeReadOnlyInGrid()
+        {
+            var target = new GridTarget();
+            PPGridOp.SetPropertyVisibility(target, "Baud", false);
+            PPGridOp.SetPropertyReadOnly(target, "Port", true);
+            PPGridOp.SetPropertyVisibility(target, "Plain", false);   // no own attribute: left alone
+            Assert.False(PPGridOp.GetPropertyVisibility(target, "Baud"));
+            Assert.True(PPGridOp.GetPropertyReadOnly(target, "Port"));
+            Assert.True(PPGridOp.GetPropertyVisibility(target, "Plain"));
+            using (var form = new Form())
+            using (var grid = new PropertyGrid { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.SelectedObject = target;
+                GridItem root = grid.SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                Assert.Null(FindItem(root, "Baud"));
+                Assert.True(FindItem(root, "Port").PropertyDescriptor.IsReadOnly);
+                Assert.NotNull(FindItem(root, "Plain"));
+            }
         }
 
         [Fact]
