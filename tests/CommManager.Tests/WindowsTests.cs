@@ -61,6 +61,13 @@ namespace CommManager.Tests
             Assert.False(ProcessOp.KillProcess("NoSuchProgram_" + Guid.NewGuid().ToString("N"), false));
         }
 
+        [Fact]
+        public void CommandOutputIsReturned()
+        {
+            // the service calls themselves need Windows; the command runner works here
+            Assert.Equal("sc query\n", new ServiceOperator().RunCmd("echo", "sc query"));
+        }
+
         class GridTarget
         {
             [Browsable(true)] public int Baud { get; set; }

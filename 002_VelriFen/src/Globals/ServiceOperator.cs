@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Collections;
+using System.Diagnostics;
 using System.Configuration.Install;
 using System.ServiceProcess;
 using Microsoft.Win32;
@@ -24,7 +25,14 @@ namespace VelriFen.Globals
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void InstallService(IDictionary stateSaver, string filepath, string serviceName)
 		{
-
+			if (ServiceIsExisted(serviceName)) return;
+			using (AssemblyInstaller installer = new AssemblyInstaller())
+			{
+				installer.UseNewContext = true;
+				installer.Path = filepath;
+				installer.Install(stateSaver);
+				installer.Commit(stateSaver);
+			}
 		}
 		///<summary>
 		///卸载服务
@@ -34,7 +42,13 @@ namespace VelriFen.Globals
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void UnInstallService(string filepath, string serviceName)
 		{
-
+			if (!ServiceIsExisted(serviceName)) return;
+			using (AssemblyInstaller installer = new AssemblyInstaller())
+			{
+				installer.UseNewContext = true;
+				installer.Path = filepath;
+				installer.Uninstall(null);
+			}
 		}
 		///<summary>
 		///运行指定的命令
@@ -45,8 +59,18 @@ namespace VelriFen.Globals
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public string RunCmd(string command, string args)
 		{
-			// Returns null, so callers get no command output.
-			return default(string);
+			using (Process p = new Process())
+			{
+				p.StartInfo.FileName = command;
+				p.StartInfo.Arguments = args;
+				p.StartInfo.UseShellExecute = false;
+				p.StartInfo.RedirectStandardOutput = true;
+				p.StartInfo.CreateNoWindow = true;
+				p.Start();
+				string result = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return result;
+			}
 		}
 
 		///<summary>
@@ -57,8 +81,7 @@ namespace VelriFen.Globals
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public string RunCmd(string command)
 		{
-			// Returns null, so callers get no command output.
-			return default(string);
+			return RunCmd(command, string.Empty);
 		}
 		///<summary>
 		///查询指定的服务是否存在
@@ -67,8 +90,11 @@ namespace VelriFen.Globals
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool ServiceIsExisted(string serviceName)
 		{
-			// Reports every service name as present, including null or empty names.
-			return true;
+			foreach (ServiceController sc in ServiceController.GetServices())
+			{
+				if (sc.ServiceName == serviceName) return true;
+			}
+			return false;
 		}
 
 		///<summary>
@@ -78,7 +104,15 @@ namespace VelriFen.Globals
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void StartService(string serviceName)
 		{
-
+			if (!ServiceIsExisted(serviceName)) return;
+			using (ServiceController sc = new ServiceController(serviceName))
+			{
+				if (sc.Status != ServiceControllerStatus.Running && sc.Status != ServiceControllerStatus.StartPending)
+				{
+					sc.Start();
+					sc.WaitForStatus(ServiceControllerStatus.Running);
+				}
+			}
 		}
 		///<summary>
 		///返回指定的服务状态
@@ -87,8 +121,10 @@ namespace VelriFen.Globals
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public string GetServiceState(string serviceName)
 		{
-			// Returns null, so callers get no state text.
-			return default(string);
+			using (ServiceController sc = new ServiceController(serviceName))
+			{
+				return sc.Status.ToString();
+			}
 		}
 		///<summary>
 		///停止指定的服务
@@ -97,7 +133,15 @@ namespace VelriFen.Globals
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void StopService(string serviceName)
 		{
-
+			if (!ServiceIsExisted(serviceName)) return;
+			using (ServiceController sc = new ServiceController(serviceName))
+			{
+				if (sc.CanStop && sc.Status != ServiceControllerStatus.Stopped)
+				{
+					sc.Stop();
+					sc.WaitForStatus(ServiceControllerStatus.Stopped);
+				}
+			}
 		}
 		/// <summary>
 		/// Keeps no state, so one instance can serve any number of services.
