@@ -53,9 +53,20 @@ namespace VelriFen.CtrlRelCls
         //取控件的映像
         public static Bitmap GetWindowBitmap(Control control)
         {
-            return null;
-            
-            
+            Bitmap bmp = new Bitmap(control.Width, control.Height);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                IntPtr hdc = g.GetHdc();
+                try
+                {
+                    PrintWindow(control.Handle, hdc, 0);
+                }
+                finally
+                {
+                    g.ReleaseHdc(hdc);
+                }
+            }
+            return bmp;
         }
         #endregion
     }
