@@ -26,5 +26,50 @@ namespace CommManager.Tests
             Assert.Throws<KeyNotFoundException>(() => StringHelper.FromString(typeof(decimal), "1"));
             Assert.Throws<FormatException>(() => StringHelper.FromString(typeof(int[]), "1\t"));
         }
+    
+
+        [Fact]
+        public void ExpressionIsEvaluatedWithPrecedenceAndSigns()
+        {
+            Assert.Equal(14, CybenoExpressionCalculator.Calculate("2+3*4"));
+            Assert.Equal(33, CybenoExpressionCalculator.Calculate("[-2]+[5]*[+7]"));
+            Assert.Equal(512, CybenoExpressionCalculator.Calculate("2^3^2"));
+            Assert.Equal(-0.5, CybenoExpressionCalculator.Calculate("(1 - 2) / 2"));
+            Assert.Equal(double.PositiveInfinity, CybenoExpressionCalculator.Calculate("1/0"));
+        }
+
+        [Theory]
+        [InlineData("2+a")]
+        [InlineData("(2+3")]
+        [InlineData("2+3)")]
+        [InlineData("2*")]
+        public void BadExpressionThrows(string expression)
+        {
+            Assert.Throws<FormatException>(() => CybenoExpressionCalculator.Calculate(expression));
+        }
+
+        [Fact]
+        public void ConditionIsEvaluated()
+        {
+            var calc = new SimpleConditionCalculator();
+            Assert.False(calc.Calculate("(True)&(False)", true, null));
+            Assert.True(calc.Calculate("(True)|(False)", true, null));
+            Assert.False(calc.Calculate("(True)&(True)&(False)", true, null));
+            Assert.True(calc.Calculate("(False)&(True)|(True)", true, null));
+            Assert.True(calc.Calculate(" ((True)) ", true, null));
+            var vars = new Dictionary<string, object> { { "a", 3 }, { "b", 1.5 } };
+            var bc = new BoolCalculator();
+            Assert.Equal("True", bc.Calculate("a+1>=4", false, vars));
+            Assert.Equal("False", bc.Calculate("a*b<4", false, vars));
+            Assert.Equal("True", bc.Calculate("a!=b", false, vars));
+        }
+
+        [Theory]
+        [InlineData("(True)&(False")]
+        [InlineData("(True)&(False))")]
+        public void UnbalancedConditionThrows(string expression)
+        {
+            Assert.Throws<FormatException>(() => new SimpleConditionCalculator().Calculate(expression, true, null));
+        }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 
 namespace VelriFen.Globals
@@ -43,7 +45,56 @@ namespace VelriFen.Globals
         {
             // The returned value is a double, so division follows double rules rather than integer
             // rules.
-            return 0;
+            Queue<string> tokens = Split(Trim(expression));
+            Stack<double> operands = new Stack<double>();
+            Stack<string> oprts = new Stack<string>();
+            oprts.Push(SIGN_CHAR);
+            while (tokens.Count > 0)
+            {
+                string token = tokens.Dequeue();
+                if (token == "(")
+                {
+                    oprts.Push(token);
+                }
+                else if (token == ")")
+                {
+                    while (oprts.Peek() != "(" && oprts.Peek() != SIGN_CHAR)
+                        Reduce(operands, oprts);
+                    if (oprts.Pop() != "(")
+                        throw new FormatException("表达式错误");
+                }
+                else if (PriorityOf(token) > OPEN_PARENTHESES_PRIORITY)
+                {
+                    // 乘方右结合，其余左结合
+                    while (PriorityOf(oprts.Peek()) > PriorityOf(token) || (token != "^" && PriorityOf(oprts.Peek()) == PriorityOf(token)))
+                        Reduce(operands, oprts);
+                    oprts.Push(token);
+                }
+                else
+                {
+                    operands.Push(double.Parse(token, NumberStyles.Float, CultureInfo.InvariantCulture));
+                }
+            }
+            while (oprts.Peek() != SIGN_CHAR)
+            {
+                if (oprts.Peek() == "(")
+                    throw new FormatException("表达式错误");
+                Reduce(operands, oprts);
+            }
+            if (operands.Count != 1)
+                throw new FormatException("表达式错误");
+            return operands.Pop();
+        }
+
+        /// <summary>
+        /// 弹出一个运算符与两个操作数，结果压回操作数栈
+        /// </summary>
+        private static void Reduce(Stack<double> operands, Stack<string> oprts)
+        {
+            if (operands.Count < 2)
+                throw new FormatException("表达式错误");
+            double o2 = operands.Pop();
+            operands.Push(Calculate(operands.Pop(), o2, oprts.Pop()));
         }
 
         /// <summary>
@@ -57,7 +108,20 @@ namespace VelriFen.Globals
         private static double Calculate(double o1, double o2, string oprt)
         {
             // Applies one operator, oprt, to two operands, in the order o1 then o2.
-            return 0;
+            switch (oprt)
+            {
+                case "+":
+                    return o1 + o2;
+                case "-":
+                    return o1 - o2;
+                case "*":
+                    return o1 * o2;
+                case "/":
+                    return o1 / o2;
+                case "^":
+                    return Math.Pow(o1, o2);
+            }
+            throw new FormatException("表达式错误");
         }
 
         /// <summary>
@@ -68,7 +132,7 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string Trim(string expression)
         {
-            return null;
+            return expression.Replace(" ", "");
         }
 
         /// <summary>
@@ -80,7 +144,38 @@ namespace VelriFen.Globals
         private static Queue<string> Split(string expression)
         {
             // The queue keeps the order of tokens from left to right.
-            return null;
+            Queue<string> tokens = new Queue<string>();
+            int i = 0;
+            while (i < expression.Length)
+            {
+                char ch = expression[i];
+                if ("+-*/^()".IndexOf(ch) >= 0)
+                {
+                    tokens.Enqueue(ch.ToString());
+                    i++;
+                }
+                else if (ch == '[')
+                {
+                    // 带符号的数值：[-2] -> -2
+                    int end = expression.IndexOf(']', i);
+                    if (end < 0)
+                        throw new FormatException("表达式错误");
+                    tokens.Enqueue(expression.Substring(i + 1, end - i - 1));
+                    i = end + 1;
+                }
+                else if (char.IsDigit(ch) || ch == '.')
+                {
+                    int start = i;
+                    while (i < expression.Length && (char.IsDigit(expression[i]) || expression[i] == '.'))
+                        i++;
+                    tokens.Enqueue(expression.Substring(start, i - start));
+                }
+                else
+                {
+                    throw new FormatException("表达式错误");
+                }
+            }
+            return tokens;
         }
 
         /// <summary>
@@ -92,7 +187,22 @@ namespace VelriFen.Globals
         private static int PriorityOf(string oprt)
         {
             // Maps an operator string to the priority constants above.
-            return 0;
+            switch (oprt)
+            {
+                case "+":
+                case "-":
+                    return PLUS_PRIORITY;
+                case "*":
+                case "/":
+                    return MULTIPLY_PRIORITY;
+                case "^":
+                    return POWER_PRIORITY;
+                case "(":
+                    return OPEN_PARENTHESES_PRIORITY;
+                case SIGN_CHAR:
+                    return SIGN_PRIORITY;
+            }
+            return OPEN_PARENTHESES_PRIORITY;
         }
     }
 }

@@ -50,9 +50,9 @@ namespace VelriFen.Globals
 
                 if (indexMa2b == -1 && indexMo2o == -1)
                 {
-                    // The last piece must parse as "True" or "False" in this path, or bool.Parse
-                    // throws.
-                    operands.Enqueue(bool.Parse(expression));
+                    // The last piece, still in its own parentheses, must parse as "True" or
+                    // "False" in this path, or bool.Parse throws.
+                    operands.Enqueue(bool.Parse(Trim(expression)));
                     if (oprt.Count > 0 && oprt[oprt.Count - 1] == "(")
                     {
                         oprt.RemoveAt(oprt.Count - 1);
@@ -116,9 +116,8 @@ namespace VelriFen.Globals
                 }
 
                 oprt.Add((indexMa2b == -1 ? ")|(" : ")&("));
-                // Skips the three-character operator and drops the final character, the closing
-                // ')' of the outer operand.
-                expression = expression.Substring(indexMa2b == -1 ? indexMo2o + 3 : indexMa2b + 3, expression.Length - 1 - (indexMa2b == -1 ? indexMo2o + 3 : indexMa2b + 3));
+                // Skips ")&" or ")|" and keeps the '(' of the next operand.
+                expression = expression.Substring(indexMa2b == -1 ? indexMo2o + 2 : indexMa2b + 2);
             }
 
             if (isSimpleConditionExpress)
@@ -158,9 +157,9 @@ namespace VelriFen.Globals
             do
             {
                 expression = expression.Trim();
-                // Strips outer parentheses repeatedly; "((a))" becomes "a". An empty string after
-                // trimming throws on expression[0].
-                if (expression[0] == '(' && expression[expression.Length - 1] == ')')
+                // Strips outer parentheses repeatedly when they match each other; "((a))" becomes
+                // "a", "(a)&(b)" stays. An empty string after trimming throws on expression[0].
+                if (expression[0] == '(' && expression[expression.Length - 1] == ')' && ClosingIndexOf(expression) == expression.Length - 1)
                 {
                     expression = expression.Substring(1, expression.Length - 2);
                 }
@@ -169,6 +168,30 @@ namespace VelriFen.Globals
             }
             while (true);
             return expression;
+        }
+
+        /// <summary>
+        /// 与首个'('配对的')'的位置，无配对时为-1
+        /// </summary>
+        protected static int ClosingIndexOf(string expression)
+        {
+            int depth = 0;
+            for (int i = 0; i < expression.Length; i++)
+            {
+                if (expression[i] == '(')
+                    depth++;
+                else if (expression[i] == ')' && --depth == 0)
+                    return i;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// 计算器名称在表达式中首次出现的位置，未出现时为-1
+        /// </summary>
+        protected static int FirstMatchIndexOf(string expression, string name)
+        {
+            return string.IsNullOrEmpty(name) ? -1 : expression.IndexOf(name, StringComparison.Ordinal);
         }
 
         protected virtual Queue<String> Split(string expression)
@@ -182,7 +205,7 @@ namespace VelriFen.Globals
 
                 if (indexMa2b == -1 && indexMo2o == -1)
                 {
-                    operands.Enqueue(expression);
+                    operands.Enqueue(Trim(expression));
                     break;
                 }
 
@@ -192,7 +215,7 @@ namespace VelriFen.Globals
 
                 // Same split as Calculate, but the operands are returned as strings and the
                 // operators are dropped.
-                expression = expression.Substring(indexMa2b == -1 ? indexMo2o + 3 : indexMa2b + 3, expression.Length - 1 - (indexMa2b == -1 ? indexMo2o + 3 : indexMa2b + 3));
+                expression = expression.Substring(indexMa2b == -1 ? indexMo2o + 2 : indexMa2b + 2);
             }
 
             return operands;
