@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
 using VelriFen.Globals;
 using Xunit;
 
@@ -70,6 +72,47 @@ namespace CommManager.Tests
         public void UnbalancedConditionThrows(string expression)
         {
             Assert.Throws<FormatException>(() => new SimpleConditionCalculator().Calculate(expression, true, null));
+        }
+    
+        [StructLayout(LayoutKind.Sequential)]
+        public class Pt : ICusSerializable
+        {
+            public int X;
+            public void FromBytes(byte[] bytes) { X = BitConverter.ToInt32(bytes, 0); }
+            public static Pt Bytes2Obj(byte[] bytes) { var p = new Pt(); p.FromBytes(bytes); return p; }
+        }
+
+        [Fact]
+        public void ValuesGoToBytesAndBackFromTheEnd()
+        {
+            var t = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Local);
+            var bytes = BytesHelper.ToBytes(new object[] { 5, "AB", new ushort[] { 1, 300 }, t, 2.5, new List<byte> { 9 } }).ToArray();
+            int n = bytes.Length;
+            Assert.Equal(new byte[] { 9 }, BytesHelper.FromBytes(typeof(byte[]), bytes, ref n));
+            Assert.Equal(2.5, BytesHelper.FromBytes(typeof(double), bytes, ref n));
+            Assert.Equal(t, BytesHelper.FromBytes(typeof(DateTime), bytes, ref n));
+            Assert.Equal(new ushort[] { 1, 300 }, BytesHelper.FromBytes(typeof(ushort[]), bytes, ref n));
+            Assert.Equal("AB", BytesHelper.FromBytes(typeof(string), bytes, ref n));
+            Assert.Equal(5, BytesHelper.FromBytes(typeof(int), bytes, ref n));
+            Assert.Equal(0, n);
+            n = 4;
+            Assert.Equal(7, ((Pt)BytesHelper.FromBytes(typeof(Pt), BitConverter.GetBytes(7), ref n)).X);
+            Assert.Equal(0, n);
+            Assert.Equal(bytes.Skip(4).Take(4), BytesHelperOri.ToBytes("AB"));
+        }
+
+        [Fact]
+        public void TruncatedBufferGivesNothing()
+        {
+            int n = 3;
+            Assert.Null(BytesHelper.FromBytes(typeof(int), new byte[] { 1, 2, 3 }, ref n));
+            Assert.Equal(3, n);
+            n = 4;
+            Assert.Empty((int[])BytesHelper.FromBytes(typeof(int[]), new byte[] { 1, 2, 8, 0 }, ref n));
+            Assert.Equal(2, n);
+            n = 5;
+            Assert.Null(BytesHelper.FromBytes(typeof(int), new byte[4], ref n));
+            Assert.Null(BytesHelper.ToBytes(5, typeof(long)));
         }
     }
 }

@@ -16,7 +16,7 @@ namespace VelriFen.Globals
     {
         /// <summary>
         /// Encoders by exact runtime type. Arrays, List&lt;byte&gt; and strings get a 2-byte length
-        /// prefix, and a null array or string encodes as {0, 0}.
+        /// suffix (read first when decoding from the end), and a null array or string encodes as {0, 0}.
         /// </summary>
         private static readonly Dictionary<Type, Func<object, IEnumerable<byte>>> Converters = new Dictionary<Type, Func<object, IEnumerable<byte>>>()
         {
@@ -155,8 +155,8 @@ namespace VelriFen.Globals
         }
 
         /// <summary>
-        /// Writes a 2-byte length and then one byte per char, keeping only the low 8 bits of each
-        /// char. On a little-endian machine "AB" becomes {2, 0, 65, 66}.
+        /// Writes one byte per char, keeping only the low 8 bits of each char, and then a 2-byte
+        /// length. On a little-endian machine "AB" becomes {65, 66, 2, 0}.
         /// </summary>
         protected static List<byte> StringToBytes(object obj)
         {
@@ -167,16 +167,16 @@ namespace VelriFen.Globals
             // The length is cast to ushort, so strings longer than 65535 chars get a wrapped
             // prefix.
             var len = (ushort)str.Length;
-            List<byte> list = new List<byte>(BitConverter.GetBytes(len));
             char[] chs = new char[len];
             str.CopyTo(0, chs, 0, len);
-            list.AddRange(from ch in chs select (byte)(ch));
+            List<byte> list = new List<byte>(from ch in chs select (byte)(ch));
+            list.AddRange(BitConverter.GetBytes(len));
             return list;
         }
 
         /// <summary>
-        /// The prefix counts bytes, not elements. For example, int[]{1, 2} gives prefix {8, 0}
-        /// followed by 8 data bytes, 10 bytes in all.
+        /// The suffix counts bytes, not elements. For example, int[]{1, 2} gives 8 data bytes
+        /// followed by {8, 0}, 10 bytes in all.
         /// </summary>
         protected static List<byte> ValueArrToBytes<T>(object obj) where T : struct
         {
@@ -187,7 +187,7 @@ namespace VelriFen.Globals
             T[] datas = obj is List<T> ? (obj as List<T>).ToArray() : obj as T[];
             List<byte> bytes = BytesHelper.ArrToBytes(datas).ToList();
             ushort len = (ushort)(bytes.Count);
-            bytes.InsertRange(0, BitConverter.GetBytes(len));
+            bytes.AddRange(BitConverter.GetBytes(len));
             return bytes;
         }
 
@@ -253,13 +253,13 @@ namespace VelriFen.Globals
         }
 
         /// <summary>
-        /// Reads a length byte at iCount-2 and the len bytes just before it. A short buffer, too
+        /// Reads the 2-byte length at iCount-2 and the len bytes just before it. A short buffer, too
         /// small an iCount or a zero length gives an empty array.
         /// </summary>
         protected static object Bytes2Arr<T>(byte[] bytes, int iCount) where T : struct
         {
-            if (bytes.Length < 2) return new T[] { };
-            ushort len = bytes[iCount - 2];
+            if (bytes.Length < 2 || iCount < 2) return new T[] { };
+            ushort len = BitConverter.ToUInt16(bytes, iCount - 2);
             if (iCount < len + 2 || len == 0)
                 return new T[] { };
             return BytesHelper.ArrFromBytes<T>(bytes, iCount - len - 2, len);
@@ -267,11 +267,11 @@ namespace VelriFen.Globals
 
         protected static object Bytes2Str(byte[] bytes, int iCount)
         {
-            if (bytes.Length < 2) return new char[] { };
-            ushort len = bytes[iCount - 2];
+            if (bytes.Length < 2 || iCount < 2) return "";
+            ushort len = BitConverter.ToUInt16(bytes, iCount - 2);
             if (iCount < len + 2 || len == 0)
-                return new char[] { };
-            return Bytes2Arr<char>(bytes, iCount - len * 2 - 2);
+                return "";
+            return new string((from b in bytes.Skip(iCount - len - 2).Take(len) select (char)b).ToArray());
         }
 
         /// <summary>
@@ -299,10 +299,10 @@ namespace VelriFen.Globals
             }
             if (ret == null)
                 return null;
-            // A string is charged 2 bytes per char plus the 2-byte prefix. Value arrays are
+            // A string is charged 1 byte per char plus the 2-byte length. Value arrays are
             // charged element size times length plus 2.
             if (t == typeof(string))
-                iCount -= (((Array)ret).Length * 2 + 2);
+                iCount -= (((string)ret).Length + 2);
             else if (ret is byte[] || ret is ushort[] || ret is uint[] || ret is ulong[] ||
                       ret is short[] || ret is int[] || ret is long[] || ret is float[] || ret is double[])
                 iCount -= (((Array)ret).Length * System.Runtime.InteropServices.Marshal.SizeOf(ret.GetType().GetElementType()) + 2);
@@ -327,7 +327,7 @@ namespace VelriFen.Globals
             else if (t == typeof(double))
                 iCount -= System.Runtime.InteropServices.Marshal.SizeOf(t);
             else if (t == typeof(DateTime))
-                iCount -= System.Runtime.InteropServices.Marshal.SizeOf(t);
+                iCount -= sizeof(long);
             else
                 iCount -= System.Runtime.InteropServices.Marshal.SizeOf(ret);
             return ret;

@@ -90,13 +90,13 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] ArrToBytes<T>(T[] array) where T : struct
         {
-            return null;
+            return BytesHelper.ArrToBytes(array);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static T[] ArrFromBytes<T>(byte[] bytes, int startIndex, int len) where T : struct
         {
-            return null;
+            return BytesHelper.ArrFromBytes<T>(bytes, startIndex, len);
         }
 
         //bytes对应类型为T
@@ -138,37 +138,42 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected static List<byte> StringToBytes(object obj)
         {
-            return null;
+            return BytesHelper.ToBytes(obj ?? "", typeof(string));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected static List<byte> ValueArrToBytes<T>(object obj) where T : struct
         {
-            return null;
+            return obj == null ? new List<byte>() { 0, 0 } : BytesHelper.ToBytes(obj);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<byte> ToBytes(Object data)
         {
-            return null;
+            return BytesHelper.ToBytes(data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected static object Bytes2Arr<T>(byte[] bytes, int iCount, int len) where T : struct
         {
-            return null;
+            return ArrFromBytes<T>(bytes, iCount, len);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected static object Bytes2Str(byte[] bytes, int iCount, int len)
         {
-            return null;
+            char[] chs = new char[len];
+            for (int i = 0; i < len; i++)
+                chs[i] = (char)bytes[iCount + i];
+            return new string(chs);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static object FromBytes(Type t, byte[] bytes, int iCount, int len)
         {
-            return null;
+            // 取 [iCount, iCount+len) 中以其末尾结束的值
+            int end = iCount + len;
+            return BytesHelper.FromBytes(t, bytes, ref end);
         }
     }
 }
