@@ -114,5 +114,19 @@ namespace CommManager.Tests
             Assert.Null(BytesHelper.FromBytes(typeof(int), new byte[4], ref n));
             Assert.Null(BytesHelper.ToBytes(5, typeof(long)));
         }
+    
+        [Fact]
+        public void HexAndNumberTextConvert()
+        {
+            Assert.Equal(new byte[] { 0x0A, 0xFF }, StringHelper.HexToBytes("0A ff"));
+            Assert.Equal("0000012C", StringHelper.ByteToString(new byte[] { 0, 0, 1, 0x2C }));
+            Assert.Equal("300", StringHelper.ConvertHex("0000012C"));
+            Assert.Equal(new byte[] { 0xAA, 0xEE, 0xFF }, NumericOperator.SplitStrToByteArr("AA-EE-FF", "-"));
+            Assert.Equal(new ushort[] { 0x1234, 0xF }, NumericOperator.SplitStrToUInt16Arr("1234 F", " "));
+            Assert.Equal("1,2,3", NumericOperator.NumericArrToString(new[] { 1, 2, 3 }, ","));
+            Assert.Equal("4142", VelriFen.tempHelp.ConvertHexToString("AB", 16));
+            Assert.Equal("0102", VelriFen.CRCHelper.CRCHelper.retbytesStr(new byte[] { 0, 1, 2, 3 }, 1, 2));
+            Assert.Throws<FormatException>(() => NumericOperator.GetByteFromHexStr("G1"));
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace VelriFen.Globals
 {
@@ -7,12 +8,12 @@ namespace VelriFen.Globals
         // for example AA-EE-FF responsed to { 0xaa, 0xee, 0xff }
         public static byte[] SplitStrToByteArr( string str, string spe )
         {
-            return null;
+            return Array.ConvertAll( str.Split( new string[] { spe }, StringSplitOptions.RemoveEmptyEntries ), GetByteFromHexStr );
         }
 
         public static ushort[] SplitStrToUInt16Arr( string str, string spe )
         {
-            return null;
+            return Array.ConvertAll( str.Split( new string[] { spe }, StringSplitOptions.RemoveEmptyEntries ), GetU16FromHexStr );
         }
 
         /// <summary>
@@ -20,7 +21,7 @@ namespace VelriFen.Globals
         /// </summary>
         public static string NumericArrToString( Array arr, string spe )
         {
-            return null;
+            return string.Join( spe, arr.Cast<object>() );
         }
 
         /// <summary>
@@ -28,12 +29,12 @@ namespace VelriFen.Globals
         /// </summary>
         public static UInt16 GetU16FromHexStr( string str )
         {
-            return 0;
+            return Convert.ToUInt16( str.Trim(), 16 );
         }
 
         public static byte GetByteFromHexStr( string str )
         {
-            return 0;
+            return Convert.ToByte( str.Trim(), 16 );
         }
     }
 }

@@ -280,6 +280,36 @@ namespace VelriFen.Globals
 
         #endregion
 
+        #region 十六进制文本
+        /// <summary>
+        /// 十六进制文本转字节，"0A1B" 或 "0A 1B" -> { 0x0A, 0x1B }
+        /// </summary>
+        public static byte[] HexToBytes(string hex)
+        {
+            hex = hex.Replace(" ", "").Replace("-", "");
+            byte[] bytes = new byte[hex.Length / 2];
+            for (int i = 0; i < bytes.Length; i++)
+                bytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+            return bytes;
+        }
+
+        /// <summary>
+        /// 字节转十六进制文本，{ 0x0A, 0x1B } -> "0A1B"
+        /// </summary>
+        public static string ByteToString(byte[] bytes)
+        {
+            return BitConverter.ToString(bytes).Replace("-", "");
+        }
+
+        /// <summary>
+        /// 十六进制数转十进制文本，"0000012C" -> "300"
+        /// </summary>
+        public static string ConvertHex(string hex)
+        {
+            return Convert.ToUInt64(hex, 16).ToString();
+        }
+        #endregion
+
         #endregion
     }
 }
