@@ -128,5 +128,93 @@ namespace CommManager.Tests
             Assert.Equal("0102", VelriFen.CRCHelper.CRCHelper.retbytesStr(new byte[] { 0, 1, 2, 3 }, 1, 2));
             Assert.Throws<FormatException>(() => NumericOperator.GetByteFromHexStr("G1"));
         }
+    
+        [Serializable]
+        public class Rec
+        {
+            public string Name = "n";
+            public List<int> Nums { get; set; } = new List<int>();
+            [NonSerializedCus] public int Skip = 1;
+        }
+
+        [Fact]
+        public void ObjectsSerializeAndCopy()
+        {
+            var r = new Rec { Name = "abc", Nums = { 1, 2 }, Skip = 9 };
+            var back = (Rec)SerializationUnit.DeserializeObject(SerializationUnit.SerializeObject(r));
+            Assert.Equal(new[] { 1, 2 }, back.Nums);
+            Assert.Equal(9, back.Skip);
+            var tagged = SerializationUnit.DeseWtag<Rec>(SerializationUnit.SeriWtag(new Rec { Name = null, Nums = { 3 }, Skip = 9 }));
+            Assert.Equal("n", tagged.Name);
+            Assert.Equal(new[] { 3 }, tagged.Nums);
+            Assert.Equal(1, tagged.Skip);
+            Assert.Null(SerializationUnit.DeseWtag<Rec>(SerializationUnit.SeriWtag(new Rec { Name = null }, false)).Name);
+        }
+
+        [Fact]
+        public void TimeSeriesAndSpansAsNumbersAndText()
+        {
+            var t0 = new DateTime(2024, 1, 1, 12, 0, 0);
+            var dd = new DatetimeDouble { timeSpan = 10 };
+            dd.AddPoint(t0, 1);
+            dd.AddPoint(t0.AddSeconds(5), 2);
+            dd.AddPoint(t0.AddSeconds(12), 3);
+            double[] x = null, y = null;
+            dd.GetPoints(t0.AddSeconds(12), ref x, ref y);
+            Assert.Equal(new[] { -7.0, 0 }, x);
+            Assert.Equal(new[] { 2.0, 3 }, y);
+            Assert.Equal(2, dd.GetPointValue(t0.AddSeconds(7)));
+            dd.AddPointsByTimeInterval(500, new List<ushort> { 1, 2, 3, 4 });
+            dd.GetPointsByTimeInterval(1, 500, ref x, ref y);
+            Assert.Equal(new[] { -1.0, -0.5, 0 }, x);
+            Assert.Equal(new[] { 2.0, 3, 4 }, y);
+            dd.GetPointsByTimeRange(0.5, 1, 500, ref x, ref y);
+            Assert.Equal(new[] { 2.0, 3 }, y);
+            Assert.Equal("05:07", VelriFen.DerivedNetFrmLib.TimeSpanToString.ToString(new TimeSpan(0, 0, 5, 7), "dd:hh:mm:ss"));
+            Assert.Equal("001:02:05:07", VelriFen.DerivedNetFrmLib.TimeSpanToString.ToString(new TimeSpan(1, 2, 5, 7), "ddd:hh:mm:ss"));
+        }
+
+        [Fact]
+        public void GpsOilPressureAndTextRows()
+        {
+            var ll = new double[2];
+            GPSCoordir.transform(39.9, 116.4, ll);
+            Assert.InRange(ll[0] - 39.9, 0.0005, 0.005);
+            Assert.InRange(ll[1] - 116.4, 0.003, 0.01);
+            GPSCoordir.transform(48.85, 2.35, ll);
+            Assert.Equal(new[] { 48.85, 2.35 }, ll);
+            Assert.Equal(10, VelriFen.AppConcreate.PhysicsTransform.OilPaTransform(1, 2, 3), 9);
+            Assert.Equal(14.5038, VelriFen.AppConcreate.PhysicsTransform.OilPaTransform(1, 3, 4), 3);
+            using (var bmp = new System.Drawing.Bitmap(10, 10))
+            using (var g = System.Drawing.Graphics.FromImage(bmp))
+            using (var font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 10))
+            {
+                float w = GDIDrawStringComplement.GetSizeStr(g, "abcd", font).Width;
+                var rows = GDIDrawStringComplement.Split2RowByRowLen(g, "abcdabcdabcd", font, w + 1);
+                Assert.Equal("abcdabcdabcd", string.Concat(rows));
+                Assert.True(rows.Count >= 3);
+                Assert.All(rows, r => Assert.True(GDIDrawStringComplement.GetSizeStr(g, r, font).Width <= w + 1));
+            }
+        }
+
+        [Fact]
+        public void PairsShowValueAndFilesAreScrambledInPlace()
+        {
+            var kv = new KeyValuePairItem<string, string>("k", "v");
+            Assert.Equal(("k", "v", "v"), (kv.key, kv.value, kv.ToString()));
+            Assert.Equal(kv, new KeyValuePairItem<string, string>("k", "v"));
+            Assert.NotEqual(kv, new KeyValuePairItem<string, string>("k", "w"));
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dir, "sub"));
+            string f = System.IO.Path.Combine(dir, "sub", "a.txt");
+            System.IO.File.WriteAllText(f, "hello");
+            GeneralEncryptor.EncryptDir(dir);
+            Assert.NotEqual("hello", System.IO.File.ReadAllText(f));
+            GeneralEncryptor.EncryptDir(dir, false, false);
+            Assert.NotEqual("hello", System.IO.File.ReadAllText(f));
+            GeneralEncryptor.EncryptFile(f, false);
+            Assert.Equal("hello", System.IO.File.ReadAllText(f));
+            System.IO.Directory.Delete(dir, true);
+        }
     }
 }

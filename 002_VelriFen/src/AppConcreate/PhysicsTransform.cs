@@ -8,11 +8,16 @@ namespace VelriFen.AppConcreate
     public class PhysicsTransform
     {
         /// <summary>
-        /// Always returns 0.0, whatever value and units are passed.
+        /// Pascals per unit, indexed by unit code: 0 Pa, 1 kPa, 2 MPa, 3 bar, 4 psi, 5 kgf/cm2.
+        /// </summary>
+        private static readonly double[] paPerUnit = { 1, 1e3, 1e6, 1e5, 6894.757, 98066.5 };
+
+        /// <summary>
+        /// Converts an oil pressure from unit code 'from' to unit code 'to' (see paPerUnit).
         /// </summary>
         public static double OilPaTransform(double value, int from, int to)
         {
-            return 0.0;
+            return value * paPerUnit[from] / paPerUnit[to];
         }
     }
 }

@@ -22,9 +22,25 @@ namespace VelriFen.Globals
             return new SizeF(g.MeasureString(s, font, new PointF(0, 0), StringFormat.GenericDefault)).Width;
         }
 
+        /// <summary>
+        /// Breaks s into rows whose measured width is at most rowLen; a row holds at least one char.
+        /// </summary>
         public static List<string> Split2RowByRowLen(Graphics g,string s, Font font, float rowLen)
         {
-            return null;
+            List<string> rows = new List<string>();
+            string row = "";
+            foreach (char ch in s)
+            {
+                if (row.Length > 0 && GetSizeStr(g, row + ch, font).Width > rowLen)
+                {
+                    rows.Add(row);
+                    row = "";
+                }
+                row += ch;
+            }
+            if (row.Length > 0)
+                rows.Add(row);
+            return rows;
         }
 
         public static SizeF GetSizeStr(Graphics g, string s, Font font)

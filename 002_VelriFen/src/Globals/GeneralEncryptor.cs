@@ -76,10 +76,17 @@ namespace VelriFen.Globals
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void EncryptDir(string path, bool bRecursive = true, bool bEncrypt = true)
         {
+            foreach (string file in System.IO.Directory.GetFiles(path))
+                EncryptFile(file, bEncrypt);
+            if (bRecursive)
+                foreach (string dir in System.IO.Directory.GetDirectories(path))
+                    EncryptDir(dir, bRecursive, bEncrypt);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void EncryptFile(string path, bool bEncrypt = true)
         {
+            byte[] bytes = System.IO.File.ReadAllBytes(path);
+            System.IO.File.WriteAllBytes(path, bEncrypt ? Encrypt(bytes) : Discrypt(bytes));
         }
     }
 }

@@ -25,6 +25,7 @@ namespace VelriFen.Globals
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public KeyValuePairItem(TKey key, TValue value)
         {
+            item = new KeyValuePair<TKey, TValue>(key, value);
         }
 
         /// <summary>
@@ -35,6 +36,19 @@ namespace VelriFen.Globals
         {
         }
         #endregion Constructors 
+
+        #region Properties (2) 
+
+        public TKey key
+        {
+            get { return item.Key; }
+        }
+
+        public TValue value
+        {
+            get { return item.Value; }
+        }
+        #endregion Properties 
 
         #region Methods (2) 
 
@@ -48,7 +62,8 @@ namespace VelriFen.Globals
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool Equals(object obj)
         {
-            return default(bool);
+            KeyValuePairItem<TKey, TValue> other = obj as KeyValuePairItem<TKey, TValue>;
+            return other != null && Equals(item.Key, other.item.Key) && Equals(item.Value, other.item.Value);
         }
 
         /// <summary>
@@ -58,7 +73,7 @@ namespace VelriFen.Globals
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string ToString()
         {
-            return default(string);
+            return item.Value == null ? string.Empty : item.Value.ToString();
         }
         #endregion Methods 
 
