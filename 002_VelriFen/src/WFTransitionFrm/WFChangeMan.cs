@@ -143,6 +143,7 @@ namespace VelriFen.WFTransitionFrm
                     StateT state = o.Value.EventTranDic[evt];
 
                     //控制状态切换
+                    this.preState = this.curState;
                     this.curState = state;
 
                     // curState is already updated when listeners run. The synchronous path
@@ -154,7 +155,7 @@ namespace VelriFen.WFTransitionFrm
                     {
                         TextMsg textMsg = new TextMsg(ConstParameters.STATE_CHANGE);
 
-                        this.Add(textMsg);
+                        this.ExeInstruction(textMsg);
                         textMsg.Wait();
                     }
 
@@ -183,6 +184,10 @@ namespace VelriFen.WFTransitionFrm
                     // The null check covers a reference-type state that was never set.
                     if (this.PreState != null && this.PreState.Equals(this.curState)) return;
                     if (OnStateChanged != null) OnStateChanged(msg);
+                    // Then the leaving routine of the previous state and the entering routine of the new one.
+                    WFNode<StateT, EventT> node;
+                    if (this.PreState != null && dic.TryGetValue(this.PreState, out node) && node.StoppedWorkRoute != null) node.StoppedWorkRoute(msg);
+                    if (dic.TryGetValue(this.curState, out node) && node.WorkRoute != null) node.WorkRoute(msg);
                 }
             }
 
@@ -191,6 +196,8 @@ namespace VelriFen.WFTransitionFrm
         protected override void ProcessEachMsg(IMsg msg)
         {
             StateChangeRoute(msg);
+            // Handling the message releases the caller waiting in OccurEvent.
+            base.ProcessEachMsg(msg);
         }
 
         #endregion

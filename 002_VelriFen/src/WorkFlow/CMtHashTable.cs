@@ -40,24 +40,31 @@ namespace VelriFen.WorkFlow
 			}
 		}
 		/// <summary>
-		/// Add does not take lockObject, so only the indexer is serialised against other threads.
+		/// Every member below takes lockObject and keeps the base table's behaviour.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void Add(object key, object value)
 		{
+			lock (this.lockObject)
+			{
+				base.Add(key, value);
+			}
 		}
-		/// <summary>
-		/// Returns true for any key.
-		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override bool Contains(object key)
 		{
-            return true;
+			lock (this.lockObject)
+			{
+				return base.Contains(key);
+			}
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override bool ContainsValue(object value)
 		{
-            return true;
+			lock (this.lockObject)
+			{
+				return base.ContainsValue(value);
+			}
 		}
 
 		///<summary>
@@ -66,84 +73,92 @@ namespace VelriFen.WorkFlow
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void Clear()
 		{
+			lock (this.lockObject)
+			{
+				base.Clear();
+			}
 		}
-		/// <summary>
-		/// Returns null, so a clone gives no copy of the entries.
-		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override object Clone()
 		{
-			return null;
+			lock (this.lockObject)
+			{
+				return base.Clone();
+			}
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override bool ContainsKey(object key)
 		{
-            return true;
+			lock (this.lockObject)
+			{
+				return base.ContainsKey(key);
+			}
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void CopyTo(Array array, int arrayIndex)
 		{
+			lock (this.lockObject)
+			{
+				base.CopyTo(array, arrayIndex);
+			}
 		}
 
-		/// <summary>
-		/// Returns zero whatever the table holds.
-		/// </summary>
 		public override int Count
 		{
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-                return default(int);
+				lock (this.lockObject)
+				{
+					return base.Count;
+				}
 			}
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override bool Equals(object obj)
 		{
-            return true;
+			return base.Equals(obj);
 		}
 
-		/// <summary>
-		/// Returns null, so callers cannot enumerate entries through this method.
-		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override IDictionaryEnumerator GetEnumerator()
 		{
-            return default(IDictionaryEnumerator);
+			lock (this.lockObject)
+			{
+				return base.GetEnumerator();
+			}
 		}
 
-		/// <summary>
-		/// Returns zero for every key.
-		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected override int GetHash(object key)
 		{
-
-            return default(int);
+			return base.GetHash(key);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override int GetHashCode()
 		{
-            return default(int);
+			return base.GetHashCode();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
 		{
+			lock (this.lockObject)
+			{
+				base.GetObjectData(info, context);
+			}
 		}
 
-		/// <summary>
-		/// Reports a fixed size and read-only state even though the indexer still writes.
-		/// </summary>
 		public override bool IsFixedSize
 		{
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-                return true;
+				return base.IsFixedSize;
 			}
 		}
 
@@ -152,12 +167,12 @@ namespace VelriFen.WorkFlow
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-                return true;
+				return base.IsReadOnly;
 			}
 		}
 
 		/// <summary>
-		/// Reports the table as synchronized, though only indexer access takes lockObject.
+		/// Every member takes lockObject, so the table is synchronized.
 		/// </summary>
 		public override bool IsSynchronized
 		{
@@ -168,13 +183,10 @@ namespace VelriFen.WorkFlow
 			}
 		}
 
-		/// <summary>
-		/// Reports every stored key as equal to any key asked for.
-		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected override bool KeyEquals(object item, object key)
 		{
-            return true;
+			return base.KeyEquals(item, key);
 		}
 
 		public override ICollection Keys
@@ -182,18 +194,26 @@ namespace VelriFen.WorkFlow
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-                return default(ICollection);
+				lock (this.lockObject)
+				{
+					return base.Keys;
+				}
 			}
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void OnDeserialization(object sender)
 		{
+			base.OnDeserialization(sender);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void Remove(object key)
 		{
+			lock (this.lockObject)
+			{
+				base.Remove(key);
+			}
 		}
 		/// <summary>
 		/// SyncRoot  mpt上的同步协议
@@ -203,20 +223,23 @@ namespace VelriFen.WorkFlow
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-                return default(object);
+				return this.lockObject;
 			}
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string ToString()
 		{
-            return default(string);
+			return base.ToString();
 		}
 		public override ICollection Values
 		{
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-                return default(ICollection);
+				lock (this.lockObject)
+				{
+					return base.Values;
+				}
 			}
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

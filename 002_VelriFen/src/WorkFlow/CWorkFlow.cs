@@ -75,14 +75,14 @@ namespace VelriFen.WorkFlow
         /// <summary>
         /// 消息队列类,线程安全队列类。
         /// </summary>
-        protected CThreadSafeQueue<IMsg> msgQueue;
+        protected CThreadSafeQueue<IMsg> msgQueue = new CThreadSafeQueue<IMsg>();
 
         /// <summary> 
         /// 用于存放被阻塞的指令。将ExeInstruction加入队列的指令方便地转移到ExeInstructionPrior对应的队列中而不用重新遍历查找
         /// 该属性一般不必要公开为外部使用。
         /// super指令需要用到该属性。
         /// </summary>
-        protected List<int> ins;
+        protected List<int> ins = new List<int>();
         #endregion
 
         /// <summary>
@@ -90,7 +90,12 @@ namespace VelriFen.WorkFlow
         /// </summary>
         public virtual void Start()
         {   
-            
+            if (workThread != null && workThread.IsAlive)
+                return;
+            this.workFlowState = EWorkFlowState.RUNNING;
+            workThread = new Thread(threadRouteInternal);
+            workThread.IsBackground = true;
+            workThread.Start();
         }
 
         /// <summary>
@@ -98,27 +103,38 @@ namespace VelriFen.WorkFlow
         /// </summary>
         public virtual void Stop()
         {
-            
+            //工作线程没有运行时即为已停止
+            if (workThread == null || !workThread.IsAlive)
+            {
+                this.workFlowState = EWorkFlowState.STOPED;
+                return;
+            }
+            this.workFlowState = EWorkFlowState.STOPPING;
+            //等待工作线程退出（在工作线程自身中调用时不等待）
+            if (Thread.CurrentThread != workThread)
+                workThread.Join();
         }
         /// <summary>
         /// 挂起
         /// </summary>
         public virtual void Suspend()
         {
-            
+            if (this.workFlowState == EWorkFlowState.RUNNING)
+                this.workFlowState = EWorkFlowState.SUSPENDED;
         }
         /// <summary>
         /// 继续正常运行
         /// </summary>
         public virtual void Resume()
         {
+            if (this.workFlowState == EWorkFlowState.SUSPENDED)
+                this.workFlowState = EWorkFlowState.RUNNING;
         }
 
         public int MsgCount
         {
             get 
             {
-                // Throws if msgQueue was never assigned, since this class does not create it.
                 return msgQueue.Count;
             }
         }
@@ -129,6 +145,7 @@ namespace VelriFen.WorkFlow
         /// <param name="instruciton"></param>
         public virtual void ExeInstruction(IMsg instruciton)
         {
+            msgQueue.Enqueue(instruciton);
         }
 
         /// <summary>
@@ -137,7 +154,7 @@ namespace VelriFen.WorkFlow
         /// <param name="instruciton"></param>
         public virtual void ExeInstructionPrior(IMsg instruciton)
         {
-         
+            msgQueue.EnqueueWithTopLevelPriorAt(instruciton, 0);
         }
 
         /// <summary>
@@ -156,6 +173,12 @@ namespace VelriFen.WorkFlow
                 //判定工作流的运行状态
                 if (this.workFlowState == EWorkFlowState.STOPPING)
                     break;
+                //挂起时不取消息
+                if (this.workFlowState == EWorkFlowState.SUSPENDED)
+                {
+                    Thread.Sleep(10);
+                    continue;
+                }
                 //从消息队列队列中取一个消息,然后分析这个消息
                 IMsg msg = this.msgQueue.Dequeue(); 
                 // A null from Dequeue means the queue was empty on this pass; it does not end the
@@ -190,22 +213,16 @@ namespace VelriFen.WorkFlow
                     cntNonHandling++;
                 }
 
-                // Reached every ten empty or failed passes; every index in ins is promoted again,
-                // and the list is reversed so the next promotion pass walks it in the opposite
-                // order.
+                // Reached every ten empty passes; every index in ins is promoted once, then ins is
+                // emptied.
                 if (cntNonHandling >= 10)
                 {
                     cntNonHandling = 0;
-                    this.Suspend();
-                    // Entries in ins are never removed here, so every previously blocked index is
-                    // promoted again on each pass.
                     for (int i = 0; i < this.ins.Count; i++)
                     {
                         msgQueue.EnqueueTopLevelPrior(ins[i]);
                     }
-                    //把ins翻转过来用于后续严格保证被阻塞的指令能按阻塞的顺序正序执行
-                    ins.Reverse();
-                    this.Resume();
+                    ins.Clear();
                 }
             }
             //退出该函数的时间点为工作流状态为：STOPING
@@ -259,14 +276,16 @@ namespace VelriFen.WorkFlow
         /// </summary>
         public void Dispose()
         {
- 
+            Stop();
+            msgQueue.Clear();
         }
         /// <summary>
         /// 清除除已经分析完毕但还没到执行时间的指令外的其它所有指令
         /// </summary>
         public void ClearRestInstruction()
         {
-
+            msgQueue.Clear();
+            ins.Clear();
         }
 
     }

@@ -6,7 +6,9 @@ using VelriFen.Globals;
 namespace VelriFen.WorkFlow
 {
     /// <summary>
-    /// Worker that takes messages from msgQueue one at a time and hands each to ProcessEachMsg.
+    /// Worker that takes messages from msgQueue in batches of EachProcessCount (all queued ones when
+    /// it is 0 or less), hands each to ProcessEachMsg, then calls AfterProcessMsgQueue and sleeps
+    /// SleepMs. AfterProcessMsgQueue also runs on idle passes, so subclasses can check timeouts.
     /// </summary>
     public class GeneralProcessFlow : CWorkFlow
     {
@@ -44,20 +46,26 @@ namespace VelriFen.WorkFlow
             // Assigning inside the condition makes the branch below act on the same emptiness
             // check.
             bool bEmpty = true;
-            // Keeps going while messages remain, even after the state leaves Continuous, so the
-            // queue drains before the thread ends.
+            // Keeps going while messages remain, even after the state leaves Continuous (Stop), so
+            // the queue drains before the thread ends.
             while ( !( bEmpty = msgQueue.IsEmpty() ) ||
                 GlobalThreadState == EGlobalThreadState.Continuous )
             {
-                if ( !bEmpty )
+                if ( !bEmpty && workFlowState != EWorkFlowState.SUSPENDED )
                 {
-                    IMsg msg = msgQueue.Dequeue() as IMsg;
-
-                    ProcessEachMsg( msg );
+                    IMsg msg;
+                    for ( int i = 0; ( eachProcessCount <= 0 || i < eachProcessCount ) && msgQueue.TryDequeue( out msg ); i++ )
+                        ProcessEachMsg( msg );
+                    AfterProcessMsgQueue();
+                    CommonFunc.ProcessSleep( sleepMS );
                 }
                 else
+                {
                     CommonFunc.ProcessSleep( 150 );
+                    AfterProcessMsgQueue();
+                }
             }
+            this.workFlowState = EWorkFlowState.STOPED;
         }
 
         protected virtual void InitialRoute()

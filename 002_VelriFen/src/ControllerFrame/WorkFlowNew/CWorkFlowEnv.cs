@@ -7,7 +7,7 @@ namespace VelriFen.ControllerFrame.WorkFlowNew
     public class CWorkFlowEnv : CWorkFlow
     {
         /// <summary>
-        /// Shared environment, separate from the one in GeneralProcessFlowEnv.
+        /// The application's one environment (CWorkEnvRef.env), also seen by GeneralProcessFlowEnv.
         /// </summary>
         protected readonly static CWorkEnvironment env;
 
@@ -16,7 +16,7 @@ namespace VelriFen.ControllerFrame.WorkFlowNew
         /// </summary>
         static CWorkFlowEnv()
         {
-            env = new CWorkEnvironment();
+            env = CWorkEnvRef.env;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace VelriFen.ControllerFrame.WorkFlowNew
     public class GeneralProcessFlowEnv : GeneralProcessFlowAsynCallback
     {
         /// <summary>
-        /// One environment shared by every instance of this class and its subclasses.
+        /// The application's one environment (CWorkEnvRef.env), shared with CWorkFlowEnv.
         /// </summary>
         protected readonly static CWorkEnvironment env;
 
@@ -18,7 +18,7 @@ namespace VelriFen.ControllerFrame.WorkFlowNew
         /// </summary>
         static GeneralProcessFlowEnv()
         {
-            env = new CWorkEnvironment();
+            env = CWorkEnvRef.env;
         }
     }
 }
