@@ -13,6 +13,7 @@ using System.IO;
 using Microsoft.Win32;
 using System.Data;
 using System.Text.RegularExpressions;
+using System.Numerics;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
@@ -1871,7 +1872,7 @@ namespace VelriFen.Globals
                     typeof(ToolStripItem),
                     typeof(NumericUpDown),
                     typeof(Form),
-                    typeof(MyIpTextBox),
+                    typeof(VelriFen.UCs.IPAddrs.IPAddrsControl.IPAddressControl),
                     typeof(TrackBar),
                     typeof(TrackBarEx),
                 }.ToList(),

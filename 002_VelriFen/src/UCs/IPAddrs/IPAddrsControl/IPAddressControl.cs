@@ -10,6 +10,8 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
     [DefaultProperty("IP")]
     public partial class IPAddressControl : UserControl
     {
+        public delegate void IPAddressChangedHandler(object sender, EventArgs e);
+
         /// <summary> 
         /// Required designer variable.
         /// </summary>
