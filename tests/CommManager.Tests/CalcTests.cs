@@ -216,5 +216,132 @@ namespace CommManager.Tests
             Assert.Equal("hello", System.IO.File.ReadAllText(f));
             System.IO.Directory.Delete(dir, true);
         }
+    
+        [Fact]
+        public void ModbusCrcIsComputedAndChecked()
+        {
+            var frame = new byte[] { 0x01, 0x03, 0x00, 0x00, 0x00, 0x01, 0, 0 };
+            ushort crc = CCommon.GenCRCCode(frame, 6);
+            Assert.Equal(0x0A84, crc);
+            Assert.Equal(0xCDC5, CCommon.GenCRCCode(new byte[] { 0x01, 0x03, 0x00, 0x00, 0x00, 0x0A }, 6));
+            Assert.Equal(crc, CCommon.GenCRCCode(new ushort[] { 0x01, 0x03, 0x00, 0x00, 0x00, 0x01 }, 6));
+            frame[6] = 0x84; frame[7] = 0x0A;
+            Assert.True(CCommon.CRCValidate(frame));
+            frame[7] = 0x0B;
+            Assert.False(CCommon.CRCValidate(frame));
+            frame[7] = 0x0A; frame[2] = 0x10;
+            Assert.False(CCommon.CRCValidate(frame));
+            Assert.Equal(new ushort[] { 0x03, 0x10 }, CCommon.bsArrToUshortArr(frame, 1, 2));
+        }
+
+        [Fact]
+        public void DatesArePickedByTheRuleFile()
+        {
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Res", "DateTimeRule.cfg")));
+            Assert.Equal(new[] { new DateTime(2003, 5, 6) }, CCommon.GetDTime("2003年5月6日"));
+            Assert.Equal(new[] { new DateTime(2024, 5, 6, 7, 8, 9) }, CCommon.GetDTime("2024-05-06 07:08:09"));
+            Assert.Empty(CCommon.GetDTime("no date"));
+        }
+
+        [Fact]
+        public void CommonHelpersWork()
+        {
+            var copy = (Rec)CCommon.MakeACopy(new Rec { Nums = { 4 } });
+            Assert.Equal(new[] { 4 }, copy.Nums);
+            double lat = 0, lon = 0;
+            Assert.True(CCommon.GetGPSWeiduAndJingdu("N 39 54 7 E 116 28 2 3", ref lat, ref lon));
+            Assert.Equal(39.9, lat, 6);
+            Assert.Equal(116.466667, lon, 6);
+            ushort u = 0x1234;
+            CCommon.SetLowByte(ref u, 0xAB);
+            CCommon.SetHighByte(ref u, 0xCD);
+            Assert.Equal(0xCDAB, u);
+            Assert.True(CCommon.GetBitFromUInt16(4, 2));
+            Assert.False(CCommon.GetBitFromUInt16(4, 1));
+            Assert.Equal(15, CCommon.GetLinearXFromY(99, new List<double> { 0, 10 }, new List<double> { 5, 15 }));
+            Assert.Equal(10, CCommon.GetLinearXFromY(5, new List<double> { 0, 10 }, new List<double> { 5, 15 }));
+            Assert.Equal(new[] { "ab", "cd", "e" }, CCommon.Str2LsStrByLen("abcde", 2));
+            Assert.Equal(2, CCommon.SplitLs2Lss(new List<string> { "a", "b", "c" }, 2).Count);
+            Assert.Equal("1", CCommon.GetStrInStrPairs("a", "a=1;b=2;"));
+            Assert.Equal("none", CCommon.GetStrByValue(8, new List<ulong> { 1, 2 }, new List<string> { "x", "y" }, "none"));
+            string csv = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(csv, "READ,3,200,1000\r\nWRITE,5,100,500\r\n");
+            int tries = 0, interval = 0, response = 0;
+            Assert.True(CCommon.readcmdCfg("WRITE", ref tries, ref interval, ref response, csv));
+            Assert.Equal((5, 100, 500), (tries, interval, response));
+            Assert.False(CCommon.readcmdCfg("ERASE", ref tries, ref interval, ref response, csv));
+            CCommon.ExportKeyValue2Csv(new Dictionary<string, string> { { "a", "1" }, { "b", "2" }, { "c", "3" } }, csv, 2);
+            Assert.Equal(new[] { "属性,数据,,属性,数据", "a,1,,b,2", "c,3" },
+                System.IO.File.ReadAllLines(csv, System.Text.Encoding.GetEncoding("gb2312")));
+            System.IO.File.Delete(csv);
+        }
+
+        [Fact]
+        public void WrongVerificationCodesAndUnknownIdsAreRefused()
+        {
+            Assert.False(CCommon.ValidateYanZhengCode("12345678"));
+            Assert.False(CCommon.ValidateYanZhengCode("19345678"));
+            Assert.False(CCommon.ValidateYanZhengCode("1234"));
+            Assert.True(CrossPrjFuncs.ValidateDTUID("1234567890123456", null));
+            Assert.False(CrossPrjFuncs.ValidateDTUID("12345678901234a6", null));
+        }
+
+        public class Row
+        {
+            [VelriFen.Comm.ReservedIdx] public int RSIDX;
+            public string Name;
+        }
+
+        [Fact]
+        public void TableRowsAreFoundUpdatedAndDeleted()
+        {
+            var dt = new System.Data.DataTable();
+            dt.Columns.Add("RSIDX", typeof(int));
+            dt.Columns.Add("Name", typeof(string));
+            dt.Rows.Add(1, "o'k");
+            dt.Rows.Add(2, "b");
+            Assert.Single(CCommon.FindRowsInDT(dt, "Name", "o'k"));
+            Assert.True(CCommon.ExistRow(dt, "RSIDX", 2));
+            Assert.Null(CCommon.FindRowsInDT(dt, "Missing", 2));
+            var dr = CCommon.CopyDataRow(dt.Rows[1]);
+            dr["Name"] = "c";
+            Assert.Equal(1, CCommon.UpdateDTRow(dt, dr));
+            Assert.Equal("c", dt.Rows[1]["Name"]);
+            Assert.Same(dt.Rows[0], CCommon.FindDTRow(dt, new Row { RSIDX = 1, Name = "other" }));
+            Assert.Equal(1, CCommon.DeleteDTRow(dt, new Row { RSIDX = 2 }));
+            Assert.Equal(1, dt.Rows.Count);
+        }
+
+        [Fact]
+        public void ControlsAndListsAreWalkedAndBound()
+        {
+            using (var form = new System.Windows.Forms.Form())
+            {
+                var panel = new System.Windows.Forms.Panel();
+                var box = new System.Windows.Forms.TextBox { Tag = "k;v" };
+                var strip = new System.Windows.Forms.ToolStrip();
+                var item = new System.Windows.Forms.ToolStripButton("b");
+                strip.Items.Add(item);
+                panel.Controls.Add(box);
+                form.Controls.Add(panel);
+                form.Controls.Add(strip);
+                var found = CCommon.EnmuCommonUIObjsExcludeUC(form);
+                Assert.Contains(box, found);
+                Assert.Contains(item, found);
+                Assert.Equal(new[] { new KeyValuePair<string, string>("k", "v") }, CCommon.EnumTagValuePairs((object)form));
+                var cmb = new System.Windows.Forms.ComboBox();
+                form.Controls.Add(cmb);
+                cmb.Items.Add(new KeyValuePair<int, string>(1, "one"));
+                cmb.Items.Add(new KeyValuePair<int, string>(2, "two"));
+                CCommon.SelectDDLWithValueForObjKeyValuePair(cmb, 2);
+                Assert.Equal(1, cmb.SelectedIndex);
+                Assert.True(CCommon.CmpLsCtrlLsCtrl(new List<System.Windows.Forms.Control> { box, cmb }, new List<System.Windows.Forms.Control> { box, cmb }));
+                Assert.False(CCommon.CmpLsCtrlLsCtrl(new List<System.Windows.Forms.Control> { box }, new List<System.Windows.Forms.Control> { cmb }));
+                var bar = new VelriFen.UCs.TrackBarEx();
+                CCommon.LoadTrackBar(bar, new List<double> { 1, 2, 3 });
+                CCommon.ChangeTrackbarRange(bar, 1, 0);
+                Assert.Equal(1, bar.Maximum);
+            }
+        }
     }
 }

@@ -51,6 +51,16 @@ namespace VelriFen.Globals
         }
 
         /// <summary>
+        /// 度与分（分/60 加到度上）
+        /// </summary>
+        private static bool TryParseDegMin(string deg, string min, out double value)
+        {
+            bool ok = double.TryParse(deg, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            value += Math.Round(double.Parse(min, CultureInfo.InvariantCulture) / 60, 6);
+            return ok;
+        }
+
+        /// <summary>
         /// 按条件枚举控件；bSubItems 时也枚举工具条的项和树的节点
         /// </summary>
         public static void EnmuControlsExclude(Control root, int depth, Func<object, bool> isMatch, Func<object, bool> isExclude, Action<object> callBack, bool bSubItems)

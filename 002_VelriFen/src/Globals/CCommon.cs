@@ -124,9 +124,9 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<DateTime> DTimeStr2DTime(List<string> ls)
         {
-            // This is the live CurrentCulture object, so SetAllDateTimePatterns below may throw if
-            // that culture is read-only.
-            CultureInfo info = CultureInfo.CurrentCulture;
+            // A copy of the current culture, so the patterns below neither touch the live culture nor
+            // fail on a read-only one.
+            CultureInfo info = (CultureInfo)CultureInfo.CurrentCulture.Clone();
             DateTimeTemplate dtt = new DateTimeTemplate();
             //读取配置文件
             Dictionary<string, string> dic1 = new Dictionary<string, string>();
@@ -209,14 +209,14 @@ namespace VelriFen.Globals
 
         #region 设置開機啟動
         /// <summary>
-        /// Writes under HKCU Run, so the entry applies only to the current user. OpenSubKey returns
-        /// null if the key is missing, and SetValue is called before the null check.
+        /// Writes under HKCU Run, so the entry applies only to the current user; the key is created
+        /// when missing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AddAutoStart(string valueKey, string valueStr)
         {
             RegistryKey HKLM = Registry.CurrentUser;
-            RegistryKey software = HKLM.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+            RegistryKey software = HKLM.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
             software.SetValue(valueKey, valueStr);
             if (software != null) software.Close();
         }
@@ -233,9 +233,9 @@ namespace VelriFen.Globals
         public static bool ContainsAutoStart(string valueKey)
         {
             RegistryKey HKLM = Registry.CurrentUser;
-            // Opened writable even though it is only read. A null key here throws before GetValue.
+            // Opened writable even though it is only read.
             RegistryKey software = HKLM.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-            if (software.GetValue(valueKey) == null) return false;
+            if (software == null || software.GetValue(valueKey) == null) return false;
             return true;
         }
         #endregion
@@ -286,7 +286,6 @@ namespace VelriFen.Globals
             // remainder 1 makes it 3.
             int tempColLen = dic.Count / colLen;
             tempColLen = dic.Count % colLen == 0 ? tempColLen : tempColLen + 1;
-            int anotherUsed = 0;
             for (int i = 0; i < colLen; i++)
             {
                 if (i != 0)
@@ -298,46 +297,17 @@ namespace VelriFen.Globals
             sw.Write(Environment.NewLine);
             if (bJumpRow && tempColLen > 1)
             {
-                string[] strs = new string[colLen];
-                for (int i = 0; i < colLen; i++)
+                KeyValuePair<string, string>[] ls = dic.ToArray<KeyValuePair<string, string>>();
+                // Row j holds pairs j*colLen .. j*colLen+colLen-1; the last row may be shorter.
+                for (int j = 0; j < tempColLen; j++)
                 {
-                    int j = 0;
-                    KeyValuePair<string, string>[] ls = dic.ToArray<KeyValuePair<string, string>>();
-                    for (; j < tempColLen; j++)
+                    for (int i = 0; i < colLen && j * colLen + i < dic.Count; i++)
                     {
-                        // Once the index runs past the end of the data, the column gets a lone
-                        // comma and the width tracker goes back to 0.
-                        if (j * colLen + i >= dic.Count)
-                        {
-                            strs[i] = ",";
-                            anotherUsed = 0;
-                            break;
-                        }
-                        // Each column keeps only the last pair written to it, because strs[i] is
-                        // overwritten on every row. Example: with colLen 3 and 7 pairs, column 0
-                        // ends up holding pair 6.
-                        string str = ls[j * colLen + i].Key + "," + ls[j * colLen + i].Value;
-                        strs[i] = str;
-                        if (strs[i].Length > anotherUsed)
-                            anotherUsed = strs[i].Length;
+                        if (i != 0)
+                            sw.Write(",,");
+                        sw.Write(ls[j * colLen + i].Key + "," + ls[j * colLen + i].Value);
                     }
-                }
-                for (int i = 0; i < strs.Length; i++)
-                {
-                    if (i != 0)
-                        sw.Write(",,");
-                    sw.Write(strs[i]);
-                    // Pads with spaces up to the longest cell seen plus 2, so the first line lines
-                    // up in a fixed-width view.
-                    for (int k = strs[i].Length; k < anotherUsed + 2; k++)
-                        sw.Write(" ");
-                }
-                sw.Write(Environment.NewLine);
-                for (int i = 0; i < strs.Length; i++)
-                {
-                    if (i != 0)
-                        sw.Write("  ");
-                    sw.Write(strs[i]);
+                    sw.Write(Environment.NewLine);
                 }
             }
             else
@@ -652,7 +622,9 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CmpLsCtrlLsCtrl(List<Control> ls1, List<Control> ls2)
         {
-            return true;
+            // 同样的控件，同样的顺序
+            if (ls1 == null || ls2 == null) return ls1 == ls2;
+            return ls1.SequenceEqual(ls2);
         }
 
         #endregion
@@ -701,8 +673,8 @@ namespace VelriFen.Globals
             sbar.Minimum = Min;
             sbar.LargeChange = MaxBorder;
             sbar.SmallChange = MinBorder;
-            if (Max > Max) sbar.Value = Max;
-            if (Min < Min) sbar.Value = Min;
+            if (sbar.Value > Max) sbar.Value = Max;
+            if (sbar.Value < Min) sbar.Value = Min;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ChangeScrollbarRange(ScrollBarEx sbar, int Max, int Min, int MaxBorder, int MinBorder)
@@ -711,8 +683,8 @@ namespace VelriFen.Globals
             sbar.Minimum = Min;
             sbar.LargeChange = MaxBorder;
             sbar.SmallChange = MinBorder;
-            if (Max > Max) sbar.Value = Max;
-            if (Min < Min) sbar.Value = Min;
+            if (sbar.Value > Max) sbar.Value = Max;
+            if (sbar.Value < Min) sbar.Value = Min;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ChangeTrackbarRange(TrackBar sbar, int Max, int Min, int MaxBorder, int MinBorder)
@@ -721,8 +693,8 @@ namespace VelriFen.Globals
             sbar.Minimum = Min;
             sbar.LargeChange = MaxBorder;
             sbar.SmallChange = MinBorder;
-            if (Max > Max) sbar.Value = Max;
-            if (Min < Min) sbar.Value = Min;
+            if (sbar.Value > Max) sbar.Value = Max;
+            if (sbar.Value < Min) sbar.Value = Min;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -752,8 +724,8 @@ namespace VelriFen.Globals
             sbar.Minimum = Min;
             sbar.LargeChange = maxBorder;
             sbar.SmallChange = minBorder;
-            if (Max > Max) sbar.Value = Max;
-            if (Min < Min) sbar.Value = Min;
+            if (sbar.Value > Max) sbar.Value = Max;
+            if (sbar.Value < Min) sbar.Value = Min;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -765,8 +737,8 @@ namespace VelriFen.Globals
             sbar.Minimum = Min;
             sbar.LargeChange = maxBorder;
             sbar.SmallChange = minBorder;
-            if (Max > Max) sbar.Value = Max;
-            if (Min < Min) sbar.Value = Min;
+            if (sbar.Value > Max) sbar.Value = Max;
+            if (sbar.Value < Min) sbar.Value = Min;
         }
         #endregion
 
@@ -1226,18 +1198,12 @@ namespace VelriFen.Globals
         {
             if (lsDtuids.Count == 0)
             {
-                Stream stream;
                 foreach (string fileName in Directory.GetFiles(CCommon.GetExeDirPath(), "*.*"))
                 {
                     if (fileName.EndsWith(".frym"))
                     {
-                        stream = File.OpenRead(fileName);
-                        // Only the first five bytes of each .frym file are read as the stored id.
-                        byte[] ls = new byte[5];
-                        stream.Read(ls, 0, 5);
-                        stream.Close();
-                        string s = new Util().ByteToString(ls);
-                        lsDtuids.Add(s);
+                        // The id is the file's name, as WriteUsedDTUID gives it.
+                        lsDtuids.Add(Path.GetFileNameWithoutExtension(fileName));
                     }
                 }
             }
@@ -1315,9 +1281,8 @@ namespace VelriFen.Globals
         }
         #region GetGPSWeiduAndJingdu
         /// <summary>
-        /// Reads degree and minute numbers for both axes. Minutes are divided by 60 and written
-        /// after a decimal point as text. Example: 30 and 15 give "30.0.25", which does not parse.
-        /// South and west make the value negative.
+        /// Reads degree and minute numbers for both axes. Minutes are divided by 60 and added to
+        /// the degrees. Example: 30 and 15 give 30.25. South and west make the value negative.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool GetGPSWeiduAndJingdu(string gpsStr, ref double wendu, ref double jingdu)
@@ -1328,7 +1293,7 @@ namespace VelriFen.Globals
             if (m.Count < 4) return false;
             if (gpsStr.ToUpper().Trim().StartsWith(@"N") || gpsStr.ToUpper().Trim().StartsWith(@"S"))
             {
-                if (double.TryParse(m[0].ToString() + @"." + Math.Round(double.Parse(m[1].ToString()) / 60, 6), out wendu))
+                if (TryParseDegMin(m[0].ToString(), m[1].ToString(), out wendu))
                 {
                     if (new[] { @"SOUTH", @"S" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
                 }
@@ -1339,12 +1304,12 @@ namespace VelriFen.Globals
                 gpsStr = gpsStr.Replace(m[1].ToString(), "");
                 gpsStr = gpsStr.Replace(m[2].ToString(), "");
                 m = rgx.Matches(gpsStr);
-                if (m.Count < 4 || !double.TryParse(m[0].ToString() + @"." + Math.Round(double.Parse(m[1].ToString()) / 60, 6), out jingdu)) result = false;
+                if (m.Count < 4 || !TryParseDegMin(m[0].ToString(), m[1].ToString(), out jingdu)) result = false;
                 if (new[] { @"WEST", @"W" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) jingdu *= -1;
             }
             else if (gpsStr.ToUpper().Trim().StartsWith("E") || gpsStr.ToUpper().Trim().StartsWith("W"))
             {
-                if (double.TryParse(m[0].ToString() + @"." + Math.Round(double.Parse(m[1].ToString()) / 60, 6), out jingdu))
+                if (TryParseDegMin(m[0].ToString(), m[1].ToString(), out jingdu))
                 {
                     if (new[] { @"WEST", @"W" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase))
                         jingdu *= -1;
@@ -1354,7 +1319,7 @@ namespace VelriFen.Globals
                 gpsStr = gpsStr.Replace(m[1].ToString(), "");
                 gpsStr = gpsStr.Replace(m[2].ToString(), "");
                 m = rgx.Matches(gpsStr);
-                if (m.Count < 4 || !double.TryParse(m[0].ToString() + @"." + Math.Round(double.Parse(m[1].ToString()) / 60, 6), out wendu)) result = false;
+                if (m.Count < 4 || !TryParseDegMin(m[0].ToString(), m[1].ToString(), out wendu)) result = false;
                 if (new[] { @"SOUTH", @"S" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
             }
 
@@ -1367,7 +1332,7 @@ namespace VelriFen.Globals
                 gpsStr = gpsStr.Replace(m[2].ToString(), "");
                 m = rgx.Matches(gpsStr);
                 if (m.Count != 4) return false;
-                if (!double.TryParse(m[0].ToString() + @"." + Math.Round(double.Parse(m[1].ToString()) / 60, 6), out jingdu)) return false;
+                if (!TryParseDegMin(m[0].ToString(), m[1].ToString(), out jingdu)) return false;
             }
             #endregion
 
@@ -1562,9 +1527,8 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetHighByte(ref ushort uTmp, byte highByte)
         {
-            // Only ORs in the new high byte. Bits already set in the high byte stay set.
             ushort uRetVal;
-            uRetVal = BitConverter.ToUInt16(BitConverter.GetBytes(uTmp), 0);
+            uRetVal = (ushort)(uTmp & 0x00FF);
             uRetVal |= (ushort)(highByte << 8);
             uTmp = uRetVal;
         }
@@ -1575,10 +1539,9 @@ namespace VelriFen.Globals
         /// 设置ushort低8位
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SetLowByte(ushort uTmp, byte lowByte)
+        public static void SetLowByte(ref ushort uTmp, byte lowByte)
         {
-            // uTmp is passed by value, so the caller never sees this change.
-            uTmp |= (ushort)(lowByte & 0xFF);
+            uTmp = (ushort)((uTmp & 0xFF00) | lowByte);
         }
         #endregion
 
@@ -2033,8 +1996,7 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool GetBitFromUInt16(ushort value, int idx)
         {
-            // Returns true when the bit is clear.
-            return (value & (1 << idx)) == 0;
+            return (value & (1 << idx)) != 0;
         }
         #endregion
         #endregion
@@ -2142,23 +2104,11 @@ namespace VelriFen.Globals
                     }
                     else
                     {
-                        num2 = num1 ^ 3;
-                        flag1 = !((num1 & 2) == 0);
-                        if (flag1)
-                        {
-                            num1 = num2;
-                            num1 = num1 >> 1;
-                        }
-                        else
-                        {
-                            num2 = num1;
-                            num1 = num1 << 1;
-                        }
+                        num1 = num1 >> 1;
                     }
                 }
             }
-            // Only the low 16 bits of the uint accumulator are returned; any bits pushed higher by
-            // the left shift are dropped here.
+            // Only the low 16 bits of the uint accumulator are returned.
             return (ushort)num1;
         }
 
@@ -2188,18 +2138,7 @@ namespace VelriFen.Globals
                     }
                     else
                     {
-                        num2 = num1 ^ 3;
-                        flag1 = !((num1 & 2) == 0);
-                        if (flag1)
-                        {
-                            num1 = num2;
-                            num1 = num1 >> 1;
-                        }
-                        else
-                        {
-                            num2 = num1;
-                            num1 = num1 << 1;
-                        }
+                        num1 = num1 >> 1;
                     }
                 }
             }
@@ -2209,17 +2148,16 @@ namespace VelriFen.Globals
 
         #region bsArrToUshortArr
         /// <summary>
-        /// Copies bytes into a ushort array of length len. The loop starts at startIndex but writes
-        /// to the same index, so entries below startIndex stay 0 and len is an absolute end index
-        /// rather than a count.
+        /// Copies len bytes from startIndex on into a ushort array of length len, one byte per
+        /// element.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort[] bsArrToUshortArr(byte[] bsArr, int startIndex, int len)
         {
             ushort[] ja = new ushort[len];
-            for (int i = startIndex; i < len; i++)
+            for (int i = startIndex; i < startIndex + len; i++)
             {
-                ja[i] = bsArr[i];
+                ja[i - startIndex] = bsArr[i];
             }
             return ja;
         }
@@ -2418,7 +2356,7 @@ namespace VelriFen.Globals
                 {
                     foreach (DataGridViewCell dgvc in drr.Cells)
                     {
-                        var drr2 = CCommon.FindDTRow(dgv.DataSource as DataTable, drr);
+                        var drr2 = CCommon.FindDTRow(dgv.DataSource as DataTable, dr);
                         if (drr2 != null) dgvc.Value = drr2[dgvc.OwningColumn.Name];
                     }
                 }
@@ -2427,6 +2365,7 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void UpdateDGVR(DataGridView dgv, DataRow dr)
         {
+            UpdateDTRow(dgv.DataSource as DataTable, dr);
         }
         #endregion
 
@@ -2595,7 +2534,7 @@ namespace VelriFen.Globals
             foreach (string ss in arr)
             {
                 string key = ss.Replace(leftCut, "").Trim();
-                if (!dic.ContainsKey(ss))
+                if (!dic.ContainsKey(key))
                     dic.Add(key, res != null ? res.Parse(key) : key);
             }
             return dic;
@@ -2610,9 +2549,8 @@ namespace VelriFen.Globals
             foreach (var k in Enum.GetNames(type))
             {
                 string key = k.Replace(leftCut, "").Trim(); ;
-                // Entries are skipped when their trimmed key matches one already added, but the
-                // pair stores the untrimmed name, so the check never finds a match.
-                if (!(from hh in ret where hh.Key == key select hh).Any())
+                // Entries are skipped when their trimmed key matches one already added.
+                if (!(from hh in ret where hh.Key.Replace(leftCut, "").Trim() == key select hh).Any())
                     ret.Add(new KeyValuePair<string, string>(
                         k, res != null ? res.Parse(key) : key));
             }
@@ -2795,8 +2733,7 @@ namespace VelriFen.Globals
             int idx = 0;
             foreach (object o in ddl.Items)
             {
-                // Uses reference equality on boxed values, so equal value types do not match.
-                if (o.GetType().GetField("Value") != null && o.GetType().GetField("Value").GetValue(o) == value)
+                if (o.GetType().GetProperty("Value") != null && Equals(o.GetType().GetProperty("Value").GetValue(o, null), value))
                 {
                     break;
                 }
@@ -2811,7 +2748,7 @@ namespace VelriFen.Globals
             int idx = 0;
             foreach (object o in ddl.Items)
             {
-                if (o.GetType().GetField("Key") != null && o.GetType().GetField("Key").GetValue(o) == value)
+                if (o.GetType().GetProperty("Key") != null && Equals(o.GetType().GetProperty("Key").GetValue(o, null), value))
                 {
                     break;
                 }
@@ -3063,7 +3000,15 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetReflectInfo(object obj)
         {
+            // 类型名及各公共字段、属性的值，每项一行
             string traitStr = "";
+            if (obj == null) return traitStr;
+            Type t = obj.GetType();
+            traitStr = t.FullName;
+            foreach (FieldInfo fi in t.GetFields())
+                traitStr += Environment.NewLine + fi.Name + "=" + fi.GetValue(obj);
+            foreach (PropertyInfo pi in t.GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
+                traitStr += Environment.NewLine + pi.Name + "=" + pi.GetValue(obj, null);
             return traitStr;
         }
         #endregion
@@ -3081,7 +3026,7 @@ namespace VelriFen.Globals
         }
         /// <summary>
         /// Finds the first segment whose y values are ascending and contain yValue, then
-        /// interpolates x on that line. With no segment, it returns the last y value.
+        /// interpolates x on that line. With no segment, it returns the last x value.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double GetLinearXFromY(double yValue, List<double> ys, List<double> xs)
@@ -3099,7 +3044,7 @@ namespace VelriFen.Globals
                     return xValue;
                 }
             }
-            return ys[ys.Count - 1];
+            return xs[xs.Count - 1];
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double RevertScale(double scale)
@@ -3109,7 +3054,7 @@ namespace VelriFen.Globals
         }
         #endregion
         /// <summary>
-        /// Items left over in a group shorter than splitLen are dropped.
+        /// Items left over make a last, shorter group.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<List<string>> SplitLs2Lss(List<string> ls, int splitLen)
@@ -3125,6 +3070,7 @@ namespace VelriFen.Globals
                     lsTmp = new List<string>();
                 }
             }
+            if (lsTmp.Count > 0) ret.Add(lsTmp);
             return ret;
         }
 
@@ -3132,11 +3078,11 @@ namespace VelriFen.Globals
         public static List<string> Str2LsStrByLen(string str, int len)
         {
             List<string> lsTmp = new List<string>();
-            // Whatever is left at the end, up to len characters long, is not added.
-            while (str.Length > len)
+            // The last piece may be shorter than len.
+            while (str.Length > 0)
             {
-                lsTmp.Add(str.Substring(0, len));
-                str = str.Substring(len);
+                lsTmp.Add(str.Substring(0, Math.Min(len, str.Length)));
+                str = str.Substring(Math.Min(len, str.Length));
             }
             return lsTmp;
         }
@@ -3144,8 +3090,8 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetStrInStrPairs(string key, string strPairs)
         {
-            // The greedy match runs up to the last ";", so "a=1;b=2;" with key "a" gives "1;b=2".
-            return new Regex(key + @"=([\w\W]+);").Match(strPairs).Groups[1].ToString();
+            // The value runs up to the next ";", so "a=1;b=2;" with key "a" gives "1".
+            return new Regex(key + @"=([^;]*)").Match(strPairs).Groups[1].ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -3182,9 +3128,9 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetStrByValue(ulong value, List<ulong> values, List<string> lsStrs, string noDefault = "")
         {
-            string str = "";
+            string str = noDefault;
             // Searches from the end for the last mask that is fully contained in value. noDefault
-            // is not used, and "" is returned when nothing matches.
+            // is returned when nothing matches.
             for (int i = values.Count - 1; i >= 0; i--)
                 if ((value & values[i]) == values[i])
                 { str = lsStrs[i]; break; }
