@@ -343,5 +343,16 @@ namespace CommManager.Tests
                 Assert.Equal(1, bar.Maximum);
             }
         }
+    
+        [Fact]
+        public void AutoStartEntryIsAddedAndRemoved()
+        {
+            string name = "CalcTests" + Guid.NewGuid().ToString("N");
+            Assert.False(CCommon.ContainsAutoStart(name));
+            CCommon.AddAutoStart(name, "prog.exe");
+            Assert.True(CCommon.ContainsAutoStart(name));
+            CCommon.RemoveAutoStart(name);
+            Assert.False(CCommon.ContainsAutoStart(name));
+        }
     }
 }
