@@ -11,7 +11,7 @@ using VelriFen.UCs;
 
 namespace CommManager.UCs
 {
-	public class UCBaseLocal : UCBaseController
+	public class UCBaseLocal : UCBase
 	{
 		#region 组件设计器生成的代码
 		/// <summary> 
@@ -23,6 +23,11 @@ namespace CommManager.UCs
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
 		}
 
 		/// <summary> 
@@ -50,10 +55,12 @@ namespace CommManager.UCs
 
 		protected override void OnLoad(EventArgs e)
 		{
+			base.OnLoad(e);
 		}
 
 		protected override void OnClick(EventArgs e)
 		{
+			base.OnClick(e);
 		}
 
 	}

@@ -133,6 +133,21 @@ namespace VelriFen.UCs
         }
 
         /// <summary>
+        /// 消息稍后在界面线程上广播；控件句柄未建立时立即广播
+        /// </summary>
+        public void AddMsg(CMsg msg)
+        {
+            if (this.IsHandleCreated)
+            {
+                this.BeginInvoke(new Action<CMsg>(BroadcastMsg), msg);
+            }
+            else
+            {
+                BroadcastMsg(msg);
+            }
+        }
+
+        /// <summary>
         /// 消息处理函数的消息处理代码。用于处理相应的消息
         /// </summary>
         /// <param name="msg"></param>
