@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using CommManager.UCs;
+using VelriFen;
 using VelriFen.UCs;
+using VelriFen.UCs.Inteface;
 using VelriFen.WorkFlow;
 using Xunit;
 
@@ -25,6 +28,24 @@ namespace CommManager.Tests
         static void Raise(object target, string handler, EventArgs e) =>
             target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
                 .Invoke(target, new object[] { e });
+
+        static Color ScreenPixel(Control c, int x, int y)
+        {
+            c.Refresh();
+            Application.DoEvents();
+            using (var bmp = new Bitmap(1, 1))
+            {
+                using (var g = Graphics.FromImage(bmp)) g.CopyFromScreen(c.PointToScreen(new Point(x, y)), Point.Empty, new Size(1, 1));
+                return bmp.GetPixel(0, 0);
+            }
+        }
+
+        static Bitmap Filled(Color clr)
+        {
+            var bmp = new Bitmap(4, 4);
+            using (var g = Graphics.FromImage(bmp)) g.Clear(clr);
+            return bmp;
+        }
 
         static CMsg LanguageMsg(string language)
         {
@@ -71,6 +92,95 @@ namespace CommManager.Tests
                 VelriFen.Globals.MainStream.Instance.BroadcastMsg(LanguageMsg("ENG"));
                 Assert.Equal("Target", uc.Text);
                 Assert.True(uc.bLoadFinished);
+            }
+        }
+
+        class Swatch : ColorSwitcher
+        {
+            public Swatch() { colorDic[1] = Color.Lime; }
+        }
+
+        [Fact]
+        public void PanelsDrawBorderGradientAndSwatchAndMarkTheLayoutTarget()
+        {
+            var border = new UCBorderClrPannel { Location = new Point(0, 0), Size = new Size(100, 80), BorderColor = Color.Red, BorderWidth = 1,
+                FromColor = Color.Blue, ToColor = Color.Blue };
+            var swatch = new Swatch { Location = new Point(120, 0), Size = new Size(40, 40), BackColor = Color.Yellow };
+            var gradient = new GradientPannel { Location = new Point(200, 0), Size = new Size(40, 40) };
+            using (Shown(border, swatch, gradient))
+            {
+                Assert.Equal(Color.Red.ToArgb(), ScreenPixel(border, 0, 40).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), ScreenPixel(border, 50, 40).ToArgb());
+                Color corner = ScreenPixel(gradient, 0, 0);
+                Assert.True(Math.Abs(corner.R - 16) + Math.Abs(corner.G - 76) + Math.Abs(corner.B - 95) < 12, corner.ToString());
+
+                Assert.Equal(Color.Yellow.ToArgb(), ScreenPixel(swatch, 20, 20).ToArgb());
+                swatch.ColorIndex = 1;
+                Assert.Equal(Color.Lime.ToArgb(), ScreenPixel(swatch, 20, 20).ToArgb());
+            }
+
+            var onLayout = new UCBorderClrPannel();
+            using (var form = new FormLayoutCons())
+            {
+                form.Controls.Add(onLayout);
+                Raise(onLayout, "OnClick", EventArgs.Empty);
+                Assert.Same(onLayout, form.targetOBJ);
+            }
+        }
+
+        [Fact]
+        public void ButtonsKeyOutTheImageColourAndClickOnlyWhenNotSuppressed()
+        {
+            var button = new CusButton { ImageTransColor = Color.Magenta, BackgroundImage = Filled(Color.Magenta) };
+            var strip = new ToolStrip();
+            var tsb = new CusToolStripButton();
+            strip.Items.Add(tsb);
+            using (Shown(button, strip))
+            {
+                Assert.Equal(0, ((Bitmap)button.BackgroundImage).GetPixel(1, 1).A);
+                int clicks = 0, tsbClicks = 0;
+                button.Click += (s, e) => clicks++;
+                tsb.Click += (s, e) => tsbClicks++;
+                button.MimicClick();
+                button.SuppressClickEvents = true;
+                button.MimicClick();
+                Assert.Equal(1, clicks);
+                ((IMimicClick)tsb).MimicClick();
+                Assert.Equal(1, tsbClicks);
+            }
+        }
+
+        [Fact]
+        public void PictureBoxTogglesImagesAndGreysOutWhenDisabled()
+        {
+            var box = new UCPictureBox { ImgNormal = Filled(Color.Red), ImgSpecial = Filled(Color.Blue) };
+            using (Shown(box))
+            {
+                Assert.Equal(Color.Red.ToArgb(), ((Bitmap)box.Image).GetPixel(1, 1).ToArgb());
+                box.Toggle();
+                Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)box.Image).GetPixel(1, 1).ToArgb());
+                box.Enabled = false;
+                Color grey = ((Bitmap)box.Image).GetPixel(1, 1);
+                Assert.True(grey.R == grey.G && grey.G == grey.B, grey.ToString());
+                box.Enabled = true;
+                Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)box.Image).GetPixel(1, 1).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void PicturesStepOnClickAndRefuseAnIndexPastTheEnd()
+        {
+            var images = new List<Image> { Filled(Color.Red), Filled(Color.Blue) };
+            var scroller = new picsScroller { Images = images };
+            using (Shown(scroller))
+            {
+                Raise(scroller, "OnClick", EventArgs.Empty);
+                Assert.Same(images[1], scroller.Image);
+                Raise(scroller, "OnClick", EventArgs.Empty);
+                Assert.Same(images[0], scroller.Image);
+                Assert.Throws<ArgumentOutOfRangeException>(() => scroller.CurImageIndex = 2);
+                Assert.Equal(0, scroller.CurImageIndex);
+                Assert.Same(images[0], scroller.Image);
             }
         }
     }

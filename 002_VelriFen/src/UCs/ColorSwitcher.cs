@@ -21,15 +21,20 @@ namespace VelriFen.UCs
         {
             get
             {
-               return 0;
+               return colorIndex;
             }
             set
-            {  }
+            {
+                colorIndex = value;
+                Invalidate();
+            }
         }
 
         public ColorSwitcher()
         {
-          
+            InitializeComponent();
+            colorDic = new Dictionary<ushort, Color>();
+            SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
         }
 
 
@@ -42,21 +47,37 @@ namespace VelriFen.UCs
          
         }
 
+        /// <summary>
+        /// Fills the control with the colour of ColorIndex; an index without a colour shows BackColor.
+        /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-         
+            Color clr;
+            if (!colorDic.TryGetValue(colorIndex, out clr))
+            {
+                clr = BackColor;
+            }
+            using (SolidBrush brush = new SolidBrush(clr))
+            {
+                e.Graphics.FillRectangle(brush, ClientRectangle);
+            }
+            base.OnPaint(e);
         }
 
         private IContainer components;
 
         protected override void Dispose(bool disposing)
         {
-           
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
         {
-       
+            components = new Container();
         }
     }
 }

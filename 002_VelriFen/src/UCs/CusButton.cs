@@ -13,7 +13,7 @@ namespace VelriFen.UCs
     /// <summary>
     /// A customized button 
     /// </summary>
-    public class CusButton : Button
+    public class CusButton : Button, IMimicClick
     {
 
         /// <summary>
@@ -26,6 +26,11 @@ namespace VelriFen.UCs
         /// 图片透明色
         /// </summary>
         protected Color imageTransColor;
+
+        /// <summary>
+        /// 图片状态：Pushed或Checked时按钮画成按下的样子
+        /// </summary>
+        public ButtonState imageStatus = ButtonState.Normal;
 
         /// <summary>
         /// Designer component container.
@@ -43,11 +48,13 @@ namespace VelriFen.UCs
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return default(Color);
+				return imageTransColor;
 			}
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
 			{
+				imageTransColor = value;
+				BackgroundImage = base.BackgroundImage;
 			}
         }
 
@@ -61,12 +68,35 @@ namespace VelriFen.UCs
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return null;
+				return base.BackgroundImage;
 			}
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
 			{
+				Bitmap bmp = value == null ? null : new Bitmap(value);
+				if (bmp != null) bmp.MakeTransparent(imageTransColor);
+				base.BackgroundImage = bmp;
 			}
+        }
+
+        protected int buttonTag;
+        /// <summary>
+        /// 按下按钮时写入存储器的值
+        /// </summary>
+        public int ButtonTag
+        {
+            get { return buttonTag; }
+            set { buttonTag = value; }
+        }
+
+        protected bool suppressClickEvents;
+        /// <summary>
+        /// 为true时点击不引发Click事件
+        /// </summary>
+        public bool SuppressClickEvents
+        {
+            get { return suppressClickEvents; }
+            set { suppressClickEvents = value; }
         }
         #endregion
 
@@ -85,6 +115,33 @@ namespace VelriFen.UCs
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void MimicClick()
         {
+            PerformClick();
+        }
+
+        protected override void OnClick(System.EventArgs e)
+        {
+            if (!suppressClickEvents)
+            {
+                base.OnClick(e);
+            }
+        }
+
+        /// <summary>
+        /// 按按钮状态重绘
+        /// </summary>
+        public void UpdateByBtnState(ButtonState state)
+        {
+            imageStatus = state;
+            Invalidate();
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if ((imageStatus & (ButtonState.Pushed | ButtonState.Checked)) != 0)
+            {
+                ControlPaint.DrawBorder3D(e.Graphics, ClientRectangle, Border3DStyle.Sunken);
+            }
         }
         /// <summary>
         /// 清理使用的资源。
@@ -93,6 +150,11 @@ namespace VelriFen.UCs
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
         #endregion
 

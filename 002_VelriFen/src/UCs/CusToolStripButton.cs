@@ -26,6 +26,11 @@ namespace VelriFen.UCs
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
         #region Component Designer generated code
 
@@ -57,8 +62,9 @@ namespace VelriFen.UCs
         // 实现接口
         // 用程序模拟用户点击
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void MimikClick()
+        public void MimicClick()
         {
+            PerformClick();
         }
 
     }

@@ -86,13 +86,15 @@ namespace VelriFen.UCs
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
          private void TargetSelf()
          {
-             if (((FormLayoutCons)ParentForm).targetOBJ == null)
-                 ((FormLayoutCons)ParentForm).targetOBJ = this;
+             FormLayoutCons form = FindForm() as FormLayoutCons;
+             if (form != null && form.targetOBJ == null)
+                 form.targetOBJ = this;
          }
          [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
          protected override void OnClick(EventArgs e)
          {
              TargetSelf();
+             base.OnClick(e);
          }
         #endregion
 
@@ -100,6 +102,8 @@ namespace VelriFen.UCs
          [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
          protected override void OnScroll(ScrollEventArgs se)
          {
+             base.OnScroll(se);
+             Invalidate();
          }
          
          
@@ -120,6 +124,27 @@ namespace VelriFen.UCs
             {
                 using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(ClientRectangle, fromColor, toColor, linearGradientMode))
                     e.Graphics.FillRectangle(brush, ClientRectangle);
+            }
+            if (borderWidth > 0)
+            {
+                Rectangle rect = new Rectangle(0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
+                using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
+                using (Pen pen = new Pen(borderColor, borderWidth))
+                {
+                    if (radius > 0)
+                    {
+                        path.AddArc(rect.X, rect.Y, radius * 2, radius * 2, 180, 90);
+                        path.AddArc(rect.Right - radius * 2, rect.Y, radius * 2, radius * 2, 270, 90);
+                        path.AddArc(rect.Right - radius * 2, rect.Bottom - radius * 2, radius * 2, radius * 2, 0, 90);
+                        path.AddArc(rect.X, rect.Bottom - radius * 2, radius * 2, radius * 2, 90, 90);
+                        path.CloseFigure();
+                    }
+                    else
+                    {
+                        path.AddRectangle(rect);
+                    }
+                    e.Graphics.DrawPath(pen, path);
+                }
             }
             base.OnPaint(e);
         }

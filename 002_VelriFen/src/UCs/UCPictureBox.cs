@@ -20,21 +20,44 @@ namespace VelriFen.UCs
 
         protected override void Dispose(bool disposing)
         {
-
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
         {
-
+            components = new Container();
         }
 
         public UCPictureBox()
         {
-           
+            InitializeComponent();
         }
 
+        /// <summary>
+        /// Disabled, the box shows a grey copy of the current image; imgRealColor keeps the original.
+        /// </summary>
         protected override void OnEnabledChanged( EventArgs e )
         {
+            base.OnEnabledChanged(e);
+            ShowImage();
+        }
+
+        private void ShowImage()
+        {
+            imgRealColor = bImgNormal ? imgNormal : imgSpecial;
+            Image = Enabled || imgRealColor == null ? imgRealColor : ToolStripRenderer.CreateDisabledImage(imgRealColor);
+        }
+
+        private Image MakeTransparent(Image img)
+        {
+            if (img == null) return null;
+            Bitmap bmp = new Bitmap(img);
+            bmp.MakeTransparent(imageTransColor);
+            return bmp;
         }
 
         public Color ImageTransColor
@@ -42,7 +65,9 @@ namespace VelriFen.UCs
             get { return imageTransColor; }
             set
             {
-             
+                imageTransColor = value;
+                ImgNormal = imgNormal;
+                ImgSpecial = imgSpecial;
             }
         }
 
@@ -52,7 +77,8 @@ namespace VelriFen.UCs
             get { return imgNormal; }
             set 
             {
-
+                imgNormal = MakeTransparent(value);
+                ShowImage();
             }
         }
 
@@ -62,7 +88,8 @@ namespace VelriFen.UCs
             get { return imgSpecial; }
             set
             {
-
+                imgSpecial = MakeTransparent(value);
+                ShowImage();
             }
         }
 
@@ -76,7 +103,8 @@ namespace VelriFen.UCs
         /// </summary>
         public void Toggle()
         {
-
+            bImgNormal = !bImgNormal;
+            ShowImage();
         }
 
         /// <summary>

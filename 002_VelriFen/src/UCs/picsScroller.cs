@@ -47,8 +47,8 @@ namespace VelriFen.UCs
         }
 
         /// <summary>
-        /// Any int is accepted, including negatives or values past Images.Count. Nothing checks the
-        /// range.
+        /// Shows Images[value]; an index outside Images throws ArgumentOutOfRangeException and
+        /// leaves the index and the shown image as they were.
         /// </summary>
         public int CurImageIndex
         {
@@ -58,15 +58,21 @@ namespace VelriFen.UCs
             }
             set
             {
+                Image = lsImgs[value];
                 curImgIdx = value;
             }
         }
 
         /// <summary>
-        /// Calls base so Click handlers still run. The shown image is not changed.
+        /// Steps to the next image, back to the first after the last; calls base so Click handlers
+        /// still run.
         /// </summary>
         protected override void OnClick(EventArgs e)
         {
+            if (lsImgs != null && lsImgs.Count > 0)
+            {
+                CurImageIndex = (curImgIdx + 1) % lsImgs.Count;
+            }
             base.OnClick(e);
         }
     }
