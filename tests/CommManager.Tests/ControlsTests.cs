@@ -183,5 +183,81 @@ namespace CommManager.Tests
                 Assert.Same(images[0], scroller.Image);
             }
         }
+
+        [Fact]
+        public void ListBoxTipFollowsTheHoveredItemBesideIt()
+        {
+            var list = new ListBoxItemTip { Location = new Point(60, 40), Size = new Size(120, 100) };
+            list.Items.AddRange(new object[] { "a", "b" });
+            int moves = 0, counts = 0;
+            list.MouseMove += (s, e) => moves++;
+            list.ItemsCountChanged += (s, e) => counts++;
+            using (Shown(list))
+            {
+                Rectangle item = list.GetItemRectangle(1);
+                Raise(list, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 5, item.Top + 2, 0));
+                var tip = (ToolTip)typeof(ListBoxItemTip).GetField("t", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+                Assert.Equal("1  b", tip.ToolTipTitle);
+                Assert.Equal(1, moves);
+                var window = (Control)typeof(ToolTip).GetField("tooltip_window", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tip);
+                Assert.Equal(list.PointToScreen(new Point(item.Right + 2, item.Top)), window.Location);
+
+                list.Items.Add("c");
+                list.OnItemsCountChanged(EventArgs.Empty);
+                Assert.Equal(1, counts);
+            }
+        }
+
+        static TreeViewNodeToUC Node(string name, params TreeViewNodeToUC[] children)
+        {
+            var node = new TreeViewNodeToUC { Name = name, Text = name };
+            node.Nodes.AddRange(children);
+            return node;
+        }
+
+        [Fact]
+        public void TreeHidesAndRestoresNodesInPlaceAndSwitchesUserControls()
+        {
+            var tree = new TreeViewSwitch { Size = new Size(150, 200) };
+            tree.Nodes.Add(Node("sys", Node("a", Node("a1")), Node("b"), Node("c")));
+            var host = new Panel { Location = new Point(160, 0), Size = new Size(100, 100) };
+            var ucA = new UserControl { Dock = DockStyle.Fill };
+            var ucB = new UserControl { Dock = DockStyle.Fill };
+            host.Controls.AddRange(new Control[] { ucA, ucB });
+            using (Shown(tree, host))
+            {
+                tree.InitilizeParentChildenRelation();
+                TreeViewNodeToUC sys = tree.FindChild("sys");
+                tree.VisibleChildFromName(false, "b", "a");
+                Assert.Equal(new[] { "c" }, Names(sys.Nodes));
+                tree.VisibleChildFromName(true, "b");
+                tree.VisibleChildFromName(true, "a");
+                Assert.Equal(new[] { "a", "b", "c" }, Names(sys.Nodes));
+                Assert.Equal(5, tree.GetAllNodes().Count);
+                Assert.Single(tree.GetAllNodes(text: "a1"));
+
+                Assert.Null(tree.FindChild("nope"));
+                tree.VisibleChildFromName(false, "nope");
+                Assert.Equal(5, tree.GetAllNodes().Count);
+
+                TreeViewNodeToUC a1 = tree.FindChild("a1");
+                tree.SelectedNode = a1;
+                Assert.Same(a1, Assert.Single(tree.SelectedNodes));
+                Assert.True(tree.SelIsPosterityOf("sys"));
+                Assert.False(tree.SelIsPosterityOf("b"));
+                Assert.False(tree.SelIsPosterityOf("a1"));
+
+                a1.UC = ucB;
+                Raise(tree, "OnNodeMouseClick", new TreeNodeMouseClickEventArgs(a1, MouseButtons.Left, 1, 0, 0));
+                Assert.Equal(0, host.Controls.GetChildIndex(ucB));
+            }
+        }
+
+        static string[] Names(TreeNodeCollection nodes)
+        {
+            var names = new string[nodes.Count];
+            for (int i = 0; i < nodes.Count; i++) names[i] = nodes[i].Name;
+            return names;
+        }
     }
 }

@@ -26,14 +26,14 @@ namespace VelriFen.UCs
                 Rectangle rect = this.GetItemRectangle(index);
                 t.ToolTipTitle = index.ToString() + "  " + this.Items[index];
 
-                // The tooltip is shown on the parent, two pixels right of the item rectangle, so
-                // the parent must not be null.
-                t.Show("值:" + index, this.Parent, rect.Right + 2, rect.Top);
+                // The tooltip is shown two pixels right of the item rectangle.
+                t.Show("值:" + index, this, rect.Right + 2, rect.Top);
             }
             else
             {
-                t.Hide(this.Parent);
+                t.Hide(this);
             }
+            base.OnMouseMove(e);
         }
 
         /// <summary>
