@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using CommManager.UCs;
 using VelriFen;
 using VelriFen.UCs;
+using VelriFen.UCs.DragToolStrip;
+using VelriFen.UCs.Inherit;
 using VelriFen.UCs.Inteface;
 using VelriFen.WorkFlow;
 using Xunit;
@@ -258,6 +260,74 @@ namespace CommManager.Tests
             var names = new string[nodes.Count];
             for (int i = 0; i < nodes.Count; i++) names[i] = nodes[i].Name;
             return names;
+        }
+
+        [Fact]
+        public void ToolStripFloatsWhenItsGripIsDroppedOutsideAndDocksBackOnClose()
+        {
+            var panel = new ToolStripPanel { Dock = DockStyle.Top };
+            var strip = new CusToolStrip { GripStyle = ToolStripGripStyle.Visible };
+            strip.Items.Add("x");
+            panel.Controls.Add(strip);
+            using (var form = Shown(panel))
+            {
+                Point grip = new Point(strip.GripRectangle.X + 1, strip.GripRectangle.Y + 2);
+                Raise(strip, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, grip.X, grip.Y, 0));
+                Raise(strip, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, grip.X + 5, grip.Y + 2, 0));
+                Assert.Same(panel, strip.Parent);
+
+                Raise(strip, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, grip.X, grip.Y, 0));
+                Raise(strip, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, grip.X, grip.Y + 150, 0));
+                var window = Assert.IsType<ToolStripFloatWindow>(strip.Parent);
+                Application.DoEvents();
+                Assert.True(window.HasCreated);
+                window.Close();
+                Assert.Same(panel, strip.Parent);
+            }
+        }
+
+        static T Inner<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls) if (c is T t) return t;
+            return null;
+        }
+
+        [Fact]
+        public void NumericUpDownEditsTheChosenTargetFormattedWithinItsLimits()
+        {
+            SealData.DT_TCSZ.Rows.Add("物料计算公式", "w@1-3；4-9");
+            try
+            {
+                var updown = new CusNumericUpdown { BTarget0 = true, FmtStr = "00", Value0 = 1 };
+                int changed0 = 0, changed1 = 0;
+                updown.Value0Changed += (s, e) => changed0++;
+                updown.Value1Changed += (s, e) => changed1++;
+                using (Shown(updown))
+                {
+                    Assert.Equal(2, updown.Maximum0);
+                    var arrows = Inner<CusNumericUpDownWithEvent>(updown);
+                    var text = Inner<TextBox>(updown);
+                    arrows.UpButton();
+                    arrows.UpButton();
+                    Assert.Equal("02", text.Text);
+                    Assert.Equal(2, updown.Value0);
+                    arrows.DownButton();
+                    Assert.Equal(1, updown.Value0);
+                    text.Text = "x";
+                    Assert.Equal("01", text.Text);
+                    Assert.True(changed0 > 0);
+                    Assert.Equal(0, changed1);
+                }
+            }
+            finally
+            {
+                SealData.DT_TCSZ.Rows.Clear();
+            }
+            var plain = new CusNumericUpdown();
+            using (Shown(plain))
+            {
+                Assert.Equal(11, plain.Maximum0);
+            }
         }
     }
 }

@@ -42,6 +42,12 @@ namespace VelriFen.UCs
         public int Value1
         { get { return value1; } set { value1 = value; } }
 
+        /// <summary>
+        /// true时编辑Value0，否则编辑Value1
+        /// </summary>
+        public bool BTarget0
+        { get { return bTarget0; } set { bTarget0 = value; } }
+
         public event EventHandler Value0Changed
         {
             add { de += value; }

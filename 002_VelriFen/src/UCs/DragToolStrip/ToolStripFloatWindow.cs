@@ -11,15 +11,20 @@ namespace VelriFen.UCs.DragToolStrip
         private bool hasCreated;
         public bool HasCreated { get { return hasCreated; } }
 
+        /// <summary>
+        /// A tool window without a taskbar button, placed where the caller sets Location.
+        /// </summary>
         public ToolStripFloatWindow()
         {
-
+            FormBorderStyle = FormBorderStyle.FixedToolWindow;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.Manual;
+            Load += new EventHandler(ToolStripFloatWindow_Load);
         }
 
         private void ToolStripFloatWindow_Load(object sender, EventArgs e)
         {
-          
-           
+            hasCreated = true;
         }
     }
 }

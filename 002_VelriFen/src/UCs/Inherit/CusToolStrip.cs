@@ -1,11 +1,17 @@
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
+
+using VelriFen.UCs.DragToolStrip;
 
 namespace VelriFen.UCs.Inherit
 {
     public class CusToolStrip : ToolStrip
     {
         private IContainer components;
+        private ToolStripFloatWindow floatWindow;
+        private Control dockParent;
+        private bool bDragging;
 
         public CusToolStrip()
         {
@@ -37,6 +43,42 @@ namespace VelriFen.UCs.Inherit
         private void InitializeComponent()
         {
             components = new Container();
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            bDragging = GripStyle == ToolStripGripStyle.Visible && GripRectangle.Contains(e.Location);
+        }
+
+        /// <summary>
+        /// Released after dragging the grip outside its container, the strip floats in a
+        /// ToolStripFloatWindow at the pointer.
+        /// </summary>
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            Point p = PointToScreen(e.Location);
+            if (bDragging && floatWindow == null && !Parent.RectangleToScreen(Parent.ClientRectangle).Contains(p))
+            {
+                dockParent = Parent;
+                floatWindow = new ToolStripFloatWindow();
+                floatWindow.FormClosing += new FormClosingEventHandler(floatWindow_FormClosing);
+                floatWindow.Controls.Add(this);
+                floatWindow.ClientSize = Size;
+                floatWindow.Location = p;
+                floatWindow.Show(dockParent.FindForm());
+            }
+            bDragging = false;
+        }
+
+        /// <summary>
+        /// Closing the float window docks the strip back into its container.
+        /// </summary>
+        private void floatWindow_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            dockParent.Controls.Add(this);
+            floatWindow = null;
         }
     }
 }
