@@ -1,0 +1,11 @@
+namespace VelriFen.Communication
+{
+    /// <summary>
+    /// 协议包与字节数组互转
+    /// </summary>
+    public interface IProtocalBag22BARR
+    {
+        byte[] Bag2Bytes();
+        object Bytes2Bag(byte[] protocalBytes);
+    }
+}
