@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 namespace VelriFen.ControllerFrame
@@ -27,7 +28,12 @@ namespace VelriFen.ControllerFrame
         {
             SingleAlignment = 1,
             MultiAlignment = 2,
-            BitAlignment = 3
+            BitAlignment = 3,
+            // 寄存器的四种空间（MemUnit.AddrType），地址所在内存块就以它命名
+            COIL = 4,
+            DISCRETE = 5,
+            HOLDTREG = 6,
+            INPREG = 7
         }
 
         protected string memName;
@@ -71,6 +77,47 @@ namespace VelriFen.ControllerFrame
             set { len = value; }
         }
         public MemAddressValue addrValue;
+        // 寄存器偏移，即Addr
+        public int Offset
+        {
+            get { return addr; }
+            set { addr = value; }
+        }
+        // 值的个数：多单元地址为Len个，其余为1个
+        public uint Range
+        {
+            get { return addrType == AddressType.MultiAlignment ? (uint)len : 1; }
+        }
+        // 控件与内存之间传递的值，第i个值由GetValueT(i)取得
+        protected List<MemValueT> valueTs = new List<MemValueT>();
+        public MemValueT ValueT
+        {
+            get { return GetValueT(); }
+        }
+        public MemValueT GetValueT(int i = 0)
+        {
+            while (valueTs.Count <= i)
+            {
+                valueTs.Add(new MemValueT { Offset = valueTs.Count });
+            }
+            return valueTs[i];
+        }
+        public MemAddrStatus status = new MemAddrStatus();
+        public MemAddrEnty Enty = new MemAddrEnty();
+        public bool WriteOnly { get; set; }
+        public bool ReadOnly { get; set; }
+        public string Info { get; set; }
+        public int SortVer { get; set; }
+        // 版本自动加一
+        public void AutoSortVer()
+        {
+            SortVer++;
+        }
+        // 按操作定版本，例如写往PLC的第ver步
+        public void AutoSortVer(OpValType op, int ver)
+        {
+            SortVer = ver;
+        }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public MemAddress()
         {
@@ -81,25 +128,30 @@ namespace VelriFen.ControllerFrame
         {
             StrToMemAddr(addr);
         }
+        // 按寄存器空间（COIL，DISCRETE，HOLDTREG，INPREG）和偏移建地址，内存块名即空间名
+        public MemAddress(AddressType type, int offset)
+        {
+            addrType = type;
+            memName = type.ToString();
+            addr = offset;
+        }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string ToString()
         {
             switch (addrType)
             {
-                case AddressType.SingleAlignment:
-                    {
-                        return string.Format("{0}{1}:R",memName,Addr);
-                    }
                 case AddressType.MultiAlignment:
                     {
-                        return string.Format("{0}{1}:R{2}", memName, Addr, len);
+                        return string.Format("{0}R{1}:R:{2}", memName, Addr, len);
                     }
                 case AddressType.BitAlignment:
                     {
-                        return string.Format("{0}{1}:R{2}:{3}", memName, Addr, bitAddr,len);
+                        return string.Format("{0}R{1}:R:{2}:{3}", memName, Addr, bitAddr,len);
                     }
                 default:
-                    return "";
+                    {
+                        return string.Format("{0}R{1}:R",memName,Addr);
+                    }
             }       
 
         }
@@ -107,25 +159,25 @@ namespace VelriFen.ControllerFrame
         public void StrToMemAddr(string addr)
         {           
             string[] strs = addr.Split(':');
-            if (strs.Length <= 1)
+            // 名字里也可以有R（如HOLDTREG），最后一个R才隔开名字和地址
+            int iR = strs[0].LastIndexOf('R');
+            if (strs.Length <= 1 || iR < 0)
             {
                 FormMsgBox.ShowError("配置存储器格式错误");
                 return;
             }
-            string[] memStrs = strs[0].Split('R');
-            this.memName = memStrs[0];
-            this.addr = Convert.ToInt32(memStrs[1]);
+            this.memName = strs[0].Substring(0, iR);
+            this.addr = Convert.ToInt32(strs[0].Substring(iR + 1));
+                if (strs[1] != "R")
+                {
+                    FormMsgBox.ShowError("配置存储器\"R\"格式错误");
+                    return;
+                }
             if (strs.Length == 2)
             {
                 this.addrType = AddressType.SingleAlignment;
                 return;
             }
-          
-                   
-                if (strs[1] != "R")
-                {
-                    FormMsgBox.ShowError("配置存储器\"R\"格式错误");
-                }
                 if (strs.Length == 3)
                 {
                     addrType = AddressType.MultiAlignment;
@@ -154,8 +206,46 @@ namespace VelriFen.ControllerFrame
             memA.len = len;
             memA.addr = addr;
             memA.addrValue = addrValue;
+            memA.WriteOnly = WriteOnly;
+            memA.ReadOnly = ReadOnly;
+            memA.Info = Info;
+            memA.SortVer = SortVer;
             return memA;
         }
     }
 
+
+    // 地址上的一个值及其在地址中的序号
+    public class MemValueT
+    {
+        public ulong? Value;
+        public int Offset;
+    }
+
+    public class MemAddrStatus
+    {
+        public bool Common = true;
+        public bool Debug;
+        public bool DataTransfer = true;
+    }
+
+    // 地址的条目：值的显示格式
+    public class MemAddrEnty
+    {
+        public MemValueFormat Format = new MemValueFormat();
+    }
+
+    // 内存值→数据值，基类原样返回
+    public class MemValueFormat
+    {
+        public virtual ulong? GetDataValue(ulong? value)
+        {
+            return value;
+        }
+    }
+
+    public enum OpValType
+    {
+        Write2Plc
+    }
 }

@@ -16,12 +16,17 @@ namespace VelriFen.ControllerFrame
 
         /// <summary>
         /// Overrides object equality, so collections that call Equals, such as List.Contains, go
-        /// through this method.
+        /// through this method: two units are equal when address and value texts match.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool Equals(object obj)
         {
-            return true;
+            MemAddrCfgUnit unit = obj as MemAddrCfgUnit;
+            return unit != null && unit.AddrStr == AddrStr && unit.ValueStr == ValueStr;
+        }
+        public override int GetHashCode()
+        {
+            return (AddrStr + ":" + ValueStr).GetHashCode();
         }
     }
 }

@@ -70,17 +70,35 @@ namespace VelriFen.ControllerFrame
 
         public MemSpace()
         {
-
+            lsReadRange = new Dictionary<int, int>();
+            lsWriteRange = new Dictionary<int, int>();
+            lsValidRange = new Dictionary<int, int>();
         }
 
+        // 按Len个单元、每单元Align字节分配内存，新内存全部可读、可写、有效
         public void AllocateMem()
         {
-
+            mem = new Byte[len * alignment];
+            lsRead = new Boolean[len];
+            lsWrite = new Boolean[len];
+            lsValid = new Boolean[len];
+            for (int i = 0; i < len; i++)
+            {
+                lsRead[i] = lsWrite[i] = lsValid[i] = true;
+            }
         }
 
         public MemSpace MakeACoreCopy()
         {
-            return null;
+            MemSpace space = new MemSpace { name = name, len = len, alignment = alignment };
+            space.mem = (Byte[])mem?.Clone();
+            space.lsRead = (Boolean[])lsRead?.Clone();
+            space.lsWrite = (Boolean[])lsWrite?.Clone();
+            space.lsValid = (Boolean[])lsValid?.Clone();
+            space.lsReadRange = new Dictionary<int, int>(lsReadRange);
+            space.lsWriteRange = new Dictionary<int, int>(lsWriteRange);
+            space.lsValidRange = new Dictionary<int, int>(lsValidRange);
+            return space;
         }
 
         /// <summary>

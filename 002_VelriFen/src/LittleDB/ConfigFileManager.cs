@@ -24,11 +24,12 @@ namespace VelriFen.LittleDB
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return null;
+				return current;
 			}
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
 			{
+				current = value;
 			}
         }
         public static IConfigBase Backup
@@ -36,11 +37,12 @@ namespace VelriFen.LittleDB
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return null;
+				return backup;
 			}
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
 			{
+				backup = value;
 			}
         }
         public static IConfigBase Backup2
@@ -48,11 +50,12 @@ namespace VelriFen.LittleDB
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return null;
+				return backup2;
 			}
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
 			{
+				backup2 = value;
 			}
         }
     }

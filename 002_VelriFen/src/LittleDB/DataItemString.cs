@@ -4,10 +4,7 @@ using System.Windows.Forms;
 
 using AppCommonClassLibrary.AppCommonClass;
 using VelriFen.ControllerFrame;
-using VelriFen.Comm;
 using VelriFen.Globals;
-using AppCommonClassLibrary.Comm;
-using VelriFen.Real_Mem_Ctrl;
 
 namespace VelriFen.LittleDB
 {

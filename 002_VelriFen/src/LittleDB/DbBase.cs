@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Xml.Serialization;
 
 namespace VelriFen.LittleDB
 {
@@ -91,6 +92,7 @@ namespace VelriFen.LittleDB
             Open(filePath, bEncrypt);
         }
 
+        [XmlIgnore]
         public ICollection Keys
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -151,9 +153,9 @@ namespace VelriFen.LittleDB
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool Equals(object obj)
         {
-            if (!(obj is ConfigBase))
+            if (!(obj is DbBase))
                 return false;
-            ConfigBase another = (ConfigBase)obj;
+            DbBase another = (DbBase)obj;
             return this.ToString() == another.ToString();
         }
     }

@@ -9,6 +9,7 @@ using VelriFen.Globals;
 using VelriFen.CtrlRelCls;
 using System.Text.RegularExpressions;
 using VelriFen.WorkFlow;
+using VelriFen.ControllerFrame;
 using VelriFen.ControllerFrame.Controllers;
 
 namespace VelriFen.Real_Mem_Ctrl {

@@ -1,6 +1,5 @@
 using System.Xml;
 using System.Xml.Serialization;
-using VelriFen.ControllerFrame.WorkEnvironment;
 using System.Xml.XPath;
 
 namespace VelriFen.Xml

@@ -62,6 +62,15 @@ namespace VelriFen.LittleDB.MemDB
             set { pages = value; }
         }
 
+        public string Memo { get; set; }
+        public DynamicDataSer DynamicData { get; set; }
+
+        // 页加到配置的末尾
+        public void SavePage(MemPage page)
+        {
+            Pages.Add(page);
+        }
+
         #endregion
         #region 构造函数
         public ConfigFile()
@@ -120,17 +129,22 @@ namespace VelriFen.LittleDB.MemDB
         }
 
         /// <summary>
-        /// Pages and units are rebuilt as new objects. Each unit keeps its UnitGuid, so the copy's
-        /// MemUnits has the same keys as the source.
+        /// Pages and units are rebuilt as new objects, and the dynamic data arrays are cloned for
+        /// the copy. Each unit keeps its UnitGuid, so the copy's MemUnits has the same keys as the
+        /// source.
         /// </summary>
         public override object MakeACopy()
         {
           
-            DynamicDataSer dyna = this.DynamicData ;
-            dyna.DynamicValue=(double[])dyna.DynamicValue.Clone();
-            dyna.DynamicValidate  =(byte[])dyna.DynamicValidate.Clone();
+            DynamicDataSer dyna = this.DynamicData == null ? null : new DynamicDataSer();
+            if (dyna != null)
+            {
+            dyna.DynamicValue=(double[])this.DynamicData.DynamicValue?.Clone();
+            dyna.DynamicValidate  =(byte[])this.DynamicData.DynamicValidate?.Clone();
+            }
             
             ConfigFile config = new ConfigFile();
+            config.DynamicData = dyna;
             config.ModulePath = this.ModulePath;
             config.ModuleType = this.ModuleType;
             config.Memo = this.Memo;
@@ -145,18 +159,7 @@ namespace VelriFen.LittleDB.MemDB
                 newPage.PageData = page.PageData;
                 foreach(MemUnit unit in page.Units)
                 {
-                    MemUnit newMemUnit = new MemUnit();
-                    newMemUnit.UnitName = unit.UnitName;
-                    newMemUnit.UnitGuid = unit.UnitGuid;
-                    newMemUnit.RefUnitGuid = unit.RefUnitGuid;
-                    newMemUnit.Location = unit.Location;
-                    newMemUnit.Size = unit.Size;
-                    newMemUnit.ZOrder = unit.ZOrder;
-                    newMemUnit.UnitRunData = unit.UnitRunData;
-                    newMemUnit.UnitDrvData = unit.UnitDrvData;
-                    newMemUnit.UnitDrvData.DriverValidity = (byte[])newMemUnit.UnitDrvData.DriverValidity.Clone();
-                    newMemUnit.UnitInOutParam = unit.UnitInOutParam;
-                    newMemUnit.UnitTrendData = unit.UnitTrendData;
+                    MemUnit newMemUnit = (MemUnit)unit.MakeACopy();
                     newPage.AddUnit(newMemUnit);
                 }
                 config.SavePage(newPage);

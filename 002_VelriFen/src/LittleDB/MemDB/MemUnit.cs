@@ -34,6 +34,7 @@ namespace VelriFen.LittleDB.MemDB
 
         public string sign;// 同义符.
         public string ValueStr;
+        public Guid UnitGuid;
         [XmlIgnore]
         public int PageNo;
         [XmlIgnore]
@@ -61,8 +62,7 @@ namespace VelriFen.LittleDB.MemDB
                 int idx = 2;
 
                 // A single entry is treated as one space-joined record and split into ls in place,
-                // which changes the caller's list. The first four fields become separate entries,
-                // and the rest, with trailing spaces removed, becomes the fifth.
+                // which changes the caller's list: every space-separated field becomes an entry.
                 if (ls.Count == 1)
                 { 
                     tem = ls[0];
@@ -70,24 +70,7 @@ namespace VelriFen.LittleDB.MemDB
                     if (idxSpace != -1)
                     {
                         ls.Clear();
-                        idxSpace = tem.IndexOf(' ');
-                        ls.Add(tem.Substring(0, idxSpace));
-                        tem = tem.Substring(idxSpace+1);
-
-                        idxSpace = tem.IndexOf(' ');
-                        ls.Add(tem.Substring(0, idxSpace));
-                        tem = tem.Substring(idxSpace + 1);
-
-                        idxSpace = tem.IndexOf(' ');
-                        ls.Add(tem.Substring(0, idxSpace));
-                        tem = tem.Substring(idxSpace + 1);
-
-                        idxSpace = tem.IndexOf(' ');
-                        ls.Add(tem.Substring(0, idxSpace));
-                        tem = tem.Substring(idxSpace + 1);
-
-                        while (tem.EndsWith(" ")) { tem = tem.Substring(0, tem.Length - 1); }
-                        ls.Add(tem);
+                        ls.AddRange(tem.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                     }                    
                 }               
                     
@@ -96,10 +79,8 @@ namespace VelriFen.LittleDB.MemDB
 
                 Unit = ls[idx++].Trim();
                 String RWRightStr = ls[idx++].Trim();
-                // Min and Max are parsed as Int32 although stored as long, so text outside the int
-                // range throws.
-                Min = Int32.Parse(ls[idx++].Trim());
-                Max = Int32.Parse(ls[idx++].Trim());
+                Min = Int64.Parse(ls[idx++].Trim());
+                Max = Int64.Parse(ls[idx++].Trim());
                 dMin = Double.Parse(ls[idx++].Trim());
                 dMax = Double.Parse(ls[idx++].Trim());
                 ScalingFactor = Double.Parse(ls[idx++].Trim());
