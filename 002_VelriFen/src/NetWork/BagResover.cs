@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using VelriFen.Globals;
 using AppCommonClassLibrary.AppCommonClass;
@@ -42,15 +43,43 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override List<object> resolve(CusByteArray recvList)
 		{
-			// Returns null, so callers must handle a null list.
-			return default(List<object>);
+			// Returns null when no whole bag is there yet, so callers must handle a null list.
+			// Heartbeat tokens between bags are dropped; a partial bag stays in recvList.
+			List<object> bags = new List<object>();
+			byte[] token = System.Text.Encoding.ASCII.GetBytes("!@#$%^");
+			while (recvList.Length >= 9 || (recvList.Length >= token.Length && recvList.IndexOf(token, 0) == 0))
+			{
+				if (recvList.IndexOf(token, 0) == 0)
+				{
+					recvList.CutFront(token.Length);
+					continue;
+				}
+				int len = MyFunction.ByteArrayToInt(recvList.ToBytes(1, 4), 0);
+				if (len < 4 || len > tcpsvr.maxdatagramsize)
+				{
+					// A bad length leaves no way to find the next bag: what was received is dropped.
+					log.Error("bad bag length " + len + ", " + recvList.Length + " bytes dropped");
+					recvList.Clear();
+					break;
+				}
+				if (recvList.Length < 5 + len)
+				{
+					break;
+				}
+				bagObj = new GeneralNetBag().ParseProtocalBagFromBytes(recvList.ToBytes(0, 5 + len));
+				bagObj.recvTime = DateTime.Now;
+				recvList.CutFront(5 + len);
+				bags.Add(bagObj);
+			}
+			return bags.Count > 0 ? bags : null;
 		}
 		/// <summary>
-		/// Leaves _bagObj and log null.
+		/// Leaves _bagObj null.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public BagResover()
 		{
+			log = CLogFileAutoPaging.GetInstance();
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using VelriFen.WorkFlow;
 using System.Diagnostics;
 
@@ -16,6 +17,10 @@ namespace VelriFen.NetWork
         public bool bIsLogoning;
         protected DateTime dtSendLogonTime;
         public ClientNetManager netManager;
+        /// <summary>
+        /// Received bags waiting to be handed to the form, one per pass.
+        /// </summary>
+        protected Queue<ProtocalBag> bagQueue = new Queue<ProtocalBag>();
 
 
         #region IMsgBroadCastor 成员
@@ -62,6 +67,13 @@ namespace VelriFen.NetWork
                     break;
             }
         }
+        /// <summary>
+        /// 交给工作线程稍后处理(如 RECEIVED_PROTOCAL_BAGS)
+        /// </summary>
+        public virtual void AddMsg(CMsg msg)
+        {
+            ExeInstruction(msg);
+        }
         #endregion
 
         protected virtual void ProcessMsgInternal(CMsg msg)
@@ -85,6 +97,10 @@ namespace VelriFen.NetWork
         protected override void ProcessEachMsg(IMsg msg)
         {
             base.ProcessEachMsg(msg);
+            if (msg is CMsg)
+            {
+                ProcessMsgInternal((CMsg)msg);
+            }
         }
 
         protected virtual void ProcessProtocalBag(ProtocalBag bag)
@@ -98,10 +114,40 @@ namespace VelriFen.NetWork
 
         protected override void AfterProcessMsgQueue()
         {
+            ProtocalBag bag;
+            lock (bagQueue)
+            {
+                if (bagQueue.Count == 0) return;
+                bag = bagQueue.Dequeue();
+            }
+            ProcessProtocalBag(bag);
         }
 
         protected virtual void AfterConnected(object para)
         {
+        }
+
+        protected virtual void AfterConnectedSql()
+        {
+        }
+
+        protected void ClearQueue()
+        {
+            lock (bagQueue)
+            {
+                bagQueue.Clear();
+            }
+        }
+
+        protected void AddProtocalBagsToQueue(List<ProtocalBag> bags)
+        {
+            lock (bagQueue)
+            {
+                foreach (ProtocalBag bag in bags)
+                {
+                    bagQueue.Enqueue(bag);
+                }
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using VelriFen.WorkFlow;
 using AppCommonClassLibrary.AppCommonClass;
@@ -49,9 +50,7 @@ namespace VelriFen.NetWork
 			{
 				// Stores the parser before passing it on, so both fields refer to the same object.
 				this.resolver = value;
-				// tcpClient must already exist here, or setting the parser throws
-				// NullReferenceException.
-				tcpClient.resolver = this.resolver;
+				tcpClient.resovlver = this.resolver;
 			}
 
 		}
@@ -64,6 +63,10 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void OpenLinkToServer(string ip, ushort port)
 		{
+			tcpClient.resovlver = resolver;
+			tcpClient.connect(ip, port);
+			lastConnIP = ip;
+			this.port = port;
 		}
 		///<summary>
 		///关闭和服务器的连接
@@ -71,6 +74,7 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void CloseLinkToServer()
 		{
+			tcpClient.close();
 		}
 		///<summary>
 		///计数和服务器是否连接
@@ -78,7 +82,8 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void Stop()
 		{
-
+			CloseLinkToServer();
+			base.Stop();
 		}
 		///<summary>
 		///返回套接字是否可用
@@ -88,8 +93,7 @@ namespace VelriFen.NetWork
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-                // Reports connected whatever the state of the socket.
-                return true;
+                return tcpClient.isconnected;
 			}
 		}
 		///<summary>
@@ -99,7 +103,15 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void SendToServer(ProtocalBag bag)
 		{
-
+			bag.deliverTime = DateTime.Now;
+			tcpClient.send(bag.GetBytes(), delegate(object para, int finishedLen, int totalLen)
+			{
+				bag.finishedLen = finishedLen;
+				if (finishedLen >= totalLen && !bag.Delivered)
+				{
+					sentEventHandler(bag);
+				}
+			}, bag);
 		}
 		///<summary>
 		///根据消息种类来响应不同的过程，实际上处理的是ProtocalBag数据类型
@@ -114,6 +126,17 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected override void AfterProcessMsgQueue()
 		{
+			List<ProtocalBag> bags;
+			lock (bagQueue)
+			{
+				if (bagQueue.Count == 0) return;
+				bags = new List<ProtocalBag>(bagQueue);
+				bagQueue.Clear();
+			}
+			if (msgBroadcastor != null)
+			{
+				msgBroadcastor.AddMsg(new CMsg(MsgCommonWithNet.RECEIVED_PROTOCAL_BAGS, null, new ProtocalBagsPara { bags = bags }));
+			}
 		}
 		///<summary>
 		///提交到主线程的操作
@@ -122,7 +145,13 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void sentEventHandler(object para)
 		{
-
+			ProtocalBag bag = (ProtocalBag)para;
+			bag.Delivered = true;
+			bag.Finished = true;
+			if (bag.postSent != null)
+			{
+				bag.postSent(bag, null);
+			}
 		}
 		///<summary>
 		///接受到数据
@@ -132,7 +161,17 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void tcpClient_receiveddatagram(object sender, neteventargs e)
 		{
-
+			// 接到会话的剩余数据后解析,心跳由解析器丢弃,不完整的包留待下次
+			e.client.remainingBytes.Add((byte[])e.EventData);
+			List<object> bags = resolver == null ? null : resolver.resolve(e.client.remainingBytes);
+			if (bags == null) return;
+			lock (bagQueue)
+			{
+				foreach (object bag in bags)
+				{
+					if (bag is ProtocalBag) bagQueue.Enqueue((ProtocalBag)bag);
+				}
+			}
 		}
 		///<summary>
 		///断开和服务器的连接
@@ -142,6 +181,10 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void tcpClient_disconnectedserver(object sender, neteventargs e)
 		{
+			if (msgBroadcastor != null)
+			{
+				msgBroadcastor.BroadcastMsg(new CMsg(MsgCommonWithNet.DISCONNECTED, lastConnIP + ":" + port, null));
+			}
 		}
 		///<summary>
 		///接受到的事件
@@ -149,13 +192,20 @@ namespace VelriFen.NetWork
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void tcpClient_connectedserver(object sender, neteventargs e)
 		{
+			if (msgBroadcastor != null)
+			{
+				msgBroadcastor.BroadcastMsg(new CMsg(MsgCommonWithNet.LINK_OK, e.client.clientsocket.RemoteEndPoint.ToString(), null));
+			}
 		}
-		/// <summary>
-		/// Leaves tcpClient unset, so the Resolver setter fails until a client is assigned.
-		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public ClientNetManager()
 		{
+			log = CLogFileAutoPaging.GetInstance();
+			bagQueue = new Queue<ProtocalBag>();
+			tcpClient = new tcpcli();
+			tcpClient.connectedserver += delegate(neteventargs e) { tcpClient_connectedserver(tcpClient, e); };
+			tcpClient.receiveddatagram += delegate(neteventargs e) { tcpClient_receiveddatagram(tcpClient, e); };
+			tcpClient.disconnectedserver += delegate(neteventargs e) { tcpClient_disconnectedserver(tcpClient, e); };
 		}
 
 	}

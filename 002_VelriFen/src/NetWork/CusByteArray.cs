@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using VelriFen.ControllerFrame;
 using AppCommonClassLibrary.AppCommonClass;
 using System.Windows.Forms;
-using VelriFen.Comm;
 using VelriFen.AppConcreate;
 using VelriFen.Globals;
 
@@ -19,6 +18,10 @@ namespace VelriFen.NetWork
 		List<byte[]> list;
 		int startIndex;
 		int length;
+		/// <summary>
+		/// Where find starts its search.
+		/// </summary>
+		public int curIdx;
 
 		int GetLength()
 		{
@@ -64,10 +67,11 @@ namespace VelriFen.NetWork
 
 		/// <summary>
 		/// Drops the first len bytes: the chunk holding byte len is replaced by its tail, and later
-		/// chunks are kept as they are.
+		/// chunks are kept as they are; len at or past the end empties the buffer.
 		/// </summary>
 		public void CutFront(int len)
 		{
+			if (len >= GetLength()) { list = new List<byte[]>(); return; }
 			int arrIndex = 0;
 			int idx = 0;
 			indexOfArrIndexAndIndex(len, ref arrIndex, ref idx);
@@ -162,6 +166,26 @@ namespace VelriFen.NetWork
 			}
 			return startIndex;
 		}
+		/// <summary>
+		/// Index of the first occurrence of str (as ASCII bytes) at or after curIdx, or -1.
+		/// </summary>
+		public int find(string str)
+		{
+			byte[] arr = System.Text.Encoding.ASCII.GetBytes(str);
+			int len = GetLength();
+			for (int i = curIdx; i + arr.Length <= len; i++)
+			{
+				if (IndexOf(arr, i) == i)
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+		public byte[] toBytes(int startIndex, int count)
+		{
+			return ToBytes(startIndex, count);
+		}
 		public List<byte[]> ByteArrs
 		{
 			// The list is copied but the byte arrays in it are shared with this buffer.
@@ -175,6 +199,11 @@ namespace VelriFen.NetWork
 		public CusByteArray()
 		{
 			list = new List<byte[]>();
+		}
+		public CusByteArray(byte[] arr)
+			: this()
+		{
+			list.Add(arr);
 		}
 	}
 }

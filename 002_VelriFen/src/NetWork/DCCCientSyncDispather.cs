@@ -4,7 +4,6 @@ using System.Text;
 using System.Net.Sockets;
 
 using VelriFen.WorkFlow;
-using VelriFen.LittleDB;
 using VelriFen.Globals;
 
 namespace VelriFen.NetWork
@@ -15,15 +14,18 @@ namespace VelriFen.NetWork
         protected ProtocalBag curWaitBag;
         protected DateTime dtSendTime;
         protected int responseTime;
+        /// <summary>收到的回应包 / 正在等待回应的请求包</summary>
+        public ProtocalBag syncClientRcvBag;
+        public ProtocalBag syncServerSendBag;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void ProcessMsgInternal(CMsg msg)
         {
             if (msg.msgId == CMsg.NET_RECV_PROTOCAL_BAG &&
-                msg.paramObj is ClientLinkXUC)
+                msg.paramObj is ClientNetManager)
             {
-                ClientLinkXUC sockLink = (ClientLinkXUC)msg.paramObj;
+                ClientNetManager sockLink = (ClientNetManager)msg.paramObj;
                 ProtocalBag bag = (ProtocalBag)msg.param;
-                if (bag.PackHeader.cmd == WXUCommand.RD && bag.PackHeader.datalen == 0)
+                if (bag.MsgType == WXUCommand.RD && bag.CntLen == 0)
                 {
                     if (iIsWaitingRetBag > 0)
                     {
@@ -35,14 +37,13 @@ namespace VelriFen.NetWork
                 }
                 else
                 {
-                    if (curWaitBag != null && bag.PackHeader.cmd != curWaitBag.PackHeader.cmd)
+                    if (curWaitBag != null && bag.MsgType != curWaitBag.MsgType)
                     {
-                        ProtocalBag tmpBag = new ProtocalBag();
-                        tmpBag.PackHeader.cmd = WXUCommand.COMMAND_ERROR;
-                        tmpBag.dat = Encoding.Unicode.GetBytes("服务器的回应命令错误");
-                        tmpBag.Parse();
+                        ProtocalBag tmpBag = new GeneralNetBag();
+                        tmpBag.MsgType = WXUCommand.COMMAND_ERROR;
+                        tmpBag.Cnt = Encoding.Unicode.GetBytes("服务器的回应命令错误");
+                        tmpBag.CntLen = tmpBag.Cnt.Length;
                         syncClientRcvBag = tmpBag;
-                        syncClientRcvBag.Prepare();
                         GlobalRef.globalRef.AddMsg(CMsg.NET_RECV_PROTOCAL_BAG_ERR, null, true);
                         return;
                     }
@@ -53,11 +54,10 @@ namespace VelriFen.NetWork
                     if (iIsWaitingRetBag == 0)
                         curWaitBag = null;
                     syncClientRcvBag = bag;
-                    syncClientRcvBag.Prepare();
                     GlobalRef.globalRef.AddMsg(CMsg.NET_RECV_PROTOCAL_BAG, null, true);
 
                     //如果是为了刷新设备配置信息,设置数据前,将发送界面刷新的信号
-                    if (bag.PackHeader.cmd == WXUCommand.MACINFOMATION)
+                    if (bag.MsgType == WXUCommand.MACINFOMATION)
                     {
                         GlobalRef.globalRef.AddMsg(CMsg.REFRESHING_MACDEVINFO);
                         return;
@@ -65,21 +65,21 @@ namespace VelriFen.NetWork
 
 
                     //加载用户配置文件，并且显示
-                    if (bag.PackHeader.cmd == WXUCommand.COMMANDFASTFUC)
+                    if (bag.MsgType == WXUCommand.COMMANDFASTFUC)
                     {
                         GlobalRef.globalRef.AddMsg(CMsg.REFRESHING_FASTINFO);
                         return;
                     }
 
                     //如果是获取数据记录文件列表
-                    if (bag.PackHeader.cmd == WXUCommand.DATARECORDFILES)
+                    if (bag.MsgType == WXUCommand.DATARECORDFILES)
                     {
                         GlobalRef.globalRef.AddMsg(CMsg.REFRESH_DATARECFILELIST);
                         return;
                     }
 
                     //如果是获取数据记录文件显示显示--此时不允许主动设置刷新数据库显示，要由之后的显示给主动加上
-                    if (bag.PackHeader.cmd == WXUCommand.DATARECFILEDATAS)
+                    if (bag.MsgType == WXUCommand.DATARECFILEDATAS)
                     {
                         return;
                     }              
@@ -87,20 +87,35 @@ namespace VelriFen.NetWork
                 else
                 {
                     //不再等待返回的包，直接异常通知有回应包，但是不再需要
-                    ProtocalBag tmpBag = new ProtocalBag();
-                    tmpBag.PackHeader.cmd = WXUCommand.COMMAND_ERROR;
-                    tmpBag.dat = Encoding.Unicode.GetBytes("不必再等待服务器的回应命令");
-                    tmpBag.Parse();
+                    ProtocalBag tmpBag = new GeneralNetBag();
+                    tmpBag.MsgType = WXUCommand.COMMAND_ERROR;
+                    tmpBag.Cnt = Encoding.Unicode.GetBytes("不必再等待服务器的回应命令");
+                    tmpBag.CntLen = tmpBag.Cnt.Length;
                     syncClientRcvBag = tmpBag;
-                    syncClientRcvBag.Prepare();
                     GlobalRef.globalRef.AddMsg(CMsg.NET_RECV_PROTOCAL_BAG_ERR, null, true);
                 }
             }
+            else
+            {
+                base.ProcessMsgInternal(msg);
+            }
+        }
+
+        /// <summary>
+        /// 排队的包逐个作为 NET_RECV_PROTOCAL_BAG 处理
+        /// </summary>
+        protected override void ProcessProtocalBag(ProtocalBag bag)
+        {
+            CMsg msg = new CMsg();
+            msg.msgId = CMsg.NET_RECV_PROTOCAL_BAG;
+            msg.param = bag;
+            msg.paramObj = netManager;
+            ProcessMsgInternal(msg);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SendToServer(ProtocalBag bag, int responseTimeScnds)
         {
-            if (connected == false)
+            if (netManager == null || !netManager.IsConnected)
             {
                 GlobalRef.globalRef.AddMsg(CMsg.CLI_NOT_READY, null, true);               
                 return;
@@ -112,8 +127,8 @@ namespace VelriFen.NetWork
             }
             dtSendTime = DateTime.Now;
             this.responseTime = responseTimeScnds;
-            syncServerSendBag.Prepare();
-            dataLink.PushSendBag(bag);
+            syncServerSendBag = bag;
+            netManager.SendToServer(bag);
             iIsWaitingRetBag = 1;
             curWaitBag = bag;
         }
@@ -128,6 +143,7 @@ namespace VelriFen.NetWork
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void AfterProcessMsgQueue()
         {
+            base.AfterProcessMsgQueue();
             if (iIsWaitingRetBag > 0)
             {
                 DateTime nowT = DateTime.Now;

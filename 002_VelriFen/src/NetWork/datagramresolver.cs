@@ -56,18 +56,21 @@ namespace VelriFen.NetWork
             while (true)
             {
                 int ret = recvData.find("!@#$%^");
-                if (ret == 0 || ret == -1)
+                if (ret == -1)
                 {
                     break;
                 }
                 else
                 {
-                    commands1.Add(recvData.toBytes(start, ret));
+                    //标记前没有内容(如问候/心跳)时不产生空报文
+                    if (ret > start) commands1.Add(recvData.toBytes(start, ret - start));
                     recvData.curIdx = ret + "!@#$%^".Length;
                     start = recvData.curIdx;
                     continue;
                 }
             }
+            //去掉已解析的部分,不完整的报文留待下次
+            recvData.CutFront(start);
             if (commands1.Count < 1)
             {
                 return null;

@@ -68,7 +68,7 @@ namespace VelriFen.NetWork
 		{
             if (_clisock != null)
             {
-                _clisock.Shutdown(SocketShutdown.Both);//关闭通信
+                try { _clisock.Shutdown(SocketShutdown.Both); } catch (Exception) { }//关闭通信(对方已断开或已关闭过时跳过)
                 _clisock.Close() ;    //关闭客户端
             }
 

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Net.Sockets;
 using AppCommonClassLibrary.AppCommonClass;
+using VelriFen.Globals;
 using System.Net;
 
 namespace VelriFen.NetWork
@@ -172,7 +173,7 @@ namespace VelriFen.NetWork
             {
                 if (callback != null)
                 {
-                    callback(para, eachSendMaxLen, newdatagram.Length);
+                    callback(para, Math.Min(eachSendMaxLen, newdatagram.Length), newdatagram.Length);
                 }
                 _session.clientsocket.BeginSend(newdatagram, finishedLen, 
                     Math.Min(eachSendMaxLen, newdatagram.Length - finishedLen ), 
@@ -186,19 +187,10 @@ namespace VelriFen.NetWork
         public virtual void close()
         {
             if (!_isconnected) return;
+            _isconnected = false;
 
             if (disconnectedserver != null) disconnectedserver(new neteventargs(_session));
-            int totalRecord = 0;
-            while(_session.clientsocket.Connected == true)
-            {
-                _session.clientsocket.Shutdown(SocketShutdown.Both);
-
-                totalRecord++;
-
-                if (totalRecord > 100)
-                    break;
-            }
-            _isconnected = false;
+            _session.close();
         }
 
         //发送数据返回接口

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Net;
 using AppCommonClassLibrary.AppCommonClass;
+using VelriFen.Globals;
 using System.Data;
 using System.Windows.Forms;
 
@@ -63,7 +64,7 @@ namespace VelriFen.NetWork
         #endregion
 
         #region 初始化
-        public tcpsvr(UInt16 port, UInt16 maxclient, coder coder) 
+        public tcpsvr(UInt16 port, Int32 maxclient, coder coder) 
         {
             if (port == 0) throw new ArgumentOutOfRangeException("port");
             _port = port;
@@ -79,7 +80,7 @@ namespace VelriFen.NetWork
         }
 
         public tcpsvr(UInt16 port, Int32 maxclient)
-        : this(port, (UInt16)maxclient, null)
+        : this(port, maxclient, null)
         {
         }
 
@@ -156,18 +157,19 @@ namespace VelriFen.NetWork
         public virtual void stop()
         {
             if( !_isrun ) return;
+            _isrun = false;
 
             _svrsock.Close();
 
             closeallclient();
-            _isrun = false;
         }
 
         public virtual void closeallclient()
         {
-            foreach (DictionaryEntry de in _sessiontable)
+            foreach (DictionaryEntry de in new Hashtable(_sessiontable))
             {
                 closeclient(((session)de.Value).clientsocket, session.exittype.normalexit);
+                closesession((session)de.Value);
             }
         }
 
@@ -200,7 +202,7 @@ namespace VelriFen.NetWork
                             ((SendInfo)args.EventData).finishedLen = ((SendInfo)args.EventData).data.Length;
                         }
                         
-                        callbak(para, (((SendInfo)args.EventData).finishedLen - offset), ((SendInfo)args.EventData).data.Length - offset); 
+                        if (callbak != null) callbak(para, (((SendInfo)args.EventData).finishedLen - offset), ((SendInfo)args.EventData).data.Length - offset); 
                         args.client.clientsocket.BeginSend(((SendInfo)args.EventData).data, ((SendInfo)args.EventData).finishedLen, 
                                                 Math.Min(EachSendMaxLen,(((SendInfo)args.EventData).data.Length-((SendInfo)args.EventData).finishedLen))
                         , SocketFlags.None, args.client.clientsocket.Connected ? sendcallback :
@@ -223,14 +225,14 @@ namespace VelriFen.NetWork
 
                 if (((SendInfo)info).finishedLen >= newdatagram.Length)//如果一帧传完了
                 {
-                    callbak(para, newdatagram.Length - offset, newdatagram.Length - offset);
+                    if (callbak != null) callbak(para, newdatagram.Length - offset, newdatagram.Length - offset);
                     recvdataclient.clientsocket.BeginSend(info.data, info.finishedLen, info.data.Length - info.finishedLen, 
                                         SocketFlags.None, recvdataclient.clientsocket.Connected ? sendcallback 
                                         : null, sendargs);
                 }
                 else
                 {
-                    callbak(para, EachSendMaxLen, newdatagram.Length - offset);
+                    if (callbak != null) callbak(para, Math.Min(EachSendMaxLen, newdatagram.Length - offset), newdatagram.Length - offset);
                     recvdataclient.clientsocket.BeginSend(info.data, info.finishedLen, Math.Min(EachSendMaxLen,(info.data.Length-info.finishedLen)),
                                  SocketFlags.None, recvdataclient.clientsocket.Connected ? sendcallback 
                              : null, sendargs);
@@ -259,7 +261,7 @@ namespace VelriFen.NetWork
                     _clientcount = 0;
                 }
                 byte[] dgram;
-                if (_sessiontable.Count > _maxclient)
+                if (_sessiontable.Count >= _maxclient)
                 {
                     lock (_sessiontable)
                     {
@@ -277,7 +279,7 @@ namespace VelriFen.NetWork
                             }
                         }
                     }
-                    if (_sessiontable.Count > _maxclient)
+                    if (_sessiontable.Count >= _maxclient)
                     {
                         dgram = _coder.getencodingbytes("err:too many clients\r\n");
                         int recount = client.Send(dgram);
@@ -303,6 +305,7 @@ namespace VelriFen.NetWork
                 rdInfo.Session                 = newclient;
                 rdInfo.ClientCon               = clientconn;
                 rdInfo.ReceCallBack            = new AsyncCallback(receivedata);
+                rdInfo.SocketCtx               = client;
 
                 int status = newclient.clientsocket.Send(System.Text.Encoding.Default.GetBytes("!@#$%^"),0,6,SocketFlags.None);
 
@@ -448,23 +451,22 @@ namespace VelriFen.NetWork
                     sqlstr = c1 + "  " + c2 +"  "+ re;
 
                     log.Error("0 Byte recvdMsg, check transmission of GPRS  :  " + sqlstr + " "  + " " + readcount + " " + recvd.Length);
-                    return;
+                    break;
                 }
 
                 int intId = 0;
-                string recvMsg1 = Encoding.Default.GetString(recvd);
                 j = 0;
                 int count = 0;
 
-                while (recvMsg1.Contains("!@#$%^"))
+                //每个心跳标记回一个心跳,只去掉标记本身,数据按字节原样保留
+                while ((j = new CusByteArray(recvd).find("!@#$%^")) >= 0)
                 {
-                    j = recvMsg1.IndexOf("!@#$%^");
-                    j += 6;
-                    count = client.clientsocket.Send(System.Text.Encoding.Default.GetBytes("!@#$%^"), 0, 6, SocketFlags.None);
-                    recvMsg1 = recvMsg1.Remove(0, j);
+                    count = client.clientsocket.Send(System.Text.Encoding.ASCII.GetBytes("!@#$%^"), 0, 6, SocketFlags.None);
+                    byte[] rest = new byte[recvd.Length - 6];
+                    Buffer.BlockCopy(recvd, 0, rest, 0, j);
+                    Buffer.BlockCopy(recvd, j + 6, rest, j, rest.Length - j);
+                    recvd = rest;
                 }
-
-                recvd = System.Text.Encoding.Default.GetBytes(recvMsg1);
 
 
                     if (recvd.Length>8 )
@@ -484,6 +486,15 @@ namespace VelriFen.NetWork
                         }
 
                     }
+
+                //有解析器时,把数据接到会话的剩余数据后解析出数据包,放在session.datagram
+                if (_resolver != null)
+                {
+                    client.remainingBytes.Add(recvd);
+                    List<object> bags = _resolver.resolve(client.remainingBytes);
+                    if (bags != null) foreach (object bag in bags) if (bag is ProtocalBag) ((ProtocalBag)bag).FromWhere = client;
+                    client.datagram = bags;
+                }
 
             }
             catch( Exception ex)
@@ -559,6 +570,15 @@ namespace VelriFen.NetWork
         {
             public int finishedLen;
             public byte[] data;
+        }
+
+        /// <summary>一个会话的接收状态,作为BeginReceive的AsyncState</summary>
+        class RecvDataInfo
+        {
+            public session Session;
+            public Socket SocketCtx;
+            public netevent ClientCon;
+            public AsyncCallback ReceCallBack;
         }
 
         #endregion
