@@ -7,6 +7,14 @@ using System.Windows.Forms;
 namespace pictureView
 {
     /// <summary>
+    /// 选中的区域：X为左边，Length为宽，Y为底边在地面上的高度，Width为高
+    /// </summary>
+    public class CSelectedArea
+    {
+        public int X, Y, Length, Width;
+    }
+
+    /// <summary>
     /// Adds a depth axis, keyboard rotation and area selection on top of the 2D viewer.
     /// </summary>
     public class C3DPicViewer: C2DPicviewer
@@ -26,8 +34,63 @@ namespace pictureView
         protected Rectangle rctSelected;
         private IContainer components;
 
+        #region 三维布局
+        /// <summary>
+        /// 前面的原点（左下角）、X轴和Y轴的像素长；Z轴从原点斜向右上，屏幕上长bottomScreenLength，
+        /// 末端current3DPos相对原点偏zPicArea（Y向上为正）；rotateAngle为Z轴转过的角度
+        /// </summary>
+        protected Point leftBottom;
+        protected int xLength;
+        protected int yLength;
+        protected double bottomScreenLength;
+        protected Point zPicArea;
+        protected Point current3DPos;
+        protected double rotateAngle;
+        /// <summary>
+        /// 左边y刻度的顶端；图例的大小
+        /// </summary>
+        protected Point pLeftPrintScale;
+        protected Size pLegend;
+        #endregion
+
+        #region 鼠标状态
+        /// <summary>
+        /// 鼠标指示的点，找最近的曲线用
+        /// </summary>
+        protected Point indicatorPosition;
+        /// <summary>
+        /// 选框的起点
+        /// </summary>
+        protected Point locationReservedOfX;
+        protected bool bMouseDown;
+        protected bool bMovingPic;
+        protected bool bIsAssistance;
+        protected bool isAddingCursor;
+        /// <summary>
+        /// 自动缩放；选过区域后关掉
+        /// </summary>
+        protected bool isAutomate = true;
+        protected bool bIsAllX;
+        protected CSelectedArea pAreaSelected = new CSelectedArea();
+        /// <summary>
+        /// 区域选择就是左键菜单的区域操作
+        /// </summary>
+        protected bool isZoomInArea
+        {
+            get { return this.leftMousePurpose.MouseType == ELeftMouseType.AreaScale; }
+            set { this.leftMousePurpose.MouseType = value ? ELeftMouseType.AreaScale : ELeftMouseType.None; }
+        }
+        #endregion
+
         public C3DPicViewer()
         {
+            this.InitializeComponent();
+            this.zCoordinateName = "z";
+            this.zCoordinateUnitName = "";
+            this.zCoordinateUnitPercent = 1;
+            this.zCoordinatePrecisionStr = "0";
+            this.zCursorPrecisionStr = "0";
+            this.zUnitStrStyle = new CStringStyle(this.xUnitStrStyle);
         }
 
         public virtual String ZCoordinateName
@@ -129,12 +192,42 @@ namespace pictureView
             return angle;
         }
 
+        /// <summary>
+        /// 三维布局：原点沿用二维的原点；Z轴占画图区短边的三分之一，默认斜向右上45°，A/S键转动
+        /// </summary>
         public override void CalBackGround()
         {
+            base.CalBackGround();
+            this.bottomScreenLength = Math.Min(PicScale.HorizontalPictureLengh, PicScale.VerticalPictureLengh) / 3.0;
+            double angle = Math.PI / 4 + this.rotateAngle;
+            this.zPicArea = new Point((int)(this.bottomScreenLength * Math.Cos(angle)), (int)(this.bottomScreenLength * Math.Sin(angle)));
+            this.leftBottom = this.originalPoint;
+            this.xLength = this.coordinateLineStyle.X2 - this.leftBottom.X - Math.Max(0, this.zPicArea.X);
+            this.yLength = (int)(this.leftBottom.Y * this.yCoordinateLinePercent) - Math.Max(0, this.zPicArea.Y);
+            this.current3DPos = new Point(this.leftBottom.X + this.zPicArea.X, this.leftBottom.Y - this.zPicArea.Y);
+            this.pLeftPrintScale = new Point(this.leftBottom.X, this.leftBottom.Y - this.yLength);
         }
 
+        /// <summary>
+        /// 画地面（X轴、Z轴及对边）、前后两根Y轴、坐标名和选框
+        /// </summary>
         protected override void DrawBackGroundContent(Graphics graphicsObject)
         {
+            Color color = this.CoordinateLineColor;
+            Point xEnd = new Point(this.leftBottom.X + this.xLength, this.leftBottom.Y);
+            this.DrawLine(this.leftBottom.X, this.leftBottom.Y, xEnd.X, xEnd.Y, graphicsObject, color);
+            this.DrawLine(this.leftBottom.X, this.leftBottom.Y, this.current3DPos.X, this.current3DPos.Y, graphicsObject, color);
+            this.DrawLine(xEnd.X, xEnd.Y, xEnd.X + this.zPicArea.X, xEnd.Y - this.zPicArea.Y, graphicsObject, color);
+            this.DrawLine(this.current3DPos.X, this.current3DPos.Y, this.current3DPos.X + this.xLength, this.current3DPos.Y, graphicsObject, color);
+            this.DrawLine(this.leftBottom.X, this.leftBottom.Y, this.leftBottom.X, this.leftBottom.Y - this.yLength, graphicsObject, color);
+            this.DrawLine(this.current3DPos.X, this.current3DPos.Y, this.current3DPos.X, this.current3DPos.Y - this.yLength, graphicsObject, color);
+            this.DrawString(new CCoordinate(xEnd), this.XUnitStrStyle, this.XCoordinateName + " " + this.XCoordinateUnitName, graphicsObject);
+            this.DrawString(new CCoordinate(this.pLeftPrintScale), this.YUnitStrStyle, this.YCoordinateName + " " + this.YCoordinateUnitName, graphicsObject);
+            this.DrawString(new CCoordinate(this.current3DPos), this.ZUnitStrStyle, this.ZCoordinateName + " " + this.ZCoordinateUnitName, graphicsObject);
+            if (this.rctSelected.Width > 0 && this.rctSelected.Height > 0)
+            {
+                graphicsObject.DrawRectangle(this.leftMousePurpose.PenMouseSelect, this.rctSelected);
+            }
         }
 
         protected override bool IsInputKey(Keys keyData)
@@ -177,6 +270,7 @@ namespace pictureView
 
         private void C3DPicViewer_KeyDown(Object sender, KeyEventArgs e)
         {
+            FormKeyDown(sender, e);
         }
 
         private void C3DPicViewer_MouseClick(Object sender, MouseEventArgs e)
@@ -215,6 +309,16 @@ namespace pictureView
                 bLeftMouseClicked = true;
             }
             CalPoint();
+            Invalidate();
+        }
+
+        //区域操作时左键抬起结束选框
+        private void C3DPicViewer_MouseUp(Object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Left && isZoomInArea)
+            {
+                AreaScale_LeftMouseUp(sender, e);
+            }
         }
 
         //MouseMove需要单独定义
@@ -286,21 +390,26 @@ namespace pictureView
                 rctSelected.Y = Math.Min(temp.Y, locationReservedOfX.Y);
                 rctSelected.Width = Math.Abs(temp.X - locationReservedOfX.X);
                 rctSelected.Height = Math.Abs(temp.Y - locationReservedOfX.Y);
+                Invalidate();
             }
         }
 
+        //点是否在地面（X轴和Z轴张成的平行四边形）上
         protected virtual Boolean ContainsInXZ(Point pt)
         {
-            return true;
+            using (System.Drawing.Drawing2D.GraphicsPath floor = new System.Drawing.Drawing2D.GraphicsPath())
+            {
+                floor.AddPolygon(new Point[] { leftBottom, new Point(leftBottom.X + xLength, leftBottom.Y), new Point(current3DPos.X + xLength, current3DPos.Y), current3DPos });
+                return floor.IsVisible(pt);
+            }
         }
 
         protected virtual void AreaScale_LeftMouseUp(Object sender, MouseEventArgs e)
         {
             pAreaSelected.X = rctSelected.X;
             pAreaSelected.Length = rctSelected.Width;
-            // Converts the box bottom into the coordinate used by pAreaSelected, relative to Top
-            // and the left print scale.
-            pAreaSelected.Y = (Top - (this.leftBottom.Y - pLeftPrintScale.Y)) - (leftBottom.Y - (rctSelected.Y + rctSelected.Height));
+            // 选框底边在地面上的高度
+            pAreaSelected.Y = leftBottom.Y - (rctSelected.Y + rctSelected.Height);
             pAreaSelected.Width = rctSelected.Height;
             //checkbox选择后X的调整
             isAutomate = false;
@@ -319,9 +428,20 @@ namespace pictureView
             base.Dispose(disposing);
         }
 
+        protected virtual void AssistanceAnalysis_MouseDown(Object sender, MouseEventArgs e)
+        {
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
+            this.SuspendLayout();
+            this.KeyDown += new KeyEventHandler(this.C3DPicViewer_KeyDown);
+            this.MouseClick += new MouseEventHandler(this.C3DPicViewer_MouseClick);
+            this.MouseDown += new MouseEventHandler(this.C3DPicViewer_MouseDown);
+            this.MouseMove += new MouseEventHandler(this.C3DPicViewer_MouseMove);
+            this.MouseUp += new MouseEventHandler(this.C3DPicViewer_MouseUp);
+            this.ResumeLayout(false);
         }
     }
 }

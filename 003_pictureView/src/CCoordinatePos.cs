@@ -20,6 +20,10 @@ namespace pictureView
         public CCoordinate pos;
         public String str;
         public CStringStyle CoordinateStrStyle;
+        /// <summary>
+        /// 到鼠标指示点的距离，瀑布图按它找最近的曲线
+        /// </summary>
+        public int distance;
 
         /// <summary>
         /// All fields start at defaults: Point.Empty for start and end, null strings and lineStyle,

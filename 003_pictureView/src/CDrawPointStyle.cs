@@ -62,6 +62,11 @@ namespace pictureView
             set { halfWidth = value; }
         }
 
+        /// <summary>
+        /// 边框的像素宽，边框内填ColorIn
+        /// </summary>
+        public int Thickness { get; set; }
+
         public CDrawPointStyle()
         {
         }

@@ -34,6 +34,26 @@ namespace pictureView
         protected int zCursorValue;
         protected double xCursorValue;
         protected LinkedListNode<XYArrData> cursorData;
+        /// <summary>
+        /// 只画深度在zRangeMin..zRangeMax间的曲线；默认全画，上限留出ZBiggerClicked加的余量
+        /// </summary>
+        protected int zRangeMin = Int32.MinValue;
+        protected int zRangeMax = Int32.MaxValue / 2;
+        protected int zMinRange;
+        /// <summary>
+        /// 按键缩放的步长倍数和缩放比
+        /// </summary>
+        protected int leftZoomInTimes = 1;
+        protected int rightZoomInTimes = 1;
+        protected double xRtByZoomIn = 1;
+        protected double yRtByZoomIn = 1;
+        protected double relativeFarFactor;
+        /// <summary>
+        /// 选中曲线的光标在前面的位置
+        /// </summary>
+        protected Point cursorPos;
+        protected string cursorPrecision { get { return this.xCursorPrecisionStr; } }
+        protected bool bIsAutomate { get { return this.isAutomate; } set { this.isAutomate = value; } }
 
         protected override void Dispose(bool disposing)
         {
@@ -197,6 +217,8 @@ namespace pictureView
             xMaxOriginal = Double.MinValue;
             // Double.MinValue is the most negative double, so any real Y value replaces it.
             yMaxOriginal = Double.MinValue;
+            zMinOriginal = Int32.MaxValue;
+            zMaxOriginal = Int32.MinValue;
 
             //考察curve横坐标
             Int32 num = dataList.Count;
@@ -207,6 +229,8 @@ namespace pictureView
                 XYArrData data = dataList.ElementAt<XYArrData>(i);
                 if (data.ZValue >= zRangeMin && data.ZValue <= zRangeMax)
                 {
+                    zMinOriginal = Math.Min(zMinOriginal, data.ZValue);
+                    zMaxOriginal = Math.Max(zMaxOriginal, data.ZValue);
                     for (Int32 j = 0; j < data.ArrLen; ++j)
                     {
                         if (data.XData[j] < xMinOriginal)
@@ -240,6 +264,10 @@ namespace pictureView
             xMax = xMaxOriginal;
             xMin = xMinOriginal;
             yMax = yMaxOriginal;
+            //深度：最前为zMax，Z轴长zLength
+            zMax = zMaxOriginal;
+            zMin = zMinOriginal;
+            zLength = zMaxOriginal - zMinOriginal;
         }
 
         //将X坐标插入linkedList中
@@ -247,6 +275,7 @@ namespace pictureView
         {
             XYArrData tempData = new XYArrData(arrLen, zValue, xArr, yArr);
             AddNode(tempData);
+            bCalAll = true;
         }
 
         //插入后重新分配每个XYArr的zValueOrder
@@ -349,8 +378,9 @@ namespace pictureView
             // The base recomputes the layout fields first; everything below reads them.
             base.CalPoint();
 
-            // When bCalAll is false only the base computation runs.
-            if (!bCalAll)
+            // When bCalAll is false, or before the layout gives the Z axis a length, only the base
+            // computation runs.
+            if (!bCalAll || bottomScreenLength == 0)
             {
                 return;
             }
@@ -363,7 +393,8 @@ namespace pictureView
             zValuePerPixel = zLength / bottomScreenLength;
             // A 5% margin, e.g. 2 units per pixel becomes 1.9.
             zValuePerPixel *= 0.95;
-            zMin = Convert.ToInt32((leftBottom.Y - 1) * zValuePerPixel);
+            // 屏幕最上一行的深度：最前的zMax在原点所在行，往上每像素少zValuePerPixel
+            zMin = zMax - Convert.ToInt32((leftBottom.Y - 1) * zValuePerPixel);
 
             //用于鼠标选择
             zPointCoordinatePos.Clear();
@@ -395,7 +426,7 @@ namespace pictureView
                         tempX = nodePre.Value.pos.X;
                         tempY = nodePre.Value.pos.Y;
                         var tempDistance = nodePre.Value.distance;
-                        nodePre.Value.pos = nodeNext.Value.pos;
+                        nodePre.Value.pos = new CCoordinate(nodeNext.Value.pos.X, nodeNext.Value.pos.Y);
                         nodePre.Value.distance = nodeNext.Value.distance;
                         nodeNext.Value.pos.X = tempX;
                         nodeNext.Value.pos.Y = tempY;
@@ -445,32 +476,37 @@ namespace pictureView
 
             for (Int32 i = 0; i < num; tempLinkedNode = tempLinkedNode.Previous, ++i)
             {
-                // Polygon slots: ArrLen points along the curve, then ArrLen points along the base
-                // line written backwards from currentTotalCount, and two closing points. For
-                // example, ArrLen 5 gives currentTotalCount 6 and an array of 8.
-                Int32 currentTotalCount = (tempLinkedNode.Value.ArrLen - 2) * 2;
-                PointF[] pArr = new PointF[currentTotalCount + 2];
+                // Polygon slots: ArrLen points along the curve, then the ArrLen base-line points
+                // written backwards, and the first point again to close it. For example, ArrLen 5
+                // gives currentTotalCount 10 and an array of 11.
+                Int32 currentTotalCount = tempLinkedNode.Value.ArrLen * 2;
+                PointF[] pArr = new PointF[currentTotalCount + 1];
                 for (Int32 j = 0; j < tempLinkedNode.Value.ArrLen; ++j)
                 {
                     pArr[j] = PointOfNumberXYZ(j, tempLinkedNode.Value.ZValue, tempLinkedNode.Value.XData, tempLinkedNode.Value.YData);
                 }
                 for (Int32 j = 0; j < tempLinkedNode.Value.ArrLen; ++j)
                 {
-                    pArr[currentTotalCount - j] = PointOfNumberXYZ(j, tempLinkedNode.Value.ZValue, tempLinkedNode.Value.XData, tempLinkedNode.Value.YData, true);
+                    pArr[currentTotalCount - 1 - j] = PointOfNumberXYZ(j, tempLinkedNode.Value.ZValue, tempLinkedNode.Value.XData, tempLinkedNode.Value.YData, true);
                 }
-                pArr[currentTotalCount] = pArr[currentTotalCount - tempLinkedNode.Value.ArrLen + 1];
-                pArr[currentTotalCount + 1] = pArr[0];
+                pArr[currentTotalCount] = pArr[0];
 
                 System.Drawing.Drawing2D.GraphicsPath backupPath = new System.Drawing.Drawing2D.GraphicsPath();
                 backupPath.AddPolygon(pArr);
-                // The mouse position is turned into control coordinates using Left/Top, with a
-                // fixed 20-pixel vertical offset.
-                if (backupPath.IsVisible(Control.MousePosition.X - Left, Control.MousePosition.Y - Top + 20))
+                if (backupPath.IsVisible(e.X, e.Y))
                 {
-                    // The index used here is the curve loop counter i, not a sample index.
-                    xCursorValue = tempLinkedNode.Value.XData[i];
+                    // 曲线上X离鼠标最近的点
+                    Int32 k = 0;
+                    for (Int32 j = 1; j < tempLinkedNode.Value.ArrLen; ++j)
+                    {
+                        if (Math.Abs(pArr[j].X - e.X) < Math.Abs(pArr[k].X - e.X))
+                        {
+                            k = j;
+                        }
+                    }
+                    xCursorValue = tempLinkedNode.Value.XData[k];
                     zCursorValue = tempLinkedNode.Value.ZValue;
-                    cursorPos.Y = PointOfNumberXYZ(i, tempLinkedNode.Value.ZValue, tempLinkedNode.Value.XData, tempLinkedNode.Value.YData).Y + zPicArea.Y;
+                    cursorPos.Y = PointOfNumberXYZ(k, tempLinkedNode.Value.ZValue, tempLinkedNode.Value.XData, tempLinkedNode.Value.YData).Y + zPicArea.Y;
                     cursorData = tempLinkedNode;
                 }
             }
@@ -539,6 +575,60 @@ namespace pictureView
         private void CTure3DPicViewer_KeyDown(Object sender, KeyEventArgs e)
         {
         }
+
+        #region 三维投影
+        /// <summary>
+        /// 前面（深度zMax）上(x, y)的屏幕位置
+        /// </summary>
+        protected Point PointOfNumber(double x, double y)
+        {
+            return new Point(leftBottom.X + (int)((x - xMin) / xValuePerPixel), leftBottom.Y - (int)(y / yValuePerPixel));
+        }
+
+        /// <summary>
+        /// 深度zValue处第index个点的屏幕位置：前面的点沿Z轴移(zMax - zValue)/zValuePerPixel像素；onBase时取该深度的底线（y为0）
+        /// </summary>
+        protected Point PointOfNumberXYZ(Int32 index, Int32 zValue, double[] x, double[] y, bool onBase = false)
+        {
+            Point pt = PointOfNumber(x[index], onBase ? 0 : y[index]);
+            double depth = zValuePerPixel == 0 ? 0 : (zMax - zValue) / zValuePerPixel / bottomScreenLength;
+            return new Point(pt.X + (int)(depth * zPicArea.X), pt.Y - (int)(depth * zPicArea.Y));
+        }
+
+        /// <summary>
+        /// 画深度zValue处的曲线：先用背景色填曲线和底线之间，遮住后面的曲线，再画线
+        /// </summary>
+        protected void PrintCurve(Graphics graphicsObject, Int32 arrLen, Int32 zValue, double[] x, double[] y)
+        {
+            Point[] pts = new Point[arrLen * 2];
+            for (Int32 j = 0; j < arrLen; ++j)
+            {
+                pts[j] = PointOfNumberXYZ(j, zValue, x, y);
+                pts[arrLen * 2 - 1 - j] = PointOfNumberXYZ(j, zValue, x, y, true);
+            }
+            if (arrLen > 1)
+            {
+                using (SolidBrush brush = new SolidBrush(BackColor))
+                {
+                    graphicsObject.FillPolygon(brush, pts);
+                }
+            }
+            DrawLines(pts.Take(arrLen).ToArray(), picLineStyle, graphicsObject);
+        }
+
+        /// <summary>
+        /// 光标操作时在前面画选中的X处的竖线，左上写出X和深度
+        /// </summary>
+        protected void ScreenOut(Graphics graphicsObject)
+        {
+            if (!isAddingCursor || cursorData == null)
+            {
+                return;
+            }
+            DrawLine(cursorPos.X, leftBottom.Y, cursorPos.X, leftBottom.Y - yLength, graphicsObject, CursorLineColor);
+            DrawString(new CCoordinate(leftBottom.X, 0), cursorStrStyle, xCoordinateName + ": " + precisionStr2Format(xCursorValue, cursorPrecision) + "  " + zCoordinateName + ": " + precisionStr2Format(zCursorValue * zCoordinateUnitPercent, zCursorPrecisionStr), graphicsObject);
+        }
+        #endregion
 
         public override void MakeXBigger()
         {

@@ -64,6 +64,30 @@ namespace pictureView
 			this.lineSpace = strStyle.lineSpace;
 		}
 		public virtual TextRenderingHint TextRenderingHint { get; set; }
+		/// <summary>
+		/// 坐标值的写法：X轴值右对齐居中，Y轴值居中靠上；coordinateOnStr为数值的精度串
+		/// </summary>
+		public StringFormat facStrFormatCoordinateX = new StringFormat { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center };
+		public StringFormat facStrFormatCoordinateY = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Near };
+		public string coordinateOnStr = "0.0";
+		/// <summary>
+		/// 坐标值的字体样式就是本样式
+		/// </summary>
+		public CStringStyle coordinateFontStyle { get { return this; } }
+		public Font FontFromFontStyle { get { return this.font; } }
+		public Brush coordinateFontStyleBrush { get { return new SolidBrush(this.color); } }
+	}
+
+	/// <summary>
+	/// 时间光标读数的样式；bColorChanged表示光标移过，读数要按新曲线重写
+	/// </summary>
+	public class CPointSecMSecStyle : CStringStyle
+	{
+		public bool bColorChanged;
+
+		public CPointSecMSecStyle(CStringStyle strStyle) : base(strStyle)
+		{
+		}
 	}
 
 	//for technical reason,

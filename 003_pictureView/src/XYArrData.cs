@@ -19,8 +19,26 @@ namespace pictureView
         public Point[] pts; //XY axix drawing
         public bool bHaveCaled; //need recalculate
        
+        /// <summary>
+        /// 在曲线表中的位置，最前（ZValue最大）为0
+        /// </summary>
+        public int ZValueOrder;
+
         public XYArrData()
         {
         }
+
+        public XYArrData(int arrLen, int zValue, double[] xArr, double[] yArr)
+        {
+            this.arrLen = arrLen;
+            this.zValue = zValue;
+            this.xArr = xArr;
+            this.yArr = yArr;
+        }
+
+        public int ZValue { get { return zValue; } }
+        public int ArrLen { get { return arrLen; } }
+        public double[] XData { get { return xArr; } }
+        public double[] YData { get { return yArr; } }
     }
 }

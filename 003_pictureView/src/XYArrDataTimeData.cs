@@ -24,5 +24,45 @@ namespace pictureView
         {
         }
 
+        /// <summary>
+        /// 只带时间，用来按时间查找、删除
+        /// </summary>
+        public XYArrDataTimeData(int arrLen, DateTime zValue)
+        {
+            this.arrLen = arrLen;
+            this.zValue = zValue;
+        }
+
+        public XYArrDataTimeData(int arrLen, DateTime zValue, double[] xArr, double[] yArr)
+        {
+            this.Replace(arrLen, zValue, xArr, yArr);
+        }
+
+        public void Replace(int arrLen, DateTime zValue, double[] xArr, double[] yArr)
+        {
+            this.arrLen = arrLen;
+            this.zValue = zValue;
+            this.xArr = xArr;
+            this.yArr = yArr;
+            this.bHaveCaled = false;
+        }
+
+        public int length { get { return arrLen; } }
+        public double[] x { get { return xArr; } }
+        public double[] y { get { return yArr; } }
+
+        /// <summary>
+        /// 同一时间的曲线相等
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            XYArrDataTimeData other = obj as XYArrDataTimeData;
+            return other != null && other.zValue == this.zValue;
+        }
+
+        public override int GetHashCode()
+        {
+            return zValue.GetHashCode();
+        }
     }
 }

@@ -1,0 +1,68 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using pictureView;
+using Xunit;
+
+namespace CommManager.Tests
+{
+    public class Charts3DTests
+    {
+        static MouseEventArgs Left(int x, int y) => new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+
+        // The mouse reaches the charts through the same On* calls the window system makes.
+        class Waterfall : CTure3DPicViewer
+        {
+            public int PickedZ => zCursorValue;
+            public double PickedX => xCursorValue;
+            public void Down(int x, int y) => OnMouseDown(Left(x, y));
+        }
+
+        static Bitmap Paint(Control c)
+        {
+            var bmp = new Bitmap(c.Width, c.Height);
+            c.DrawToBitmap(bmp, new Rectangle(0, 0, c.Width, c.Height));
+            return bmp;
+        }
+
+        static bool Near(Bitmap bmp, int x, int y, Color color) =>
+            Enumerable.Range(-2, 5).Any(d => bmp.GetPixel(x, y + d).ToArgb() == color.ToArgb());
+
+        [Fact]
+        public void WaterfallDrawsCurvesAtTheirDepthAndPicksTheClickedOne()
+        {
+            // 400x300: origin (25,256), X axis 265 px, Y 134 px, Z axis 100 px at 45° (70,70)
+            var chart = new Waterfall { Size = new Size(400, 300) };
+            chart.PicLineStyle.Color = Color.Red;
+            double[] x = { 0, 5, 10 }, y = { 4, 4, 4 };
+            chart.AddPoints(3, 0, x, y);
+            chart.AddPoints(3, 10, x, y);
+            var bmp = Paint(chart);
+            // the front curve (z 10) runs along y 122 from x 25 to 290, the one at z 0 lies 73 px
+            // further up and right, and the front one's fill hides it below 122
+            Assert.True(Near(bmp, 150, 122, Color.Red));
+            Assert.True(Near(bmp, 330, 49, Color.Red));
+            Assert.False(Near(bmp, 330, 122, Color.Red));
+            chart.AddCursorClicked();
+            chart.Down(150, 200);
+            Assert.Equal(10, chart.PickedZ);
+            Assert.Equal(5, chart.PickedX);
+            chart.Down(150, 100);
+            Assert.Equal(0, chart.PickedZ);
+        }
+
+        [Fact]
+        public void EmptyWaterfallPaintsAndAClickPicksNothing()
+        {
+            var chart = new Waterfall { Size = new Size(400, 300) };
+            chart.AddPoints(3, 7, new double[] { 0, 1, 2 }, new double[] { 1, 2, 1 });
+            chart.RemoveAllZValue();
+            Paint(chart);
+            chart.AddCursorClicked();
+            chart.Down(150, 200);
+            Assert.Equal(0, chart.PickedZ);
+            Assert.Equal(-1, chart.PickedX);
+        }
+    }
+}
