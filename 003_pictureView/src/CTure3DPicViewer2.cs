@@ -37,6 +37,19 @@ namespace pictureView
 		protected DateTime zCursorValue;
 		protected double xCursorValue;
 		protected LinkedListNode<pictureView.XYArrDataTimeData> cursorData;
+		/// <summary>
+		/// 画线、填线下区域、画点、填点、另画非光标曲线的开关；bReadOnly时光标读数不可改
+		/// </summary>
+		protected bool bLineExist = true;
+		protected bool bLineAreaExist;
+		protected bool bPointExist = true;
+		protected bool bPointFillExist;
+		protected bool bHLineExist;
+		protected bool bReadOnly;
+		/// <summary>
+		/// 光标曲线变了
+		/// </summary>
+		public event EventHandler CursorChanged;
 
 
 		#endregion
@@ -69,10 +82,6 @@ namespace pictureView
 			this.BackColor = System.Drawing.Color.White;
 			this.Name = "CTure3DPicViewer2";
             
-			//super padding for auto removed scroll bar
-			this.AutoScrollMinSize 
-				= new System.Drawing.Size(this.bPWidth+StandardScrollBarWidth,this.bPHeight+StandardScrollBarHeight); 
-
 			this.Font = new System.Drawing.Font("Arial", 10f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
 			this.Load+=new EventHandler(CTure3DPicViewer2_Load);
 
@@ -95,10 +104,10 @@ namespace pictureView
 			bCalAll = false;
 			dataList = new LinkedList<XYArrDataTimeData>();
 			// Title text "高度".
-			pcpView.TitleText = "高度";
-			//keep the upper left corner
-			pcpView.RemainHor = RemainHor.KEEP_LEFT;
-			pcpView.RemainVer = RemainVer.KEEP_UP;
+			this.PicName = "高度";
+			// 没配置时间范围时取今天，免得范围从DateTime.MinValue往前展开
+			zMinOriginal = zMaxOriginal = DateTime.Today;
+			this.cursorStrStyle = new CPointSecMSecStyle(this.cursorStrStyle);
        
 		}
 		#endregion
@@ -300,13 +309,14 @@ namespace pictureView
 		{
 			if(dataList.Count==0)
 				dataList.AddFirst(newNode);
+			else if(newNode.zValue<dataList.First.Value.zValue)
+				dataList.AddFirst(newNode);
 			else
 			{
 
 
 				// Inserts after the first node whose neighbours bracket the new zValue, otherwise
-				// at the tail. A value earlier than the first node still goes after it, and an
-				// equal zValue fails the strict test.
+				// at the tail. An equal zValue fails the strict test.
 				for(LinkedListNode<XYArrDataTimeData> node=dataList.First;node!=null;node = node.Next)
 				{
 					if(node.Next==null)
@@ -352,15 +362,19 @@ namespace pictureView
 		{		
 			// z is scaled in milliseconds per pixel, x and y in value units per pixel; y is always
 			// measured from 0.
-			this.zValuePerPixel = (zMax-zMin).TotalMilliseconds/pcpView.ZAxisLength;
-			this.xValuePerPixel = (xMax-xMin)/pcpView.XAxisLength;
-			this.yValuePerPixel = (yMax-0)/pcpView.YAxisLength;
+			this.AutomateScaleXY();
+			this.zValuePerPixel = (zMax-zMin).TotalMilliseconds/bottomScreenLength;
+			this.xValuePerPixel = (xMax-xMin)/xLength;
+			this.yValuePerPixel = (yMax-0)/yLength;
 		}
 
 		protected override void DrawContent(Graphics graphicsObject)
 		{
 
 			//draw content
+			int bPCount = 0;
+			foreach (XYArrDataTimeData data in this.dataList)
+				bPCount = Math.Max(bPCount,data.length);
 			float[] ptXBuffArr = new float[bPCount];
 			float[] ptYBuffArr = new float[bPCount];
     
@@ -368,25 +382,26 @@ namespace pictureView
 			foreach (XYArrDataTimeData data in this.dataList)
 			{
 				PointF[] ptBuffArr = new PointF[data.length];
+				//deeper (later) curves move along the z axis, the earliest stays in front
+				double depth = (data.zValue-zMin).TotalMilliseconds/zValuePerPixel/bottomScreenLength;
 
 				for(int i = 0;i<data.length;i++)
 				{
-					ptXBuffArr[i] = (float)(ptZeroPixel.X + (data.x[i]-xMin)/xValuePerPixel);
-					ptYBuffArr[i] = (float)(ptZeroPixel.Y - data.y[i]/yValuePerPixel);
+					ptXBuffArr[i] = (float)(leftBottom.X + depth*zPicArea.X + (data.x[i]-xMin)/xValuePerPixel);
+					ptYBuffArr[i] = (float)(leftBottom.Y - depth*zPicArea.Y - data.y[i]/yValuePerPixel);
 					ptBuffArr[i] = new PointF(ptXBuffArr[i],ptYBuffArr[i]);
 				}
 				if(bLineAreaExist)
 				{
-					SolidBrush sbr = new SolidBrush(this.laStyle.Color);	
+					SolidBrush sbr = new SolidBrush(this.PicLineStyle.Color);	
 					graphicsObject.FillPolygon(sbr,ptBuffArr);
 				}
 				if(bLineExist)
 				{
-					Pen pen = new Pen(this.lStyle.Color,this.lStyle.Thickness);
-					// The cursor curve gets no ordinary line, and continue also skips its points
-					// and the cursor bookkeeping below.
-					if(this.cursorData!=null && data.zValue==this.cursorData.Value.zValue)
-						continue;
+					Pen pen = new Pen(this.PicLineStyle.Color,this.PicLineStyle.Width);
+					// The cursor curve is drawn in the cursor colour.
+					if(data.zValue==this.zCursorValue)
+						pen = new Pen(this.cursorStrStyle.Color,this.PicLineStyle.Width);
 					graphicsObject.DrawLines(pen,ptBuffArr);
 				}
 				if(bPointExist)
@@ -395,9 +410,9 @@ namespace pictureView
 					CDrawPointStyle pStyle;
 					if(data.zValue==this.zCursorValue)
 					{
-						pStyle = this.pcStyle;
-						SolidBrush sbrBorder = new SolidBrush(this.pcStyle.Color);
-						SolidBrush sbr = new SolidBrush(this.pcStyle.ColorIn);
+						pStyle = this.cursorPointStyle;
+						SolidBrush sbrBorder = new SolidBrush(this.cursorPointStyle.Color);
+						SolidBrush sbr = new SolidBrush(this.cursorPointStyle.ColorIn);
 
 						for(int i = 0;i<data.length;i++)
 						{
@@ -409,10 +424,10 @@ namespace pictureView
 					}
 					if(bPointFillExist)
 					{
-						pStyle = this.pStyle;
+						pStyle = this.drawPointStyle;
 						SolidBrush sbr = null;
 						
-						sbr = new SolidBrush(this.pStyle.Color);
+						sbr = new SolidBrush(this.drawPointStyle.Color);
 						for(int i = 0;i<data.length;i++)
 						{
 							graphicsObject.FillRectangle(sbr,ptXBuffArr[i]-pStyle.HalfWidth,ptYBuffArr[i]-pStyle.HalfWidth,
@@ -427,7 +442,7 @@ namespace pictureView
 				}
 				if(bHLineExist)
 				{
-					Pen pen = new Pen(this.hlStyle.Color,this.hlStyle.Thickness);
+					Pen pen = new Pen(this.CoordinateLineStyle.Color,this.CoordinateLineStyle.Width);
 					if(data.zValue!=this.zCursorValue)
 					{
 						graphicsObject.DrawLines(pen,ptBuffArr);
@@ -444,39 +459,43 @@ namespace pictureView
 
 			//draw text
 			if(bReadOnly)
-				sbrCT = new SolidBrush(this.cuStyle.Color);
+				sbrCT = new SolidBrush(this.cursorStrStyle.Color);
 			else
 			{
-				cuStyle = (CPointSecMSecStyle)this.cuStyle;
+				cuStyle = (CPointSecMSecStyle)this.cursorStrStyle;
 				if(cuStyle.bColorChanged)
-					sbrCT = new SolidBrush(this.cuStyle.Color);
+					sbrCT = new SolidBrush(this.cursorStrStyle.Color);
 				else//cursor not move
 				{
 					// With an unchanged cursor only the readout is repainted and the method
 					// returns early, leaving the time alignment below undone.
-					graphicsObject.FillRectangle(acsBKbr,new Rectangle(this.pRT.X-55,50,55,12));
-					graphicsObject.DrawString(this.xCursorValue.ToString("f5"),cuStyle.Font,new SolidBrush(this.cuStyle.Color),new PointF(this.pRT.X-55,50));
+					graphicsObject.FillRectangle(new SolidBrush(this.CursorBackGroundColor),new Rectangle(this.plotViewRct.Right-55,50,55,12));
+					graphicsObject.DrawString(this.xCursorValue.ToString("f5"),cuStyle.Font,new SolidBrush(this.cursorStrStyle.Color),new PointF(this.plotViewRct.Right-55,50));
 					//need not redraw
 					return;
 				}
 			}
 			//draw time text
 			//align time with view win
-			this.zCursorValue = new DateTime(this.ZMin.Ticks/10000000*10000000);//miliseconds~0
+			if(this.zCursorValue<this.ZMin || this.zCursorValue>this.ZMax)
+				this.zCursorValue = new DateTime(this.ZMin.Ticks/10000000*10000000);//miliseconds~0
              	          
 			if(!this.bReadOnly)
 			{
-				cursorSBR = new SolidBrush(this.aCSStyle.ColorIn);
-				graphicsObject.FillRectangle(acsBKbr,new Rectangle(this.pRT.X-55,50,55,12));
-				graphicsObject.DrawString(this.xCursorValue.ToString("f5"),cuStyle.Font,new SolidBrush(this.cuStyle.Color),new PointF(this.pRT.X-55,50));
+				cursorSBR = new SolidBrush(this.cursorPointStyle.ColorIn);
+				graphicsObject.FillRectangle(new SolidBrush(this.CursorBackGroundColor),new Rectangle(this.plotViewRct.Right-55,50,55,12));
+				graphicsObject.DrawString(this.xCursorValue.ToString("f5"),cuStyle.Font,new SolidBrush(this.cursorStrStyle.Color),new PointF(this.plotViewRct.Right-55,50));
 			}
 
 		}
 		protected override void AddCursor_LeftMouseDown(object sender,MouseEventArgs e)
 		{
-			// Only curves within 9000 ticks (0.9 ms) of the cursor are candidates; staying at 9000
-			// means no curve was close enough, and the cursor stays where it is.
-			int smdx = 9000;//cursor z value distance
+			// The cursor goes to the time and x under the mouse, then to the nearest curve within
+			// int.MaxValue ticks (about 214 s); staying at int.MaxValue means no curve was close enough.
+			double depth = (leftBottom.Y-e.Y)/(double)Math.Max(1,zPicArea.Y);
+			this.zCursorValue = this.zMin.AddMilliseconds(depth*bottomScreenLength*zValuePerPixel);
+			this.xCursorValue = this.xMin+(e.X-leftBottom.X-depth*zPicArea.X)*xValuePerPixel;
+			int smdx = int.MaxValue;//cursor z value distance
 			int smdxIn = 0;//the node  index
 			int i = 0;
 			for(LinkedListNode<XYArrDataTimeData> node = this.dataList.First;node!=null;node = node.Next)
@@ -484,13 +503,13 @@ namespace pictureView
 				if(Math.Abs(node.Value.zValue.Ticks-this.zCursorValue.Ticks)<smdx)
 				{
 					// The cast is safe because this branch only runs when the distance is under
-					// 9000.
+					// int.MaxValue.
 					smdx = (int) Math.Abs(node.Value.zValue.Ticks-this.zCursorValue.Ticks);
 					smdxIn = i;
 				}
 				i++;
 			}
-			if(smdx!=9000)
+			if(smdx!=int.MaxValue)
 			{
 				LinkedListNode<XYArrDataTimeData> smdxNode = this.dataList.First;
 				for(int j = 0;j<smdxIn;j++)
@@ -499,9 +518,34 @@ namespace pictureView
 			}
            
 			this.onCursorChanged(new EventArgs());
-			((CPointSecMSecStyle)this.cuStyle).bColorChanged = true;
+			((CPointSecMSecStyle)this.cursorStrStyle).bColorChanged = true;
 			this.Refresh();
 
+		}
+		/// <summary>
+		/// PageUp移到后一条（时间更晚）曲线，PageDown移到前一条；光标不在曲线上时取第一条
+		/// </summary>
+		protected virtual void AddCursor_KeyDown(object sender,KeyEventArgs e)
+		{
+			LinkedListNode<XYArrDataTimeData> node = this.dataList.Find(new XYArrDataTimeData(0,this.zCursorValue));
+			if(node==null)
+				node = this.dataList.First;
+			else if(e.KeyCode==Keys.PageUp && node.Next!=null)
+				node = node.Next;
+			else if(e.KeyCode==Keys.PageDown && node.Previous!=null)
+				node = node.Previous;
+			if(node==null)
+				return;
+			this.zCursorValue = node.Value.zValue;
+			this.cursorData = node;
+			this.onCursorChanged(new EventArgs());
+			((CPointSecMSecStyle)this.cursorStrStyle).bColorChanged = true;
+			this.Refresh();
+		}
+		protected virtual void onCursorChanged(EventArgs e)
+		{
+			if(this.CursorChanged!=null)
+				this.CursorChanged(this,e);
 		}
 		protected override void FormKeyDown(object sender,KeyEventArgs e)
 		{
@@ -527,7 +571,7 @@ namespace pictureView
 		{
 			// Outside area-scale mode a left release switches between configured and data-derived
 			// limits.
-			if(this.bAreaScale)
+			if(this.isZoomInArea)
 				base.AreaScale_LeftMouseUp(sender,e);
 			else
 				bCalAll=!bCalAll;
@@ -548,7 +592,7 @@ namespace pictureView
 		/// </summary>
 		public override void AreaScaleClicked()
 		{
-			this.bAreaScale =! this.bAreaScale;
+			this.isZoomInArea =! this.isZoomInArea;
 		}
 		public override void MakeXSmaller()
 		{

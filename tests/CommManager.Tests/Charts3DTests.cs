@@ -19,6 +19,15 @@ namespace CommManager.Tests
             public void Down(int x, int y) => OnMouseDown(Left(x, y));
         }
 
+        class TimeWaterfall : CTure3DPicViewer2
+        {
+            public DateTime[] Times => dataList.Select(d => d.zValue).ToArray();
+            public double[] Y(DateTime t) => dataList.First(d => d.zValue == t).y;
+            public DateTime CursorTime => zCursorValue;
+            public void Key(Keys k) => OnKeyDown(new KeyEventArgs(k));
+            public void Down(int x, int y) => OnMouseDown(Left(x, y));
+        }
+
         static Bitmap Paint(Control c)
         {
             var bmp = new Bitmap(c.Width, c.Height);
@@ -50,6 +59,39 @@ namespace CommManager.Tests
             Assert.Equal(5, chart.PickedX);
             chart.Down(150, 100);
             Assert.Equal(0, chart.PickedZ);
+        }
+
+        [Fact]
+        public void TimeWaterfallKeepsTimeOrderReplacesAnEqualTimeAndMovesItsCursor()
+        {
+            var t0 = new DateTime(2024, 1, 1, 12, 0, 0);
+            double[] x = { 0, 1, 2 };
+            var chart = new TimeWaterfall { Size = new Size(400, 300) };
+            chart.AddPoints(3, t0.AddSeconds(10), x, new double[] { 1, 1, 1 });
+            chart.AddPoints(3, t0, x, new double[] { 2, 2, 2 });
+            chart.AddPoints(3, t0.AddSeconds(20), x, new double[] { 3, 3, 3 });
+            chart.AddPoints(3, t0.AddSeconds(10), x, new double[] { 5, 5, 5 });
+            Assert.Equal(new[] { t0, t0.AddSeconds(10), t0.AddSeconds(20) }, chart.Times);
+            Assert.Equal(5, chart.Y(t0.AddSeconds(10))[0]);
+            chart.RemovePoint(t0.AddSeconds(10));
+            Assert.False(chart.ContainsZValue(t0.AddSeconds(10)));
+            Assert.True(chart.ContainsZValue(t0));
+            Assert.Throws<ArgumentException>(() => chart.RemovePoint(t0.AddSeconds(10)));
+
+            chart.Key(Keys.PageUp);
+            Assert.Equal(t0, chart.CursorTime);
+            chart.Key(Keys.PageUp);
+            Assert.Equal(t0.AddSeconds(20), chart.CursorTime);
+            chart.Key(Keys.PageDown);
+            Assert.Equal(t0, chart.CursorTime);
+            // End takes the limits from the data: 20 s over the 100 px Z axis, 70 px up at 45°
+            chart.Key(Keys.End);
+            Paint(chart);
+            chart.AddCursorClicked();
+            chart.Down(200, 186);
+            Assert.Equal(t0.AddSeconds(20), chart.CursorTime);
+            chart.Down(200, 250);
+            Assert.Equal(t0, chart.CursorTime);
         }
 
         [Fact]
