@@ -83,8 +83,7 @@ namespace pictureView
         protected bool bClockWise = true;
 
         /// <summary>
-        /// Marker layers; AddCursorClicked and AddCursor_LeftMouseDown stop adding once more than
-        /// 10 exist.
+        /// Marker layers; AddCursorClicked and AddCursor_LeftMouseDown stop adding once 10 exist.
         /// </summary>
         protected LinkedList<CPolorisCoordinateList> coordinatePos;
         /// <summary>
@@ -97,8 +96,8 @@ namespace pictureView
         /// Scale factor for radii; the Y zoom methods halve or double it, so it must start non-zero
         /// for zooming to have any effect.
         /// </summary>
-        protected double y2ValuePerPixel;
-        protected CStringStyle rCoordinateStrStyle;
+        protected double y2ValuePerPixel = 1;
+        protected CStringStyle rCoordinateStrStyle = new CStringStyle(Color.Black, new Font("Arial", 10f));
 
         //游标列表
         protected LinkedList<XYYData> cursorList;
@@ -189,6 +188,7 @@ namespace pictureView
         /// </summary>
         public override void CalBackGround()
         {
+            base.CalBackGround();
             //重新计算极径
             int oldMaxR = maxR;
             // The old radius is kept so stored radii can be rescaled by maxR / oldMaxR; an oldMaxR
@@ -353,8 +353,8 @@ namespace pictureView
                     currentList = currentList.Next;
                 }
 
-                graphicsObject.DrawLine(new Pen(colorAxisLine, p.penLineFalse3DCoordinate.Width), 0, cemtY, maxR * 2, cemtY);
-                graphicsObject.DrawLine(new Pen(colorAxisLine, p.penLineFalse3DCoordinate.Width), cemtX, 0, cemtX, maxR * 2);
+                graphicsObject.DrawLine(new Pen(colorAxisLine, p.penLineFalse3DCoordinate.Width), cemtX - maxR, cemtY, cemtX + maxR, cemtY);
+                graphicsObject.DrawLine(new Pen(colorAxisLine, p.penLineFalse3DCoordinate.Width), cemtX, cemtY - maxR, cemtX, cemtY + maxR);
 
                 StringFormat strFormat = null;
                 Rectangle rcText2;
@@ -445,6 +445,7 @@ namespace pictureView
                     // The radius scales with y2ValuePerPixel, so Y zooming grows or shrinks the
                     // markers' distance from the centre.
                     current1.Value.r = rPercent * maxR * y2ValuePerPixel;
+                    current1.Value.pt = GetXYByRadiusAndAngel(current1.Value.r, current1.Value.o);
 
                     current1 = current1.Next;
                 }
@@ -560,7 +561,8 @@ namespace pictureView
             //绘制图像
             this.CalPoint();
 
-            // Reads the first curve in the list, so this fails when the list is empty.
+            // The tool tip reads the first curve's offset, so it waits for a curve.
+            if (rYDataInfoBaseMapList.Count != 0)
             this.ChangeToolTipText(ToolTipType.CenterPi, "坐标：" + "y轴" + CCommonLib.StringConcisePrecesion(this.curvePrecision.y, this.curvePrecisionStr) + CCommonLib.StringConcisePrecesion(rYDataInfoBaseMapList.First.Value.yOffset, rYDataInfoBaseMapList.First.Value.yOffsetStr) + "  y2轴" + CCommonLib.CalPrecisionSpeciy(y2Precision, 3));
 
 
@@ -593,6 +595,7 @@ namespace pictureView
             //绘制图像
             this.CalPoint();
 
+            if (rYDataInfoBaseMapList.Count != 0)
             this.ChangeToolTipText(ToolTipType.CenterPi, "坐标：" + "y轴" + CCommonLib.StringConcisePrecesion(this.curvePrecision.y, this.curvePrecisionStr) + CCommonLib.StringConcisePrecesion(rYDataInfoBaseMapList.First.Value.yOffset, rYDataInfoBaseMapList.First.Value.yOffsetStr) + "  y2轴" + CCommonLib.CalPrecisionSpeciy(y2Precision, 3));
 
             if (this.rasterization)
@@ -667,7 +670,7 @@ namespace pictureView
                 newCoordinatePos.Value.color = this.colorLine;
             }
             //增加大于10则返回不处理
-            else if (coordinatePos.Count > 10)
+            else if (coordinatePos.Count >= 10)
             {
                 return;
             }
@@ -684,8 +687,7 @@ namespace pictureView
                 newCoordinatePos.Value.r = rPercent * maxR * y2ValuePerPixel;
                 newCoordinatePos.Value.o = RotationClockValue2Real(oPercent * 2 * Math.PI); ;
                 
-                // The colour is chosen by layer count after adding, which runs from 2 to 11; count
-                // 11 matches no case and the colour stays empty.
+                // The colour is chosen by layer count after adding, which runs from 2 to 10.
                 switch(coordinatePos.Count)
                 {
                     case 1:
@@ -722,7 +724,10 @@ namespace pictureView
             }
 
             //绘制
-            this.DrawContent(this.graph);
+            if (this.rasterization)
+                this.DrawContent(this.graph);
+            else
+                this.Refresh();
         }
 
         /// <summary>
@@ -838,7 +843,7 @@ namespace pictureView
                 newCoordinatePos.Value.color = this.colorLine;
             }
             //增加大于10则返回不处理
-            else if (coordinatePos.Count > 10)
+            else if (coordinatePos.Count >= 10)
             {
                 return;
             }
@@ -920,9 +925,8 @@ namespace pictureView
         /// </summary>       
         private void CJiZuoBiaoTu_MouseDown(object sender, MouseEventArgs e)
         {
-            // A click only adds a marker while add-cursor mode is on; every mouse button goes
-            // through this path.
-            if (curveAddCursor)
+            // A left click only adds a marker while add-cursor mode is on.
+            if (curveAddCursor && e.Button == MouseButtons.Left)
             {
                 AddCursor_LeftMouseDown(sender, e);
             }
@@ -947,8 +951,28 @@ namespace pictureView
             return true;
         }
 
+        /// <summary>
+        /// 左右键把游标的角度转10°，上下键把半径加减最大半径的5%
+        /// </summary>
         private void CJiZuoBiaoTu_KeyDown(object sender, KeyEventArgs e)
         {
+            if (e.KeyCode == Keys.Left || e.KeyCode == Keys.Right)
+            {
+                oPercent = (oPercent + (e.KeyCode == Keys.Right ? 1 : -1) / 36.0 + 1) % 1;
+            }
+            else if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
+            {
+                rPercent = Math.Max(0, Math.Min(1, rPercent + (e.KeyCode == Keys.Up ? 0.05 : -0.05)));
+            }
+            else
+            {
+                return;
+            }
+            this.CalPoint();
+            if (this.rasterization)
+                this.DrawContent(this.graph);
+            else
+                this.Refresh();
         }
     }
 }

@@ -28,6 +28,14 @@ namespace CommManager.Tests
             public void Down(int x, int y) => OnMouseDown(Left(x, y));
         }
 
+        class Polar : CJiZuoBiaoTu
+        {
+            public Point[] Markers => coordinatePos.Select(l => l.list.First.Value.pt).ToArray();
+            public Color[] Colors => coordinatePos.Select(l => l.list.First.Value.color).ToArray();
+            public void Down(MouseButtons button, int x, int y) => OnMouseDown(new MouseEventArgs(button, 1, x, y, 0));
+            public void Key(Keys k) => OnKeyDown(new KeyEventArgs(k));
+        }
+
         static Bitmap Paint(Control c)
         {
             var bmp = new Bitmap(c.Width, c.Height);
@@ -92,6 +100,42 @@ namespace CommManager.Tests
             Assert.Equal(t0.AddSeconds(20), chart.CursorTime);
             chart.Down(200, 250);
             Assert.Equal(t0, chart.CursorTime);
+        }
+
+        [Fact]
+        public void PolarMarkersSnapToTheNearestPointAndFollowTheKeysRotationAndZoom()
+        {
+            // 336x336: centre (168,168), largest radius 151; the cursor sits at half of it, at the top
+            var chart = new Polar { Size = new Size(336, 336) };
+            Paint(chart);
+            chart.AddCursorClicked();
+            Paint(chart);
+            Assert.Equal(new Point(168, 93), chart.Markers[0]);
+            chart.curveAddCursor = true;
+            chart.Down(MouseButtons.Right, 172, 96);
+            chart.Down(MouseButtons.Left, 200, 200);
+            Assert.Single(chart.Markers);
+            chart.Down(MouseButtons.Left, 172, 96);
+            Assert.Equal(new[] { new Point(168, 93), new Point(168, 93) }, chart.Markers);
+            Assert.Equal(Color.FromArgb(0x77, 0xB7, 0x2E), chart.Colors[1]);
+            // at most 10 layers, each with its own colour
+            for (int i = 0; i < 10; i++) chart.AddCursorClicked();
+            Assert.Equal(10, chart.Colors.Distinct().Count());
+
+            chart.Key(Keys.Right);
+            Assert.Equal(new Point(181, 94), chart.Markers[0]);
+            chart.Key(Keys.Left);
+            chart.MakeYBigger();
+            Paint(chart);
+            Assert.Equal(new Point(168, 131), chart.Markers[0]);
+            chart.MakeYSmaller();
+            chart.BClockWise = false;
+            Paint(chart);
+            Assert.Equal(new Point(168, 243), chart.Markers[0]);
+            chart.BClockWise = true;
+            chart.ClockWiseRotationAngel = Math.PI / 2;
+            Paint(chart);
+            Assert.Equal(new Point(93, 168), chart.Markers[0]);
         }
 
         [Fact]
