@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -16,14 +17,6 @@ namespace pictureView
 
         #region member variables
         /// <summary>
-        /// These fields hide the base class's members of the same names wherever they are accessed
-        /// as CBoTeTu.
-        /// </summary>
-        protected double xValuePerPixel;
-        protected double yValuePerPixel;
-        protected double y2ValuePerPixel;
-
-        /// <summary>
         /// The last clicked cursor X in pixels, taken straight from the mouse position.
         /// </summary>
         protected int xCursorValue;
@@ -36,8 +29,7 @@ namespace pictureView
         protected bool bLeftMouseClicked;
 
         /// <summary>
-        /// Whether each curve is visible. Both start true; this class only stores them and does not
-        /// use them when drawing.
+        /// Whether the first (magnitude) and the second (phase) curve are drawn. Both start true.
         /// </summary>
         protected bool bYVisible;
         protected bool bY2Visible;
@@ -91,14 +83,66 @@ namespace pictureView
             this.bY2Visible = true;
         }
 
+        /// <summary>
+        /// 每条曲线上X离光标最近的点记在xCursorIndex、xCursorValue
+        /// </summary>
         public override void CalPoint()
         {
             base.CalPoint();
+            foreach (YDataInfo t in this.rYDataInfoBaseMapList)
+            {
+                if (t.arrLen == 0)
+                {
+                    continue;
+                }
+                int index = 0;
+                for (int i = 1; i < t.arrLen; i++)
+                {
+                    if (Math.Abs(t.pts[i].X - xCursorValue) < Math.Abs(t.pts[index].X - xCursorValue))
+                    {
+                        index = i;
+                    }
+                }
+                t.xCursorIndex = index;
+                t.xCursorValue = t.xArr[index];
+            }
         }
 
+        /// <summary>
+        /// 按BYVisible、BY2Visible画两条曲线；加游标时画竖线并在旁边写各曲线的值；拖框时画选框
+        /// </summary>
         protected override void DrawContent(System.Drawing.Graphics graphicsObject)
         {
-            base.DrawContent(graphicsObject);
+            int k = 0;
+            foreach (YDataInfo t in this.rYDataInfoBaseMapList)
+            {
+                if (k == 0 ? bYVisible : k != 1 || bY2Visible)
+                {
+                    DrawCurve(t, graphicsObject);
+                }
+                k++;
+            }
+            if (curveAddCursor)
+            {
+                DrawLine(xCursorValue, boardDrawSubRectangle.Top, xCursorValue, boardDrawSubRectangle.Bottom, graphicsObject, CursorLineColor);
+                int row = boardDrawSubRectangle.Top;
+                using (SolidBrush brush = new SolidBrush(CursorFontColor))
+                {
+                    foreach (YDataInfo t in this.rYDataInfoBaseMapList)
+                    {
+                        if (t.arrLen > 0)
+                        {
+                            graphicsObject.DrawString(t.yID + ": " + precisionStr2Format(t.yArr[t.xCursorIndex], t.yCursorPrecisionStr ?? YCursorPrecisionStr), Font, brush, xCursorValue + 2, row);
+                            row += Font.Height;
+                        }
+                    }
+                }
+            }
+            if (bLeftMouseClicked && curveSelectScale)
+            {
+                Point pt = pictureView.MousePosition;
+                graphicsObject.DrawRectangle(leftMousePurpose.PenMouseSelect, Rectangle.FromLTRB(Math.Min(pt.X, leftMouseClickPos.X), Math.Min(pt.Y, leftMouseClickPos.Y), Math.Max(pt.X, leftMouseClickPos.X), Math.Max(pt.Y, leftMouseClickPos.Y)));
+            }
         }
 
         public override void MakeXBigger()
@@ -188,6 +232,22 @@ namespace pictureView
         protected virtual void AreaScale_LeftMouseUp(object sender, MouseEventArgs e)
         {
             bLeftMouseClicked = false;
+            // 选框换成新的X范围和每条曲线的y范围
+            Rectangle rct = boardDrawSubRectangle;
+            Rectangle box = Rectangle.FromLTRB(Math.Min(e.X, leftMouseClickPos.X), Math.Min(e.Y, leftMouseClickPos.Y), Math.Max(e.X, leftMouseClickPos.X), Math.Max(e.Y, leftMouseClickPos.Y));
+            if (box.Width > 0 && box.Height > 0)
+            {
+                double x0 = xMin;
+                xMin = x0 + (box.Left - rct.Left) * xValuePerPixel;
+                xMax = x0 + (box.Right - rct.Left) * xValuePerPixel;
+                foreach (YDataInfo t in this.rYDataInfoBaseMapList)
+                {
+                    double valuePerPixel = ValuePerPixel(t.yMin, t.yMax, rct.Height), y0 = t.yMin;
+                    t.yMin = y0 + (rct.Bottom - box.Bottom) * valuePerPixel;
+                    t.yMax = y0 + (rct.Bottom - box.Top) * valuePerPixel;
+                }
+                CalPoint();
+            }
 
             if (!this.rasterization)
             {

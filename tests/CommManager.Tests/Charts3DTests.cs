@@ -36,6 +36,21 @@ namespace CommManager.Tests
             public void Key(Keys k) => OnKeyDown(new KeyEventArgs(k));
         }
 
+        class Bode : CBoTeTu
+        {
+            public double XMin => xMin;
+            public double XMax => xMax;
+            public void Mouse(string what, int x, int y)
+            {
+                if (what == "down") OnMouseDown(Left(x, y));
+                else if (what == "move") OnMouseMove(Left(x, y));
+                else OnMouseClick(Left(x, y));
+            }
+        }
+
+        static YDataInfo Curve(string id, params double[] y) =>
+            new YDataInfo { yID = id, arrLen = y.Length, xArr = y.Select((v, i) => (double)i).ToArray(), yArr = y };
+
         static Bitmap Paint(Control c)
         {
             var bmp = new Bitmap(c.Width, c.Height);
@@ -139,7 +154,36 @@ namespace CommManager.Tests
         }
 
         [Fact]
-        public void EmptyWaterfallPaintsAndAClickPicksNothing()
+        public void BodeCursorReadsBothCurvesAndTheBoxZoomsIn()
+        {
+            // 400x300: curve area (20,15)-(380,285), x 0..4 puts the points 90 px apart from 20
+            var chart = new Bode { Size = new Size(400, 300) };
+            var gain = Curve("dB", 0, -1, -3, -10, -20);
+            var phase = Curve("deg", 0, -20, -45, -70, -85);
+            chart.rYDataInfoBaseMapList.AddLast(gain);
+            chart.rYDataInfoBaseMapList.AddLast(phase);
+            chart.AutomateScaleXY();
+            chart.AddCursorClicked();
+            chart.Mouse("down", 205, 100);
+            var bmp = Paint(chart);
+            Assert.Equal(2, gain.xCursorValue);
+            Assert.Equal(-3, gain.yArr[gain.xCursorIndex]);
+            Assert.Equal(-45, phase.yArr[phase.xCursorIndex]);
+            Assert.Equal(Color.DarkBlue.ToArgb(), bmp.GetPixel(205, 250).ToArgb());
+
+            chart.AddCursorClicked();
+            chart.AreaScaleClicked();
+            chart.Mouse("down", 110, 50);
+            chart.Mouse("move", 290, 200);
+            chart.Mouse("click", 290, 200);
+            Assert.Equal(1, chart.XMin, 9);
+            Assert.Equal(3, chart.XMax, 9);
+            Assert.InRange(gain.yMax, -2.6, -2.58);
+            Assert.InRange(gain.yMin, -13.71, -13.69);
+        }
+
+        [Fact]
+        public void ChartsWithoutCurvesPaintAndAClickPicksNothing()
         {
             var chart = new Waterfall { Size = new Size(400, 300) };
             chart.AddPoints(3, 7, new double[] { 0, 1, 2 }, new double[] { 1, 2, 1 });
@@ -149,6 +193,14 @@ namespace CommManager.Tests
             chart.Down(150, 200);
             Assert.Equal(0, chart.PickedZ);
             Assert.Equal(-1, chart.PickedX);
+
+            var bode = new Bode { Size = new Size(400, 300) };
+            bode.AutomateScaleXY();
+            bode.AddCursorClicked();
+            bode.Mouse("down", 205, 100);
+            Paint(bode);
+            bode.MakeYBigger();
+            Assert.Equal(0, bode.XMin);
         }
     }
 }
