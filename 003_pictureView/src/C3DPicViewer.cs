@@ -209,7 +209,7 @@ namespace pictureView
         }
 
         /// <summary>
-        /// 画地面（X轴、Z轴及对边）、前后两根Y轴、坐标名和选框
+        /// 画地面（X轴、Z轴及对边）、前后两根Y轴和坐标名
         /// </summary>
         protected override void DrawBackGroundContent(Graphics graphicsObject)
         {
@@ -224,9 +224,14 @@ namespace pictureView
             this.DrawString(new CCoordinate(xEnd), this.XUnitStrStyle, this.XCoordinateName + " " + this.XCoordinateUnitName, graphicsObject);
             this.DrawString(new CCoordinate(this.pLeftPrintScale), this.YUnitStrStyle, this.YCoordinateName + " " + this.YCoordinateUnitName, graphicsObject);
             this.DrawString(new CCoordinate(this.current3DPos), this.ZUnitStrStyle, this.ZCoordinateName + " " + this.ZCoordinateUnitName, graphicsObject);
+        }
+
+        //选框画在曲线之上
+        private void C3DPicViewer_Paint(Object sender, PaintEventArgs e)
+        {
             if (this.rctSelected.Width > 0 && this.rctSelected.Height > 0)
             {
-                graphicsObject.DrawRectangle(this.leftMousePurpose.PenMouseSelect, this.rctSelected);
+                e.Graphics.DrawRectangle(this.leftMousePurpose.PenMouseSelect, this.rctSelected);
             }
         }
 
@@ -441,6 +446,7 @@ namespace pictureView
             this.MouseDown += new MouseEventHandler(this.C3DPicViewer_MouseDown);
             this.MouseMove += new MouseEventHandler(this.C3DPicViewer_MouseMove);
             this.MouseUp += new MouseEventHandler(this.C3DPicViewer_MouseUp);
+            this.Paint += new PaintEventHandler(this.C3DPicViewer_Paint);
             this.ResumeLayout(false);
         }
     }

@@ -17,6 +17,7 @@ namespace CommManager.Tests
             public int PickedZ => zCursorValue;
             public double PickedX => xCursorValue;
             public void Down(int x, int y) => OnMouseDown(Left(x, y));
+            public void Key(Keys k) => OnKeyDown(new KeyEventArgs(k));
         }
 
         class TimeWaterfall : CTure3DPicViewer2
@@ -82,6 +83,10 @@ namespace CommManager.Tests
             Assert.Equal(5, chart.PickedX);
             chart.Down(150, 100);
             Assert.Equal(0, chart.PickedZ);
+            // A turns the Z axis 10° up, and the back curve now starts left of x 98
+            Assert.False(Near(bmp, 90, 48, Color.Red));
+            chart.Key(Keys.A);
+            Assert.True(Near(Paint(chart), 90, 48, Color.Red));
         }
 
         [Fact]
