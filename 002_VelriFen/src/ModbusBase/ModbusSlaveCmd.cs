@@ -6,7 +6,6 @@ using AppCommonClassLibrary.AppCommonClass;
 using VelriFen.Communication;
 using VelriFen.NetWork;
 using VelriFen.ControllerFrame;
-using VelriFen.Comm;
 
 namespace VelriFen.ModbusBase
 {
