@@ -1,9 +1,66 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Threading;
+using VelriFen.Globals;
 using VelriFen.ModbusBase;
+using VelriFen.ModbusBase.TransRel;
+using VelriFen.NetWork;
+using VelriFen.QForA;
 using Xunit;
 
 namespace CommManager.Tests
 {
+    /// <summary>
+    /// A socat pty pair (a serial cable) in a temporary folder; Dispose kills what it started by process id.
+    /// </summary>
+    internal sealed class SocatPair : IDisposable
+    {
+        public readonly string A, B;
+        readonly string dir = Path.Combine(Path.GetTempPath(), "vcom" + Guid.NewGuid().ToString("N"));
+        readonly Process socat;
+        Process sim;
+
+        public SocatPair()
+        {
+            Directory.CreateDirectory(dir);
+            A = Path.Combine(dir, "vCOM0");
+            B = Path.Combine(dir, "vCOM1");
+            socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + A + " pty,raw,echo=0,link=" + B) { UseShellExecute = false });
+            for (int i = 0; i < 100 && !(File.Exists(A) && File.Exists(B)); i++)
+                Thread.Sleep(20);
+        }
+
+        /// <summary>The controller stand-in on end B; returns once it has opened the port.</summary>
+        public SocatPair WithController()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ControllerSim.exe");
+            sim = Process.Start(new ProcessStartInfo("mono", exe + " " + B) { UseShellExecute = false, RedirectStandardOutput = true });
+            sim.StandardOutput.ReadLine();
+            return this;
+        }
+
+        /// <summary>End B opened as a plain serial port, for a test that plays the device itself.</summary>
+        public SerialPort OpenB()
+        {
+            SerialPort port = new SerialPort(B, 9600);
+            port.Open();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            foreach (Process p in new[] { sim, socat })
+                if (p != null && !p.HasExited)
+                {
+                    p.Kill();
+                    p.WaitForExit();
+                }
+            Directory.Delete(dir, true);
+        }
+    }
+
     public class ModbusTests
     {
         static byte[] Hex(string s)
@@ -18,6 +75,16 @@ namespace CommManager.Tests
         static ModbusHostCmd Host(byte fc, ushort addr, ushort count, params ushort[] values)
         {
             return new ModbusHostCmd { slaveAddr = 0x11, fucCode = fc, memAddr = addr, rwCountOrCnt = count, memCnt = values };
+        }
+
+        readonly MPTIBase<ModbusHostCmd, ModbusSlaveCmd> mpti = new MPTIBase<ModbusHostCmd, ModbusSlaveCmd>();
+
+        IDataChannel OpenChannel(string port)
+        {
+            CSeialPortModbus ch = new CSeialPortModbus();
+            Assert.True(ch.Open(new CComParas { strPort = port }));
+            ch.resolver = mpti.resolveRecvBuffForNetAndCom;
+            return ch;
         }
 
         [Fact]
@@ -46,6 +113,143 @@ namespace CommManager.Tests
             Assert.Equal(new[] { 0x13, 0x0A }, new[] { coils.iPara, coils.iPara1 });
             var exception = (ModbusSlaveCmd)new ModbusSlaveCmd().Bytes2Bag(Hex("11 83 02 C1 34"));
             Assert.Equal(new[] { 0x83, 2 }, new[] { (int)exception.fucCode, exception.iPara });
+        }
+
+        [Fact]
+        public void RegistersWrittenAreReadBackFromTheControllerThroughTheSerialChannel()
+        {
+            using (SocatPair line = new SocatPair().WithController())
+            {
+                CSeialPortModbus ch = new CSeialPortModbus();
+                int opened = 0, closed = 0;
+                ch.AfterOpened += (p, r) => opened++;
+                ch.AfterClosed += (p, r) => closed++;
+                ch.comPara = new CComParas { strPort = line.A, nBaud = 19200 };
+                Assert.True(ch.Open());
+                Assert.True(ch.IsOpened && ch.BNewOpened);
+                ch.resolver = mpti.resolveRecvBuffForNetAndCom;
+
+                ModbusHostCmd write = mpti.ConstructCmd(0x10, 100, 3);
+                write.memCnt = new ushort[] { 0x1234, 0xABCD, 7 };
+                ch.SendData(write);
+                ModbusSlaveCmd echo = (ModbusSlaveCmd)ch.RecvData(1000, write);
+                Assert.Equal(new[] { 0x10, 100, 3 }, new[] { (int)echo.fucCode, echo.iPara, echo.iPara1 });
+
+                ModbusHostCmd read = mpti.ConstructCmd(0x03, 99, 5);
+                ch.SendData(read);
+                ModbusSlaveCmd values = (ModbusSlaveCmd)ch.RecvData(1000, read);
+                Assert.Equal(new ushort[] { 0, 0x1234, 0xABCD, 7, 0 }, values.addrCnt);
+
+                ch.Close();
+                Assert.False(ch.IsOpened);
+                Assert.Equal(new[] { 1, 1 }, new[] { opened, closed });
+            }
+        }
+
+        [Fact]
+        public void ExceptionReplyFromTheControllerIsParsed()
+        {
+            using (SocatPair line = new SocatPair().WithController())
+            {
+                IDataChannel ch = OpenChannel(line.A);
+                ModbusHostCmd read = mpti.ConstructCmd(0x03, 990, 20);   // past the end of the register table
+                ch.SendData(read);
+                ModbusSlaveCmd reply = (ModbusSlaveCmd)ch.RecvData(1000, read);
+                Assert.Equal(new[] { 0x83, 2 }, new[] { (int)reply.fucCode, reply.iPara });
+                ch.Close();
+            }
+        }
+
+        [Fact]
+        public void ReplySplitOverTwoReadsIsFoundInTheBuffer()
+        {
+            ModbusHostCmd read = mpti.ConstructCmd(0x03, 0, 2);
+            Assert.Equal(9, mpti.GetBackBagLen(read, new CusByteArray()));
+            byte[] reply = new ModbusSlaveCmd { slaveAddr = 1, fucCode = 3, addrCnt = new ushort[] { 5, 6 } }.Bag2Bytes();
+            CusByteArray buf = new CusByteArray();
+            object ret = null;
+
+            buf.Add(new byte[] { 0x21, 0x40, reply[0], reply[1], reply[2], reply[3] });   // leading junk, then half a reply
+            Assert.Equal(0, mpti.resolveRecvBuffForNetAndCom(buf, read, ref ret));
+            Assert.Null(ret);
+            buf.Add(new byte[] { reply[4], reply[5], reply[6], reply[7], reply[8], 0x01 });
+            Assert.Equal(9, mpti.resolveRecvBuffForNetAndCom(buf, read, ref ret));
+            Assert.Equal(new ushort[] { 5, 6 }, ((ModbusSlaveCmd)ret).addrCnt);
+            Assert.Equal(1, buf.Length);
+        }
+
+        [Fact]
+        public void RetrySettingsAreReadPerChannelAndCommand()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllLines(file, new[] { "[DataCh2]", "TryTimes=4", "ResponseTime=300", "ResponseTime_10=1500" });
+                int tryTimes = 1, tryInterval = 50, responseTime = 100;
+                mpti.GetHostCmdTryConditions(mpti.ConstructCmd(0x10, 0, 1), file, 2, null, ref tryTimes, ref tryInterval, ref responseTime);
+                Assert.Equal(new[] { 4, 50, 1500 }, new[] { tryTimes, tryInterval, responseTime });
+                mpti.GetHostCmdTryConditions(mpti.ConstructCmd(0x03, 0, 1), file, 2, null, ref tryTimes, ref tryInterval, ref responseTime);
+                Assert.Equal(300, responseTime);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void NoAnswerWithinTheTimeoutGivesNull()
+        {
+            using (SocatPair line = new SocatPair())
+            {
+                IDataChannel ch = OpenChannel(line.A);
+                ModbusHostCmd read = mpti.ConstructCmd(0x03, 0, 1);
+                ch.SendData(read);
+                Stopwatch sw = Stopwatch.StartNew();
+                Assert.Null(ch.RecvData(300, read));
+                Assert.InRange(sw.ElapsedMilliseconds, 280, 2000);
+                Assert.Null(ch.RecvDataBytes(50));
+                ch.Close();
+            }
+        }
+
+        [Fact]
+        public void ReplyWithWrongCrcIsDropped()
+        {
+            using (SocatPair line = new SocatPair())
+            using (SerialPort device = line.OpenB())
+            {
+                IDataChannel ch = OpenChannel(line.A);
+                ModbusHostCmd read = mpti.ConstructCmd(0x03, 0, 1);
+                ch.SendData(read);
+                byte[] reply = new ModbusSlaveCmd { slaveAddr = 1, fucCode = 3, addrCnt = new ushort[] { 9 } }.Bag2Bytes();
+                reply[reply.Length - 1] ^= 0xFF;
+                device.Write(reply, 0, reply.Length);
+                Stopwatch sw = Stopwatch.StartNew();
+                Assert.Null(ch.RecvData(3000, read));
+                Assert.True(sw.ElapsedMilliseconds < 2000);
+                ch.Close();
+            }
+        }
+
+        [Fact]
+        public void CancelledOperationReturnsAtOnce()
+        {
+            using (SocatPair line = new SocatPair())
+            {
+                IDataChannel ch = OpenChannel(line.A);
+                ModbusHostCmd read = mpti.ConstructCmd(0x03, 0, 1);
+                bool busy = false;
+                using (new Timer(_ => { busy = ch.bIsBusy; ch.bOpCanceled = true; }, null, 200, Timeout.Infinite))
+                {
+                    Stopwatch sw = Stopwatch.StartNew();
+                    Assert.Null(ch.RecvData(5000, read));
+                    Assert.True(sw.ElapsedMilliseconds < 2000);
+                }
+                Assert.True(busy);
+                Assert.False(ch.bIsBusy);
+                ch.Close();
+            }
         }
     }
 }
