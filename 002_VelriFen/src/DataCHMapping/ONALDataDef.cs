@@ -1,4 +1,6 @@
 using System;
+using System.IO.Ports;
+using VelriFen.Globals;
 
 
 namespace VelriFen.DataCHMapping
@@ -20,11 +22,14 @@ namespace VelriFen.DataCHMapping
         public string MBPara;
 
 
+        /// <summary>
+        /// 由两端的类型和ID组成, 如 COM:COM3<->COM:COM4
+        /// </summary>
         public string KeyID
         {
             get
             {
-                return null;
+                return MAType + ":" + MAID + "<->" + MBType + ":" + MBID;
             }
         }
     }
@@ -36,12 +41,8 @@ namespace VelriFen.DataCHMapping
         protected ETransitionInterfaceType iType ;
         protected string iid;
 
-        /// <summary>
-        /// These auto-properties have their own backing storage. Assigning IType or IID does not
-        /// change the protected iType or iid fields.
-        /// </summary>
-        public ETransitionInterfaceType IType { get; set; }
-        public string IID {get; set;}
+        public ETransitionInterfaceType IType { get { return iType; } set { iType = value; } }
+        public string IID { get { return iid; } set { iid = value; } }
 
 
 
@@ -55,33 +56,34 @@ namespace VelriFen.DataCHMapping
         {
             get
             {
-                return null;
+                return rcvedEvent;
             }
             set
             {
-                
+                rcvedEvent = value;
             }
         }
 
         /// <summary>
-        /// Separate from the virtual IsOpened property; subclasses may override IsOpened without
+        /// Backs the virtual IsOpened property; subclasses may override IsOpened without
         /// reading this field.
         /// </summary>
         protected bool isOpened;
         public virtual bool Open()
         {
+            isOpened = true;
             return true;
         }
 
         public virtual void Close()
         {
-           
+            isOpened = false;
         }
 
         /// <summary>
-        /// Virtual auto-property; COMInterface overrides it with its own getter and setter.
+        /// COMInterface overrides it with its own getter and setter.
         /// </summary>
-        public virtual bool IsOpened { get; set; }
+        public virtual bool IsOpened { get { return isOpened; } set { isOpened = value; } }
     }
 
     public class COMInterface : ITransitionImp
@@ -89,36 +91,63 @@ namespace VelriFen.DataCHMapping
         public string openPara;
         public CSerialPortForNoProtocal comPort;
 
+        /// <param name="openPara">串口参数: 串口名[,波特率[,数据位[,停止位[,校验]]]], 如 COM3,9600,8,One,None</param>
         public COMInterface(string id, string openPara)
         {
-
+            IID = id;
+            IType = ETransitionInterfaceType.COM;
+            this.openPara = openPara;
+            comPort = new CSerialPortForNoProtocal();
         }
 
         public override void TransData(byte[] tranData)
         {
-
+            if (comPort.IsOpen)
+                comPort.SendData(tranData, 0, tranData.Length);
         }
 
         private void RecvData(string comid, byte[] recvData)
         {
-
+            if (rcvedEvent != null)
+                rcvedEvent(IID, recvData);
         }
 
+        /// <summary>
+        /// 打开失败(如串口不存在或参数有误)返回false
+        /// </summary>
         public override bool Open()
         {
-            return true;
+            string[] ps = openPara.Split(',');
+            CComParas para = new CComParas { strPort = ps[0].Trim() };
+            try
+            {
+                if (ps.Length > 1) para.nBaud = int.Parse(ps[1]);
+                if (ps.Length > 2) para.eDataBit = (EDataBit)int.Parse(ps[2]);
+                if (ps.Length > 3) para.eStopBit = (StopBits)Enum.Parse(typeof(StopBits), ps[3].Trim(), true);
+                if (ps.Length > 4) para.eVerifyBit = (Parity)Enum.Parse(typeof(Parity), ps[4].Trim(), true);
+                comPort.dataRcved = i => RecvData(i.strPort, i.rgus);
+                return comPort.Open(para);
+            }
+            catch (Exception)
+            {
+                comPort.Close();
+                return false;
+            }
         }
 
         public override void Close()
         {
-
+            comPort.Close();
         }
 
+        /// <summary>
+        /// Follows the serial port; setting it has no effect.
+        /// </summary>
         public override bool IsOpened
         {
             get
             {
-                return true;
+                return comPort.IsOpen;
             }
             set
             {

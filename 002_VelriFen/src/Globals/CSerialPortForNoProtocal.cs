@@ -19,8 +19,15 @@ namespace VelriFen.Globals
         public afterComRcved comClosed;
 
         protected int readBufferSize;
+        /// <summary>
+        /// Mono never raises DataReceived, so there this thread polls the port and hands what arrives to
+        /// serialPort_DataReceived.
+        /// </summary>
+        Thread pollThread;
         public void Close()
         {
+            if (serialPort == null)
+                return;
             // Mirrors Open, which subscribes the handler only when dataRcved is set.
             if (dataRcved != null)
                 serialPort.DataReceived -= new SerialDataReceivedEventHandler(serialPort_DataReceived);
@@ -29,6 +36,8 @@ namespace VelriFen.Globals
             {
                 serialPort.Close();
                 serialPort.Dispose();
+                if (pollThread != null && pollThread != Thread.CurrentThread)
+                    pollThread.Join();
 
                 // comClosed is raised only when an open port was actually closed.
                 if (comClosed != null)
@@ -197,7 +206,7 @@ namespace VelriFen.Globals
         {
             get
             {
-                return serialPort.IsOpen;
+                return serialPort != null && serialPort.IsOpen;
             }
         }
 
@@ -215,21 +224,16 @@ namespace VelriFen.Globals
         public bool Open(CComParas openPara)
         {
             //in linux, after reboot the linux, if the com usb is open, then a null except is thrown, so we wait for a while
+            // (up to 9 s, until the system lists the port)
             if (openPara.strPort.ToUpper().Contains("COM") == false)
             {
-                Thread.Sleep(9000);
-                Array.ForEach(SerialPort.GetPortNames(), name =>
-                {
-                    if (name == openPara.strPort)
-                        return;
-                }
-                        );
+                for (int i = 0; i < 90 && Array.IndexOf(SerialPort.GetPortNames(), openPara.strPort) < 0; i++)
+                    Thread.Sleep(100);
             }
 
-            // Close then runs against this new, unopened port, so it only detaches a handler and
-            // raises no comClosed.
-            serialPort = new SerialPort();
+            // A port still open from an earlier Open is closed first (raising comClosed).
             this.Close();
+            serialPort = new SerialPort();
             this.SetPortPara(openPara);
 
             // Subscribing before Open means bytes arriving right after opening are not missed.
@@ -237,6 +241,11 @@ namespace VelriFen.Globals
                 serialPort.DataReceived += serialPort_DataReceived;
 
             serialPort.Open();
+            if (dataRcved != null && Type.GetType("Mono.Runtime") != null)
+            {
+                pollThread = new Thread(PollPort) { IsBackground = true };
+                pollThread.Start(serialPort);
+            }
 
             // Raised only after Open succeeded; if Open throws, no callback runs.
             if (comOpened != null)
@@ -266,6 +275,24 @@ namespace VelriFen.Globals
 
             // Clears whatever arrived after the Read so the next event starts from fresh data.
             serialPort.DiscardInBuffer();
+        }
+
+        private void PollPort(object port)
+        {
+            SerialPort sp = (SerialPort)port;
+            try
+            {
+                while (sp.IsOpen)
+                {
+                    if (sp.BytesToRead > 0)
+                        serialPort_DataReceived(sp, null);
+                    Thread.Sleep(10);
+                }
+            }
+            catch (Exception)
+            {
+                // the port was closed while it was being read
+            }
         }
 
         public override string ToString()
