@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
+using Microsoft.Win32;
 using VelriFen.DataCHMapping;
 using VelriFen.Globals;
 using VelriFen.Globals.DataItems;
@@ -101,6 +105,81 @@ namespace CommManager.Tests
 
             MappingEntry entry = new MappingEntry { MAID = "a", MAPara = missing, MBID = "b", MBPara = missing };
             Assert.False(new MappingManager().Open(entry));
+        }
+
+        [Fact]
+        public void MessagesGoBetweenTwoIpcChannels()
+        {
+            string portName = "vfipc" + Guid.NewGuid().ToString("N");
+            IpcServerChannel server = new IpcServerChannel("server" + portName, portName);
+            IpcClientChannel client = new IpcClientChannel("client" + portName, new BinaryClientFormatterSinkProvider());
+            ChannelServices.RegisterChannel(server, false);
+            ChannelServices.RegisterChannel(client, false);
+            try
+            {
+                RemotingConfiguration.RegisterWellKnownServiceType(typeof(IPCSender), "box", WellKnownObjectMode.Singleton);
+                string url = "ipc://" + portName + "/box";
+                IPCSender sideA = (IPCSender)CCommon.GetIpcChannelClientObj(typeof(IPCSender), url);
+                IPCSender sideB = (IPCSender)CCommon.GetIpcChannelClientObj(typeof(IPCSender), url);
+                Assert.True(RemotingServices.IsTransparentProxy(sideA));
+
+                sideB.SendBytes2A(new byte[] { 1, 2 });
+                sideB.SendBytes2A(new byte[] { 3 });
+                sideA.SendBytes2B(new byte[] { 0xFF });
+                Assert.Equal(new byte[] { 1, 2 }, sideA.GetBytesFromA());
+                Assert.Equal(new byte[] { 0xFF }, sideB.GetBytesFromB());
+                sideB.ClearFromA();
+                Assert.Null(sideA.GetBytesFromA());
+            }
+            finally
+            {
+                ChannelServices.UnregisterChannel(client);
+                ChannelServices.UnregisterChannel(server);
+            }
+        }
+
+        [Fact]
+        public void GetFromAnEmptyQueueGivesNullAndClearLeavesTheOtherDirection()
+        {
+            IPCSender box = new IPCSender();
+            Assert.Null(box.GetBytesFromB());
+            box.SendBytes2A(new byte[] { 7 });
+            box.SendBytes2B(new byte[] { 8 });
+            box.ClearFromB();
+            Assert.Null(box.GetBytesFromB());
+            Assert.Equal(new byte[] { 7 }, box.GetBytesFromA());
+        }
+
+        [Fact]
+        public void PortAndPairListsAreReadFromTheRegistry()
+        {
+            string[,] entries = { { @"\Device\Serial77", "COM77" }, { @"\Device\VSerial78_0", "COM78" },
+                { @"\Device\VSerial78_1", "COM79" }, { @"\Device\VSerial80_0", "COM80" }, { @"\Device\VSerial80_1", "COM81" } };
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM"))
+            {
+                try
+                {
+                    for (int i = 0; i < entries.GetLength(0); i++)
+                        key.SetValue(entries[i, 0], entries[i, 1]);
+                    Assert.Contains("COM77", VirtualSerialPortOP.GetRealCOMs());
+                    Assert.DoesNotContain("COM78", VirtualSerialPortOP.GetRealCOMs());
+                    Assert.Superset(new HashSet<string> { "COM77", "COM78", "COM81" }, new HashSet<string>(VirtualSerialPortOP.GetRealCOMsWithVCom()));
+                    Assert.Superset(new HashSet<string> { "COM78", "COM79", "COM80", "COM81" }, new HashSet<string>(VirtualSerialPortOP.GetVirtualComs()));
+                    Dictionary<string, string> pairs = VirtualSerialPortOP.GetAllVitualComPair();
+                    Assert.Equal("COM79", pairs["COM78"]);
+                    Assert.Equal("COM81", pairs["COM80"]);
+                    Assert.Contains("COM80", VirtualSerialPortOP.GetVirtualComsPair());
+                    Assert.Contains("COM81", VirtualSerialPortOP.GetVirtualComsTPair());
+                    Assert.DoesNotContain("COM78", VirtualSerialPortOP.GetRealComsOtherThanVirtual());
+                    // the pair driver (vspdctl.dll) is Windows-only: no pair is created here
+                    Assert.False(VirtualSerialPortOP.CreatePairSuccessed("COM90", "COM91", 1));
+                }
+                finally
+                {
+                    for (int i = 0; i < entries.GetLength(0); i++)
+                        key.DeleteValue(entries[i, 0], false);
+                }
+            }
         }
     }
 }

@@ -26,42 +26,93 @@ namespace VelriFen.Globals
         protected int send2BMsgCount;
         protected int send2BNoChangeCount;
 
+        public IPCSender()
+        {
+            msgQueue = new Queue<byte[]>();
+            msgQueueB = new Queue<byte[]>();
+        }
+
+        /// <summary>
+        /// The remoting singleton lives as long as the process: no lease, so it never expires while idle.
+        /// </summary>
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
         /// <summary>
         /// Clears messages for one direction only; the other queue is left as it is.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void ClearFromA()
         {
+            lock (msgQueue)
+                msgQueue.Clear();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void ClearFromB()
         {
+            lock (msgQueueB)
+                msgQueueB.Clear();
         }
 
+        /// <summary>
+        /// Queues a message for A, which takes it with GetBytesFromA.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void SendBytes2A(byte[] sendData)
         {
+            lock (msgQueue)
+            {
+                msgQueue.Enqueue(sendData);
+                send2AMsgCount++;
+            }
         }
 
         /// <summary>
         /// Not virtual, unlike the send and clear methods, so a subclass cannot override reading.
+        /// Takes the oldest message queued for A, or null when there is none; send2ANoChangeCount counts
+        /// the takes in a row that found nothing new.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] GetBytesFromA()
         {
-            return null;
+            lock (msgQueue)
+            {
+                if (msgQueue.Count == 0)
+                {
+                    send2ANoChangeCount++;
+                    return null;
+                }
+                send2ANoChangeCount = 0;
+                return msgQueue.Dequeue();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void SendBytes2B(byte[] sendData)
         {
+            lock (msgQueueB)
+            {
+                msgQueueB.Enqueue(sendData);
+                send2BMsgCount++;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] GetBytesFromB()
         {
-            return null;
+            lock (msgQueueB)
+            {
+                if (msgQueueB.Count == 0)
+                {
+                    send2BNoChangeCount++;
+                    return null;
+                }
+                send2BNoChangeCount = 0;
+                return msgQueueB.Dequeue();
+            }
         }
     }
 }
