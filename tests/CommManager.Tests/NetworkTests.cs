@@ -1,11 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
+using VelriFen.Globals;
 using VelriFen.NetWork;
+using VelriFen.Resources;
+using VelriFen.UCs;
+using VelriFen.UCs.IPAddrs.IPAddrsControl;
 using VelriFen.WorkFlow;
 using Xunit;
 
@@ -142,7 +149,7 @@ namespace CommManager.Tests
 
                     second.Connect(IPAddress.Loopback, port);
                     Assert.Equal("err:too many clients\r\n", Encoding.ASCII.GetString(Read(second, 100)));
-                    Assert.Equal(1, full);
+                    WaitFor(() => full == 1);
                     Assert.Equal(1, svr.sessioncount);
 
                     svr.closeallclient();
@@ -178,6 +185,68 @@ namespace CommManager.Tests
             var bags = resolver.resolve(buf);
             Assert.Equal(5, ((ProtocalBag)Assert.Single(bags)).syncId);
             Assert.Equal(0, buf.Length);
+        }
+    
+        [Fact]
+        public void LinkOptionsShowTheSettingsSaveWhatWasTypedAndLockWhileConnected()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
+            File.WriteAllText(path, "DataCenterIP=10.2.3.4\nDataCenterPort=7001\n");
+            var cfg = new SimpleCfgFile();
+            cfg.Open(path, false);
+            var uc = new UCDCCLinkOption { AppCfgFile = cfg };
+            using (var form = new Form())
+            {
+                form.Controls.Add(uc);
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal("10.2.3.4", uc.ipTextBox1.Text);
+                Assert.Equal("7001", uc.txtTCPPort.Text);
+                Assert.Equal(ClientResource.GetString("username"), uc.txtDCCUsername.Text);
+                Assert.False(uc.cmbDNS.Enabled);
+
+                uc.ipTextBox1.Text = "127.0.0.1";
+                uc.txtTCPPort.Text = "6010";
+                uc.txtDCCUsername.Text = "op";
+                uc.txtDCCPwd.Text = "pw";
+                uc.SaveData();
+                var back = new SimpleCfgFile();
+                back.Open(path, false);
+                Assert.Equal(new[] { "127.0.0.1", "IP", "6010", "op", "pw" },
+                    new[] { "DataCenterIP", "DataCenterIPType", "DataCenterPort", "DCCUsername", "DCCPassword" }.Select(k => back[k]));
+
+                uc.MsgHandlerBody(new CMsg("dcc", MsgInfoEnum.CustomCmd, new CMsgPara(CxTrans.TRANS_CONN_TO_CXDCC_OK)));
+                Assert.False(uc.txtTCPPort.Enabled || uc.ipTextBox1.Enabled);
+                uc.MsgHandlerBody(new CMsg("dcc", MsgInfoEnum.CustomCmd, new CMsgPara(CxTrans.TRANS_DCC_CLOSE)));
+                Assert.True(uc.txtTCPPort.Enabled && uc.ipTextBox1.Enabled);
+            }
+            File.Delete(path);
+        }
+
+        static KeyPressEventArgs Press(Control box, char key)
+        {
+            var e = new KeyPressEventArgs(key);
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { e });
+            return e;
+        }
+
+        [Fact]
+        public void IpBoxChecksTheTypedOctetAndPingsLoopback()
+        {
+            var ip = new IPAddressControl();
+            var box = (MaskedTextBox)ip.Controls[0].Controls[0];
+            box.Text = "12";
+            box.SelectionStart = 2;
+            Assert.False(Press(box, '5').Handled);
+            box.Text = "25";
+            box.SelectionStart = 2;
+            Assert.True(Press(box, '6').Handled);
+            Assert.Equal("6", box.Text);
+            Assert.True(Press(box, 'x').Handled);
+            Assert.NotNull(ip.ContextMenuStrip);
+
+            Assert.True(Check.CheckPingNetTime("127.0.0.1"));
+            Assert.False(Check.CheckPingNetTime(null));
         }
     }
 }

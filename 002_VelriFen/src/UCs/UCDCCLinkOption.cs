@@ -29,7 +29,7 @@ namespace VelriFen.UCs
 
         List<string> lsDns;
         private System.ComponentModel.IContainer components;
-        public MyIpTextBox.IpTextBox ipTextBox1;
+        public IPAddrs.IPAddrsControl.IPAddressControl ipTextBox1;
         public System.Windows.Forms.TextBox txtDCCPwd;
         public System.Windows.Forms.TextBox txtDCCUsername;
         public System.Windows.Forms.TextBox txtTCPPort;
@@ -124,6 +124,7 @@ namespace VelriFen.UCs
 
         private void UCDCCLinkOption_Load(object sender, EventArgs e)
         {
+            LoadData();
         }
 
         protected void SetCtrlState()
@@ -254,7 +255,7 @@ namespace VelriFen.UCs
         private void InitializeComponent()
         {
             this.rbtnIP = new System.Windows.Forms.RadioButton();
-            this.ipTextBox1 = new MyIpTextBox.IpTextBox();
+            this.ipTextBox1 = new IPAddrs.IPAddrsControl.IPAddressControl();
             this.rbtnDSN = new System.Windows.Forms.RadioButton();
             this.cmbDNS = new System.Windows.Forms.ComboBox();
             this.label8 = new System.Windows.Forms.Label();

@@ -197,6 +197,12 @@ namespace VelriFen.WorkFlow
         public object msgRecevied;
 
         /// <summary>
+        /// 自定义命令消息: 信息种类和命令参数
+        /// </summary>
+        public VelriFen.Resources.MsgInfoEnum infoType;
+        public VelriFen.Resources.CMsgPara cmdPara;
+
+        /// <summary>
         /// 消息属性，值以字节数组存放
         /// </summary>
         public class MsgProperty
@@ -215,6 +221,16 @@ namespace VelriFen.WorkFlow
             this.msg = msg;
             this.wParam = wParam;
             this.lParam = lParam;
+        }
+
+        /// <summary>
+        /// 自定义命令消息, sender 为发送者名称
+        /// </summary>
+        public CMsg(string sender, VelriFen.Resources.MsgInfoEnum infoType, VelriFen.Resources.CMsgPara cmdPara)
+        {
+            this.sender = sender;
+            this.infoType = infoType;
+            this.cmdPara = cmdPara;
         }
 
         /// <summary>

@@ -21,6 +21,8 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
         private MaskedTextBox mtbO2;
         private MaskedTextBox mtbO1;
         private MaskedTextBox mtbO4;
+        private ContextMenuStrip cmsMain;
+        private ToolStripMenuItem tsmiResolve;
         private IPAddressControl.IPAddressChangedHandler _ipAddressChanged;
         private Color _borderColor;
         private int _octetValueMIN;
@@ -52,6 +54,8 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
             this.mtbO1 = new System.Windows.Forms.MaskedTextBox();
             this.mtbO4 = new System.Windows.Forms.MaskedTextBox();
             this.tlpMain = new System.Windows.Forms.TableLayoutPanel();
+            this.cmsMain = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.tsmiResolve = new System.Windows.Forms.ToolStripMenuItem();
             this.SuspendLayout();
             // 
             // mtbO3
@@ -141,6 +145,22 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
             this.tlpMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 1F));
             this.tlpMain.Size = new System.Drawing.Size(175, 22);
             this.tlpMain.TabIndex = 6;
+            this.tlpMain.Controls.Add(this.mtbO1, 1, 1);
+            this.tlpMain.Controls.Add(this.mtbO2, 3, 1);
+            this.tlpMain.Controls.Add(this.mtbO3, 5, 1);
+            this.tlpMain.Controls.Add(this.mtbO4, 6, 1);
+            // 
+            // cmsMain
+            // 
+            this.cmsMain.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.tsmiResolve });
+            this.cmsMain.Name = "cmsMain";
+            this.mtbO1.ContextMenuStrip = this.mtbO2.ContextMenuStrip = this.mtbO3.ContextMenuStrip = this.mtbO4.ContextMenuStrip = this.cmsMain;
+            // 
+            // tsmiResolve
+            // 
+            this.tsmiResolve.Name = "tsmiResolve";
+            this.tsmiResolve.Text = "测试网络";
+            this.tsmiResolve.Click += new System.EventHandler(this.tsmiResolve_Click);
             // 
             // IPAddressControl
             // 
@@ -149,6 +169,7 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(192)))), ((int)(((byte)(255)))), ((int)(((byte)(255)))));
             this.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.Controls.Add(this.tlpMain);
+            this.ContextMenuStrip = this.cmsMain;
             this.MaximumSize = new System.Drawing.Size(175, 22);
             this.MinimumSize = new System.Drawing.Size(175, 22);
             this.Name = "IPAddressControl";
@@ -337,7 +358,7 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
             this.mtbO3.TextChanged += new EventHandler(this.OnTextChanged);
             this.mtbO4.TextChanged += new EventHandler(this.OnTextChanged);
             this.IP = "127.0.0.1";
-            this.OctetValueMAX = 65535;
+            this.OctetValueMAX = 255;
             this.OctetValueMIN = 1;
         }
 
@@ -419,24 +440,26 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
         {
             if (e.KeyChar != '\b')
             {
-                if (!char.IsNumber(e.KeyChar))
+                if (e.KeyChar < '0' || e.KeyChar > '9')
                 {
                     e.Handled = true;
                     return;
                 }
-                // Bounds are checked against the current value plus the typed digit as a number,
-                // not with the digit appended. For example, text "12" and key '5' is checked as
-                // 17, not 125.
-                if (this.OctetValueMIN > Convert.ToInt32(((MaskedTextBox)sender).Text) + Convert.ToInt32(e.KeyChar.ToString()))
+                // Bounds are checked against the text the key would give: the digit replaces the
+                // selection, so text "12" with the caret at the end and key '5' is checked as 125.
+                MaskedTextBox mtb = (MaskedTextBox)sender;
+                int newValue = Convert.ToInt32(mtb.Text.Remove(mtb.SelectionStart, mtb.SelectionLength).Insert(mtb.SelectionStart, e.KeyChar.ToString()));
+                if (this.OctetValueMIN > newValue)
                 {
                     e.Handled = true;
                     return;
                 }
-                // Above MAX the box text is replaced by the typed digit alone, and the key press
-                // is not marked handled.
-                if (this.OctetValueMAX < Convert.ToInt32(((MaskedTextBox)sender).Text) + Convert.ToInt32(e.KeyChar.ToString()))
+                // Above MAX the box text is replaced by the typed digit alone.
+                if (this.OctetValueMAX < newValue)
                 {
-                    ((MaskedTextBox)sender).Text = e.KeyChar.ToString();
+                    mtb.Text = e.KeyChar.ToString();
+                    mtb.SelectionStart = 1;
+                    e.Handled = true;
                 }
             }
         }
