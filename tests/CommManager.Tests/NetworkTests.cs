@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -247,6 +248,46 @@ namespace CommManager.Tests
 
             Assert.True(Check.CheckPingNetTime("127.0.0.1"));
             Assert.False(Check.CheckPingNetTime(null));
+        }
+    
+        [Fact]
+        public void StandInRefusesWrongPasswordAndAcceptsTheSettingsOnes()
+        {
+            ushort port = FreePort();
+            string cfg = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
+            File.WriteAllText(cfg, "DataCenterIP=127.0.0.1\nDataCenterPort=" + port + "\nDCCUsername=op\nDCCPassword=pw\n");
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DccServer.exe");
+            var dcc = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + cfg + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            var mgr = new ClientNetManager();
+            var disp = new ClientBagDispather();
+            var form = new Rec();
+            disp.frmMsgBroadcastor = form;
+            mgr.msgBroadcastor = disp;
+            mgr.Resolver = new BagResover();
+            try
+            {
+                Assert.True(SpinWait.SpinUntil(() => { try { mgr.OpenLinkToServer("127.0.0.1", port); return true; } catch (Exception) { return false; } }, 10000));
+                mgr.Start();
+                disp.Start();
+                Func<int, string> answer = id =>
+                {
+                    WaitFor(() => { lock (form.Msgs) return form.Msgs.Any(m => ((ProtocalBag)m.wParam).syncId == id); });
+                    lock (form.Msgs) return Encoding.UTF8.GetString(form.Msgs.Select(m => (ProtocalBag)m.wParam).First(b => b.syncId == id).Cnt);
+                };
+                mgr.SendToServer(Bag(1, 11, Encoding.UTF8.GetBytes("op\tbad")));
+                Assert.StartsWith("ERR", answer(11));
+                mgr.SendToServer(Bag(9, 12, new byte[0]));
+                Assert.Equal("ERR:not logged in", answer(12));
+                mgr.SendToServer(Bag(1, 13, Encoding.UTF8.GetBytes("op\tpw")));
+                Assert.Equal("OK", answer(13));
+            }
+            finally
+            {
+                mgr.Stop();
+                disp.Stop();
+                dcc.Kill();
+                File.Delete(cfg);
+            }
         }
     }
 }
