@@ -19,7 +19,7 @@ using Xunit;
 
 namespace CommManager.Tests
 {
-    public class NetworkTests
+    public partial class NetworkTests
     {
         static readonly byte[] Token = Encoding.ASCII.GetBytes("!@#$%^");
 
@@ -97,7 +97,7 @@ namespace CommManager.Tests
                 mgr.OpenLinkToServer("127.0.0.1", port);
                 Assert.True(mgr.IsConnected);
 
-                byte[] cnt = { 0x80, 0xFF, 0x00, 0x21, 0xFE };
+                byte[] cnt = Enumerable.Range(0, 1200).Select(i => (byte)i).ToArray();
                 var sent = Bag(1, 7, cnt);
                 mgr.SendToServer(sent);
                 WaitFor(() => svrRec.Find(MsgCommonWithNet.MSG_PROCESS_PROTOCAL_BAG) != null);
@@ -111,7 +111,8 @@ namespace CommManager.Tests
                 Assert.Equal(2, back.MsgType);
                 Assert.Equal(7, back.syncId);
                 Assert.Equal(cnt.Reverse(), back.Cnt);
-                lock (progress) Assert.Equal(back.CntLen + 9 - 7, progress.Last());
+                // The second piece goes out in 512-byte chunks, each reported.
+                lock (progress) Assert.Equal(new[] { 512, 512, 1024, back.CntLen + 9 - 7 }, progress);
 
                 int closed = 0;
                 svr.clientclose += e => Interlocked.Increment(ref closed);
@@ -287,6 +288,52 @@ namespace CommManager.Tests
                 disp.Stop();
                 dcc.Kill();
                 File.Delete(cfg);
+            }
+        }
+    
+        [Fact]
+        public void SyncDispatcherWaitsForOneReplyAtATime()
+        {
+            ushort port = FreePort();
+            var svr = new tcpsvr(port, 10);
+            svr.resovlver = new BagResover();
+            // Only the bag with syncId 1 is answered.
+            svr.recvdata_event += e =>
+            {
+                foreach (ProtocalBag b in (List<object>)e.client.datagram ?? new List<object>())
+                    if (b.syncId == 1) svr.send(e.client, Bag(b.MsgType, 1, new byte[] { 42 }).GetBytes(), 0, null, null);
+            };
+            svr.start();
+            var mgr = new ClientNetManager();
+            var sync = new DCCCientSyncDispather();
+            var global = new Rec();
+            GlobalRef.globalRef.msgBroadcastor = global;
+            sync.netManager = mgr;
+            mgr.msgBroadcastor = sync;
+            mgr.Resolver = new BagResover();
+            try
+            {
+                sync.SendToServer(Bag(5, 1, new byte[0]), 2);
+                Assert.NotNull(global.Find(CMsg.CLI_NOT_READY));
+                mgr.OpenLinkToServer("127.0.0.1", port);
+                mgr.Start();
+                sync.Start();
+
+                sync.SendToServer(Bag(5, 1, new byte[0]), 2);
+                WaitFor(() => global.Find(CMsg.NET_RECV_PROTOCAL_BAG) != null);
+                Assert.Equal(new byte[] { 42 }, sync.syncClientRcvBag.Cnt);
+
+                sync.SendToServer(Bag(5, 2, new byte[0]), 1);
+                sync.SendToServer(Bag(5, 3, new byte[0]), 1);
+                Assert.NotNull(global.Find(CMsg.BUSY_WAITTING));
+                WaitFor(() => global.Find(CMsg.BUSY_WAITTING_TIMEOUT) != null);
+            }
+            finally
+            {
+                GlobalRef.globalRef.msgBroadcastor = null;
+                mgr.Stop();
+                sync.Stop();
+                svr.stop();
             }
         }
     }
