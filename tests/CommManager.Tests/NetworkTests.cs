@@ -190,6 +190,15 @@ namespace CommManager.Tests
         }
     
         [Fact]
+        public void TokenTerminatedDatagramsSkipTheGreetingAndKeepTheRest()
+        {
+            var buf = new CusByteArray(Encoding.ASCII.GetBytes("!@#$%^AB!@#$%^CD!@#$%^E"));
+            var got = new datagramresolver("!@#$%^").resolve(buf);
+            Assert.Equal(new[] { "AB", "CD" }, got.Select(d => Encoding.ASCII.GetString((byte[])d)));
+            Assert.Equal("E", Encoding.ASCII.GetString(buf.ToBytes(0, buf.Length)));
+        }
+
+        [Fact]
         public void LinkOptionsShowTheSettingsSaveWhatWasTypedAndLockWhileConnected()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
