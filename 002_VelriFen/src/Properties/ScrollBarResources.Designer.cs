@@ -26,7 +26,11 @@ namespace VelriFen.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get {
-                return null;
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("VelriFen.Properties.ScrollBarResources", typeof(ScrollBarResources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
             }
         }
         
@@ -37,10 +41,11 @@ namespace VelriFen.Properties {
         internal static global::System.Globalization.CultureInfo Culture {
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get {
-                return null;
+                return resourceCulture;
             }
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set {
+                resourceCulture = value;
             }
         }
         
@@ -50,7 +55,8 @@ namespace VelriFen.Properties {
         internal static System.Drawing.Bitmap GripNormal {
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get {
-                return null;
+                object obj = ResourceManager.GetObject("GripNormal", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -60,7 +66,8 @@ namespace VelriFen.Properties {
         internal static System.Drawing.Bitmap ScrollBarArrowDown {
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get {
-                return null;
+                object obj = ResourceManager.GetObject("ScrollBarArrowDown", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
     }

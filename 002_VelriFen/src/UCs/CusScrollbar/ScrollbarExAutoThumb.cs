@@ -7,12 +7,13 @@ namespace VelriFen.UCs.CusScrollbar
 	public class ScrollbarExAutoThumb : ScrollBarEx
 	{
 		/// <summary>
-		/// Returns zero as the thumb size.
+		/// 滑块长度 = 滚动区 × LargeChange / (范围 + LargeChange)，不小于 MinThumbSize，不超过滚动区
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected override int GetThumbSize()
 		{
-			return 0;
+			int size = TrackLength * LargeChange / System.Math.Max(1, Maximum - Minimum + LargeChange);
+			return System.Math.Max(0, System.Math.Min(TrackLength, System.Math.Max(MinThumbSize, size)));
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public ScrollbarExAutoThumb()

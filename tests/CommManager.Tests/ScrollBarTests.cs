@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using VelriFen.UCs;
+using VelriFen.UCs.CusScrollbar;
+using Xunit;
+
+namespace CommManager.Tests
+{
+    public class ScrollBarTests
+    {
+        static Form Shown(Control c)
+        {
+            var form = new Form { Size = new Size(500, 200), StartPosition = FormStartPosition.Manual, Location = new Point(50, 50) };
+            form.Controls.Add(c);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        // What the user's mouse hands to the bar: its protected On… handler.
+        static void Mouse(ScrollBarEx bar, string handler, int x, int delta = 0) =>
+            typeof(ScrollBarEx).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+                .Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, bar.Height / 2, delta) });
+
+        static int ThumbSize(ScrollBarEx bar) =>
+            (int)typeof(ScrollBarEx).GetMethod("GetThumbSize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, null);
+
+        [Fact]
+        public void BarPaintsTrackPercentFillThumbAndItsResourceImages()
+        {
+            var bar = new ScrollBarEx { Size = new Size(200, 20), BackUsedShowPercent = true, BackUsedPercentColor = Color.Red, BarFromColor = Color.Blue, BarToColor = Color.Blue, Value = 50 };
+            using (Shown(bar))
+            using (var bmp = new Bitmap(200, 20))
+            {
+                bar.DrawToBitmap(bmp, new Rectangle(0, 0, 200, 20));
+                Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(40, 10).ToArgb());     // used part of the track
+                Assert.NotEqual(Color.Red.ToArgb(), bmp.GetPixel(170, 10).ToArgb()); // unused part
+                Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(5, 5).ToArgb());      // arrow button
+            }
+        }
+
+        [Fact]
+        public void AutoThumbNeverExceedsTheTrack()
+        {
+            var plain = new ScrollBarEx { Size = new Size(30, 12), Maximum = 5, LargeChange = 50 };
+            var auto = new ScrollbarExAutoThumb { Size = new Size(30, 12), Maximum = 5, LargeChange = 50 };
+            Assert.True(ThumbSize(plain) > 6);          // the auto-length thumb overruns the 6-pixel track
+            Assert.Equal(6, ThumbSize(auto));
+            auto.Size = new Size(120, 12);              // track 96: 96*50/55
+            Assert.Equal(87, ThumbSize(auto));
+            auto.Maximum = 1000;                        // small share: the minimum thumb
+            Assert.Equal(10, ThumbSize(auto));
+        }
+
+        [Fact]
+        public void ValueOutsideTheRangeIsClampedAndRangeChangesPullItIn()
+        {
+            var bar = new ScrollBarEx { Minimum = 10, Maximum = 20 };
+            var seen = new List<int>();
+            bar.ValueChanged += (s, e) => seen.Add(bar.Value);
+            bar.Value = 500;
+            bar.Value = 500;                            // unchanged: no event
+            bar.Value = -5;
+            bar.Maximum = 5;                            // below Minimum: Minimum follows
+            Assert.Equal(new[] { 20, 10, 5 }, seen);
+            Assert.Equal(5, bar.Minimum);
+            bar.LsValues = new List<double> { 1.5, 2.5, 3.5 };
+            Assert.Equal(0, bar.Minimum);
+            Assert.Equal(2, bar.Maximum);
+        }
+
+    }
+}
