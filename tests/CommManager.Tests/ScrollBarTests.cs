@@ -31,6 +31,43 @@ namespace CommManager.Tests
             (int)typeof(ScrollBarEx).GetMethod("GetThumbSize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, null);
 
         [Fact]
+        public void ClickDragAndWheelChangeTheValueAndTheLabelledBarPassesItOn()
+        {
+            var uc = new UCScrollbar3lbl { Size = new Size(450, 29) };
+            using (Shown(uc))
+            {
+                uc.SetMaxMin(100, 0);
+                int raised = 0;
+                uc.ScrollValueChanged += (s, e) => raised++;
+                var bar = uc.hScrollBar1;
+                int arrow = bar.Height, track = bar.Width - 2 * arrow;
+
+                Mouse(bar, "OnMouseDown", bar.Width - 1);                   // right arrow: SmallChange
+                Assert.Equal(1, uc.Value);
+                Mouse(bar, "OnMouseDown", bar.Width - arrow - 2);           // track right of the thumb: LargeChange
+                Assert.Equal(11, uc.Value);
+                int thumbX = arrow + 11 * (track - ThumbSize(bar)) / 100;
+                Mouse(bar, "OnMouseDown", thumbX + 2);                      // drag the thumb to the right end
+                Mouse(bar, "OnMouseMove", bar.Width);
+                Mouse(bar, "OnMouseUp", bar.Width);
+                Assert.Equal(100, uc.Value);
+                Mouse(bar, "OnMouseMove", arrow);                           // released: moving no longer drags
+                Mouse(bar, "OnMouseWheel", arrow, 120);
+                Assert.Equal(99, uc.Value);
+                Assert.Equal(4, raised);
+
+                uc.bIsChangeingRange = true;                                // range changes stay silent
+                uc.SetMaxMin(50, 0);
+                Assert.Equal(50, uc.Value);
+                Assert.Equal(4, raised);
+
+                uc.Lbl2Name = "实际值#mm";
+                uc.Lbl2UnitName = "cm";
+                Assert.Equal("实际值#cm", uc.Label2.Text);
+            }
+        }
+
+        [Fact]
         public void BarPaintsTrackPercentFillThumbAndItsResourceImages()
         {
             var bar = new ScrollBarEx { Size = new Size(200, 20), BackUsedShowPercent = true, BackUsedPercentColor = Color.Red, BarFromColor = Color.Blue, BarToColor = Color.Blue, Value = 50 };
@@ -74,5 +111,36 @@ namespace CommManager.Tests
             Assert.Equal(2, bar.Maximum);
         }
 
+        [Fact]
+        public void OneLabelBarFlashesUpAndDownThroughItsRange()
+        {
+            var uc = new UCScrollbar1lbl { Size = new Size(300, 29) };
+            using (Shown(uc))
+            {
+                uc.SetMaxMin(110, 100);
+                var seen = new ConcurrentQueue<int>();
+                uc.ScrollValueChanged += (s, e) => seen.Enqueue(uc.Value);
+                uc.FlashScrollBar();
+                var until = DateTime.Now.AddSeconds(5);
+                while ((seen.Count < 10 || uc.bInflash) && DateTime.Now < until) { Application.DoEvents(); Thread.Sleep(20); }
+                Assert.False(uc.bInflash);
+                Assert.Equal(new[] { 102, 104, 106, 108, 110, 108, 110, 108, 110, 108 }, seen.ToArray());
+                Assert.False(uc.Label1.Visible);
+            }
+        }
+
+        [Fact]
+        public void TwoLabelBarScalesItsBackgroundFromTheOriginal()
+        {
+            var org = new Bitmap(10, 10);
+            var uc = new UCScrollbar2lbl { BackgroundImage = org };
+            uc.Size = new Size(200, 30);
+            Assert.Equal(new Size(201, 31), uc.BackgroundImage.Size);
+            var first = uc.BackgroundImage;
+            uc.Size = new Size(100, 20);
+            Assert.Equal(new Size(101, 21), uc.BackgroundImage.Size);
+            Assert.Throws<ArgumentException>(() => first.Width);  // the earlier scaled copy is released
+            Assert.Equal(10, org.Width);
+        }
     }
 }

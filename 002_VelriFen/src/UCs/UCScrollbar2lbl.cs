@@ -35,16 +35,21 @@ namespace VelriFen.UCs
 
         #region Windows 窗体设计器生成的代码
 
+        private Image orgBackgroundImage;
+        private Bitmap scaledBackgroundImage;
+
         private void UCScrollbar2lbl_SizeChanged(object sender, EventArgs e)
         {
             if (this.BackgroundImage != null)
             {
+                // A background set from outside becomes the original that each resize scales from.
+                if (this.BackgroundImage != scaledBackgroundImage) orgBackgroundImage = this.BackgroundImage;
                 // Rescales the background to one pixel larger than the control in each dimension,
                 // e.g. 200x30 becomes 201x31, so no edge strip is left unpainted.
-                Bitmap bm = new Bitmap(this.BackgroundImage, new Size(this.Width + 1, this.Height + 1));
-                // Each resize rescales the previous scaled image and the old Bitmap is not
-                // disposed.
+                Bitmap bm = new Bitmap(orgBackgroundImage, new Size(this.Width + 1, this.Height + 1));
                 this.BackgroundImage = bm;
+                if (scaledBackgroundImage != null) scaledBackgroundImage.Dispose();
+                scaledBackgroundImage = bm;
             }
         }
 

@@ -138,15 +138,14 @@ namespace VelriFen.UCs
             bInflash = true;
             for (int i = 0; i < actRange; i++)
             {
-                // Above 4/5 of the range the value drops by a quarter, otherwise it jumps to 1/5;
-                // with range 100 it goes 20, 20, ... These figures use the range, not Minimum.
-                if (this.hScrollBar1.Value > actRange * 4 / 5)
+                // Above 4/5 of the range the value drops by a quarter, otherwise it rises by 1/5.
+                if (this.hScrollBar1.Value > this.hScrollBar1.Minimum + actRange * 4 / 5)
                 {
                     this.hScrollBar1.Value -= actRange / 4;
                 }
                 else
                 {
-                    this.hScrollBar1.Value = actRange / 5;
+                    this.hScrollBar1.Value += actRange / 5;
                 }
                 System.Threading.Thread.Sleep(100);
             }
