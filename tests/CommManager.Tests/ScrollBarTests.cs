@@ -13,15 +13,6 @@ namespace CommManager.Tests
 {
     public class ScrollBarTests
     {
-        static Form Shown(Control c)
-        {
-            var form = new Form { Size = new Size(500, 200), StartPosition = FormStartPosition.Manual, Location = new Point(50, 50) };
-            form.Controls.Add(c);
-            form.Show();
-            Application.DoEvents();
-            return form;
-        }
-
         // What the user's mouse hands to the bar: its protected On… handler.
         static void Mouse(ScrollBarEx bar, string handler, int x, int delta = 0) =>
             typeof(ScrollBarEx).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
@@ -34,7 +25,7 @@ namespace CommManager.Tests
         public void ClickDragAndWheelChangeTheValueAndTheLabelledBarPassesItOn()
         {
             var uc = new UCScrollbar3lbl { Size = new Size(450, 29) };
-            using (Shown(uc))
+            using (uc)
             {
                 uc.SetMaxMin(100, 0);
                 int raised = 0;
@@ -71,7 +62,7 @@ namespace CommManager.Tests
         public void BarPaintsTrackPercentFillThumbAndItsResourceImages()
         {
             var bar = new ScrollBarEx { Size = new Size(200, 20), BackUsedShowPercent = true, BackUsedPercentColor = Color.Red, BarFromColor = Color.Blue, BarToColor = Color.Blue, Value = 50 };
-            using (Shown(bar))
+            using (bar)
             using (var bmp = new Bitmap(200, 20))
             {
                 bar.DrawToBitmap(bmp, new Rectangle(0, 0, 200, 20));
@@ -115,7 +106,7 @@ namespace CommManager.Tests
         public void OneLabelBarFlashesUpAndDownThroughItsRange()
         {
             var uc = new UCScrollbar1lbl { Size = new Size(300, 29) };
-            using (Shown(uc))
+            using (uc)
             {
                 uc.SetMaxMin(110, 100);
                 var seen = new ConcurrentQueue<int>();
