@@ -67,7 +67,7 @@ namespace CommManager.Tests
             svrRec.OnMsg = m =>
             {
                 var req = (ProtocalBag)m.wParam;
-                byte[] reply = Bag(2, req.syncId, req.Cnt.Reverse().ToArray()).GetBytes();
+                byte[] reply = Bag(2, req.syncId, Enumerable.Reverse(req.Cnt).ToArray()).GetBytes();
                 svr.send((session)m.lParam, Token.Concat(reply.Take(7)).ToArray(), 0, null, null);
                 Thread.Sleep(200);
                 svr.send((session)m.lParam, reply.Skip(7).ToArray(), 0, (p, done, total) => { lock (progress) progress.Add(done); }, null);
@@ -102,7 +102,7 @@ namespace CommManager.Tests
                 var back = (ProtocalBag)form.Find(MsgCommonWithNet.MSG_PROCESS_PROTOCAL_BAG).wParam;
                 Assert.Equal(2, back.MsgType);
                 Assert.Equal(7, back.syncId);
-                Assert.Equal(cnt.Reverse(), back.Cnt);
+                Assert.Equal(Enumerable.Reverse(cnt), back.Cnt);
                 lock (progress) Assert.Equal(back.CntLen + 9 - 7, progress.Last());
 
                 int closed = 0;
@@ -142,7 +142,7 @@ namespace CommManager.Tests
 
                     second.Connect(IPAddress.Loopback, port);
                     Assert.Equal("err:too many clients\r\n", Encoding.ASCII.GetString(Read(second, 100)));
-                    Assert.Equal(1, full);
+                    WaitFor(() => full == 1);
                     Assert.Equal(1, svr.sessioncount);
 
                     svr.closeallclient();

@@ -181,6 +181,12 @@ namespace VelriFen.WorkFlow
                 }
                 //从消息队列队列中取一个消息,然后分析这个消息
                 IMsg msg = this.msgQueue.Dequeue(); 
+                //取到消息时已被挂起：放回队首，恢复后再处理
+                if (msg != null && this.workFlowState == EWorkFlowState.SUSPENDED)
+                {
+                    this.msgQueue.EnqueueWithTopLevelPriorAt(msg, 0);
+                    continue;
+                }
                 // A null from Dequeue means the queue was empty on this pass; it does not end the
                 // loop.
                 if (msg != null)
