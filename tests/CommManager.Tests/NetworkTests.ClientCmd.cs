@@ -20,7 +20,7 @@ namespace CommManager.Tests
             svr.recvdata_event += e =>
             {
                 foreach (ProtocalBag b in (List<object>)e.client.datagram ?? new List<object>())
-                    if (b.MsgType == 1) svr.send(e.client, Bag(1, b.syncId, b.Cnt.Reverse().ToArray()).GetBytes(), 0, null, null);
+                    if (b.MsgType == 1) svr.send(e.client, Bag(1, b.syncId, Enumerable.Reverse(b.Cnt).ToArray()).GetBytes(), 0, null, null);
             };
             svr.start();
             var mgr = new ClientNetManager();

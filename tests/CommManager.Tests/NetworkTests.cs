@@ -75,7 +75,7 @@ namespace CommManager.Tests
             svrRec.OnMsg = m =>
             {
                 var req = (ProtocalBag)m.wParam;
-                byte[] reply = Bag(2, req.syncId, req.Cnt.Reverse().ToArray()).GetBytes();
+                byte[] reply = Bag(2, req.syncId, Enumerable.Reverse(req.Cnt).ToArray()).GetBytes();
                 svr.send((session)m.lParam, Token.Concat(reply.Take(7)).ToArray(), 0, null, null);
                 Thread.Sleep(200);
                 svr.send((session)m.lParam, reply.Skip(7).ToArray(), 0, (p, done, total) => { lock (progress) progress.Add(done); }, null);
@@ -110,7 +110,7 @@ namespace CommManager.Tests
                 var back = (ProtocalBag)form.Find(MsgCommonWithNet.MSG_PROCESS_PROTOCAL_BAG).wParam;
                 Assert.Equal(2, back.MsgType);
                 Assert.Equal(7, back.syncId);
-                Assert.Equal(cnt.Reverse(), back.Cnt);
+                Assert.Equal(Enumerable.Reverse(cnt), back.Cnt);
                 // The second piece goes out in 512-byte chunks, each reported.
                 lock (progress) Assert.Equal(new[] { 512, 512, 1024, back.CntLen + 9 - 7 }, progress);
 
