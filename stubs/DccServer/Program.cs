@@ -20,6 +20,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using AppCommonClassLibrary.AppCommonClass;
+using VelriFen.Comm;
 using VelriFen.Globals;
 using VelriFen.NetWork;
 using VelriFen.Resources;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using VelriFen.ControllerFrame;
 using AppCommonClassLibrary.AppCommonClass;
+using VelriFen.Comm;
 using System.Windows.Forms;
 using VelriFen.AppConcreate;
 using VelriFen.Globals;
