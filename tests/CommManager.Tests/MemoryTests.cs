@@ -28,13 +28,20 @@ namespace CommManager.Tests
             return mems;
         }
 
-        // Runs act while closing every message box it opens; returns how many were closed.
-        static int ClosingBoxes(Action act)
+        // Runs act while closing the message boxes it opens on this thread; returns how many were closed.
+        internal static int ClosingBoxes(Action act)
         {
             int closed = 0;
             using (var timer = new Timer { Interval = 100 })
             {
-                timer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) { f.Close(); closed++; } };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && !f.InvokeRequired).ToList())
+                    {
+                        f.Close();
+                        closed++;
+                    }
+                };
                 timer.Start();
                 act();
             }

@@ -23,7 +23,7 @@ namespace VelriFen.LittleDB
 
         protected override IDataItem CreateDataItem(string type)
         {
-            return null;
+            return base.CreateDataItem(type);
         }
 
         public DataItems.DataItemHeader Header { get; set; }
@@ -77,6 +77,7 @@ namespace VelriFen.LittleDB
                 lsTmp.Clear();
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public Dictionary<DateTime, List<double>> HisDatas { get => hisDatas; set => hisDatas = value; }
 
         protected object dicLock = new object();
@@ -98,8 +99,9 @@ namespace VelriFen.LittleDB
                 if (bb.Count() < 1000)
                     return;
 
-                // The oldest 1000 bucket keys go into one file.
-                var tt = bb.Take(1000);
+                // The oldest 1000 bucket keys go into one file. ToList fixes them before the removal
+                // below, so lsTmp loses exactly the keys that hisDatas loses.
+                var tt = bb.Take(1000).ToList();
                 var dd = from _kv in (from _kv in hisDatas.Cast<KeyValuePair<DateTime, List<Double>>>() where true select _kv).Cast<KeyValuePair<DateTime, List<Double>>>() where true where tt.Contains(_kv.Key) select _kv;
 
                 var dic = new Dictionary<DateTime, List<double>>(dd.ToDictionary(x => x.Key, x => x.Value));
@@ -153,6 +155,11 @@ namespace VelriFen.LittleDB
             }
             else
                 tmpPath = @"c:\pTmps\";
+            // A folder whose drive is missing here (on Linux none of them has one) gives way to the next
+            // one, and after c:\ to the temp folder.
+            string[] tmpDirs = { @"J:\pTmps\", @"d:\pTmps\", @"c:\pTmps\" };
+            tmpPath = tmpDirs.Skip(Array.IndexOf(tmpDirs, tmpPath)).FirstOrDefault(d => Directory.Exists(Path.GetPathRoot(d)))
+                ?? Path.Combine(Path.GetTempPath(), "pTmps") + Path.DirectorySeparatorChar;
 
             // Any files left from an earlier recording are deleted here.
             if (Directory.Exists(tmpPath))

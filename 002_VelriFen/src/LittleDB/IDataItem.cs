@@ -8,6 +8,9 @@ namespace VelriFen.LittleDB
         object Value { get; set; }
         void ValueToKey(object value);
         IDataItem MakeACopy();
+        string TimeStamp { get; set; }
+        double DATTO { get; }
+        int FromStream(string filePath, bool bEncrypt);
     }
 
     /// <summary>
