@@ -5,7 +5,11 @@ using VelriFen.Globals;
 using AppCommonClassLibrary.AppCommonClass;
 using VelriFen.Communication;
 using VelriFen.NetWork;
+using VelriFen.ControllerFrame.MemBase;
 using VelriFen.ControllerFrame;
+using VelriFen.LittleDB;
+using VelriFen.LittleDB.MemDB;
+using VelriFen.Comm;
 
 namespace VelriFen.ModbusBase
 {
