@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using VelriFen.ControllerFrame;
 using VelriFen.ControllerFrame.MemBaseEx;
-using VelriFen.ControllerFrame.MoldVerEx;
 using VelriFen.ControllerFrame.MemUIRefEx;
 using VelriFen.WorkFlow;
 

@@ -8,9 +8,7 @@ using VelriFen.Globals;
 using VelriFen.CtrlRelCls;
 using VelriFen.WorkFlow;
 
-using VelriFen.ControllerFrame.MoldVerEx;
 using VelriFen.ControllerFrame.UIValidate;
-using VelriFen.ControllerFrame.Interface;
 using VelriFen.ControllerFrame.MemUIRefEx;
 using VelriFen.ControllerFrame.WorkEnvironment;
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using VelriFen.WorkFlow;
 using VelriFen.Globals;
 
-using VelriFen.ControllerFrame.MoldVerEx.MachineVerR2;
 using VelriFen.ControllerFrame.UIValidate;
 using VelriFen.ControllerFrame.MemUIRefEx;
 using VelriFen.ControllerFrame.MemBaseEx;

@@ -40,4 +40,10 @@ namespace VelriFen.ControllerFrame
             return null;
         }
     }
+
+    // 显示前需经格式换算的地址
+    public class FormatOutDic
+    {
+        public List<int> Dots = new List<int>();
+    }
 }

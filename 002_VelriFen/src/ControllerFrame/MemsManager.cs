@@ -572,6 +572,10 @@ namespace VelriFen.ControllerFrame
 		/// </summary>
 		public MemUIRefDic dicUIRef = new MemUIRefDic();
 		/// <summary>
+		/// 显示前先经地址的格式（MemAddress.Enty.Format）换算的地址（Dots）
+		/// </summary>
+		public FormatOutDic dicFormatOutInstance = new FormatOutDic();
+		/// <summary>
 		/// 登记在"MainForm"下的主控制器
 		/// </summary>
 		public dynamic MainForm

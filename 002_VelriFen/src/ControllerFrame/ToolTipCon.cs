@@ -3,12 +3,10 @@ using System.Windows.Forms;
 using VelriFen.ControllerFrame;
 using VelriFen.WorkFlow;
 using VelriFen.Globals;
-using VelriFen.ControllerFrame.MoldVerEx;
 using VelriFen.ControllerFrame.UIValidate;
 using VelriFen.ControllerFrame.MemUIRefEx;
 
 using VelriFen.ControllerFrame.Interface;
-using VelriFen.ControllerFrame.Contexts;
 using VelriFen.ControllerFrame.MemBaseEx.DRDisplay.Controllers;
 using AppCommonClassLibrary.AppCommonClass;
 using Spring.Context;

@@ -27,7 +27,9 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public UICntEle MakeACopy()
         {
-            return null;
+            UICntEle ele = new UICntEle();
+            ele.OverWrite(this);
+            return ele;
         }
 
         /// <summary>
@@ -36,6 +38,11 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OverWrite(UICntEle ele)
         {
+            // 控件表另复制一份（表里的地址等对象仍共用）
+            name = ele.name;
+            type = ele.type;
+            cnt = ele.cnt is Hashtable ? ((Hashtable)ele.cnt).Clone() : ele.cnt;
+            tmp = ele.tmp;
         }
     }
 
@@ -54,11 +61,20 @@ namespace VelriFen.ControllerFrame
         /// Reference database consulted for UI references alongside the Spring context.
         /// </summary>
         protected DbBase uiRefs;
+        /// <summary>
+        /// 同一地址文字的控件共用一个MemAddress，内存变化时按引用找到所有绑定的控件
+        /// </summary>
+        protected Dictionary<string, MemAddress> addrPool = new Dictionary<string, MemAddress>();
+
+        public UICntDic()
+        {
+            UICnts = new Dictionary<string, UICntEle>();
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Contains(string key)
         {
-            return false;
+            return key != null && UICnts.ContainsKey(key);
         }
 
         /// <summary>
@@ -70,7 +86,8 @@ namespace VelriFen.ControllerFrame
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return null;
+				UICntEle ele;
+				return key != null && UICnts.TryGetValue(key, out ele) ? ele.cnt : null;
 			}
         }
         // The IoObject of the items can be easily accessed from this Container
@@ -79,11 +96,12 @@ namespace VelriFen.ControllerFrame
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return null;
+				return cxt;
 			}
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
 			{
+				cxt = value;
 			}
         }
 
@@ -92,7 +110,7 @@ namespace VelriFen.ControllerFrame
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return null;
+				return ConfigFileManager.Current;
 			}
         }
 
@@ -101,11 +119,12 @@ namespace VelriFen.ControllerFrame
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-				return null;
+				return uiRefs;
 			}
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
 			{
+				uiRefs = value;
 			}
         }
 
@@ -115,7 +134,12 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ContainsObjInUIRefs(string str, ref object obj)
         {
-            return false;
+            if (uiRefs == null || str == null || !uiRefs.Contains(str))
+            {
+                return false;
+            }
+            obj = uiRefs[str];
+            return true;
         }
 
         // bParseRef ture means the cnt needs to be parsed further. Because this func
@@ -123,6 +147,23 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadStaticDataFromDir(string dirPath, bool bEncrypt, bool bParseRef = true)
         {
+            // 目录里每个文件（引用库.ui.ref/.dbx除外）都是name=value的SimpleCfgFile
+            List<string> files = new List<string>(System.IO.Directory.GetFiles(dirPath));
+            files.Sort(System.StringComparer.Ordinal);
+            foreach (string file in files)
+            {
+                if (file.EndsWith(".ui.ref") || file.EndsWith(".dbx"))
+                {
+                    continue;
+                }
+                SimpleCfgFile sOp = new SimpleCfgFile(bEncrypt);
+                sOp.Open(file, bEncrypt);
+                LoadStaticData(sOp, false);
+            }
+            if (bParseRef)
+            {
+                ParseUICntsDeeper();
+            }
         }
 
 
@@ -132,20 +173,59 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OverWrite(string dirPath, bool bEncrypt, bool bParseRef = true)
         {
-            
+            // 另读一份，同名项覆盖本表中的项，新项加入
+            UICntDic dic = new UICntDic();
+            dic.cxt = cxt;
+            dic.uiRefs = uiRefs;
+            dic.addrPool = addrPool;
+            dic.LoadStaticDataFromDir(dirPath, bEncrypt, false);
+            foreach (UICntEle ele in dic.UICnts.Values)
+            {
+                if (UICnts.ContainsKey(ele.name))
+                {
+                    UICnts[ele.name].OverWrite(ele);
+                }
+                else
+                {
+                    UICnts[ele.name] = ele;
+                }
+            }
+            if (bParseRef)
+            {
+                ParseUICntsDeeper();
+            }
         }
         // 参数 strcxt 是一个字符串链表，每一个元素都是从相应文件中获取出来的
         // 注意：不支持任何从这个文件池中的对象到DataTable的映射
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadStaticData(SimpleCfgFile sOp, bool bParseRef = true)
         {
+            foreach (object key in sOp.Keys)
+            {
+                ParseEntry((string)key, sOp[(string)key]);
+            }
+            if (bParseRef)
+            {
+                ParseUICntsDeeper();
+            }
         }
 
         // Parse params in this ctx
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object GetRefObject(string refStr)
         {
-            return null;
+            // 依次在引用库、Spring容器、本表中找（#可省）；找不到为null
+            string key = refStr.TrimStart('#');
+            object obj = null;
+            if (ContainsObjInUIRefs(key, ref obj))
+            {
+                return obj;
+            }
+            if (cxt != null && cxt.ContainsObject(key))
+            {
+                return cxt.GetObject(key);
+            }
+            return refStr.StartsWith("#") ? this[key] : null;
         }
 
         // 判断的三种条件
@@ -155,7 +235,8 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsRef(string str)
         {
-            return false;
+            object obj = null;
+            return str != null && (str.StartsWith("#") || ContainsObjInUIRefs(str, ref obj) || (cxt != null && cxt.ContainsObject(str)));
         }
 
         /// <summary>
@@ -164,6 +245,19 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ResolveHashtableRef(Hashtable htTmp)
         {
+            // 值为引用的项换成所引用的对象；找不到的引用原样留下
+            foreach (object key in new ArrayList(htTmp.Keys))
+            {
+                string str = htTmp[key] as string;
+                if (str != null && !str.StartsWith("$(") && IsRef(str))
+                {
+                    object obj = GetRefObject(str);
+                    if (obj != null)
+                    {
+                        htTmp[key] = obj;
+                    }
+                }
+            }
         }
 
         /// <summary>
@@ -172,12 +266,68 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ResolveObjectHashtableRef(UICntEle ele, Hashtable htTmp)
         {
+            // 再由主绑定给出控件的地址（memAddress）、读写与范围（instanceRange.*）
+            ResolveHashtableRef(htTmp);
+            string main = htTmp[UICntEleParser.KEY_MAIN] as string;
+            if (main == null)
+            {
+                return;
+            }
+            List<string> f = UICntEleParser.Fields(main);
+            string addr = UICntEleParser.FieldOf(f, "addr").Split(',')[0].Trim();
+            if (!htTmp.ContainsKey("memAddress") && addr.Length > 0)
+            {
+                MemAddress ma;
+                if (!addrPool.TryGetValue(addr, out ma))
+                {
+                    ma = new UICntEleParser().ParseAddrs(new List<object> { addr })[0];
+                    addrPool[addr] = ma;
+                }
+                htTmp["memAddress"] = ma;
+                string rw = UICntEleParser.FieldOf(f, "rw").ToUpperInvariant();
+                ma.ReadOnly |= rw == "R";
+                ma.WriteOnly |= rw == "W";
+            }
+            double min, factor, max;
+            if (UICntEleParser.ParseRange(UICntEleParser.FieldOf(f, "range"), out min, out factor, out max))
+            {
+                htTmp["instanceRange.Min"] = min;
+                htTmp["instanceRange.Max"] = max;
+                htTmp["instanceRange.Initial"] = 0.0;
+            }
         }
         // 这是处理过的upperElements.
         // 这个函数会把parameter解析为具体的reference（变量，控件等等）
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ParseUICntsDeeper()
         {
+            foreach (UICntEle ele in new List<UICntEle>(UICnts.Values))
+            {
+                if (ele.cnt is Hashtable)
+                {
+                    ResolveObjectHashtableRef(ele, (Hashtable)ele.cnt);
+                }
+            }
+            // 整项引用：引用另一个控件项时复制其控件表，改为本项的名字
+            foreach (UICntEle ele in new List<UICntEle>(UICnts.Values))
+            {
+                if (ele.type == "ref" && ele.cnt is string)
+                {
+                    object obj = GetRefObject((string)ele.cnt);
+                    if (obj == null)
+                    {
+                        continue;
+                    }
+                    ele.tmp = ele.cnt;
+                    if (obj is Hashtable)
+                    {
+                        Hashtable ht = (Hashtable)((Hashtable)obj).Clone();
+                        ht["instanceName"] = ele.name;
+                        obj = ht;
+                    }
+                    ele.cnt = obj;
+                }
+            }
         }
 
         /// <summary>
@@ -186,6 +336,30 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ParseEntry(string name, string strCnt)
         {
+            // 控件项：每段$(varname|..)以varname为键存入控件表，第一段为主绑定；
+            // 其余为引用（ref）或文字（str）
+            UICntEle ele = new UICntEle();
+            ele.name = name;
+            List<string> pieces = UICntEleParser.Pieces(strCnt);
+            if (pieces.Count > 0)
+            {
+                Hashtable ht = new Hashtable();
+                ht["instanceName"] = name;
+                ht["UICnt"] = strCnt;
+                ht[UICntEleParser.KEY_MAIN] = pieces[0];
+                foreach (string piece in pieces)
+                {
+                    ht[UICntEleParser.VarName(piece)] = piece;
+                }
+                ele.type = "ctrl";
+                ele.cnt = ht;
+            }
+            else
+            {
+                ele.type = IsRef(strCnt) ? "ref" : "str";
+                ele.cnt = strCnt;
+            }
+            UICnts[name] = ele;
         }
         // 浅表复制
         // 可被override，可把不需要复制的eventItems过滤掉，
@@ -193,7 +367,15 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public UICntDic MakeACopy()
         {
-            return null;
+            UICntDic dic = new UICntDic();
+            dic.cxt = cxt;
+            dic.uiRefs = uiRefs;
+            dic.addrPool = addrPool;
+            foreach (KeyValuePair<string, UICntEle> kv in UICnts)
+            {
+                dic.UICnts[kv.Key] = kv.Value.MakeACopy();
+            }
+            return dic;
         }
 
 
@@ -201,7 +383,15 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public UICntDic MakeACopyOtherThanCtrlCnt()
         {
-            return null;
+            UICntDic dic = MakeACopy();
+            foreach (KeyValuePair<string, UICntEle> kv in UICnts)
+            {
+                if (kv.Value.cnt is Hashtable)
+                {
+                    dic.UICnts.Remove(kv.Key);
+                }
+            }
+            return dic;
         }
 
         /// <summary>
@@ -210,6 +400,13 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearCtrlHashtables()
         {
+            foreach (UICntEle ele in UICnts.Values)
+            {
+                if (ele.cnt is Hashtable)
+                {
+                    ((Hashtable)ele.cnt).Clear();
+                }
+            }
         }
 
         // Samely id item in the two dics will be merged.
@@ -221,7 +418,14 @@ namespace VelriFen.ControllerFrame
         public static UICntDic Merge(UICntDic dic1, UICntDic dic2)
         {
             // Static, so neither dic1 nor dic2 is the receiver; the merged dictionary is returned.
-            return null;
+            UICntDic dic = dic2.MakeACopy();
+            foreach (KeyValuePair<string, UICntEle> kv in dic1.UICnts)
+            {
+                dic.UICnts[kv.Key] = kv.Value.MakeACopy();
+            }
+            dic.cxt = dic1.cxt ?? dic2.cxt;
+            dic.uiRefs = dic1.uiRefs ?? dic2.uiRefs;
+            return dic;
         }
     }
 }

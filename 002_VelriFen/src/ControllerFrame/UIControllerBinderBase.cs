@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using System.Collections.Generic;
 using VelriFen.WorkFlow;
+using VelriFen.ControllerFrame.MemUIRefEx;
 
 namespace VelriFen.ControllerFrame
 {
@@ -23,9 +25,9 @@ namespace VelriFen.ControllerFrame
             // ConMan is virtual, so a derived binder may back it with something other than the
             // conMan field. Code here should go through the property.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return conMan; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { return; }
+            set { conMan = value; }
         }
 
 
@@ -38,9 +40,9 @@ namespace VelriFen.ControllerFrame
             // UIDic is virtual like ConMan, so read and write it through the property rather than
             // the uiDic field.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return uiDic; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { return; }
+            set { uiDic = value; }
         }
 
 
@@ -54,15 +56,47 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void BindCtrlToController(Object ctrl, Hashtable ctrlDic)
         {
-            return;
+            AddCtrlDic2Con(ctrl, ctrlDic);
+            foreach (ControllerBase c in ConMan.Controllers(ctrl))
+            {
+                c.UpdateCtrlDic();
+                c.AddUIEle(ctrl, ctrlDic);
+            }
         }
 
         //遍历更新模块列表和UIMAP表
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void GetCtrlDicAndParseController(Control ctrl)
         {
-            return;
+            // 先为整棵控件树登记控件表，再由每个控制器自己取走绑定到它的控件
+            AddCtrlDicTree(ctrl);
+            foreach (ControllerBase c in ConMan.Controllers(true))
+            {
+                c.UpdateCtrlDicAndParseController();
+            }
+        }
 
+        protected void AddCtrlDicTree(Control ctrl)
+        {
+            Hashtable ctrlDic = NewCtrlDic(ctrl);
+            if (ctrlDic != null)
+            {
+                AddCtrlDic2Con(ctrl, ctrlDic);
+            }
+            foreach (Control c in ctrl.Controls)
+            {
+                AddCtrlDicTree(c);
+            }
+        }
+
+        /// <summary>
+        /// 按控件名从UIDic取出控件表的一份拷贝（地址对象共用）；没有定义的控件为null
+        /// </summary>
+        protected Hashtable NewCtrlDic(Object ctrl)
+        {
+            Control c = ctrl as Control;
+            Hashtable ht = c == null || UIDic == null ? null : UIDic[c.Name] as Hashtable;
+            return ht == null ? null : (Hashtable)ht.Clone();
         }
 
         /// <summary>
@@ -82,7 +116,17 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void UpdateCtrlDicAtom(Hashtable ctrlDic)
         {
-            return;
+            // 同一instanceName的已绑定控件的表换成ctrlDic的内容
+            foreach (Hashtable ht in UCsExCollection.GetInstance().ucCollection.Values)
+            {
+                if (ht != ctrlDic && Equals(ht["instanceName"], ctrlDic["instanceName"]))
+                {
+                    foreach (DictionaryEntry de in ctrlDic)
+                    {
+                        ht[de.Key] = de.Value;
+                    }
+                }
+            }
         }
 
 
@@ -96,7 +140,24 @@ namespace VelriFen.ControllerFrame
 
             // This overload takes the control itself. bRemoveFromCons defaults to false, so a
             // plain call does not ask for removal from the controllers.
-            return null;
+            Hashtable ctrlDic = GetCtrlDic(ctrl);
+            if (bRemoveFromCons)
+            {
+                if (ctrlDic != null)
+                {
+                    RemoveObjFromControllers(ctrl, ctrlDic);
+                }
+                return ctrlDic;
+            }
+            if (ctrlDic == null)
+            {
+                ctrlDic = NewCtrlDic(ctrl);
+                if (ctrlDic != null)
+                {
+                    BindCtrlToController(ctrl, ctrlDic);
+                }
+            }
+            return ctrlDic;
         }
 
         //更新当前控件对应的表
@@ -105,7 +166,14 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void UpdateCtrlDic(Object ctrl)
         {
-            return;
+            UpdateCtrlDicAtom(ctrl);
+            if (ctrl is Control)
+            {
+                foreach (Control c in ((Control)ctrl).Controls)
+                {
+                    UpdateCtrlDic(c);
+                }
+            }
         }
 
 
@@ -114,14 +182,29 @@ namespace VelriFen.ControllerFrame
         public virtual void RemoveObjFromControllers(Object ctrl, Hashtable ctrlDic = null)
         {
             // ctrlDic is optional and null when the caller passes no table for the control.
-            return;
+            foreach (ControllerBase c in ConMan.Controllers(ctrl))
+            {
+                c.RemoveUIEle(ctrl);
+            }
+            ConMan.Unbind(ctrl);
+            UCsExCollection.GetInstance().ucCollection.Remove(ctrl);
+            if (ctrl is Control)
+            {
+                foreach (Control c in ((Control)ctrl).Controls)
+                {
+                    RemoveObjFromControllers(c);
+                }
+            }
         }
 
         //更新ctrl对应的控件的状态
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void UpdateCtrlDicAndParseController(Object ctrl)
         {
-            return;
+            if (ctrl is Control)
+            {
+                GetCtrlDicAndParseController((Control)ctrl);
+            }
         }
 
 
@@ -132,7 +215,8 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Hashtable GetCtrlDic(Object ctrl)
         {
-            return null;
+            Hashtable ctrlDic;
+            return ctrl != null && UCsExCollection.GetInstance().ucCollection.TryGetValue(ctrl, out ctrlDic) ? ctrlDic : null;
         }
 
         #endregion
@@ -143,7 +227,12 @@ namespace VelriFen.ControllerFrame
         public virtual void MsgHandlerBody(CMsg msg)
         {
             // Virtual hook, so a derived binder can override it to handle the body of each CMsg.
-            return;
+            // The base refreshes the bound tables of the control a MemChanged message names.
+            MemChangedMsg mMsg = msg as MemChangedMsg;
+            if (mMsg != null && mMsg.ctrlDic != null)
+            {
+                UpdateCtrlDicAtom(mMsg.ctrlDic);
+            }
         }
 
 
@@ -151,7 +240,16 @@ namespace VelriFen.ControllerFrame
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void AddCtrlDic2Con(Object ctrl, Hashtable ctrlDic)
         {
-            return;
+            // 控件表登记到共用集合，控件绑定到表中$(con|..)所列的控制器
+            UCsExCollection.GetInstance().ucCollection[ctrl] = ctrlDic;
+            foreach (string id in UICntEleParser.ControllerIds(ctrlDic))
+            {
+                ControllerBase c = ConMan[id];
+                if (c != null)
+                {
+                    ConMan.Bind(ctrl, c);
+                }
+            }
         }
     }
 

@@ -5,13 +5,11 @@ using VelriFen.WorkFlow;
 using VelriFen.Globals;
 using VelriFen.ControllerFrame.MemUIRefEx;
 using VelriFen.ControllerFrame.MemBaseEx;
-using VelriFen.ControllerFrame.MoldVerEx;
 using VelriFen.ControllerFrame.UIValidate;
 using VelriFen.ControllerFrame.Interface;
 
 using MyIvTextBoxNameSpace;
 using VelriFen.ControllerFrame.MemBaseEx.DRDisplay.Controllers;
-using VelriFen.ControllerFrame.Contexts;
 using AppCommonClassLibrary.AppCommonClass;
 using Spring.Context;
 namespace VelriFen.ControllerFrame.Controllers

@@ -39,7 +39,10 @@ namespace VelriFen.ControllerFrame.UIValidate
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual object GetPara(string paraName, Hashtable paras)
         {
-            return null;
+            int i;
+            if (paras == null) return null;
+            if (paras.ContainsKey(paraName)) return paras[paraName];
+            return int.TryParse(paraName, out i) && paras.ContainsKey(i) ? paras[i] : null;
         }
 
     }

@@ -28,6 +28,10 @@ namespace VelriFen.ControllerFrame.WorkEnvironment
 		/// Free-form named values shared across the application; null until assigned.
 		/// </summary>
 		protected Dictionary<string, object> vars;
+		/// <summary>
+		/// 运行状态（地址版本的取值等）
+		/// </summary>
+		public CWorkState state = new CWorkState();
 		public virtual CusStrResourceCulture StrRes
 		{
 			get
