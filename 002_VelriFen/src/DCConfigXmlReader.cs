@@ -46,22 +46,48 @@ namespace VelriFen
         private ushort _HBInterval;//Heart beat package period interval
         private ushort _HBTimeout;// heart beat wait timeout
 
+        /// <summary>
+        /// 根元素下每个设置一个子元素，元素名即属性名（如&lt;DCCListeningPort&gt;6005&lt;/DCCListeningPort&gt;）；缺的元素保留原值
+        /// </summary>
         public void LoadXml(string name)
         {
+            docName = name;
+            doc = new XmlDocument();
+            doc.Load(name);
+            foreach (System.Reflection.PropertyInfo p in GetType().GetProperties())
+            {
+                XmlNode node = doc.DocumentElement.SelectSingleNode(p.Name);
+                if (node != null)
+                {
+                    p.SetValue(this, Convert.ChangeType(node.InnerText, p.PropertyType), null);
+                }
+            }
         }
 
         public void SaveXml()
         {
+            if (doc == null)
+            {
+                doc = new XmlDocument();
+                doc.AppendChild(doc.CreateElement("DCConfig"));
+            }
+            foreach (System.Reflection.PropertyInfo p in GetType().GetProperties())
+            {
+                XmlNode node = doc.DocumentElement.SelectSingleNode(p.Name) ?? doc.DocumentElement.AppendChild(doc.CreateElement(p.Name));
+                node.InnerText = Convert.ToString(p.GetValue(this, null));
+            }
+            doc.Save(docName);
          }
 
         public bool BNetServicesBootedWithServer
         {
             set
             {
+                _bNetServicesBootedWithServer = value;
             }
             get
             {
-                return true;
+                return _bNetServicesBootedWithServer;
             }
         }
 
@@ -69,10 +95,11 @@ namespace VelriFen
         {
             set
             {
+                _timesOfCurHBInterval = value;
             }
             get
             {
-                return 0;
+                return _timesOfCurHBInterval;
             }
         }
 
@@ -80,10 +107,11 @@ namespace VelriFen
         {
             set
             {
+                _intervalDetectedNoChangeTimes = value;
             }
             get
             {
-                return 0;
+                return _intervalDetectedNoChangeTimes;
             }
         }
 
@@ -91,10 +119,11 @@ namespace VelriFen
         {
             set
             {
+                _DTULinkMode = value;
             }
             get
             {
-                return null;
+                return _DTULinkMode;
             }
         }
 
@@ -102,10 +131,11 @@ namespace VelriFen
         {
             set
             {
+                _DTUListeningPort = value;
             }
             get
             {
-                return 0;
+                return _DTUListeningPort;
             }
         }
 
@@ -113,10 +143,11 @@ namespace VelriFen
         {
             set
             {
+                _DTULogonPwd = value;
             }
             get
             {
-                return null;
+                return _DTULogonPwd;
             }
         }
 
@@ -124,10 +155,11 @@ namespace VelriFen
         {
             set
             {
+                _BListenDCC = value;
             }
             get
             {
-                return true;
+                return _BListenDCC;
             }
         }
 
@@ -135,10 +167,11 @@ namespace VelriFen
         {
             set
             {
+                _DCCListeningPort = value;
             }
             get
             {
-                return 0;
+                return _DCCListeningPort;
             }
         }
 
@@ -146,10 +179,11 @@ namespace VelriFen
         {
             set
             {
+                _BValidatingDCC = value;
             }
             get
             {
-                return true;
+                return _BValidatingDCC;
             }
         }
        
@@ -157,10 +191,11 @@ namespace VelriFen
         {
             set
             {
+                _DCCUserName = value;
             }
             get
             {
-                return null;
+                return _DCCUserName;
             }
         }
 
@@ -168,10 +203,11 @@ namespace VelriFen
         {
             set
             {
+                _DCCLogonPwd = value;
             }
             get
             {
-                return null;
+                return _DCCLogonPwd;
             }
         }
 
@@ -179,10 +215,11 @@ namespace VelriFen
         {
             set
             {
+                _DCCLinkAmounts = value;
             }
             get
             {
-                return 0;
+                return _DCCLinkAmounts;
             }
         }
 
@@ -190,10 +227,11 @@ namespace VelriFen
         {
             set
             {
+                _ServiceName = value;
             }
             get
             {
-                return null;
+                return _ServiceName;
             }
         }
 
@@ -201,10 +239,11 @@ namespace VelriFen
         {
             set
             {
+                _HBInterval = value;
             }
             get
             {
-                return 0;
+                return _HBInterval;
             }
         }
 
@@ -212,16 +251,20 @@ namespace VelriFen
         {
             set
             {
+                _HBTimeout = value;
             }
             get
             {
-                return 0;
+                return _HBTimeout;
             }
         }
 
         public void CopyTo(DCConfigXmlReader c)
         {
-            
+            foreach (System.Reflection.PropertyInfo p in GetType().GetProperties())
+            {
+                p.SetValue(c, p.GetValue(this, null), null);
+            }
         }
     }
 } //end namespace VelriFen

@@ -48,14 +48,7 @@ namespace VelriFen.ControllerFrame
                 {
                     case CMsg.enumType.MemChanged:
                         {
-                            System.Collections.Hashtable ctrlDic = ((MemChangedMsg)msg).ctrlDic;
-                            foreach (object ctrl in ctrlDics.Keys)
-                            {
-                                if (ctrlDics[ctrl]["memAddress"] == ctrlDic["memAddress"])
-                                {
-                                    MemChangedControl(ctrl, ctrlDic);
-                                }
-                            }
+                            MemChangedControls((MemChangedMsg)msg);
                             break;
                         }
                     case CMsg.enumType.DicSortVerChanged:
@@ -72,7 +65,7 @@ namespace VelriFen.ControllerFrame
             #region UI Changed Response
             /// <summary>
             /// The value must be -1..Count-1, or SelectedIndex throws ArgumentOutOfRangeException.
-            /// A change raises SelectedIndexChanged, which sends a MemChanged message again.
+            /// The SelectedIndexChanged it raises is ignored while bLoading.
             /// </summary>
             protected override void MemChangedControl(object ctrl, System.Collections.Hashtable ctrlDic)
             {
@@ -99,15 +92,19 @@ namespace VelriFen.ControllerFrame
             /// </summary>
             protected virtual void ComboBoxCon_SelectedIndexChanged(object sender, EventArgs e)
             {
-                if (IsChangePossible(sender, e))
+                if (!bLoading && IsChangePossible(sender, e))
                 {
                     System.Collections.Hashtable ctrlDicSignal = ctrlDics[sender];
                     ((MemAddress)ctrlDicSignal["memAddress"]).SortVer = 2;
+                    ((MemAddress)ctrlDicSignal["memAddress"]).ValueT.Value = (ulong)((ComboBox)sender).SelectedIndex;
                     SendMemChangeMsg(ctrlDicSignal, sender);
 
                     CMsg msgT0 = new CMsg();
                     msgT0.type = CMsg.enumType.DicSortVerChanged;
+                    msgT0.from = ctrlDicSignal["memAddress"];
                     msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    BroadMsgToOtherControllers(msgT0);
+                    mems.mainForm.BroadcastMsg(msgT0);
                 }
             }
             #endregion

@@ -32,6 +32,11 @@ namespace VelriFen.ControllerFrame
         protected bool bLoading;
         public virtual void MsgHandlerBody(CMsg msg)
         {
+            // 基类只处理地址版本变化消息
+            if (CMsg.enumType.DicSortVerChanged.Equals(msg.type))
+            {
+                SortVerChangeMsg(msg);
+            }
         }
         /// <summary>
         /// Log is looked up through the "MainForm" entry of mems, so mems and that entry must exist
@@ -49,6 +54,8 @@ namespace VelriFen.ControllerFrame
         /// </summary>
         public virtual void AddUIEle(object ctrl, System.Collections.Hashtable ctrlDic)
         {
+            // 按地址登记控件表，SendMemChangeMsg(MemAddress)由地址找到它
+            mems.dicUIRef[ctrl] = ctrlDic;
             if (ctrlDic.ContainsKey("UIRef.id"))
             {
                 uiElePsr.AddUIEle((string)ctrlDic["UIRef.id"], null, ctrl);
@@ -110,6 +117,7 @@ namespace VelriFen.ControllerFrame
                 return;
             }
             System.Collections.Hashtable ctrlDic = ctrlDics[ctrl];
+            mems.dicUIRef.Remove(ctrl);
             if (ctrlDic.ContainsKey("UIRef.id"))
             {
                 uiElePsr.RemoveUIEle((string)ctrlDic["UIRef.id"]);
@@ -200,7 +208,7 @@ namespace VelriFen.ControllerFrame
         public virtual ControllerBase GeneralRefCon
         {
             get{ return (ControllerBase)mems.GetMem("MainForm.GeneralRefCon"); }
-            set{ mems.SetMem("MainForm.dicController.GeneralRefCon", value);}
+            set{ mems.SetMem("MainForm.GeneralRefCon", value);}
         }
         #endregion
         #region send msg
@@ -268,6 +276,7 @@ namespace VelriFen.ControllerFrame
             if (ctrlDic != null && ctrlDic.Count > 0)
             {
                 MemChangedMsg msg = new MemChangedMsg();
+                msg.from = this;
                 msg.ctrlDic = ctrlDic;
                 msg.keepCtrls = keepCtrls;
                 msg.other = para3;
@@ -299,6 +308,7 @@ namespace VelriFen.ControllerFrame
             if (ctrlDic != null && ctrlDic.Count > 0)
             {
                 MemChangedMsg msg = new MemChangedMsg();
+                msg.from = this;
                 msg.ctrlDic = ctrlDic;
                 msg.SingleCtrl = keepCtrl;
                 msg.other = para3;
@@ -340,6 +350,7 @@ namespace VelriFen.ControllerFrame
                     (((MemAddress)ctrlDic["memAddress"]).status.DataTransfer))
                 {
                     MemChangedMsg msg = new MemChangedMsg();
+                    msg.from = this;
                     msg.ctrlDic = ctrlDic;
                     msg.keepCtrls = keepCtrls;
                     msg.other = para3;
@@ -375,6 +386,7 @@ namespace VelriFen.ControllerFrame
                     (((MemAddress)ctrlDic["memAddress"]).status.DataTransfer))
                 {
                     MemChangedMsg msg = new MemChangedMsg();
+                    msg.from = this;
                     msg.ctrlDic = ctrlDic;
                     msg.SingleCtrl = keepCtrl;
                     msg.other = para3;
@@ -429,6 +441,7 @@ namespace VelriFen.ControllerFrame
             CMsg msgT0;
             msgT0 = new CMsg();
             msgT0.type = CMsg.enumType.DicSortVerChanged;
+            msgT0.from = ma;
             if (((MemAddress)ctrlDic["memAddress"]).ValueT.Offset != 0)
             {
             }
@@ -440,6 +453,7 @@ namespace VelriFen.ControllerFrame
             // Clearing DataTransfer makes the DependFlag check fail, so with SortVer 2 nothing is
             // sent. The previous flag is restored right after.
             bool old = ma.status.DataTransfer;
+            env = (CWorkEnvironment)mems.GetMem("CurrentEnv");
 
             if (ma.SortVer == 2)
             {
@@ -455,9 +469,6 @@ namespace VelriFen.ControllerFrame
             {
                 ma.AutoSortVer();
                 msgT0.PropertiesClear();
-                // env is refreshed from "CurrentEnv" only here, after the send above has already
-                // used the earlier env.
-                env = (CWorkEnvironment)mems.GetMem("CurrentEnv");
                 // After AutoSortVer, SortVer 2 again suppresses the send and announces
                 // "VerMachineDefault". Any other version announces "VerNoChanged".
                 if (ma.SortVer == 2)
@@ -512,6 +523,7 @@ namespace VelriFen.ControllerFrame
             CMsg msgT0;
             msgT0 = new CMsg();
             msgT0.type = CMsg.enumType.DicSortVerChanged;
+            msgT0.from = ma;
 
             // AutoSortVer runs before the value is written, and verOri keeps that result for the
             // branch below.
@@ -527,9 +539,8 @@ namespace VelriFen.ControllerFrame
             }
 
             // Version 3 path. For Common or Debug addresses that transfer data, it sends once and
-            // shows a stop notice. Tag then decides further sends: 1 sends once more, 2 sends
-            // none, 3 sends twice. No DicSortVerChanged message is sent on this path. Tag must be
-            // a boxed int, or the cast throws.
+            // shows a stop notice. ButtonTag then decides further sends: 1 sends once more, 2 sends
+            // none, 3 sends twice. No DicSortVerChanged message is sent on this path.
             if (verOri == 3)
             {
                 if (
@@ -540,9 +551,9 @@ namespace VelriFen.ControllerFrame
                     SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
                     // The modal box blocks this handler until dismissed, so the Tag-specific sends
                     // wait for the user.
-                    MessageBox.Show((string)mems.MainForm.GetMem("StrRes").GetMem("ButtonStrJobWillBeStop"));
+                    MessageBox.Show(StrRes.GetString("ButtonStrJobWillBeStop"));
                 }
-                switch ((int)(btn as UCs.CusButton).Tag)
+                switch ((btn as UCs.CusButton).ButtonTag)
                 {
                     case 1:
                         SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
@@ -557,7 +568,7 @@ namespace VelriFen.ControllerFrame
                             && (ma.status.DataTransfer)
                             )
                         {
-                            MessageBox.Show((string)mems.MainForm.GetMem("StrRes").GetMem("ButtonStrJobWillBeResume"));
+                            MessageBox.Show(StrRes.GetString("ButtonStrJobWillBeResume"));
                         }
                         break;
                 }
@@ -565,11 +576,11 @@ namespace VelriFen.ControllerFrame
                 return;
             }
 
-            // Other versions: Tag 1 sends once, then announces SortVer after
-            // AutoSortVer(Write2Plc, 1). Tag 3 repeats this with 1 and then 2. The raw SortVer is
+            // Other versions: ButtonTag 1 sends once, then announces SortVer after
+            // AutoSortVer(Write2Plc, 1). ButtonTag 3 repeats this with 1 and then 2. The raw SortVer is
             // added, unlike SaveCombox, which passes it through Globals.IntShort.
             if (
-                ((int)((btn as UCs.CusButton).Tag)) == 1
+                ((btn as UCs.CusButton).ButtonTag) == 1
                 )
             {
                 SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
@@ -580,7 +591,7 @@ namespace VelriFen.ControllerFrame
                 mems.mainForm.BroadcastMsg(msgT0);
             }
             if (
-                ((int)((btn as UCs.CusButton).Tag)) == 3
+                ((btn as UCs.CusButton).ButtonTag) == 3
                 )
             {
                 SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
@@ -760,6 +771,10 @@ namespace VelriFen.ControllerFrame
         #region handle msg SortVerChange
         protected virtual void SortVerChangeMsg(CMsg msg)
         {
+            if (ctrlDics != null && msg.GetProperty("sortVer") != null)
+            {
+                SortVerChangeMsgBody(msg);
+            }
         }
         protected virtual void SortVerChangeMsgBody(CMsg msg)
         {

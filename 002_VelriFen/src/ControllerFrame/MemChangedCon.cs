@@ -25,22 +25,37 @@ namespace VelriFen.ControllerFrame
                         {
                             System.Collections.Hashtable ctrlDic = ((MemChangedMsg)msg).ctrlDic;
                             if (ctrlDic == null) return;
-                            // Walks the singleton's keys but indexes ctrlDics, so UpdateCtrlDic
-                            // must have run. "==" compares the MemAddress objects by reference,
-                            // not by address value.
-                            foreach (object ctrl in UCsExCollection.GetInstance().ucCollection.Keys)
-                            {
-                                if (ctrlDics[ctrl]["memAddress"] == ctrlDic["memAddress"])
-                                {
-                                    MemChangedControl(ctrl, ctrlDic);
-                                }
-                            }
+                            MemChangedControls((MemChangedMsg)msg);
                             break;
                         }
                     default:
                         {
                             break;
                         }
+                }
+            }
+            /// <summary>
+            /// Refreshes every bound control on the message's address ("==" compares the
+            /// MemAddress objects by reference) except the ones the message keeps, which made the
+            /// change. bLoading is set meanwhile, so the refresh is not sent back as a user change.
+            /// </summary>
+            protected void MemChangedControls(MemChangedMsg msg)
+            {
+                if (ctrlDics == null) return;
+                foreach (object ctrl in new System.Collections.Generic.List<object>(ctrlDics.Keys))
+                {
+                    if (!msg.Keeps(ctrl) && ctrlDics[ctrl]["memAddress"] == msg.ctrlDic["memAddress"])
+                    {
+                        bLoading = true;
+                        try
+                        {
+                            MemChangedControl(ctrl, msg.ctrlDic);
+                        }
+                        finally
+                        {
+                            bLoading = false;
+                        }
+                    }
                 }
             }
             protected virtual void MemChangedControl(object ctrl, System.Collections.Hashtable ctrlDic)

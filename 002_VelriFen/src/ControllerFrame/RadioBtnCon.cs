@@ -37,15 +37,8 @@ namespace VelriFen.ControllerFrame
                 {
                     case CMsg.enumType.MemChanged:
                         {
-                            System.Collections.Hashtable ctrlDic = ((MemChangedMsg)msg).ctrlDic;
                             // Matching is by reference to the same MemAddress object.
-                            foreach (object ctrl in ctrlDics.Keys)
-                            {
-                                if (ctrlDics[ctrl]["memAddress"] == ctrlDic["memAddress"])
-                                {
-                                    MemChangedControl(ctrl, ctrlDic);
-                                }
-                            }
+                            MemChangedControls((MemChangedMsg)msg);
                             break;
                         }
                     default:
@@ -56,9 +49,8 @@ namespace VelriFen.ControllerFrame
             }
             #region UI Changed Response
             /// <summary>
-            /// Any nonzero value in element 0 checks the button, and zero unchecks it. A change of
-            /// Checked raises CheckedChanged, so a memory update runs RadioBtnCon_CheckedChanged
-            /// and sends again.
+            /// Any nonzero value in element 0 checks the button, and zero unchecks it. The
+            /// CheckedChanged it raises is ignored while bLoading.
             /// </summary>
             protected override void MemChangedControl(object ctrl, System.Collections.Hashtable ctrlDic)
             {
@@ -77,6 +69,7 @@ namespace VelriFen.ControllerFrame
             protected virtual void RadioBtnCon_CheckedChanged(object sender, EventArgs e)
             {
                 Control ctrl = (Control)sender;
+                if (bLoading) return;
                 Trace.WriteLine(String.Format(">>RadioBtnCon_CC{0}:({1})", DateTime.Now.Ticks, ctrl.Name));
                 System.Collections.Hashtable ctrlDicSignal = ctrlDics[ctrl];
                 ((MemAddress)ctrlDicSignal["memAddress"]).SortVer = 2;
@@ -85,15 +78,13 @@ namespace VelriFen.ControllerFrame
                 {
                     UIValidateMan.SetFactorVer(ValidateProcessMan.EnumFactorVer.RadioButtonCheckUp);
                     
-                    // With SuppressClickEvents set, 0 is written and the button validator's ParaIn
-                    // runs; otherwise 1 is written. The "Validated.UCsExButtonValidater" entry
-                    // must be a UCs.CusButton for this cast.
+                    // With SuppressClickEvents set on the button of the "Validated.UCsExButtonValidater"
+                    // entry, 0 is written and the button validator's ParaIn runs; otherwise 1 is written.
                     if (
-                        ((UCs.CusButton)(
-                          (object)((Validaters)
+                        (((Validaters)
                           UIValidateMan.GetValidaters(ctrl))
-                           [(object)"Validated.UCsExButtonValidater"]
-                        )).SuppressClickEvents == true
+                           [(object)"Validated.UCsExButtonValidater"]?.RefHashTable["this.ctrl"] as UCs.CusButton
+                        )?.SuppressClickEvents == true
                         )
                     {
                         ((MemAddress)ctrlDicSignal["memAddress"]).ValueT.Value = 0;
@@ -108,7 +99,10 @@ namespace VelriFen.ControllerFrame
 
                     msgT0 = new CMsg();
                     msgT0.type = CMsg.enumType.DicSortVerChanged;
+                    msgT0.from = ctrlDicSignal["memAddress"];
                     msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    BroadMsgToOtherControllers(msgT0);
+                    mems.mainForm.BroadcastMsg(msgT0);
 
                     if (!((MemAddress)ctrlDicSignal["memAddress"]).WriteOnly)
                     {
@@ -142,7 +136,10 @@ namespace VelriFen.ControllerFrame
 
                     msgT0 = new CMsg();
                     msgT0.type = CMsg.enumType.DicSortVerChanged;
+                    msgT0.from = ctrlDicSignal["memAddress"];
                     msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    BroadMsgToOtherControllers(msgT0);
+                    mems.mainForm.BroadcastMsg(msgT0);
                     // Only write-only addresses still at VERINITIAL rerun ParaIn and force the
                     // button unchecked.
                     if (((MemAddress)ctrlDicSignal["memAddress"]).WriteOnly &&((MemAddress)ctrlDicSignal["memAddress"]).SortVer ==helpers.CGlobalConst.VERINITIAL)
@@ -154,7 +151,7 @@ namespace VelriFen.ControllerFrame
                         }
                         ((RadioButton)ctrl).Refresh();
                     }
-                    if(ctrl is UCs.CusButton)
+                    if(UIValidateMan.GetValidaters(ctrl)[(object)"Validated.UCsExButtonValidater"]?.RefHashTable["this.ctrl"] is UCs.CusButton)
                     {
                         ((UCs.CusButton)
                          UIValidateMan.GetValidaters(ctrl)[(object)"Validated.UCsExButtonValidater"].RefHashTable["this.ctrl"]).

@@ -31,6 +31,12 @@ namespace VelriFen.Frms
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void OnLoad(EventArgs e)
         {
+            if (bOpenCulture)
+            {
+                ResourceCulture.MatchCulture(internationalDic, res.CurCultureName, this, this);
+            }
+            SetCtrlsToolTip();
+            base.OnLoad(e);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected virtual void SetCtrlsToolTip()
@@ -43,14 +49,36 @@ namespace VelriFen.Frms
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void BroadcastMsg(CMsg msg)
         {
+            BroadcastMsgRoute(msg);
         }
+        public virtual void AddMsg(CMsg msg)
+        {
+            BroadcastMsg(msg);
+        }
+        /// <summary>
+        /// 先交给本窗体，再交给各个处理消息的控件
+        /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void BroadcastMsgRoute(CMsg msg)
         {
+            MsgHandler(msg);
+            foreach (Control c in Controls)
+            {
+                CtrlMsgHandler(c, msg);
+            }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void CtrlMsgHandler(Control ctl, CMsg msg)
         {
+            if (ctl is IMsgHandler)
+            {
+                ((IMsgHandler)ctl).MsgHandler(msg.CloneForward());
+                return;
+            }
+            foreach (Control c in ctl.Controls)
+            {
+                CtrlMsgHandler(c, msg);
+            }
         }
         #endregion
 
@@ -59,16 +87,25 @@ namespace VelriFen.Frms
         public virtual void MsgHandlerBody(CMsg msg) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public virtual void MsgHandler(CMsg msg) { }
+        public virtual void MsgHandler(CMsg msg)
+        {
+            MsgHandlerBody(msg.CloneForward());
+        }
 
         #endregion
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
+            components = new System.ComponentModel.Container();
         }
     }
 }

@@ -33,6 +33,7 @@ namespace VelriFen.Frms
         }
         private void InitializeComponent()
         {
+            components = new System.ComponentModel.Container();
         }
         protected override void OnClick(EventArgs e)
         {
@@ -66,6 +67,7 @@ namespace VelriFen.Frms
         }
         public FrmBaseController()
         {
+            InitializeComponent();
 #if UNICODE
             textOri = Text;
 #endif
@@ -101,6 +103,10 @@ namespace VelriFen.Frms
                     BroadcastMsgRoute(msg);
                 }
             }
+        }
+        public virtual void AddMsg(CMsg msg)
+        {
+            BroadcastMsg(msg);
         }
         private void BroadcastMsgRoute(CMsg msg)
         {
@@ -143,7 +149,7 @@ namespace VelriFen.Frms
         {
             return Text;
         }
-        protected Hashtable persistDic;
+        protected Hashtable persistDic = new Hashtable();
         protected virtual void EditPersistDicLastTime()
         {
             persistDic["info.FormIsShown"] = "true";
