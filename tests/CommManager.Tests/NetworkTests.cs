@@ -1,17 +1,25 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
+using VelriFen.Globals;
 using VelriFen.NetWork;
+using VelriFen.Resources;
+using VelriFen.UCs;
+using VelriFen.UCs.IPAddrs.IPAddrsControl;
 using VelriFen.WorkFlow;
 using Xunit;
 
 namespace CommManager.Tests
 {
-    public class NetworkTests
+    public partial class NetworkTests
     {
         static readonly byte[] Token = Encoding.ASCII.GetBytes("!@#$%^");
 
@@ -67,7 +75,7 @@ namespace CommManager.Tests
             svrRec.OnMsg = m =>
             {
                 var req = (ProtocalBag)m.wParam;
-                byte[] reply = Bag(2, req.syncId, req.Cnt.Reverse().ToArray()).GetBytes();
+                byte[] reply = Bag(2, req.syncId, Enumerable.Reverse(req.Cnt).ToArray()).GetBytes();
                 svr.send((session)m.lParam, Token.Concat(reply.Take(7)).ToArray(), 0, null, null);
                 Thread.Sleep(200);
                 svr.send((session)m.lParam, reply.Skip(7).ToArray(), 0, (p, done, total) => { lock (progress) progress.Add(done); }, null);
@@ -89,7 +97,7 @@ namespace CommManager.Tests
                 mgr.OpenLinkToServer("127.0.0.1", port);
                 Assert.True(mgr.IsConnected);
 
-                byte[] cnt = { 0x80, 0xFF, 0x00, 0x21, 0xFE };
+                byte[] cnt = Enumerable.Range(0, 1200).Select(i => (byte)i).ToArray();
                 var sent = Bag(1, 7, cnt);
                 mgr.SendToServer(sent);
                 WaitFor(() => svrRec.Find(MsgCommonWithNet.MSG_PROCESS_PROTOCAL_BAG) != null);
@@ -102,8 +110,9 @@ namespace CommManager.Tests
                 var back = (ProtocalBag)form.Find(MsgCommonWithNet.MSG_PROCESS_PROTOCAL_BAG).wParam;
                 Assert.Equal(2, back.MsgType);
                 Assert.Equal(7, back.syncId);
-                Assert.Equal(cnt.Reverse(), back.Cnt);
-                lock (progress) Assert.Equal(back.CntLen + 9 - 7, progress.Last());
+                Assert.Equal(Enumerable.Reverse(cnt), back.Cnt);
+                // The second piece goes out in 512-byte chunks, each reported.
+                lock (progress) Assert.Equal(new[] { 512, 512, 1024, back.CntLen + 9 - 7 }, progress);
 
                 int closed = 0;
                 svr.clientclose += e => Interlocked.Increment(ref closed);
@@ -142,7 +151,7 @@ namespace CommManager.Tests
 
                     second.Connect(IPAddress.Loopback, port);
                     Assert.Equal("err:too many clients\r\n", Encoding.ASCII.GetString(Read(second, 100)));
-                    Assert.Equal(1, full);
+                    WaitFor(() => full == 1);
                     Assert.Equal(1, svr.sessioncount);
 
                     svr.closeallclient();
@@ -178,6 +187,163 @@ namespace CommManager.Tests
             var bags = resolver.resolve(buf);
             Assert.Equal(5, ((ProtocalBag)Assert.Single(bags)).syncId);
             Assert.Equal(0, buf.Length);
+        }
+    
+        [Fact]
+        public void TokenTerminatedDatagramsSkipTheGreetingAndKeepTheRest()
+        {
+            var buf = new CusByteArray(Encoding.ASCII.GetBytes("!@#$%^AB!@#$%^CD!@#$%^E"));
+            var got = new datagramresolver("!@#$%^").resolve(buf);
+            Assert.Equal(new[] { "AB", "CD" }, got.Select(d => Encoding.ASCII.GetString((byte[])d)));
+            Assert.Equal("E", Encoding.ASCII.GetString(buf.ToBytes(0, buf.Length)));
+        }
+
+        [Fact]
+        public void LinkOptionsShowTheSettingsSaveWhatWasTypedAndLockWhileConnected()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
+            File.WriteAllText(path, "DataCenterIP=10.2.3.4\nDataCenterPort=7001\n");
+            var cfg = new SimpleCfgFile();
+            cfg.Open(path, false);
+            var uc = new UCDCCLinkOption { AppCfgFile = cfg };
+            using (var form = new Form())
+            {
+                form.Controls.Add(uc);
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal("10.2.3.4", uc.ipTextBox1.Text);
+                Assert.Equal("7001", uc.txtTCPPort.Text);
+                Assert.Equal(ClientResource.GetString("username"), uc.txtDCCUsername.Text);
+                Assert.False(uc.cmbDNS.Enabled);
+
+                uc.ipTextBox1.Text = "127.0.0.1";
+                uc.txtTCPPort.Text = "6010";
+                uc.txtDCCUsername.Text = "op";
+                uc.txtDCCPwd.Text = "pw";
+                uc.SaveData();
+                var back = new SimpleCfgFile();
+                back.Open(path, false);
+                Assert.Equal(new[] { "127.0.0.1", "IP", "6010", "op", "pw" },
+                    new[] { "DataCenterIP", "DataCenterIPType", "DataCenterPort", "DCCUsername", "DCCPassword" }.Select(k => back[k]));
+
+                uc.MsgHandlerBody(new CMsg("dcc", MsgInfoEnum.CustomCmd, new CMsgPara(CxTrans.TRANS_CONN_TO_CXDCC_OK)));
+                Assert.False(uc.txtTCPPort.Enabled || uc.ipTextBox1.Enabled);
+                uc.MsgHandlerBody(new CMsg("dcc", MsgInfoEnum.CustomCmd, new CMsgPara(CxTrans.TRANS_DCC_CLOSE)));
+                Assert.True(uc.txtTCPPort.Enabled && uc.ipTextBox1.Enabled);
+            }
+            File.Delete(path);
+        }
+
+        static KeyPressEventArgs Press(Control box, char key)
+        {
+            var e = new KeyPressEventArgs(key);
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { e });
+            return e;
+        }
+
+        [Fact]
+        public void IpBoxChecksTheTypedOctetAndPingsLoopback()
+        {
+            var ip = new IPAddressControl();
+            var box = (MaskedTextBox)ip.Controls[0].Controls[0];
+            box.Text = "12";
+            box.SelectionStart = 2;
+            Assert.False(Press(box, '5').Handled);
+            box.Text = "25";
+            box.SelectionStart = 2;
+            Assert.True(Press(box, '6').Handled);
+            Assert.Equal("6", box.Text);
+            Assert.True(Press(box, 'x').Handled);
+            Assert.NotNull(ip.ContextMenuStrip);
+
+            Assert.True(Check.CheckPingNetTime("127.0.0.1"));
+            Assert.False(Check.CheckPingNetTime(null));
+        }
+    
+        [Fact]
+        public void StandInRefusesWrongPasswordAndAcceptsTheSettingsOnes()
+        {
+            ushort port = FreePort();
+            string cfg = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
+            File.WriteAllText(cfg, "DataCenterIP=127.0.0.1\nDataCenterPort=" + port + "\nDCCUsername=op\nDCCPassword=pw\n");
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DccServer.exe");
+            var dcc = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + cfg + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            var mgr = new ClientNetManager();
+            var disp = new ClientBagDispather();
+            var form = new Rec();
+            disp.frmMsgBroadcastor = form;
+            mgr.msgBroadcastor = disp;
+            mgr.Resolver = new BagResover();
+            try
+            {
+                Assert.True(SpinWait.SpinUntil(() => { try { mgr.OpenLinkToServer("127.0.0.1", port); return true; } catch (Exception) { return false; } }, 10000));
+                mgr.Start();
+                disp.Start();
+                Func<int, string> answer = id =>
+                {
+                    WaitFor(() => { lock (form.Msgs) return form.Msgs.Any(m => ((ProtocalBag)m.wParam).syncId == id); });
+                    lock (form.Msgs) return Encoding.UTF8.GetString(form.Msgs.Select(m => (ProtocalBag)m.wParam).First(b => b.syncId == id).Cnt);
+                };
+                mgr.SendToServer(Bag(1, 11, Encoding.UTF8.GetBytes("op\tbad")));
+                Assert.StartsWith("ERR", answer(11));
+                mgr.SendToServer(Bag(9, 12, new byte[0]));
+                Assert.Equal("ERR:not logged in", answer(12));
+                mgr.SendToServer(Bag(1, 13, Encoding.UTF8.GetBytes("op\tpw")));
+                Assert.Equal("OK", answer(13));
+            }
+            finally
+            {
+                mgr.Stop();
+                disp.Stop();
+                dcc.Kill();
+                File.Delete(cfg);
+            }
+        }
+    
+        [Fact]
+        public void SyncDispatcherWaitsForOneReplyAtATime()
+        {
+            ushort port = FreePort();
+            var svr = new tcpsvr(port, 10);
+            svr.resovlver = new BagResover();
+            // Only the bag with syncId 1 is answered.
+            svr.recvdata_event += e =>
+            {
+                foreach (ProtocalBag b in (List<object>)e.client.datagram ?? new List<object>())
+                    if (b.syncId == 1) svr.send(e.client, Bag(b.MsgType, 1, new byte[] { 42 }).GetBytes(), 0, null, null);
+            };
+            svr.start();
+            var mgr = new ClientNetManager();
+            var sync = new DCCCientSyncDispather();
+            var global = new Rec();
+            GlobalRef.globalRef.msgBroadcastor = global;
+            sync.netManager = mgr;
+            mgr.msgBroadcastor = sync;
+            mgr.Resolver = new BagResover();
+            try
+            {
+                sync.SendToServer(Bag(5, 1, new byte[0]), 2);
+                Assert.NotNull(global.Find(CMsg.CLI_NOT_READY));
+                mgr.OpenLinkToServer("127.0.0.1", port);
+                mgr.Start();
+                sync.Start();
+
+                sync.SendToServer(Bag(5, 1, new byte[0]), 2);
+                WaitFor(() => global.Find(CMsg.NET_RECV_PROTOCAL_BAG) != null);
+                Assert.Equal(new byte[] { 42 }, sync.syncClientRcvBag.Cnt);
+
+                sync.SendToServer(Bag(5, 2, new byte[0]), 1);
+                sync.SendToServer(Bag(5, 3, new byte[0]), 1);
+                Assert.NotNull(global.Find(CMsg.BUSY_WAITTING));
+                WaitFor(() => global.Find(CMsg.BUSY_WAITTING_TIMEOUT) != null);
+            }
+            finally
+            {
+                GlobalRef.globalRef.msgBroadcastor = null;
+                mgr.Stop();
+                sync.Stop();
+                svr.stop();
+            }
         }
     }
 }
