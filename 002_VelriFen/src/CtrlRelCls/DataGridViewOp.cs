@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -17,7 +18,16 @@ namespace VelriFen.CtrlRelCls
         /// <param name="bSelAll">是否选中整行</param>
         public static void SelectRowByColumn(DataGridView dgv, string colName, object value, bool bSelAll = false)
         {
-            
+            foreach (DataGridViewRow row in dgv.Rows)
+            {
+                if (Convert.ToString(row.Cells[colName].Value) == Convert.ToString(value))
+                {
+                    dgv.CurrentCell = row.Cells[colName];
+                    if (bSelAll)
+                        row.Selected = true;
+                    return;
+                }
+            }
         }
 
         /// <summary>
@@ -27,6 +37,8 @@ namespace VelriFen.CtrlRelCls
         /// <param name="colViLs">各列的可视性</param>
         public static void CoorColumnVi(DataGridView dgv, List<string> colViLs)
         {
+            for (int i = 0; i < dgv.Columns.Count && i < colViLs.Count; i++)
+                dgv.Columns[i].Visible = Convert.ToBoolean(colViLs[i]);
         }
 
         /// <summary>
@@ -35,11 +47,16 @@ namespace VelriFen.CtrlRelCls
         /// </summary>
         public static void CoorColumnWidth(DataGridView dgv, List<string> colsWidth)
         {
+            for (int i = 0; i < dgv.Columns.Count && i < colsWidth.Count; i++)
+                dgv.Columns[i].Width = int.Parse(colsWidth[i]);
         }
 
         public static List<string> GetColumnWidth(DataGridView dgv)
         {
-            return null;
+            List<string> colsWidth = new List<string>();
+            foreach (DataGridViewColumn col in dgv.Columns)
+                colsWidth.Add(col.Width.ToString());
+            return colsWidth;
         }
     }
 } //end namespace VelriFen.CtrlRelCls
