@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using VelriFen.CtrlRelCls;
 using VelriFen.Globals;
+using VelriFen.MsgHandling.Msg;
+using VelriFen.UCs;
+using VelriFen.WorkFlow;
 using Xunit;
 
 namespace CommManager.Tests
@@ -18,6 +22,69 @@ namespace CommManager.Tests
             form.Show();
             Application.DoEvents();
             return form;
+        }
+
+        // A record as a program writes one: its row holds the record itself in column 1.
+        class Rec : DataObjForDataGridView
+        {
+            public int Num;
+            public Rec(string id, int num) { ID = id; Num = num; }
+            protected override void AddColumns(ref DataTable dt)
+            {
+                dt.Columns.Add("ID");
+                dt.Columns.Add("Rec", typeof(object));
+                dt.Columns.Add("Num", typeof(int));
+            }
+            protected override void ValueToDataRow(ref DataRow dr, ResourceCulture res)
+            {
+                dr["ID"] = ID;
+                dr["Rec"] = this;
+                dr["Num"] = Num;
+            }
+        }
+
+        static void Send(UCDGVPagableList list, EMsgCodes code, object record) =>
+            list.MsgHandler(new CMsg { msgCode = (int)code, msgRecevied = record });
+
+        static string[] Shows(UCDGVPagableList list) =>
+            list.Dgv.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ID"].Value + "=" + r.Cells["Num"].Value).ToArray();
+
+        [Fact]
+        public void PageableListFollowsRecordMessagesPagesAndSortsByHeader()
+        {
+            var first = new Rec("r00", 0);
+            var list = new UCDGVPagableList { Dock = DockStyle.Fill, RecordObj = first, dtOriginal = first.GetDtScheme() };
+            list.dtOriginal.Rows.Add(first.toDataRow(null).ItemArray);
+            using (Shown(list))
+            {
+                Assert.Equal(new[] { "r00=0" }, Shows(list));
+                Send(list, EMsgCodes.ADD_RECORDS, Enumerable.Range(1, 14).Select(i => (IDataObjForDataGridView)new Rec("r" + i.ToString("00"), i)).ToList());
+                Assert.Equal(2, list.pager.pageCount);
+                Assert.Equal(10, list.Dgv.Rows.Count);
+                Assert.Equal("r09=9", Shows(list)[9]);
+
+                list.pager.SwitchPage(1);
+                Assert.Equal(new[] { "r10=10", "r11=11", "r12=12", "r13=13", "r14=14" }, Shows(list));
+                list.pager.SwitchPage(2);
+                Assert.Equal(1, list.pager.curPage);
+                Assert.Equal(5, list.Dgv.Rows.Count);
+
+                Send(list, EMsgCodes.UPDATE_RECORD, new Rec("r12", 120) { RowIndex = 2 });
+                Send(list, EMsgCodes.DEL_RECORD, list.GetCurObjs()[3]);
+                Send(list, EMsgCodes.DEL_RECORD, new Rec("nosuch", 0));
+                Assert.Equal(new[] { "r10=10", "r11=11", "r12=120", "r14=14" }, Shows(list));
+                Assert.Equal(14, list.GetAllObjsInAllPage().Count);
+
+                list.SortColum(2);
+                list.pager.SwitchPage(0);
+                Assert.Equal(new[] { "r12=120", "r14=14", "r11=11" }, Shows(list).Take(3));
+                list.SortColum(2);
+                Assert.Equal(new[] { "r00=0", "r01=1" }, Shows(list).Take(2));
+                list.pager.SwitchPage(1);
+                Send(list, EMsgCodes.UPDATE_RECORD, new Rec("r14", 140) { RowIndex = 2 });
+                list.pager.SwitchPage(1);
+                Assert.Equal(new[] { "r10=10", "r11=11", "r12=120", "r14=140" }, Shows(list));
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using System.Data;
@@ -24,6 +25,137 @@ namespace VelriFen.CtrlRelCls
         }
         public List<DataRow> listOfRow;
         public bool bIsBinding = false;
+        public bool bShowAll = false;
+        public bool bClearCondit = false;
+        public bool bDataContinue = false;
+        public bool bSkipClick = false;
+        public int pageBindNow;
+        public string pagerSortByColumn;
+        public SortOrder sortType = SortOrder.None;
+
+        /// <summary>
+        /// 以 dgv 当前绑定的数据表为全部页的记录，显示第0页
+        /// </summary>
+        public DGVPager(DataGridView dgvObj, int pageSize)
+        {
+            this.dgvObj = dgvObj;
+            this.pageSize = pageSize;
+            this.dtInfo = dgvObj.DataSource as DataTable;
+            SwitchPage(0);
+        }
+
+        public int curPage
+        {
+            get { return pageCurrent; }
+        }
+
+        public int pageNow
+        {
+            get { return pageCurrent; }
+            set { pageCurrent = value; }
+        }
+
+        /// <summary>
+        /// 按数据表现有(未标记删除)的记录重算页数；当前页已不存在时退到最后一页
+        /// </summary>
+        public void ReCalPageNumber()
+        {
+            listOfRow = _dtInfo.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted).ToList();
+            nMax = listOfRow.Count;
+            pageCount = Math.Max(1, (nMax + pageSize - 1) / pageSize);
+            if (pageCurrent >= pageCount)
+                pageCurrent = pageCount - 1;
+            nCurrent = pageSize * pageCurrent;
+        }
+
+        /// <summary>
+        /// 按数据表现有的记录显示第 pageNo 页(从0起)；不存在的页号不切换，只重绘当前页。
+        /// dgv 的排序列和方向在重新绑定后保留
+        /// </summary>
+        public void SwitchPage(int pageNo)
+        {
+            ReCalPageNumber();
+            base.PageTo(pageNo);
+            if (dgvObj.SortedColumn != null)
+            {
+                pagerSortByColumn = dgvObj.SortedColumn.DataPropertyName;
+                sortType = dgvObj.SortOrder;
+            }
+            InitialBind(pageCurrent);
+            if (pagerSortByColumn != null && dgvObj.Columns.Contains(pagerSortByColumn))
+                dgvObj.Sort(dgvObj.Columns[pagerSortByColumn], sortType == SortOrder.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending);
+        }
+
+        /// <summary>
+        /// 第 page 页的记录范围 [begin, end)；页不存在时两者为 null(空表也有第0页)
+        /// </summary>
+        protected void estimatePageRecordsRange(int page, out int? begin, out int? end)
+        {
+            begin = null;
+            end = null;
+            if (page < 0 || (page > 0 && page * pageSize >= listOfRow.Count))
+                return;
+            begin = page * pageSize;
+            end = Math.Min(listOfRow.Count, page * pageSize + pageSize);
+        }
+
+        /// <summary>
+        /// 首页、上一页、下一页、末页
+        /// </summary>
+        public void SkipPage(EnumPager button)
+        {
+            switch (button)
+            {
+                case EnumPager.FIRSTBUTTON: SwitchPage(0); break;
+                case EnumPager.PREVBUTTON: SwitchPage(pageCurrent - 1); break;
+                case EnumPager.NEXTBUTTON: SwitchPage(pageCurrent + 1); break;
+                case EnumPager.LASTBUTTON: SwitchPage(pageCount - 1); break;
+            }
+        }
+
+        /// <summary>
+        /// 跳到第 pageNo 页
+        /// </summary>
+        public void PageChangingGnth(int pageNo)
+        {
+            SwitchPage(pageNo);
+        }
+
+        public int countPageNos()
+        {
+            return pageCount;
+        }
+
+        /// <summary>
+        /// 记下当前行在比较列(cmpColumnName)中的值
+        /// </summary>
+        protected void IDS()
+        {
+            curIDs = null;
+            if (dgvObj.CurrentRow != null && cmpColumnName != null)
+                curIDs = Convert.ToString(dgvObj.CurrentRow.Cells[cmpColumnName].Value);
+        }
+
+        /// <summary>
+        /// 当前页 columnName 列中值为 value 的第一个单元格，没有时为 null
+        /// </summary>
+        protected DataGridViewCell getCell(string columnName, string value)
+        {
+            if (columnName == null || !dgvObj.Columns.Contains(columnName))
+                return null;
+            foreach (DataGridViewRow row in dgvObj.Rows)
+                if (Convert.ToString(row.Cells[columnName].Value) == value)
+                    return row.Cells[columnName];
+            return null;
+        }
+
+        /// <summary>
+        /// 该行所对应的树节点(名为列名，文字为值)
+        /// </summary>
+        protected TreeNode GetAppointTreeNodeFormDB(string columnName, string value)
+        {
+            return new TreeNode(value) { Name = columnName };
+        }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void InitialBind(DataGridView dgvObj, DataTable dtInfo, int initialPage, int pageSize)
         {
@@ -58,11 +190,9 @@ namespace VelriFen.CtrlRelCls
                 if (dt != null)
                 {
                     dgvObj.Columns.Clear();
-                    dt.Clear();
-                    FormMsgBox.Show("LisbOfPagerDataGridViewObject:DataGridViewGeneral_InitialBind  需要调试修改！");
                 }               
-                //为dataGridView创建列包包括绑定和生成表     
-                DataTable dtInfo = this.dtInfo;
+                //为dataGridView创建列包包括绑定和生成表：页表是全部记录表的结构副本，全部记录表不动     
+                DataTable dtInfo = this.dtInfo.Clone();
                 {
                     dtInfo.Clear();
                     for (var colIndex = 0; colIndex < dgvObj.Columns.Count; colIndex++)
@@ -73,7 +203,7 @@ namespace VelriFen.CtrlRelCls
                 }               
 
                 //填充数据    
-                for (var rowIndex = 0; rowIndex < listOfRow.Count; rowIndex++)
+                for (var rowIndex = bindRecordBegin.Value; rowIndex < bindRecordEnd.Value; rowIndex++)
                 {
                     dtInfo.Rows.Add(listOfRow[rowIndex].ItemArray);
                 }     

@@ -12,6 +12,18 @@ namespace VelriFen.CtrlRelCls
             get { return id; }
             set { id = value;}
         }
+
+        protected int rowIndex;
+        public virtual int RowIndex
+        {
+            get { return rowIndex; }
+            set { rowIndex = value; }
+        }
+
+        public virtual string GetPrimaryKey()
+        {
+            return ID;
+        }
         
         protected DataTable dt;		
 		

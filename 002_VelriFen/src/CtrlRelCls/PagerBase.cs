@@ -2,9 +2,17 @@ using System;
 
 namespace VelriFen.CtrlRelCls
 {
+    public enum EPagerEventType
+    {
+        EPAGEREVENTTYPE_PAGE_PRE,
+        EPAGEREVENTTYPE_PAGE_NEXT,
+        EPAGEREVENTTYPE_PAGE_TO
+    }
+
+    public delegate void PagerEvent(object sender, PagerEventArgus e);
+
     /// <summary>
-    /// Carries the event type and page number, or an arbitrary object. This class exposes no
-    /// accessors for them.
+    /// Carries the event type and page number, or an arbitrary object.
     /// </summary>
     public class PagerEventArgus : EventArgs
     {
@@ -20,6 +28,9 @@ namespace VelriFen.CtrlRelCls
         {
             this.obj = obj;
         }
+        public EPagerEventType EventType { get { return eventType; } }
+        public int Value { get { return value; } }
+        public object Obj { get { return obj; } }
     }
     /// <summary>
     /// Pages count from zero, and nCurrent is the first item of the current page, pageSize * page.
@@ -30,8 +41,12 @@ namespace VelriFen.CtrlRelCls
         public int pageSize = 1;
         public int nMax = 1;
         public int pageCount = 1;
-        public int pageCurrent = 1;
+        public int pageCurrent = 0;
         public int nCurrent = 0;
+        /// <summary>
+        /// 最近一次删除的记录标识
+        /// </summary>
+        public static string IDHasBeenDel;
 
         public event PagerEvent pagerEventHandler;
 
@@ -70,7 +85,7 @@ namespace VelriFen.CtrlRelCls
         public virtual void PageTo(int pageToNo)
         {
             OnPagerEvent(new PagerEventArgus(EPagerEventType.EPAGEREVENTTYPE_PAGE_TO, pageToNo));
-            if (pageToNo < 0 || pageToNo > pageCount)
+            if (pageToNo < 0 || pageToNo >= pageCount)
             {
                 return;
             }

@@ -87,15 +87,15 @@ namespace VelriFen.UCs
 
         private void UCDTUList_Load(object sender, EventArgs e)
         {
-            // dtOriginal must be assigned before Load, or this line throws; an empty table stops
-            // binding and only shows a message.
+            // dtOriginal must be assigned before Load, or this line throws; an empty table is
+            // still bound, so records added later show, and a message says it is empty.
+            //为dgv绑定数据源，然后清空它的显示数据，为接下来的分页准备就绪
+            dataGridView1.DataSource = dtOriginal;
             if (dtOriginal.Rows.Count <= 0)
             {
                 MessageBox.Show("数据集为空.");
                 return;
             }
-            //为dgv绑定数据源，然后清空它的显示数据，为接下来的分页准备就绪
-            dataGridView1.DataSource = dtOriginal;
             // Binding then clearing the rows keeps the columns generated from dtOriginal while
             // leaving the rows for the pager to fill one page at a time.
             dataGridView1.Rows.Clear();
@@ -161,10 +161,10 @@ namespace VelriFen.UCs
         public virtual void AddObj(IDataObjForDataGridView obj, bool add2Lst=true)
         {
             //将其记录添加到htForRecord中.
-            this.htForRecordObj.Add(this.dGVMngr.ObjManager.GetObjSummaryCWithHostObjType(obj.GetPrimaryKey(), this.recordObj.GetType().ToString()), this);
+            this.htForRecordObj.Add(this.dGVMngr.ObjManager.GetObjSummaryCWithHostObjType(obj.GetPrimaryKey(), this.recordObj.GetType().ToString()), obj);
             //然后进行分页重构
             if (add2Lst)
-                this.dtOriginal.Rows.Add(obj);
+                this.dtOriginal.Rows.Add(ToOriginalRow(obj));
             // Page count is recomputed before switching, so the current page is redrawn with the
             // new total.
             this.pager.ReCalPageNumber();
@@ -200,6 +200,8 @@ namespace VelriFen.UCs
             }
             //对应该行的对象实例应该在修改dtOriginal之前删除，因为dtOriginal被修改后
             //htForDtOriginal也可能会改变，也可能不是你所想要的行了
+            //先按htForDtOriginal把该记录在dtOriginal中的行标记为删除(未知记录不动)
+            DeleteOriginalRow(obj);
             //b)从htForRecord中删除
             htForRecordObj.Remove(dGVMngr.ObjManager.
                 GetObjSummaryCWithHostObjType(obj.GetPrimaryKey(),
@@ -278,7 +280,7 @@ namespace VelriFen.UCs
                 {
                     if (dataGridView1.Rows[j].Cells[1].RowIndex == obj.RowIndex)
                     {
-                        dataGridView1.Rows[j].Cells[1] = (DataGridViewCell)obj;
+                        ((DataRowView)dataGridView1.Rows[j].DataBoundItem).Row.ItemArray = obj.toDataRow(res).ItemArray;
                         break;
                     }
                 }
@@ -291,7 +293,7 @@ namespace VelriFen.UCs
                 List<int> idxlst = (List<int>)htForDtOriginal[ObjSummary];
                 //将更新后的记录替换原始索引dtOriginal处的行
                 dtOriginal.Rows.RemoveAt(idxlst[0]);
-                dtOriginal.Rows.InsertAt((DataRow)obj, idxlst[0]);
+                dtOriginal.Rows.InsertAt(ToOriginalRow(obj), idxlst[0]);
                 /*******************************************************/             
             }
             // After an update, recordObj holds the last updated object, and its type decides the
@@ -321,8 +323,8 @@ namespace VelriFen.UCs
         }
         private void dataGridView1_DataSourceChanged(object sender, EventArgs e)
         {
-
-
+            //dtOriginal 每次变动后分页器都会重新绑定，此时重建记录的哈希表
+            IndexRecords();
         }
 
         /// <summary>
@@ -346,16 +348,16 @@ namespace VelriFen.UCs
                 DataTable dtNew = new DataTable();
                 dtNew = dtOriginal.Clone();
                 int j = 0;
-                // Copies rows from last to first by index, assuming dtOriginal rows line up with
-                // grid rows, e.g. grid rows 0..9 become dtNew rows 9..0.
-                for (int i = dataGridView1.Rows.Count - 1; i >= 0; i--)//如果是正序，应该改为i=0;i<dataGridView1.Rows.Count;i++
+                // Copies all rows of dtOriginal, every page, in the order the grid column was
+                // just sorted in.
+                foreach (DataRow dr in SortedOriginalRows())
                 {
-                    dtNew.Rows.InsertAt(dtOriginal.Rows[i], j);
+                    dtNew.ImportRow(dr);
                     j++;
                 }
 
-                // Replaces the cached table with the reordered copy, so any index stored in
-                // htForDtOriginal no longer matches it.
+                // Replaces the cached table with the reordered copy; htForDtOriginal is rebuilt
+                // when the pager rebinds the page.
                 dtOriginal = dtNew;
             }
             else if (dataGridView1.SortOrder == SortOrder.Ascending)
@@ -364,9 +366,9 @@ namespace VelriFen.UCs
                 DataTable dtNew = new DataTable();
                 dtNew = dtOriginal.Clone();
                 int j = 0;
-                for (int i = dataGridView1.Rows.Count - 1; i >= 0; i--)//如果是正序，应该改为i=0;i<dataGridView1.Rows.Count;i++
+                foreach (DataRow dr in SortedOriginalRows())
                 {
-                    dtNew.Rows.InsertAt(dtOriginal.Rows[i], j);
+                    dtNew.ImportRow(dr);
                     j++;
                 }
 
@@ -379,14 +381,15 @@ namespace VelriFen.UCs
                 DataTable dtNew = new DataTable();
                 dtNew = dtOriginal.Clone();
                 int j = 0;
-                for (int i = dataGridView1.Rows.Count - 1; i >= 0; i--)//如果是正序，应该改为i=0;i<dataGridView1.Rows.Count;i++
+                foreach (DataRow dr in SortedOriginalRows())
                 {
-                    dtNew.Rows.InsertAt(dtOriginal.Rows[i], j);
+                    dtNew.ImportRow(dr);
                     j++;
                 }
 
                 dtOriginal = dtNew;
             }
+            pager.dtInfo = dtOriginal;
             pager.ReCalPageNumber();
             pager.SwitchPage(pager.curPage);
         }
@@ -415,9 +418,8 @@ namespace VelriFen.UCs
             List<IDataObjForDataGridView> lst = new List<IDataObjForDataGridView>();
             for(int i = 0; i < dataGridView1.Rows.Count; i++)
             {
-                // Casts the cell itself, not its value, so a cell that does not implement the
-                // record interface throws here.
-                lst.Add((IDataObjForDataGridView)( dataGridView1.Rows[i].Cells[1]));
+                // The record sits in column 1 of its row.
+                lst.Add((IDataObjForDataGridView)( dataGridView1.Rows[i].Cells[1].Value));
             }
             return lst;
         }
@@ -425,16 +427,11 @@ namespace VelriFen.UCs
         public List<IDataObjForDataGridView> GetAllObjsInAllPage()
         {
             List<IDataObjForDataGridView> lst = new List<IDataObjForDataGridView>();
-            for (int i = 0; i < dataGridView1.Rows.Count; i++)
+            // Every page's rows are in dtOriginal; each holds its record in column 1.
+            for (int i = 0; i < dtOriginal.Rows.Count; i++)
             {
-                dataGridView1.Rows[i].Selected = true;
+                lst.Add((IDataObjForDataGridView)dtOriginal.Rows[i][1]);
             }
-            // Sends Ctrl+C to the focused window after selecting all visible rows; the returned
-            // list is always empty.
-            SendKeys.Send("^C");
-
-            IDataObject dataGet = Clipboard.GetDataObject();
-            
             return lst;
         }
 
@@ -464,6 +461,7 @@ namespace VelriFen.UCs
             // 
             // dataGridView1
             // 
+            this.dataGridView1.AllowUserToAddRows = false;
             this.dataGridView1.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.dataGridView1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dataGridView1.Location = new System.Drawing.Point(0, 0);
@@ -479,6 +477,7 @@ namespace VelriFen.UCs
             // 
             this.Controls.Add(this.dataGridView1);
             this.Name = "UCDGVPagableList";
+            this.Load += new System.EventHandler(this.UCDTUList_Load);
             this.ResumeLayout(false);
 
         }
