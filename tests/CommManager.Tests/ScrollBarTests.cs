@@ -133,5 +133,27 @@ namespace CommManager.Tests
             Assert.Throws<ArgumentException>(() => first.Width);  // the earlier scaled copy is released
             Assert.Equal(10, org.Width);
         }
+
+        [Fact]
+        public void MemoryFedBarLoadsItsRangeAndSavesItsValue()
+        {
+            var bar = new HScrollImpMem { Name = "sbMem" };
+            CtrlMemTests.WithForm(new[] { "sbMem=$(WriteAddr|HOLDTREGR7:R)$(ParaExps|HOLDTREGR7:R|HOLDTREGR8:R|HOLDTREGR9:R)" },
+                (form, mems) =>
+                {
+                    mems.SetUshortValues("HOLDTREG", 7, new ushort[] { 30, 10, 50 });
+                    form.Controls.Add(bar);
+                },
+                (form, mems) =>
+                {
+                    Assert.Equal((30, 10, 50), (bar.Value, bar.Minimum, bar.Maximum));
+                    Assert.Equal((10, 50), (bar.MinBorder, bar.MaxBorder));
+                    bar.Value = 45;
+                    form.CtrlMemOp.TrySaveCtrlDataToMemEach(bar, mems);
+                    ushort v = 0;
+                    mems.GetUshortValue("HOLDTREG", 7, ref v);
+                    Assert.Equal(45, v);
+                });
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace VelriFen.ControllerFrame
         public Int64 i64;
     }
 
-    public class MemAddress
+    public class MemAddress : Real_Mem_Ctrl.IMemUnit
     {
         
         public enum AddressType
@@ -77,6 +77,11 @@ namespace VelriFen.ControllerFrame
             set { len = value; }
         }
         public MemAddressValue addrValue;
+        // IMemUnit：最近一次读入addrValue的值
+        public ulong Value
+        {
+            get { return addrValue.u64; }
+        }
         // 寄存器偏移，即Addr
         public int Offset
         {

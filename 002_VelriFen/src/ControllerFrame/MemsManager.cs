@@ -513,6 +513,14 @@ namespace VelriFen.ControllerFrame
 			}
 		}
 		/// <summary>
+		/// 内存mmName中addr单元及其当前值；没有这块内存或地址不可读时为null
+		/// </summary>
+		public Real_Mem_Ctrl.IMemUnit SearchMemUnit(string mmName, int addr)
+		{
+			MemAddress unit = new MemAddress { MemName = mmName, Addr = addr };
+			return GetAlignmentValue(unit) ? unit : null;
+		}
+		/// <summary>
 		/// A manager holding a copy of every space; the named objects are not copied.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

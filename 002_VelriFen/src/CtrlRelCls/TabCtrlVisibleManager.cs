@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using VelriFen.Real_Mem_Ctrl;
 
 namespace VelriFen.CtrlRelCls
 {
@@ -180,5 +181,44 @@ namespace VelriFen.CtrlRelCls
             foreach (TabPage page in pages)
                 this.VisibleFromPage(page, bVisible);
         }
+
+        #region 按显示条件逐页显示或隐藏
+        //有显示条件的页（按原来的位置排序）与当前页的序号
+        protected List<TabPageInfo> viPages;
+        protected int viIdx = -1;
+        //当前页的显示条件
+        public TabPageViCode curViCode;
+
+        /// <summary>
+        /// 转到下一个配置了显示条件与读地址的页；走完一遍时返回false，下次从头开始
+        /// </summary>
+        public bool NextPage()
+        {
+            if (viPages == null)
+                viPages = pageOrder.Values.Cast<TabPageInfo>().OrderBy(p => p.viewIndex).ToList();
+            while (++viIdx < viPages.Count)
+            {
+                CtrlContent cCnt = new CtrlContent(new CtrlCfgInfoCls(viPages[viIdx].tabPage), null);
+                if (cCnt.viCode != "" && cCnt.conReadMemCont != null)
+                {
+                    curViCode = new TabPageViCode(cCnt, viPages[viIdx].name);
+                    return true;
+                }
+            }
+            viPages = null;
+            viIdx = -1;
+            return false;
+        }
+
+        public void ShowControl()
+        {
+            this.VisiblePageFromPageInfo(viPages[viIdx], true);
+        }
+
+        public void HideControl()
+        {
+            this.VisiblePageFromPageInfo(viPages[viIdx], false);
+        }
+        #endregion
     }
 }

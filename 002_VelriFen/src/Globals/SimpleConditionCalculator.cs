@@ -28,6 +28,50 @@ namespace VelriFen.Globals
         }
 
         /// <summary>
+        /// 条件式（各操作数在括号里，以&amp;、|相连）与操作数的计算函数
+        /// </summary>
+        protected string expression;
+        protected Func<string, bool> conditionFun;
+
+        public SimpleConditionCalculator()
+        {
+        }
+
+        public SimpleConditionCalculator(string expression)
+        {
+            this.expression = expression;
+        }
+
+        public void SetDelegate(Func<string, bool> conditionFun)
+        {
+            this.conditionFun = conditionFun;
+        }
+
+        /// <summary>
+        /// 式中不是True/False的操作数换成计算函数给出的真假
+        /// </summary>
+        public void ScriptParaReplacing()
+        {
+            int pos = 0;
+            bool b;
+            foreach (string operand in Split(Trim(expression)))
+            {
+                int i = expression.IndexOf(operand, pos, StringComparison.Ordinal);
+                string r = bool.TryParse(operand, out b) ? operand : conditionFun(operand).ToString();
+                expression = expression.Substring(0, i) + r + expression.Substring(i + operand.Length);
+                pos = i + r.Length;
+            }
+        }
+
+        /// <summary>
+        /// 代入后的条件式的真假（装箱的bool），para交给Calculate
+        /// </summary>
+        public object SimpleConditionCalculateDelegate(object para)
+        {
+            return Calculate(expression, true, para);
+        }
+
+        /// <summary>
         /// 对已经赋值的表达式中的变量，如FF~I226,=>a=FF~I226 -> 执行计算表达式，并将结果返回
         /// </summary>
         /// <param name="expression">计算表达式</param>

@@ -11,6 +11,7 @@ using System.Text.RegularExpressions;
 using VelriFen.WorkFlow;
 using VelriFen.ControllerFrame;
 using VelriFen.ControllerFrame.Controllers;
+using CommonControlMem = VelriFen.ControllerFrame.MemsManager;
 
 namespace VelriFen.Real_Mem_Ctrl {
   /// <summary>
@@ -202,12 +203,12 @@ namespace VelriFen.Real_Mem_Ctrl {
     }
 
     public PreMemContent GetFirstParaPreCnt(CtrlContent cCnt, CommonControlMem mems) {
-      PreMemContent preCnt;
+      PreMemContent preCnt = null;
 
-      for (int i = 0; i < cCnt.paraConts.Count; i++){
+      if (cCnt.paraConts.Count > 0){
         preCnt = new PreMemContent(cCnt, 0, mems);
       }
-      return null;
+      return preCnt;
     }
 
     public PreMemContent GetFirstPara(Control ctrl, CommonControlMem mems) {
@@ -298,6 +299,10 @@ namespace VelriFen.Real_Mem_Ctrl {
       {
         ((MemBinBase)ctrl).ApplyMemResult(mulParaResults);
       }
+      if (ctrl is ICtrlDataAccess)
+      {
+        ((ICtrlDataAccess)ctrl).LoadData(mems, this, mulParaResults);
+      }
       if (ctrl is TextBox)
       {
         ctrl.Text = strings[0];
@@ -332,17 +337,17 @@ namespace VelriFen.Real_Mem_Ctrl {
       if (ctrl is Label)
       {
         node.Clear();
-        foreach (double dou in mulParaResults[0])foreach (string s in mulParaResults[0].ConvertAll<string>(p => p.ToString())) node.Add(s);
+        foreach (string s in mulParaResults[0].ConvertAll<string>(p => p.ToString())) node.Add(s);
         foreach (string s in mulParaResults[1].ConvertAll<string>(p => p.ToString())) tag.Add(s);
         string serchnode = string.Empty;
         int nodeRe;
         if (tag.Count == 5)
         {
-          for (int i = 0; i < 4096; i++)
+          for (int i = 0; i < tag.Count; i++)
           {
             Math.DivRem(i * 12 + Convert.ToInt32(tag[i]), 12, out nodeRe);
             serchnode += (nodeRe == 0) ? 12.ToString() : nodeRe.ToString();
-            if (i != 4095) serchnode += ",";
+            if (i != tag.Count - 1) serchnode += ",";
           }
           ((Label)ctrl).Text = serchnode;
         }
@@ -381,6 +386,7 @@ namespace VelriFen.Real_Mem_Ctrl {
       IMsgBroadCastor msgBc;
 
       ranges = ConsMmRangeFromCtrl(ctrl, mems);
+      GetCtrlCntObj(ctrl, mems).SaveCtrlToMem(mems);
       CarryoutMmC2MM("Write", ranges, mems);
 
       ctrlDic = InfoDics.GetCtrlConfigDic(ctrl, null);
@@ -629,6 +635,7 @@ namespace VelriFen.Real_Mem_Ctrl {
       Hashtable ctrlDic;
 
       List<MemRange> ranges = ConsMmRangeFromCtrl(ctrlChanged, Mems);
+      GetCtrlCntObj(ctrlChanged, Mems).SaveCtrlToMem(Mems);
       CarryoutMmC2MM("Write", ranges, Mems);
 
       ctrlDic = InfoDics.GetCtrlConfigDic(ctrlChanged, null);

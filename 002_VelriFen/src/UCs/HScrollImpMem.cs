@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VelriFen.Real_Mem_Ctrl;
+using CommonControlMem = VelriFen.ControllerFrame.MemsManager;
 
 namespace VelriFen.UCs
 {
@@ -17,25 +18,36 @@ namespace VelriFen.UCs
 
         public List<ulong> GetData()
         {
-            return null;
+            return new List<ulong> { (ulong)Value };
         }
 
         public int MinBorder
         {
-            set {  }
-            get { return 0; }
+            set { minBorder = value; }
+            get { return minBorder; }
         }
 
         public int MaxBorder
         {
-            set {  }
-            get { return 0; }
+            set { maxBorder = value; }
+            get { return maxBorder; }
         }
 
 
+        /// <summary>
+        /// paraLs[0]依次为值、最小值、最大值（后两项可省，省去时范围不变）
+        /// </summary>
         public void LoadData(CommonControlMem mems, CtrlAndMemOp CtrlMemOp, List<List<double>> paraLs)
         {
-
+            List<double> ls = paraLs[0];
+            if (ls.Count >= 3)
+            {
+                MinBorder = (int)ls[1];
+                MaxBorder = (int)ls[2];
+                Minimum = MinBorder;
+                Maximum = MaxBorder;
+            }
+            Value = (int)ls[0];
         }
 
        
