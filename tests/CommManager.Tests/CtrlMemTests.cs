@@ -104,6 +104,19 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void InteractionLabelListsOneNodePerTag()
+        {
+            // with PsBc an expression that cannot be calculated stands as -1
+            var lbl = new Label { Name = "lblNodes" };
+            WithForm(new[] { "lblNodes=$(PsBc|1)$(ParaExps|HOLDTREGR1:R+1|2|3|4|NA)" }, (form, mems) => { },
+                (form, mems) =>
+                {
+                    form.CtrlMemOp.TryLoadInterationCtrlDataEach(lbl, mems);
+                    Assert.Equal("1,2,3,4,11", lbl.Text);
+                });
+        }
+
+        [Fact]
         public void AnExpressionNamingAnUnknownRegisterFails()
         {
             var lbl = new Label { Name = "lblLost", Text = "old" };
