@@ -74,8 +74,8 @@ namespace VelriFen.Frms
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(280, 140);
-            this.Controls.Add(this.label1);
             this.Controls.Add(this.pictureBox1);
+            this.Controls.Add(this.label1);
             this.Name = "TimerMsgBox";
             this.Text = "提示";
             this.Load += new System.EventHandler(this.TimerMsgBox_Load);

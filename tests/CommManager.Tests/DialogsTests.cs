@@ -1,0 +1,80 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using VelriFen.Frms;
+using VelriFen.Globals;
+using Xunit;
+
+namespace CommManager.Tests
+{
+    public class DialogsTests
+    {
+        // Runs act on the UI thread once the modal form of type T is on the screen, as a user would.
+        static void WhenOpen<T>(Action<T> act) where T : Form
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (form == null || !form.Visible) return;
+                timer.Dispose();
+                act(form);
+            };
+            timer.Start();
+        }
+
+        static T Find<T>(Form f, string name) where T : Control => (T)f.Controls.Find(name, true)[0];
+
+        [Fact]
+        public void MessageBoxReturnsTheClickedButtonWithCaptionsFromTheStringTable()
+        {
+            var res = new CusStrResourceCulture { htStrTable = new Hashtable { { "Yes", "是" }, { "No", "否" } } };
+            string[] captions = null;
+            Image icon = null;
+            WhenOpen<CusMsgBox>(box =>
+            {
+                captions = new[] { "button1", "button2", "button3" }.Select(n => Find<Button>(box, n))
+                    .Where(b => b.Visible).Select(b => b.Text).ToArray();
+                icon = Find<PictureBox>(box, "pictureBox1").Image;
+                Find<Button>(box, "button2").PerformClick();
+            });
+            DialogResult r = CusMsgBox.Show("Save the changes?", "CommManager", MessageBoxButtons.YesNoCancel, XMessageBoxIcon.Question, res);
+            Assert.Equal(DialogResult.No, r);
+            Assert.Equal(new[] { "是", "否", "Cancel" }, captions);
+            Assert.NotNull(icon);
+        }
+
+        [Fact]
+        public void EmptyTextKeepsTheSmallestBoxAndLongTextGrowsWithinTheWidthLimit()
+        {
+            Size empty = Size.Empty, shortText = Size.Empty, longText = Size.Empty;
+            foreach (string text in new[] { "", "Done", string.Join(" ", Enumerable.Repeat("register", 100)) })
+            {
+                WhenOpen<CusMsgBox>(box =>
+                {
+                    if (text == "") empty = box.Size; else if (text == "Done") shortText = box.Size; else longText = box.Size;
+                    Find<Button>(box, "button1").PerformClick();
+                });
+                Assert.Equal(DialogResult.OK, CusMsgBox.Show(text));
+            }
+            Assert.Equal(262, empty.Width);
+            Assert.Equal(empty, shortText);
+            Assert.Equal(600, longText.Width);
+            Assert.True(longText.Height > empty.Height + 50);
+        }
+
+        [Fact]
+        public void TimedBoxShowsItsIconAndClosesByItself()
+        {
+            TimerMsgBox box = TimerMsgBox.Show("Saved", "CommManager", SystemIcons.Information.ToBitmap(), 100);
+            Assert.True(box.Visible);
+            Assert.True(box.Controls.GetChildIndex(box.pictureBox1) < box.Controls.GetChildIndex(box.label1));
+            var watch = Stopwatch.StartNew();
+            while (!box.IsDisposed && watch.ElapsedMilliseconds < 3000) Application.DoEvents();
+            Assert.True(box.IsDisposed);
+        }
+    }
+}
