@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using AppCommonClassLibrary.AppCommonClass;
+using VelriFen.Globals;
 
 namespace VelriFen.Frms
 {
@@ -28,7 +29,14 @@ namespace VelriFen.Frms
         }
         private void FrmLanChoice_Load(object sender, EventArgs e)
         {
-
+            // 按当前的"LanguageSet"预选：auto（或未设）不勾选，否则勾选并选中该语言
+            string lan = ((SimpleCfgFile)mems.GetMem("AppCfg"))["LanguageSet", "auto"];
+            int idx = Array.IndexOf(new string[] { "CHS", "CHT", "JPN", "KOR", "ENG" }, lan);
+            checkBox1.Checked = idx >= 0;
+            if (idx >= 0)
+            {
+                new RadioButton[] { radioButton1, radioButton2, radioButton3, radioButton4, radioButton5 }[idx].Checked = true;
+            }
         }
         /// <summary>
         /// The language buttons can be chosen only while manual selection is ticked.
@@ -92,11 +100,15 @@ namespace VelriFen.Frms
             this.Close();
         }
         /// <summary>
-        /// Every way of closing this form restarts the executable and exits this process with code
-        /// 0. That includes the title-bar close box, which skips the save in button1_Click.
+        /// After a choice was saved in button1_Click, closing restarts the executable and exits this
+        /// process with code 0. The title-bar close box saves nothing and restarts nothing.
         /// </summary>
         private void FrmLanChoice_FormClosed(object sender, FormClosedEventArgs e)
         {
+            if (lanChoice == "")
+            {
+                return;
+            }
             System.Diagnostics.Process.Start(Application.ExecutablePath);
             Environment.Exit(0);
         }

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using VelriFen.Interfaces;
-using VelriFen.CustomExt;
 using VelriFen.Globals;
 
 namespace VelriFen.Frms
