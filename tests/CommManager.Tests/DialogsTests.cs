@@ -66,6 +66,57 @@ namespace CommManager.Tests
             Assert.True(longText.Height > empty.Height + 50);
         }
 
+        // FrmProgressor as the program holds it, with its window in reach.
+        class Progressor : FrmProgressor
+        {
+            public FrmProgress Window => prgress;
+        }
+
+        static void Pump(int ms)
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < ms) { Application.DoEvents(); System.Threading.Thread.Sleep(5); }
+        }
+
+        [Fact]
+        public void ProgressStepsReachTheTotalAndCancelCallsBack()
+        {
+            var progressor = new Progressor();
+            object cancelled = null;
+            Exception error = null;
+            System.Threading.ThreadExceptionEventHandler onError = (s, e) => error = e.Exception;
+            Application.ThreadException += onError;
+            progressor.Intial(4, "", para => cancelled = para, "job 7");
+            Application.ThreadException -= onError;
+            Assert.Null(error);
+            progressor.ChangeHint("Reading registers", Color.Red);
+            for (int i = 0; i < 4; i++) progressor.Step(1);
+            Pump(300);
+            FrmProgress window = progressor.Window;
+            Assert.Equal(window.proBar.Maximum, window.proBar.Value);
+            Assert.Equal(4, window.proBar.Maximum);
+            Assert.Equal("Reading registers", window.lblMessage.Text);
+            Assert.Equal(Color.Red, window.lblMessage.ForeColor);
+            window.btnCancel.PerformClick();
+            Assert.Equal("job 7", cancelled);
+            Assert.True(window.Visible);
+            progressor.Close();
+            progressor.Dispose();
+            Assert.True(window.IsDisposed);
+        }
+
+        [Fact]
+        public void CancelBeforeTheFirstStepWithoutCallbackClosesTheWindow()
+        {
+            var progressor = new Progressor();
+            progressor.Intial(10);
+            FrmProgress window = progressor.Window;
+            window.btnCancel.PerformClick();
+            Pump(150);
+            Assert.Equal(0, window.proBar.Value);
+            Assert.True(window.IsDisposed);
+        }
+
         [Fact]
         public void TimedBoxShowsItsIconAndClosesByItself()
         {

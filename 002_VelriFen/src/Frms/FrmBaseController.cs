@@ -74,9 +74,10 @@ namespace VelriFen.Frms
         }
         protected override void OnLoad(EventArgs e)
         {
-			ControllerBase _mainForm = (ControllerBase)Mems.GetMem("MainForm");
+			// 不挂在主窗体下的窗体（如进度窗，FrmProgressor 不设 Mems）没有UI字典可登记
+			ControllerBase _mainForm = Mems == null ? null : (ControllerBase)Mems.GetMem("MainForm");
 			MainForm mainForm = (MainForm)_mainForm;
-			mainForm.SetUIDicFromDock(UIDic);
+			if (mainForm != null) mainForm.SetUIDicFromDock(UIDic);
 			base.OnLoad(e);
         }
         protected virtual void SetCtrlsToolTip()
