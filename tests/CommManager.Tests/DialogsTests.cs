@@ -2,8 +2,11 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using VelriFen.ControllerFrame;
+using VelriFen.ControllerFrame.Controllers;
 using VelriFen.Frms;
 using VelriFen.Globals;
 using Xunit;
@@ -112,7 +115,6 @@ namespace CommManager.Tests
             progressor.Intial(10);
             FrmProgress window = progressor.Window;
             window.btnCancel.PerformClick();
-            Pump(150);
             Assert.Equal(0, window.proBar.Value);
             Assert.True(window.IsDisposed);
         }
@@ -126,6 +128,36 @@ namespace CommManager.Tests
             var watch = Stopwatch.StartNew();
             while (!box.IsDisposed && watch.ElapsedMilliseconds < 3000) Application.DoEvents();
             Assert.True(box.IsDisposed);
+        }
+
+        [Fact]
+        public void LanguageChoicePreselectsTheSettingAndWritesTheNewOne()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "lan-" + Guid.NewGuid() + ".cfg");
+            File.WriteAllText(path, "LanguageSet=JPN\n[setup]\nwriteLog=1\n");
+            var appCfg = new SimpleCfgFile();
+            appCfg.Open(path, false);
+            var mems = new MemsManager();
+            mems.SetMem("AppCfg", appCfg);
+            mems.SetMem("MainForm", new MainForm { Mems = mems });
+            var frm = new FrmLanChoice { Mems = mems };
+            // The restart (start this executable again, exit this one) stays out of the test run.
+            frm.FormClosed -= (FormClosedEventHandler)Delegate.CreateDelegate(typeof(FormClosedEventHandler), frm, "FrmLanChoice_FormClosed");
+            try
+            {
+                frm.Show();
+                Pump(50);
+                Assert.True(Find<CheckBox>(frm, "checkBox1").Checked);
+                Assert.True(Find<RadioButton>(frm, "radioButton3").Checked);
+                Find<RadioButton>(frm, "radioButton5").Checked = true;
+                Find<Button>(frm, "button1").PerformClick();
+                Assert.True(frm.IsDisposed);
+                var saved = new SimpleCfgFile();
+                saved.Open(path, false);
+                Assert.Equal("ENG", saved["LanguageSet"]);
+                Assert.Equal("1", saved.ReadString("setup", "writeLog", ""));
+            }
+            finally { File.Delete(path); }
         }
     }
 }
