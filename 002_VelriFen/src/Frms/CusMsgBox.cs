@@ -189,8 +189,6 @@ namespace VelriFen.Frms
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DialogResult Show(string text, CusStrResourceCulture res = null)
         {
-            // DialogResult is an enum, so new DialogResult() is its zero value, not one of the
-            // named button results.
             return Show(text, "", MessageBoxButtons.OK, res);
         }
 
@@ -203,7 +201,6 @@ namespace VelriFen.Frms
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DialogResult Show(string text, string title, CusStrResourceCulture res = null)
         {
-            // Same zero-valued DialogResult as the text-only overload.
             return Show(text, title, MessageBoxButtons.OK, res);
         }
 
@@ -249,8 +246,8 @@ namespace VelriFen.Frms
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DialogResult Show(string text, string title, MessageBoxButtons buttons, System.Drawing.Size size, CusStrResourceCulture res = null)
         {
-            // Size overload; there is no customSize flag here, unlike Initial, where customSize
-            // governs the requested size.
+            // Size overload; a given size is shown as it is (Initial's customSize), without the
+            // width limits.
             return Show(text, title, SystemColors.Control, SystemColors.ControlText, buttons, XMessageBoxIcon.None, size, null, res);
         }
 
