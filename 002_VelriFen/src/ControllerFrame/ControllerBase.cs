@@ -56,6 +56,8 @@ namespace VelriFen.ControllerFrame
         {
             // 按地址登记控件表，SendMemChangeMsg(MemAddress)由地址找到它
             mems.dicUIRef[ctrl] = ctrlDic;
+            control = ctrl as Control;
+            htBusiVars = ctrlDic;
             if (ctrlDic.ContainsKey("UIRef.id"))
             {
                 uiElePsr.AddUIEle((string)ctrlDic["UIRef.id"], null, ctrl);
@@ -209,6 +211,110 @@ namespace VelriFen.ControllerFrame
         {
             get{ return (ControllerBase)mems.GetMem("MainForm.GeneralRefCon"); }
             set{ mems.SetMem("MainForm.GeneralRefCon", value);}
+        }
+        #endregion
+        #region single control
+        /// <summary>
+        /// 单控件的控制器：control是所绑定的控件（最后一次AddUIEle的），htBusiVars是它的控件表，
+        /// note是最近记下的消息附注
+        /// </summary>
+        protected Control control;
+        protected System.Collections.Hashtable htBusiVars;
+        protected ThreadSafeNote note;
+        /// <summary>
+        /// 收到无关的消息时把控件恢复为地址的值；bLastCtxtRestored为已恢复过，收到相关的附注后复位
+        /// </summary>
+        protected bool bNeedRestoreIfIrrCtxt;
+        protected bool bLastCtxtRestored;
+        protected ToolTipContainer ttContainer;
+        protected virtual void AddRecord(object msgNote)
+        {
+            note = msgNote as ThreadSafeNote;
+        }
+        protected void AddTips(Control ctrl, string tip)
+        {
+            if (ttContainer == null)
+            {
+                ttContainer = new ToolTipContainer();
+            }
+            ttContainer.SetToolTip(ctrl, tip);
+        }
+        /// <summary>
+        /// 消息与本控件的关系：本控件地址的内存变化（本控件发出的除外），发给本控件的"Control"消息，或无关
+        /// </summary>
+        protected virtual EMsgHandingResault OnMsgCanOccurInThisStart(CMsg msg)
+        {
+            if (control == null || htBusiVars == null)
+            {
+                return EMsgHandingResault.NotConByUI;
+            }
+            MemChangedMsg mMsg = msg as MemChangedMsg;
+            if (mMsg != null && mMsg.ctrlDic != null && mMsg.ctrlDic["memAddress"] == htBusiVars["memAddress"])
+            {
+                return mMsg.Keeps(control) ? EMsgHandingResault.NoRestoreCon : EMsgHandingResault.RelevantRecivedMem;
+            }
+            if ("Control".Equals(msg.type) && msg.to == control)
+            {
+                return EMsgHandingResault.RelevantRecivedContor;
+            }
+            return EMsgHandingResault.IrrelevantRecivedMsg;
+        }
+        /// <summary>
+        /// 记下消息的附注（没有附注或要原值bNeedOri时，以地址的值做成），再按它刷新控件
+        /// </summary>
+        protected virtual void ReceiveNote(CMsg msg, bool bNeedOri)
+        {
+            AddRecord(bNeedOri || !(msg.note is ThreadSafeNote) ? MemberMsgNote.FromCtrlDic(htBusiVars, msg.from) : msg.note);
+            ViewOnUIThread();
+        }
+        /// <summary>
+        /// 控件恢复为地址的值，恢复后到下一个相关附注前不再恢复
+        /// </summary>
+        protected virtual void RestoreOriStatus(bool bRestore)
+        {
+            if (bRestore && !bLastCtxtRestored && control != null)
+            {
+                AddRecord(MemberMsgNote.FromCtrlDic(htBusiVars, this));
+                ViewOnUIThread();
+                bLastCtxtRestored = true;
+            }
+        }
+        protected void ViewOnUIThread()
+        {
+            if (control.InvokeRequired)
+            {
+                control.Invoke(new MethodInvoker(view));
+            }
+            else
+            {
+                view();
+            }
+        }
+        /// <summary>
+        /// 按控件表显示所绑定的控件（MemChangedCon按附注刷新；这里按dataIOType载入）
+        /// </summary>
+        protected virtual void view()
+        {
+            if (control != null)
+            {
+                TryLoadControlCfgDataEach(control);
+            }
+        }
+        /// <summary>
+        /// 控件值的文字：有Value属性的用它，否则用Text
+        /// </summary>
+        protected virtual string GetNoteText(Control ctrl, System.Collections.Hashtable ctrlDic)
+        {
+            return GM.ExistPro(ctrl, "Value") ?
+                Convert.ToString(GM.GetPropertyValue(ctrl, "Value"), System.Globalization.CultureInfo.InvariantCulture) : ctrl.Text;
+        }
+        /// <summary>
+        /// 控件表所指的控件（按instanceName登记在uiElePsr，找不到时为control）现在显示的文字
+        /// </summary>
+        protected virtual string GetOldValInCtrl(System.Collections.Hashtable ctrlDic)
+        {
+            Control ctrl = (ctrlDic.ContainsKey("instanceName") ? uiElePsr.GetUIEle("UIRef." + ctrlDic["instanceName"]) : null) as Control ?? control;
+            return ctrl == null ? null : ctrl.Text;
         }
         #endregion
         #region send msg
@@ -760,6 +866,13 @@ namespace VelriFen.ControllerFrame
         {
             UpdateCtrlDic();
             uiElePsr.ParseController(this);
+        }
+        /// <summary>
+        /// ctrlDics是全部已绑定的控件；定义的$(con|..)列有本控制器ID的才是本控制器的
+        /// </summary>
+        protected bool IsBoundToMe(object ctrl)
+        {
+            return ctrlDics.ContainsKey(ctrl) && UICntEleParser.ControllerIds(ctrlDics[ctrl]).Contains(id);
         }
         public void UpdateCtrlDic()
         {

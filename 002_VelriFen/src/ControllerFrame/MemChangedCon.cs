@@ -35,27 +35,44 @@ namespace VelriFen.ControllerFrame
                 }
             }
             /// <summary>
-            /// Refreshes every bound control on the message's address ("==" compares the
-            /// MemAddress objects by reference) except the ones the message keeps, which made the
-            /// change. bLoading is set meanwhile, so the refresh is not sent back as a user change.
+            /// Refreshes every control bound to this controller on the message's address ("=="
+            /// compares the MemAddress objects by reference), each by its own table, except the
+            /// ones the message keeps, which made the change. bLoading is set meanwhile, so the
+            /// refresh is not sent back as a user change.
             /// </summary>
             protected void MemChangedControls(MemChangedMsg msg)
             {
                 if (ctrlDics == null) return;
                 foreach (object ctrl in new System.Collections.Generic.List<object>(ctrlDics.Keys))
                 {
-                    if (!msg.Keeps(ctrl) && ctrlDics[ctrl]["memAddress"] == msg.ctrlDic["memAddress"])
+                    if (!msg.Keeps(ctrl) && ctrlDics[ctrl]["memAddress"] == msg.ctrlDic["memAddress"] && IsBoundToMe(ctrl))
                     {
                         bLoading = true;
                         try
                         {
-                            MemChangedControl(ctrl, msg.ctrlDic);
+                            MemChangedControl(ctrl, ctrlDics[ctrl]);
                         }
                         finally
                         {
                             bLoading = false;
                         }
                     }
+                }
+            }
+            /// <summary>
+            /// 单控件：按所记的附注和控件表刷新control
+            /// </summary>
+            protected override void view()
+            {
+                if (control == null) return;
+                bLoading = true;
+                try
+                {
+                    MemChangedControl(control, htBusiVars);
+                }
+                finally
+                {
+                    bLoading = false;
                 }
             }
             protected virtual void MemChangedControl(object ctrl, System.Collections.Hashtable ctrlDic)

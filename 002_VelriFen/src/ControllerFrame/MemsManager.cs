@@ -491,6 +491,30 @@ namespace VelriFen.ControllerFrame
 			}
 			return bOk;
 		}
+		/// <summary>
+		/// 所列地址（如"HOLDTREGR10:R"）的值与上次查看时相比是否有变化；第一次查看的地址算作变化，读不到的不算
+		/// </summary>
+		public bool IsMemChanged(List<string> addrs)
+		{
+			bool bChanged = false;
+			foreach (string s in addrs)
+			{
+				MemAddress addr = new MemAddress(s.Trim());
+				if (!GetAlignmentOrBitLenValue(addr))
+					continue;
+				ulong old;
+				lock (lastSeenValues)
+				{
+					if (!lastSeenValues.TryGetValue(addr.ToString(), out old) || old != addr.addrValue.u64)
+					{
+						bChanged = true;
+						lastSeenValues[addr.ToString()] = addr.addrValue.u64;
+					}
+				}
+			}
+			return bChanged;
+		}
+		protected Dictionary<string, ulong> lastSeenValues = new Dictionary<string, ulong>();
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void SetAlignmentOrBitLenValues(List<MemAddress> lsAddrs)
 		{

@@ -11,17 +11,30 @@ namespace VelriFen.ControllerFrame.Controllers
     public class CheckBoxBitInAddr : CheckBoxSelRed
     {
         /// <summary>
-        /// Overrides again so no behaviour from CheckBoxSelRed runs for memory changes or check
-        /// changes.
+        /// 按地址值的第BitAddr位选中与否，选中时红字
         /// </summary>
         protected override void MemChangedControl(object ctrl, Hashtable ctrlDic)
         {
-            
+            if (ctrl is CheckBox)
+            {
+                MemAddress ma = (MemAddress)ctrlDic["memAddress"];
+                (ctrl as CheckBox).Checked = (((ma.ValueT.Value ?? 0) >> ma.BitAddr) & 1) == 1;
+                AfterChkChanged(ctrl);
+            }
         }
 
         protected override void CheckBoxCon_CheckedChanged(object sender, EventArgs e)
         {
-        
+            base.CheckBoxCon_CheckedChanged(sender, e);
+        }
+
+        /// <summary>
+        /// 只改地址值里的第BitAddr位，其它位不变
+        /// </summary>
+        protected override ulong CheckedValue(CheckBox chk, MemAddress ma)
+        {
+            ulong bit = 1UL << ma.BitAddr;
+            return chk.Checked ? (ma.ValueT.Value ?? 0) | bit : (ma.ValueT.Value ?? 0) & ~bit;
         }
     }
 }

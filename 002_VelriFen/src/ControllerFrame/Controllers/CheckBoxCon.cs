@@ -32,7 +32,7 @@ namespace VelriFen.ControllerFrame.Controllers
 
         public override void MsgHandlerBody(CMsg msg)
         {
-
+            base.MsgHandlerBody(msg);
         }
 
         /// <summary>
@@ -41,7 +41,18 @@ namespace VelriFen.ControllerFrame.Controllers
         /// </summary>
         protected override void MemChangedControl(object ctrl, Hashtable ctrlDic)
         {
+            if ((ctrl as CheckBox) != null)
+            {
+                (ctrl as CheckBox).Checked = Convert.ToBoolean((ctrlDic["memAddress"] as MemAddress).GetValueT().Value);
+            }
+        }
 
+        /// <summary>
+        /// 选中与否写入地址的值：选中为1，否则为0
+        /// </summary>
+        protected virtual ulong CheckedValue(CheckBox chk, MemAddress ma)
+        {
+            return chk.Checked ? 1UL : 0UL;
         }
 
         /// <summary>
@@ -49,7 +60,25 @@ namespace VelriFen.ControllerFrame.Controllers
         /// </summary>
         protected virtual void CheckBoxCon_CheckedChanged(object sender, EventArgs e)
         {
-
+            if (bLoading) return;
+            Hashtable ctrlDicSignal = ctrlDics[sender];
+            MemAddress ma = (MemAddress)ctrlDicSignal["memAddress"];
+            if (ma.ReadOnly)
+            {
+                // 只读的地址不写，控件恢复为地址的值
+                bLoading = true;
+                try
+                {
+                    MemChangedControl(sender, ctrlDicSignal);
+                }
+                finally
+                {
+                    bLoading = false;
+                }
+                return;
+            }
+            ma.ValueT.Value = CheckedValue((CheckBox)sender, ma);
+            SendMemChangeMsg(ctrlDicSignal, sender);
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-using VelriFen.PrimitiveModule;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace VelriFen.ControllerFrame.Controllers
@@ -15,20 +15,28 @@ namespace VelriFen.ControllerFrame.Controllers
 
         protected override void MemChangedControl(object ctrl, Hashtable ctrlDic)
         {
-           
+            base.MemChangedControl(ctrl, ctrlDic);
+            if (ctrl is CheckBox)
+            {
+                AfterChkChanged(ctrl);
+            }
         }
 
         /// <summary>
-        /// Empty override: a change to the check box does nothing here unless a subclass acts on
-        /// it.
+        /// 写入地址后按选中与否改字色
         /// </summary>
         protected override void CheckBoxCon_CheckedChanged(object sender, EventArgs e)
         {
-
+            base.CheckBoxCon_CheckedChanged(sender, e);
+            AfterChkChanged(sender);
         }
+        /// <summary>
+        /// 选中时红字，否则为默认的字色
+        /// </summary>
         protected virtual void AfterChkChanged(object chkBox)
         {
-           
+            CheckBox chk = (CheckBox)chkBox;
+            chk.ForeColor = chk.Checked ? Color.Red : SystemColors.ControlText;
         }
 
     }

@@ -4,7 +4,6 @@ using VelriFen.ControllerFrame.WorkEnvironment;
 using VelriFen.WorkFlow;
 using VelriFen.LittleDB;
 using VelriFen.Globals;
-using ConversionHelper;
 using VelriFen.ControllerFrame.UIValidate;
 using System.Windows.Forms;
 using VelriFen.UCs;
@@ -25,8 +24,10 @@ namespace VelriFen.ControllerFrame.Controllers
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected override string GetText(Hashtable ctrlDic)
 		{
-            // Returns null, so the label receives no text from this override.
-            return null;
+            // 名字：寄存器定义单元的同义符，没有定义时为地址的说明或地址本身
+            MemAddress ma = (MemAddress)ctrlDic["memAddress"];
+            string name = memUnit != null ? memUnit.sign : (ma.Info ?? ma.ToString());
+            return name + "\n" + base.GetText(ctrlDic);
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public LabelViewCon()

@@ -7,6 +7,7 @@ using VelriFen.ControllerFrame.MemUIRefEx;
 using VelriFen.ControllerFrame.MemBaseEx;
 using VelriFen.ControllerFrame.UIValidate;
 using VelriFen.ControllerFrame.Interface;
+using VelriFen.LittleDB.MemDB;
 
 using MyIvTextBoxNameSpace;
 using VelriFen.ControllerFrame.MemBaseEx.DRDisplay.Controllers;
@@ -49,9 +50,9 @@ namespace VelriFen.ControllerFrame.Controllers
                             }
                             foreach (object ctrl in dic.Keys)
                             {
-                                if (ctrlDics[ctrl]["memAddress"] == ctrlDic["memAddress"])
+                                if (ctrlDics[ctrl]["memAddress"] == ctrlDic["memAddress"] && IsBoundToMe(ctrl))
                                 {
-                                    MemChangedControl(ctrl, ctrlDic);
+                                    MemChangedControl(ctrl, ctrlDics[ctrl]);
                                 }
                             }
                             break;
@@ -69,9 +70,13 @@ namespace VelriFen.ControllerFrame.Controllers
                     ctrl is Label
                     )
                 {
-                    (ctrl as Label).Text = GetText(ctrlDic);
+                    (ctrl as Label).Text = GetTextFromCtrlDic(ctrlDic);
                 }
             }
+            /// <summary>
+            /// 控件表的地址在当前寄存器配置里的定义单元，memVal为地址的值；没有定义时为null
+            /// </summary>
+            protected MemUnit memUnit;
 
 
 
@@ -86,24 +91,26 @@ namespace VelriFen.ControllerFrame.Controllers
             {
                 MemAddress mdrs = ((MemAddress)ctrlDic["memAddress"]);
                 string formatOut;
+                // 换算只用于显示，地址里的值不变
+                ulong? value = mdrs.ValueT.Value;
+                // 没有dataIOType时按0（十进制）显示
+                TxtBoxDecimalType dataIOType = (TxtBoxDecimalType)Convert.ToInt32(ctrlDic["dataIOType"]);
                 if (!ctrlDic.Contains(this.GetType().Name + "Format"))
                 {
                     if (mems.dicFormatOutInstance.Dots.Contains(mdrs.Addr))
                     {
-                        // The converted value replaces ValueT.Value on the address itself, not
-                        // only in the returned text.
-                        mdrs.ValueT.Value = mdrs.Enty.Format.GetDataValue(mdrs.ValueT.Value);
+                        value = mdrs.Enty.Format.GetDataValue(value);
                     }
 
-                    if ((TxtBoxDecimalType)ctrlDic["dataIOType"] == TxtBoxDecimalType.Base64)
+                    if (dataIOType == TxtBoxDecimalType.Base64)
                     {
                         formatFuncRouteToBase64 func = (formatFuncRouteToBase64)
                         mems.GetMem("DicFormatFunc0.ByBase64");
-                        formatOut = (string)func(mems, mdrs.ValueT.Value.Value.ToString(), null);
+                        formatOut = (string)func(mems, value.Value.ToString(), null);
                     }
                     else
                     {
-                        formatOut = DRFashion.FormatValue(mdrs.ValueT.Value.Value, (TxtBoxDecimalType)ctrlDic["dataIOType"]);
+                        formatOut = DRFashion.FormatValue(value.Value, dataIOType);
                     }
                 }
                 else
@@ -118,6 +125,11 @@ namespace VelriFen.ControllerFrame.Controllers
             #region implement iinterface
             public string GetTextFromCtrlDic(System.Collections.Hashtable ctrlDic)
             {
+                memUnit = MemAndCfgFileInteract.GetMemUnit(ctrlDic, mems);
+                if (memUnit != null)
+                {
+                    memUnit.memVal = ((MemAddress)ctrlDic["memAddress"]).ValueT.Value ?? 0;
+                }
                 return GetText(ctrlDic);
             }
             #endregion

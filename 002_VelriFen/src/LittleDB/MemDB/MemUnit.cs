@@ -39,6 +39,19 @@ namespace VelriFen.LittleDB.MemDB
         public int PageNo;
         [XmlIgnore]
         public string MemName;
+        /// <summary>
+        /// 地址的原值（显示用，不存）
+        /// </summary>
+        [XmlIgnore]
+        public ulong memVal;
+
+        /// <summary>
+        /// 原值按放大的位数scaleUp显示成带小数的文字，如(1234, 2)为"12.34"
+        /// </summary>
+        public static string GetStrC(ulong value, int scaleUp)
+        {
+            return ((decimal)value / (decimal)Math.Pow(10, scaleUp)).ToString("F" + scaleUp, System.Globalization.CultureInfo.InvariantCulture);
+        }
 
         public MemAddress ToMemAddr()
         {
