@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using VelriFen.ControllerFrame;
 using VelriFen.ControllerFrame.Controllers;
@@ -120,6 +121,91 @@ namespace CommManager.Tests
                 Assert.Equal("2", lblSw.Text);
                 r.Set(lblSw, 5);
                 Assert.Equal("0", lblSw.Text);
+            }
+        }
+
+        [Fact]
+        public void CheckBoxesShowAndWriteTheRegisterOrOneBit()
+        {
+            CheckBox chk = new CheckBox { Name = "chk" }, chkRed = new CheckBox { Name = "chkRed" },
+                chkBit = new CheckBox { Name = "chkBit" }, chkRO = new CheckBox { Name = "chkRO" };
+            using (var r = new Rig(new[] {
+                    "chk=$(c|p0|HOLDTREGR10:R)$(con|chk)", "chkRed=$(r|p0|HOLDTREGR11:R)$(con|red)",
+                    "chkBit=$(b|p0|HOLDTREGR12:R:3:1)$(con|bit)", "chkRO=$(ro|p0|R|HOLDTREGR13:R)$(con|chk)" },
+                new ControllerBase[] { new CheckBoxCon { ID = "chk" }, new CheckBoxSelRed { ID = "red" }, new CheckBoxBitInAddr { ID = "bit" } },
+                chk, chkRed, chkBit, chkRO))
+            {
+                r.Set(chk, 1);
+                Assert.True(chk.Checked);
+                chk.Checked = false;
+                Assert.Equal(0ul, r.Addr(chk).ValueT.Value);
+                Assert.True(r.Sent(chk));
+
+                r.Set(chkRed, 1);
+                Assert.Equal(Color.Red, chkRed.ForeColor);
+                chkRed.Checked = false;
+                Assert.Equal(0ul, r.Addr(chkRed).ValueT.Value);
+                Assert.Equal(SystemColors.ControlText, chkRed.ForeColor);
+
+                r.Set(chkBit, 0x8);
+                Assert.True(chkBit.Checked);
+                r.Set(chkBit, 0x7);
+                Assert.False(chkBit.Checked);
+                chkBit.Checked = true;
+                Assert.Equal(0xFul, r.Addr(chkBit).ValueT.Value);
+                Assert.True(r.Sent(chkBit));
+
+                // a read-only register is not written: the box goes back to its value
+                r.frm.got.Clear();
+                chkRO.Checked = true;
+                Assert.False(chkRO.Checked);
+                Assert.Null(r.Addr(chkRO).ValueT.Value);
+                Assert.False(r.Sent(chkRO));
+            }
+        }
+
+        class Cmb : ComboBox
+        {
+            public void Hover(int i)
+            {
+                OnDropDown(EventArgs.Empty);
+                using (var g = CreateGraphics())
+                {
+                    OnDrawItem(new DrawItemEventArgs(g, Font, new Rectangle(0, 0, 80, 16), i, DrawItemState.Selected));
+                }
+            }
+        }
+
+        [Fact]
+        public void CombosWriteTheRegisterAndCommentTheHoveredItem()
+        {
+            Cmb cmb = new Cmb { Name = "cmbSpd" }, cmbNo = new Cmb { Name = "cmbNo" };
+            cmb.Items.AddRange(new object[] { "1", "2", "3" });
+            cmbNo.Items.AddRange(new object[] { "1", "2" });
+            using (var r = new Rig(new[] {
+                    "cmbSpd=$(m|p0|HOLDTREGR14:R)$(cmt|慢速|中速|快速)$(con|mx,cmt)", "cmbNo=$(n|p0|HOLDTREGR15:R)$(con|cmt)" },
+                new ControllerBase[] { new ComboxBoxConMutexLs { ID = "mx" }, new ComboComments { ID = "cmt" } },
+                cmb, cmbNo))
+            {
+                r.frm.Show();
+                r.Set(cmb, 2);
+                Assert.Equal(2, cmb.SelectedIndex);
+                cmb.SelectedIndex = 1;
+                Assert.Equal(1ul, r.Addr(cmb).ValueT.Value);
+                Assert.True(r.Sent(cmb));
+
+                cmb.Hover(1);
+                Label tip = null;
+                foreach (Control c in r.frm.Controls)
+                {
+                    if (c is Label) tip = (Label)c;
+                }
+                Assert.Equal("中速", tip.Text);
+                Assert.True(tip.Visible);
+                // no comments in the definition: nothing is shown
+                cmbNo.Hover(0);
+                Assert.Contains(r.frm.Controls.Cast<Control>(), c => c is Label && c.Text == "" && !c.Visible);
+                r.frm.Close();
             }
         }
     }
