@@ -208,5 +208,164 @@ namespace CommManager.Tests
                 r.frm.Close();
             }
         }
+
+        class Trk : TrackBar
+        {
+            public void Drag(int v)
+            {
+                var m = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+                OnMouseDown(m);
+                Value = v;
+                OnMouseUp(m);
+            }
+        }
+
+        [Fact]
+        public void TrackBarShowsTheRegisterAndADragWritesIt()
+        {
+            Trk trk = new Trk { Name = "trk", Maximum = 100 }, trkNo = new Trk { Name = "trkNo", Maximum = 100 };
+            Label lbl = new Label { Name = "lblTrk" };
+            var mfrm = CWorkEnvRef.env.MFrm;
+            using (var r = new Rig(new[] {
+                    "trk=$(t|p0|HOLDTREGR16:R)$(con|trk)", "lblTrk=$(t|p0|HOLDTREGR16:R)$(con|lv)", "trkNo=$(n|p0)$(con|trk2)" },
+                new ControllerBase[] { new TrackbarCon { ID = "trk" }, new VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon { ID = "lv" }, new TrackbarCon { ID = "trk2" } },
+                trk, lbl, trkNo))
+            {
+                CWorkEnvRef.env.MFrm = r.frm;
+                try
+                {
+                    r.Set(trk, 30);
+                    Assert.Equal(30, trk.Value);
+                    trk.Drag(55);
+                    Assert.Equal(55ul, r.Addr(trk).ValueT.Value);
+                    Assert.True(r.Sent(trk));
+                    Assert.Equal("55", lbl.Text);
+                    // no address in the definition: the drag writes nothing
+                    r.frm.got.Clear();
+                    trkNo.Drag(7);
+                    Assert.Empty(r.frm.got);
+                }
+                finally
+                {
+                    CWorkEnvRef.env.MFrm = mfrm;
+                }
+            }
+        }
+
+        [Fact]
+        public void VisibilityAndImageFollowTheRegister()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "img" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            new Bitmap(2, 2).Save(Path.Combine(dir, "b.png"));
+            Panel pnl = new Panel { Name = "pnl" }, pnlNo = new Panel { Name = "pnlNo" };
+            PictureBox pic = new PictureBox { Name = "pic" };
+            using (var r = new Rig(new[] {
+                    "pnl=$(v|p0|HOLDTREGR17:R)$(vi|p0>0)$(con|vis)", "pnlNo=$(v|p0|HOLDTREGR17:R)$(con|vis)",
+                    "pic=$(i|p0|HOLDTREGR18:R)$(viewf|p0|" + dir + "/a.png|" + dir + "/b.png)$(con|img)" },
+                new ControllerBase[] { new VisibleCon { ID = "vis" }, new ImageCon { ID = "img" } },
+                pnl, pnlNo, pic))
+            {
+                r.frm.Show();
+                r.mems.SetUshortValue("HOLDTREG", 17, 1);
+                r.Set(pnl, 1);
+                Assert.True(pnl.Visible);
+                r.mems.SetUshortValue("HOLDTREG", 17, 0);
+                r.Set(pnl, 0);
+                Assert.False(pnl.Visible);
+                // without a $(vi|..) entry the panel stays shown
+                Assert.True(pnlNo.Visible);
+
+                r.mems.SetUshortValue("HOLDTREG", 18, 1);
+                r.Set(pic, 1);
+                Assert.Equal(2, pic.Image.Width);
+                // a.png does not exist
+                r.mems.SetUshortValue("HOLDTREG", 18, 0);
+                r.Set(pic, 0);
+                Assert.Null(pic.Image);
+                r.frm.Close();
+            }
+            Directory.Delete(dir, true);
+        }
+
+        class Txt : TextBox
+        {
+            public void Got() { OnGotFocus(EventArgs.Empty); }
+            public void Key(char c) { OnKeyPress(new KeyPressEventArgs(c)); }
+        }
+
+        [Fact]
+        public void AddressTextBoxIsEditableOnlyWhileFocusedAndEnterCommits()
+        {
+            Txt txt = new Txt { Name = "txtIp", ReadOnly = true };
+            using (var r = new Rig(new[] { "txtIp=$(ip|p0)$(con|tb)" }, new ControllerBase[] { new TextBoxConNoMems { ID = "tb" } }, txt))
+            {
+                txt.Got();
+                Assert.False(txt.ReadOnly);
+                Assert.Same(txt, GM.RefCommonDic()[MemoryTable.cCurSwitchTextBoxCon]);
+                txt.Key('\r');
+                Assert.True(txt.ReadOnly);
+                Assert.Null(GM.RefCommonDic()[MemoryTable.cCurSwitchTextBoxCon]);
+                Assert.Equal(GM.GetLightGreen(), txt.BackColor);
+            }
+        }
+
+        public class FrmOpened : FrmBaseController { }
+
+        class Export : ExportDgv2Csv
+        {
+            public string path; public bool asked;
+            protected override DialogResult GetSavePath(ref string p) { asked = true; p = path; return DialogResult.OK; }
+        }
+
+        class ExportRow : ExportSingleDgvRow2Csv
+        {
+            public string path;
+            protected override DialogResult GetSavePath(ref string p) { p = path; return DialogResult.OK; }
+        }
+
+        [Fact]
+        public void ClicksRunACommandOpenAFormAndExportTheGrid()
+        {
+            Button btnCmd = new Button { Name = "btnCmd" }, btnOpen = new Button { Name = "btnOpen" },
+                btnCsv = new Button { Name = "btnCsv" }, btnRow = new Button { Name = "btnRow" }, btnNo = new Button { Name = "btnNo" };
+            var dgv = new DataGridView { Name = "dgvRec", AllowUserToAddRows = false };
+            dgv.Columns.Add("n", "名称");
+            dgv.Columns.Add("v", "值");
+            dgv.Rows.Add("速度", "12");
+            dgv.Rows.Add("温度", "30");
+            var csv = new Export { ID = "csv", path = Path.GetTempFileName() };
+            var row = new ExportRow { ID = "row", path = Path.GetTempFileName() };
+            var none = new Export { ID = "none", path = Path.GetTempFileName() };
+            using (var r = new Rig(new[] {
+                    "btnCmd=$(c|p0)$(cmd|SaveCfg)$(con|click)", "btnOpen=$(o|p0)$(cmd|CommManager.Tests.ValueControllersTests+FrmOpened)$(con|open)",
+                    "btnCsv=$(e|p0)$(dgv|dgvRec)$(con|csv)", "btnRow=$(e|p0)$(dgv|dgvRec)$(con|row)", "btnNo=$(e|p0)$(con|none)" },
+                new ControllerBase[] { new ControlClickCon { ID = "click" }, new OpenFrm { ID = "open" }, csv, row, none },
+                btnCmd, btnOpen, btnCsv, btnRow, btnNo, dgv))
+            {
+                object ran = null;
+                r.mems.SetMem("SaveCfg", (EventHandler)((o, e) => ran = o));
+                r.frm.Show();
+                btnCmd.PerformClick();
+                Assert.Same(btnCmd, ran);
+
+                btnOpen.PerformClick();
+                var opened = Application.OpenForms.OfType<FrmOpened>().Single();
+                Assert.Same(r.mems, opened.Mems);
+                opened.Close();
+
+                var gb = System.Text.Encoding.GetEncoding("gb2312");
+                btnCsv.PerformClick();
+                Assert.Equal(new[] { "名称,值", "速度,12", "温度,30" }, File.ReadAllLines(csv.path, gb));
+                dgv.CurrentCell = dgv.Rows[1].Cells[0];
+                btnRow.PerformClick();
+                Assert.Equal(new[] { "属性,数据", "名称,温度", "值,30" }, File.ReadAllLines(row.path, gb));
+                // no grid in the definition: nothing is asked or written
+                btnNo.PerformClick();
+                Assert.False(none.asked);
+                r.frm.Close();
+            }
+            foreach (var f in new[] { csv.path, row.path, none.path }) File.Delete(f);
+        }
     }
 }

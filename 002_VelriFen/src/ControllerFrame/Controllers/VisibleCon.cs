@@ -13,15 +13,21 @@ namespace VelriFen.ControllerFrame.Controllers
     {
         public override void AddUIEle(Object ctrl, Hashtable ctrlDic)
         {
+            base.AddUIEle(ctrl, ctrlDic);
         }
 
         public override void MsgHandlerBody(VelriFen.WorkFlow.CMsg msg)
         {
+            base.MsgHandlerBody(msg);
         }
 
         protected override void MemChangedControl(Object ctrl, Hashtable ctrlDic)
         {
-
+            if (ctrl is System.Windows.Forms.Control)
+            {
+                // 解析不了时显示
+                ((System.Windows.Forms.Control)ctrl).Visible = GetVisibleFromCtrlDic(ctrlDic, true);
+            }
         }
 
         /// <summary>
@@ -30,7 +36,8 @@ namespace VelriFen.ControllerFrame.Controllers
         /// <param name="bParseFailed">如果解析错误,则返回</param>
         protected virtual Boolean GetVisibleFromCtrlDic(Hashtable ctrlDic, Boolean bParseFailed)
         {
-            return true;
+            // 定义中的$(vi|条件|地址)：条件里的p0,p1..是各地址（没有时为控件地址）在内存中的值
+            return uiElePsr.ParseVi(ctrlDic, mems, bParseFailed);
         }
     }
 }
