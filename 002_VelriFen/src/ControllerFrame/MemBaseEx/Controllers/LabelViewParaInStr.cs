@@ -1,4 +1,5 @@
 using System.Collections;
+using Spring.Context;
 using VelriFen.Globals;
 using System.Runtime.CompilerServices;
 
@@ -13,13 +14,13 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
     public class LabelViewParaInStr : LabelViewCon
     {
         /// <summary>
-        /// Builds the label text from the control's settings dictionary.
+        /// 参数串为上下文（mems的"Context"）中的"system2dBAp"，其中的{0}换成地址的值
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override string GetText(Hashtable ctrlDic)
         {
-            // Returns a string; callers receive null from this body.
-            return null;
+            IApplicationContext cxt = (IApplicationContext)mems.GetMem("Context");
+            return string.Format((string)cxt.GetObject("system2dBAp"), base.GetText(ctrlDic));
         }
     }
 }

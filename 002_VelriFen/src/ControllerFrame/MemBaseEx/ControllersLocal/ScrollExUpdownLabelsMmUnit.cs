@@ -51,9 +51,9 @@ namespace VelriFen.ControllerFrame.MemBaseEx.ControllersLocal
 
                     for (int iLoop = 0; iLoop < itemDim; iLoop++)
                     {
-                        // Column 0 takes the name part at the same index; the other columns come
+                        // Column 0 takes the name part after the prefix; the other columns come
                         // from capability fields keyed "1", "2" and so on.
-                        paraS[0] = param[iLoop];
+                        paraS[0] = param[iLoop + 1];
 
                         for (int j = 1; j < capabilityDim; j++)
                             paraS[j] = nuDown.MachineUnit.CapabilityList[iLoop][j.ToString()];
@@ -90,32 +90,65 @@ namespace VelriFen.ControllerFrame.MemBaseEx.ControllersLocal
 
         }
 
+        //滑块与数字框同范围
         public override void LoadScrollBarEx(Control ctrl, Hashtable ctrlDic)
         {
+            SubGroup sg = (SubGroup)ctrlDic[EnumCtrlDicKey.SUBGROUP];
+            double interval = 1;
+            sg.scroll = ctrl;
+            ctrl.GetType().GetProperty("Minimum").SetValue(ctrl, (int)sg.upDown.Minimum, null);
+            ctrl.GetType().GetProperty("Maximum").SetValue(ctrl, (int)sg.upDown.Maximum, null);
+            if (GetInterval(sg.upDown, ctrlDic, ref interval))
+                ctrl.GetType().GetProperty("SmallChange").SetValue(ctrl, Math.Max(1, (int)(interval * Factor(sg))), null);
         }
 
+        //以毫米显示
         public override string GetLabelText(Hashtable ctrlDic)
         {
-            return "";
+            SubGroup sg = (SubGroup)ctrlDic[EnumCtrlDicKey.SUBGROUP];
+            return sg.value * Factor(sg) + " mm";
+        }
+
+        /// <summary>
+        /// 数字框的Tag为内存值到毫米的系数（能力表第4列），没有时为1
+        /// </summary>
+        protected static double Factor(SubGroup sg)
+        {
+            return sg.upDown.Tag == null ? 1 : Convert.ToDouble(sg.upDown.Tag);
+        }
+
+        //坐标刷新：控件显示毫米值
+        protected override void CoordinateFlash(object sender)
+        {
+            object key = GetGroupKey(sender);
+            SubGroup sg = (SubGroup)htForSubGs[key];
+            double mm = sg.value * Factor(sg);
+            sg.upDown.Value = (decimal)mm;
+            if (sg.scroll != null)
+                sg.scroll.GetType().GetProperty("Value").SetValue(sg.scroll, (int)mm, null);
+            string text = GetLabelText(ctrlDics[key]);
+            if (sg.label != null && !string.IsNullOrEmpty(text))
+                sg.label.Text = text;
         }
 
         public override double GetOldB(object sender, SubGroup sg)
         {
 
-            return 0;
+            return sg.value;
         }
 
+        //C2：控件的新值（毫米），C：组当前的内存值
         public override void GetOldAndNewValue(object sender, SubGroup sg, ref double C2, ref double C)
         {
-         
-
+            C2 = ValueOf(sender);
+            C = sg.value;
         }
 
         //根据C1获取B1数值
         public override double ComputeNB1fromNC1(object sender, SubGroup sg)
         {
             double NB1 = 0;
-             
+            NB1 = Math.Round(ValueOf(sender) / Factor(sg));
 
 
             return NB1;
@@ -132,24 +165,27 @@ namespace VelriFen.ControllerFrame.MemBaseEx.ControllersLocal
 
         public override void SaveChangedValue(object sender, ScrollExUpdownLabelBase.SubGroup sg)
         {
-
+            base.SaveChangedValue(sender, sg);
 
         }
 
 
+        //数字框一步对应的内存值
         public override bool GetInterval(Control ctrl, Hashtable ctrlDic, ref double interval)
         {
-
-
+            NumericUpDown upDown = ctrl as NumericUpDown;
+            if (upDown == null)
+                return false;
+            interval = (double)upDown.Increment / (upDown.Tag == null ? 1 : Convert.ToDouble(upDown.Tag));
             return true;
         }
 
         //比较C1进度是否超过XX1   &&  比较C2进度是否超过XX2
         public override bool CmpNBandB(object sender, ScrollExUpdownLabelBase.SubGroup sgTrigger, double NB, double B)
         {
-      
+            double mm = NB * Factor(sgTrigger);
 
-            return true;
+            return mm >= (double)sgTrigger.upDown.Minimum && mm <= (double)sgTrigger.upDown.Maximum;
         }
 
     }

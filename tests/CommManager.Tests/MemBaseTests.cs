@@ -1,0 +1,217 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using VelriFen.ControllerFrame;
+using VelriFen.ControllerFrame.Controllers;
+using VelriFen.ControllerFrame.Interface;
+using VelriFen.ControllerFrame.MemBaseEx.Controllers;
+using VelriFen.ControllerFrame.MemBaseEx.ControllersLocal;
+using VelriFen.ControllerFrame.UIValidate;
+using VelriFen.ControllerFrame.WorkEnvironment;
+using VelriFen.CtrlEx.LocalCtrlEx;
+using VelriFen.Frms;
+using VelriFen.Globals;
+using VelriFen.PrimitiveModule;
+using VelriFen.UCs;
+using Xunit;
+
+namespace CommManager.Tests
+{
+    [Collection("ControllerFrame")]
+    public class MemBaseTests
+    {
+        class Ctx : Spring.Context.IApplicationContext
+        {
+            public Dictionary<string, object> objs = new Dictionary<string, object>();
+            public bool ContainsObject(string name) { return objs.ContainsKey(name); }
+            public object GetObject(string name) { return objs[name]; }
+        }
+
+        class Fmt : IGetFormatHandler
+        {
+            public object FormatHandler(string value) { return "2024/1/2 3:04:" + value; }
+        }
+
+        // The program's set-up (see ControllersTests): definitions and controllers; Bind adds the controls to the form.
+        internal class Setup : IDisposable
+        {
+            public MemsManager mems = BindingTests.Regs();
+            public CWorkEnvironment env = new CWorkEnvironment();
+            public ValidateProcessMan vman = new ValidateProcessMan();
+            public FrmBaseController frm = new FrmBaseController();
+            public UICntDic uiDic;
+            public UIControllerBinderBase binder;
+
+            public Setup(string[] defs, params ControllerBase[] cons)
+            {
+                uiDic = BindingTests.Load(defs);
+                var conMan = new ControllersManager();
+                var main = new MainForm { ID = "main", Mems = mems, env = env };
+                main.SetMem("Log", new LogFileWraper { AppCfgFile = new SimpleCfgFile() });
+                main.SetMem("uiValidateMan", vman);
+                mems.SetMem("MainForm", main);
+                mems.SetMem("CurrentEnv", env);
+                mems.SetMem("ConMan", conMan);
+                mems.SetMem("UIDic", uiDic);
+                ValidateProcessMan.GetInstance().container[mems] = vman;
+                var psr = new UICntEleParser();
+                foreach (ControllerBase c in cons)
+                {
+                    c.Mems = mems;
+                    c.env = env;
+                    c.UIElePsr = psr;
+                    c.Initial();
+                    conMan.Add(c);
+                }
+                frm.Mems = mems;
+                frm.env = env;
+                mems.mainForm = frm;
+                binder = new UIControllerBinderBase { ConMan = conMan, UIDic = uiDic };
+            }
+
+            public Hashtable Def(string name) { return (Hashtable)uiDic[name]; }
+
+            public void Bind(params Control[] ctrls)
+            {
+                frm.Controls.AddRange(ctrls);
+                frm.CreateControl();
+                binder.UpdateCtrlDic(frm);
+            }
+
+            public MemAddress Addr(Control c) { return (MemAddress)binder.GetCtrlDic(c)["memAddress"]; }
+
+            public void Dispose()
+            {
+                binder.RemoveObjFromControllers(frm);
+                ValidateProcessMan.GetInstance().container.Remove(mems);
+                frm.Dispose();
+            }
+        }
+
+        [Fact]
+        public void GroupFollowsTheRegisterAndWritesUserChanges()
+        {
+            var grp = new ScrollExUpdownLabelsCon { ID = "grp" };
+            var pct = new ScrollExUpdownLabelsPercentCon { ID = "pct" };
+            var g = new ScrollExUpdownLabelsCon.SubGroup { upDown = new NumericUpDown { Name = "numSpd", Maximum = 100 }, scroll = new ScrollBarEx(), label = new Label() };
+            var p = new ScrollExUpdownLabelsCon.SubGroup { upDown = new NumericUpDown { Name = "numPct", Maximum = 200 }, scroll = new ScrollBarEx(), label = new Label() };
+            using (var s = new Setup(new[] { "numSpd=$(spd|p0|HOLDTREGR3:R)$(con|grp)", "numPct=$(pct|p0|HOLDTREGR4:R)$(con|pct)" }, grp, pct))
+            {
+                s.Def("numSpd")[EnumCtrlDicKey.SUBGROUP] = g;
+                s.Def("numPct")[EnumCtrlDicKey.SUBGROUP] = p;
+                s.Bind(g.upDown, g.scroll, g.label, p.upDown, p.scroll, p.label);
+                var ma = s.Addr(g.upDown);
+                ma.ValueT.Value = 40;
+                grp.SendMemChangeMsg(ma);
+                Assert.Equal(new object[] { 40m, 40, "40" }, new object[] { g.upDown.Value, g.scroll.Value, g.label.Text });
+
+                g.scroll.Value = 70;
+                Assert.Equal(70ul, ma.ValueT.Value);
+                Assert.Equal(new object[] { 70m, "70" }, new object[] { g.upDown.Value, g.label.Text });
+                g.upDown.Value = 65;
+                Assert.Equal(65ul, ma.ValueT.Value);
+                Assert.Equal(65, g.scroll.Value);
+
+                p.upDown.Value = 50;
+                Assert.Equal(new object[] { 50ul, 50, "25%" }, new object[] { s.Addr(p.upDown).ValueT.Value, p.scroll.Value, p.label.Text });
+
+                // a register value beyond the up-down's limit is refused; the group keeps its value
+                ma.ValueT.Value = 150;
+                Assert.Throws<ArgumentOutOfRangeException>(() => grp.SendMemChangeMsg(ma));
+                Assert.Equal(new object[] { 65m, 65, "65" }, new object[] { g.upDown.Value, g.scroll.Value, g.label.Text });
+            }
+        }
+
+        [Fact]
+        public void MmUnitGroupShowsMillimetresAndRefusesValuesBeyondItsLimit()
+        {
+            var mm = new ScrollExUpdownLabelsMmUnit { ID = "mm" };
+            var cus = new ScrollExUpdownLabelsMmUnitCusLabel { ID = "cus" };
+            var nud = new MachineUnitNumUpDown { Name = "nudLen_a", Maximum = 500, Tag = 0.5 };
+            var nudW = new MachineUnitNumUpDown { Name = "nudW_b", Maximum = 500 };
+            var g = new ScrollExUpdownLabelBase.SubGroup { scroll = new ScrollBarEx(), label = new Label() };
+            var w = new ScrollExUpdownLabelBase.SubGroup { scroll = new ScrollBarEx(), label = new Label { Text = "W" } };
+            using (var s = new Setup(new[] { "nudLen_a=$(len|p0|HOLDTREGR5:R)$(con|mm)", "nudW_b=$(w|p0|HOLDTREGR6:R)$(con|cus)" }, mm, cus))
+            {
+                foreach (var (con, c, sg) in new[] { (mm, nud, g), (cus, nudW, w) })
+                {
+                    s.Def(c.Name)[EnumCtrlDicKey.SUBGROUP] = sg;
+                    con.LoadNumericUpdown(c, s.Def(c.Name));
+                    con.LoadScrollBarEx((Control)sg.scroll, s.Def(c.Name));
+                }
+                s.Bind(nud, (Control)g.scroll, g.label, nudW, (Control)w.scroll, w.label);
+                var ma = s.Addr(nud);
+                ma.ValueT.Value = 400;
+                mm.SendMemChangeMsg(ma);
+                Assert.Equal(new object[] { 200m, 200, "200 mm" }, new object[] { nud.Value, ((ScrollBarEx)g.scroll).Value, g.label.Text });
+
+                ((ScrollBarEx)g.scroll).Value = 50;
+                Assert.Equal(100ul, ma.ValueT.Value);
+                Assert.Equal(50m, nud.Value);
+
+                // 9000 is 4500 mm, past the 500 mm limit: nothing moves
+                ma.ValueT.Value = 9000;
+                mm.SendMemChangeMsg(ma);
+                Assert.Equal(new object[] { 50m, 50, "50 mm" }, new object[] { nud.Value, ((ScrollBarEx)g.scroll).Value, g.label.Text });
+
+                // the custom label keeps its own text
+                nudW.Value = 30;
+                Assert.Equal(30ul, s.Addr(nudW).ValueT.Value);
+                Assert.Equal("W", w.label.Text);
+            }
+
+            // without a scroll bar the unit's capability list fills the groups named after the prefix
+            var a = new ScrollExUpdownLabelBase.SubGroup { upDown = new NumericUpDown { Name = "a" }, label = new Label() };
+            var b = new ScrollExUpdownLabelBase.SubGroup { upDown = new NumericUpDown { Name = "b" }, label = new Label() };
+            var unit = new MachineUnitNumUpDown { Name = "unit_a_b" };
+            unit.MachineUnit.CapabilityList.FieldNames = new[] { "name", "value", "max", "min", "factor", "text" };
+            unit.MachineUnit.CapabilityList.Add(new Hashtable { { "1", 3 }, { "2", 10 }, { "3", 0 }, { "4", 1 }, { "5", "A" } });
+            unit.MachineUnit.CapabilityList.Add(new Hashtable { { "1", 7 }, { "2", 20 }, { "3", 1 }, { "4", 2 }, { "5", "B" } });
+            mm.LoadNumericUpdown(unit, new Hashtable { { EnumCtrlDicKey.SUBGROUP, new ScrollExUpdownLabelBase.SubGroup() }, { EnumCtrlDicKey.SUBGROUPS, new[] { a, b } } });
+            Assert.Equal(new object[] { "A", 20m, 14m, "B", unit }, new object[] { a.label.Tag, b.upDown.Maximum, b.upDown.Value, b.label.Tag, a.upDown });
+        }
+
+        [Fact]
+        public void LedColourFollowsTheRegister()
+        {
+            var led = new LEDColorView { ID = "led" };
+            var lbl = new Label { Name = "lblLed", ForeColor = Color.Black, BackColor = Color.White };
+            using (var s = new Setup(new[] { "lblLed=$(led|p0|HOLDTREGR7:R)$(con|led)$(label.forcecolor||HOLDTREGR7:R[g])$(control.backcolor|p0>1|HOLDTREGR7:R[r])" }, led))
+            {
+                s.Bind(lbl);
+                foreach (var (v, fore, back) in new[] { (1, Color.Green, Color.White), (2, Color.Green, Color.Red), (0, Color.Black, Color.White) })
+                {
+                    s.mems.SetUshortValue("HOLDTREG", 7, (ushort)v);
+                    led.SendMemChangeMsg(s.Addr(lbl));
+                    Assert.Equal(fore.ToArgb(), lbl.ForeColor.ToArgb());
+                    Assert.Equal(back.ToArgb(), lbl.BackColor.ToArgb());
+                }
+            }
+        }
+
+        [Fact]
+        public void LabelsShowTimeSpansDatesAndValuesInAParameterString()
+        {
+            var cons = new ControllerBase[] { new LabelTspanMs { ID = "ts" }, new LabelViewDateTime { ID = "dt" }, new LabelViewParaInStr { ID = "para" } };
+            var lbls = new[] { new Label { Name = "lblT" }, new Label { Name = "lblD" }, new Label { Name = "lblP" } };
+            using (var s = new Setup(new[] { "lblT=$(t|p0|HOLDTREGR8:R)$(con|ts)", "lblD=$(d|p0|HOLDTREGR9:R)$(con|dt)", "lblP=$(p|p0|HOLDTREGR10:R)$(con|para)" }, cons))
+            {
+                var ctx = new Ctx();
+                ctx.objs["system2dBAp"] = "噪声 {0} dBA";
+                s.mems.SetMem("Context", ctx);
+                s.Def("lblD")["LabelViewDateTimeFormat"] = new Fmt();
+                foreach (var l in lbls) s.Def(l.Name)["dataIOType"] = MyIvTextBoxNameSpace.TxtBoxDecimalType.Decimal;
+                s.Bind(lbls);
+                ulong[] values = { 3723004, 5, 65 };
+                for (int i = 0; i < 3; i++)
+                {
+                    s.Addr(lbls[i]).ValueT.Value = values[i];
+                    cons[i].SendMemChangeMsg(s.Addr(lbls[i]));
+                }
+                Assert.Equal(new[] { "1:02:03.004", "2024-01-02 03:04:05", "噪声 65 dBA" }, Array.ConvertAll(lbls, l => l.Text));
+            }
+        }
+    }
+}
