@@ -2,19 +2,25 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using VelriFen.ControllerFrame;
 using VelriFen.ControllerFrame.Controllers;
 using VelriFen.ControllerFrame.Interface;
 using VelriFen.ControllerFrame.MemBaseEx.Controllers;
 using VelriFen.ControllerFrame.MemBaseEx.ControllersLocal;
+using VelriFen.ControllerFrame.MemUIRefEx;
 using VelriFen.ControllerFrame.UIValidate;
 using VelriFen.ControllerFrame.WorkEnvironment;
 using VelriFen.CtrlEx.LocalCtrlEx;
 using VelriFen.Frms;
 using VelriFen.Globals;
+using VelriFen.LittleDB;
+using VelriFen.LittleDB.MemDB;
 using VelriFen.PrimitiveModule;
 using VelriFen.UCs;
+using VelriFen.Xml;
 using Xunit;
 
 namespace CommManager.Tests
@@ -194,24 +200,82 @@ namespace CommManager.Tests
         [Fact]
         public void LabelsShowTimeSpansDatesAndValuesInAParameterString()
         {
-            var cons = new ControllerBase[] { new LabelTspanMs { ID = "ts" }, new LabelViewDateTime { ID = "dt" }, new LabelViewParaInStr { ID = "para" } };
-            var lbls = new[] { new Label { Name = "lblT" }, new Label { Name = "lblD" }, new Label { Name = "lblP" } };
-            using (var s = new Setup(new[] { "lblT=$(t|p0|HOLDTREGR8:R)$(con|ts)", "lblD=$(d|p0|HOLDTREGR9:R)$(con|dt)", "lblP=$(p|p0|HOLDTREGR10:R)$(con|para)" }, cons))
+            var cons = new ControllerBase[] { new LabelTspanMs { ID = "ts" }, new LabelViewDateTime { ID = "dt" }, new LabelViewParaInStr { ID = "para" }, new LabelViewSignPercent { ID = "pct" } };
+            var lbls = new[] { new Label { Name = "lblT" }, new Label { Name = "lblD" }, new Label { Name = "lblP" }, new Label { Name = "lblS" }, new Label { Name = "lblX" } };
+            var cus = new LabelViewParaInStrExCus { ID = "cus" };
+            var oldCfg = ConfigFileManager.Current;
+            ConfigFileManager.Current = (ConfigFile)XmlSerialUnserial.DeXmlSerialization(typeof(ConfigFile), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "memory.cfg"));
+            using (var s = new Setup(new[] { "lblT=$(t|p0|HOLDTREGR8:R)$(con|ts)", "lblD=$(d|p0|HOLDTREGR9:R)$(con|dt)", "lblP=$(p|p0|HOLDTREGR10:R)$(con|para)",
+                "lblS=$(s|p0|HOLDTREGR3:R)$(con|pct)", "lblX=$(x|p0|HOLDTREGR11:R)$(con|cus)" }, cons.Append(cus).ToArray()))
             {
                 var ctx = new Ctx();
                 ctx.objs["system2dBAp"] = "噪声 {0} dBA";
                 s.mems.SetMem("Context", ctx);
                 s.Def("lblD")["LabelViewDateTimeFormat"] = new Fmt();
-                foreach (var l in lbls) s.Def(l.Name)["dataIOType"] = MyIvTextBoxNameSpace.TxtBoxDecimalType.Decimal;
+                s.Def("lblX")[MemoryTable.cNotePath] = @"Tag\Tag";
                 s.Bind(lbls);
-                ulong[] values = { 3723004, 5, 65 };
-                for (int i = 0; i < 3; i++)
+                ulong[] values = { 3723004, 5, 65, 505 };
+                for (int i = 0; i < values.Length; i++)
                 {
                     s.Addr(lbls[i]).ValueT.Value = values[i];
                     cons[i].SendMemChangeMsg(s.Addr(lbls[i]));
                 }
-                Assert.Equal(new[] { "1:02:03.004", "2024-01-02 03:04:05", "噪声 65 dBA" }, Array.ConvertAll(lbls, l => l.Text));
+                // the custom text is the NoteText of the member the path names on the note's sender
+                var src = new Label { Tag = new Label { Tag = new { NoteText = "报警" } } };
+                s.frm.BroadcastMsg(new MemChangedMsg { from = src, ctrlDic = s.binder.GetCtrlDic(lbls[4]), note = new ThreadSafeNote(src, null) });
+                Assert.Equal(new[] { "1:02:03.004", "2024-01-02 03:04:05", "噪声 65 dBA", "50.5 %", "报警" }, Array.ConvertAll(lbls, l => l.Text));
             }
+            ConfigFileManager.Current = oldCfg;
+        }
+
+        [Fact]
+        public void ToggleShowsAndHidesAFormAndSelectAllChecksAPanel()
+        {
+            var frmT = new Form();
+            var frmV = new Form();
+            var tog = new ToggleFrm { ID = "tog", FrmToggle = frmT };
+            var vis = new ToggleAlwaysVisibleFrm { ID = "vis", FrmToggle = frmV };
+            var sel = new SelAllOrCancelAllMsg { ID = "sel" };
+            var btnT = new Button { Name = "btnT", Text = "开始" };
+            var btnV = new Button { Name = "btnV", Text = "开始" };
+            var btnA = new Button { Name = "btnA", Text = "全选" };
+            var c1 = new CheckBox();
+            var c2 = new CheckBox();
+            var inner = new Panel();
+            inner.Controls.Add(c2);
+            var panel = new Panel();
+            panel.Controls.AddRange(new Control[] { c1, inner });
+            using (var s = new Setup(new[] { "btnT=$(t|p0|HOLDTREGR12:R)$(con|tog)", "btnV=$(v|p0|HOLDTREGR13:R)$(con|vis)", "btnA=$(a|p0|HOLDTREGR14:R)$(con|sel)" }, tog, vis, sel))
+            {
+                s.Def("btnA")[MemoryTable.cNamesPrefix] = "chk";
+                s.Def("btnA")[MemoryTable.cBtnPanelDic] = new Hashtable { { "chk", panel } };
+                s.Bind(btnT, btnV, btnA, panel);
+                tog.ControlClickCon_Click(btnT, EventArgs.Empty);
+                Assert.True(frmT.Visible && btnT.Text == "停止");
+                tog.ControlClickCon_Click(btnT, EventArgs.Empty);
+                Assert.False(frmT.Visible);
+                Assert.Equal("开始", btnT.Text);
+                // closing the form hides it; the next click shows it again
+                tog.ControlClickCon_Click(btnT, EventArgs.Empty);
+                frmT.Close();
+                Assert.False(frmT.Visible || frmT.IsDisposed);
+                Assert.Equal("开始", btnT.Text);
+                tog.ControlClickCon_Click(btnT, EventArgs.Empty);
+                Assert.True(frmT.Visible);
+
+                vis.ControlClickCon_Click(btnV, EventArgs.Empty);
+                Assert.True(frmV.Visible && frmV.TopMost && btnV.Text == "停止");
+                vis.ControlClickCon_Click(btnV, EventArgs.Empty);
+                Assert.True(frmV.Visible && !frmV.TopMost && btnV.Text == "开始");
+
+                sel.ControlClickCon_Click(btnA, EventArgs.Empty);
+                Assert.True(c1.Checked && c2.Checked && btnA.Text == "取消全选");
+                sel.ControlClickCon_Click(btnA, EventArgs.Empty);
+                Assert.False(c1.Checked || c2.Checked);
+                Assert.Equal("全选", btnA.Text);
+            }
+            frmT.Dispose();
+            frmV.Dispose();
         }
     }
 }

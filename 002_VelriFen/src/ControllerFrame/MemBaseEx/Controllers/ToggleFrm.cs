@@ -33,10 +33,16 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
         }
 
         /// <summary>
-        /// Closing the form resets the button to its start text, so the next click shows it again.
+        /// Closing the form by the user only hides it and resets the button to its start text, so
+        /// the next click shows it again.
         /// </summary>
         void FrmToggle_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                FrmToggle.Hide();
+            }
             control.Text = "开始";
         }
 
