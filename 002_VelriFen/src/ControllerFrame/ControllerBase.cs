@@ -56,6 +56,12 @@ namespace VelriFen.ControllerFrame
         {
             // 按地址登记控件表，SendMemChangeMsg(MemAddress)由地址找到它
             mems.dicUIRef[ctrl] = ctrlDic;
+            // 控件传递的值（ValueT）取所绑定寄存器在内存里的值，例如寄存器定义文件装入的值
+            MemAddress ma = ctrlDic["memAddress"] as MemAddress;
+            if (ma != null && mems.GetAlignmentOrBitLenValue(ma))
+            {
+                ma.ValueT.Value = ma.Enty.Format.GetDataValue(ma.addrValue.u64);
+            }
             if (ctrlDic.ContainsKey("UIRef.id"))
             {
                 uiElePsr.AddUIEle((string)ctrlDic["UIRef.id"], null, ctrl);

@@ -268,6 +268,14 @@ namespace VelriFen.ControllerFrame
         {
             // 再由主绑定给出控件的地址（memAddress）、读写与范围（instanceRange.*）
             ResolveHashtableRef(htTmp);
+            // $(dataIOPlace|64)、$(dataIOType|2048)：控制器按整数读这两项
+            foreach (string key in new string[] { "dataIOPlace", "dataIOType" })
+            {
+                if (htTmp[key] is string)
+                {
+                    htTmp[key] = System.Convert.ToInt32(UICntEleParser.Fields((string)htTmp[key])[1]);
+                }
+            }
             string main = htTmp[UICntEleParser.KEY_MAIN] as string;
             if (main == null)
             {
