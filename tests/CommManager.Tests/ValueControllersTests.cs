@@ -157,9 +157,10 @@ namespace CommManager.Tests
 
                 // a read-only register is not written: the box goes back to its value
                 r.frm.got.Clear();
+                ulong? before = r.Addr(chkRO).ValueT.Value;
                 chkRO.Checked = true;
                 Assert.False(chkRO.Checked);
-                Assert.Null(r.Addr(chkRO).ValueT.Value);
+                Assert.Equal(before, r.Addr(chkRO).ValueT.Value);
                 Assert.False(r.Sent(chkRO));
             }
         }
