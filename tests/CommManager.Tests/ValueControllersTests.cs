@@ -367,5 +367,41 @@ namespace CommManager.Tests
             }
             foreach (var f in new[] { csv.path, row.path, none.path }) File.Delete(f);
         }
+
+        class Dics : UpdateDicConBase
+        {
+            public ulong next;
+            protected override void UpdateCtrlDics() { ((MemAddress)htBusiVars["memAddress"]).ValueT.Value = next; }
+        }
+
+        [Fact]
+        public void DataMessagesOfTheFlowRefreshTheDictionariesThenTheView()
+        {
+            var num = new NumericUpDown { Name = "numD" };
+            var dics = new Dics { ID = "dic" };
+            using (var r = new Rig(new[] { "numD=$(d|p0|RW|{}|HOLDTREGR19:R|0*1~100)$(con|dic)" }, new ControllerBase[] { dics }, num))
+            {
+                var flow = new ControllerFlow { CtrlRoot = r.frm };
+                dics.ParentFlow = flow;
+                r.binder.GetCtrlDic(num)["dataIOPlace"] = 64;
+                r.binder.GetCtrlDic(num)["dataIOType"] = 2048;
+                dics.next = 42;
+                var msg = new CMsg { type = "TransData", sender = flow, from = flow };
+                msg.addiInfomation["data"] = "x";
+                flow.AddMsg(msg);
+                flow.BroadcastMsg();
+                Assert.Equal(42m, num.Value);
+                // from another sender, or without data or subtype: no refresh
+                dics.next = 7;
+                var other = new CMsg { type = "TransData", sender = r.frm, from = flow };
+                other.addiInfomation["data"] = "x";
+                r.frm.BroadcastMsg(other);
+                var empty = new CMsg { type = "Control", sender = flow, from = flow };
+                empty.addiInfomation["data"] = "";
+                empty.addiInfomation["SubType"] = "";
+                flow.BroadcastMsg(empty);
+                Assert.Equal(42m, num.Value);
+            }
+        }
     }
 }

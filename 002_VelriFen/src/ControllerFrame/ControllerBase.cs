@@ -227,6 +227,10 @@ namespace VelriFen.ControllerFrame
         protected bool bNeedRestoreIfIrrCtxt;
         protected bool bLastCtxtRestored;
         protected ToolTipContainer ttContainer;
+        /// <summary>
+        /// 控制器所属的流程：控件变化的消息经它发出
+        /// </summary>
+        public ControllerFlow ParentFlow { get; set; }
         protected virtual void AddRecord(object msgNote)
         {
             note = msgNote as ThreadSafeNote;

@@ -7,8 +7,8 @@ namespace VelriFen.ControllerFrame.Controllers {
     public override void MsgHandlerBody(CMsg msg) {
       // Reacts only to TransData or Control messages from its own ParentFlow. Dictionaries are
       // updated before view, so view reads the new values.
-      if (msg.sender == ParentFlow && (msg.type == "TransData" || msg.type == "Control")) {
-        if (msg.addiInfomation["data"] != "" || msg.addiInfomation["SubType"] != "") {
+      if (msg.sender == ParentFlow && ("TransData".Equals(msg.type) || "Control".Equals(msg.type))) {
+        if ((msg.addiInfomation["data"] as string) != "" || (msg.addiInfomation["SubType"] as string) != "") {
           UpdateCtrlDics();
           view();
         }
