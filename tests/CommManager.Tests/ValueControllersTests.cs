@@ -403,5 +403,41 @@ namespace CommManager.Tests
                 Assert.Equal(42m, num.Value);
             }
         }
+
+        [Fact]
+        public void NumericUpDownWritesItsAddressAndReloadsWhenItsLimitsChange()
+        {
+            var num = new MyNumericUpDown { Name = "numN", Maximum = 1000 };
+            var lbl = new Label { Name = "lblN" };
+            var con = new NumericUpDownCon { ID = "num" };
+            using (var r = new Rig(new[] {
+                    "numN=$(n|p0|RW|{}|HOLDTREGR20:R|0*1~100)$(ParaExps|HOLDTREGR20:R)$(WriteAddr|HOLDTREGR20:R)$(LIMIT_MEM_ADDRS|HOLDTREGR21:R)$(con|num)",
+                    "lblN=$(n|p0|HOLDTREGR20:R)$(con|lv)" },
+                new ControllerBase[] { con, new VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon { ID = "lv" } }, num, lbl))
+            {
+                con.ParentFlow = new ControllerFlow { CtrlRoot = r.frm };
+                num.Value = 12;
+                ushort v = 0;
+                Assert.True(r.mems.GetUshortValue("HOLDTREG", 20, ref v));
+                Assert.Equal(12, v);
+                Assert.Equal("12", lbl.Text);
+                Assert.Contains(r.frm.got, m => m.from == con && m.addiInfomation["MsgRanges"] is List<MemRange>);
+
+                // the limit register is seen for the first time: range and value are loaded again
+                r.mems.SetUshortValue("HOLDTREG", 21, 5);
+                r.Set(num, 30);
+                Assert.Equal(30m, num.Value);
+                Assert.Equal(100m, num.Maximum);
+                r.Set(num, 40);
+                Assert.Equal(30m, num.Value);
+
+                var ctl = new CMsg { type = "Control", from = r.frm };
+                ctl.addiInfomation["SubType"] = "numericUpDownChange";
+                ctl.addiInfomation["ChangedValue"] = 5;
+                ctl.addiInfomation["NumericUpDown"] = num;
+                con.MsgHandlerBody(ctl);
+                Assert.Equal(35m, num.Value);
+            }
+        }
     }
 }

@@ -231,6 +231,36 @@ namespace VelriFen.ControllerFrame
         /// 控制器所属的流程：控件变化的消息经它发出
         /// </summary>
         public ControllerFlow ParentFlow { get; set; }
+        /// <summary>
+        /// 控件与内存的操作（控件的内存段，写入与同步）
+        /// </summary>
+        protected Real_Mem_Ctrl.CtrlAndMemOp cuMm;
+        public Real_Mem_Ctrl.CtrlAndMemOp CuMm
+        {
+            get { return cuMm ?? (cuMm = new Real_Mem_Ctrl.CtrlAndMemOp()); }
+            set { cuMm = value; }
+        }
+        /// <summary>
+        /// 控件的值存入它的写地址（控件配置的WriteAddr），负值按补码存；没有写地址的只读控件不存。
+        /// ValueChanged时控件的文字还是旧值，所以值由调用者给出
+        /// </summary>
+        protected void SaveValueToWriteAddr(Control ctrl, long value)
+        {
+            Real_Mem_Ctrl.PreMemContent w = CuMm.GetCtrlCntObj(ctrl, mems).conWriteMemCont;
+            if (w != null)
+            {
+                mems.SetAlignmentValue(w.MemName, w.Addr, (ulong)value);
+            }
+        }
+        /// <summary>
+        /// 定义中$(name|值)段的值，没有时为null
+        /// </summary>
+        protected string DefField(System.Collections.Hashtable ctrlDic, string name)
+        {
+            string piece = ctrlDic[name] as string;
+            List<string> f = piece == null ? null : UICntEleParser.Fields(piece);
+            return f != null && f.Count > 1 ? f[1] : null;
+        }
         protected virtual void AddRecord(object msgNote)
         {
             note = msgNote as ThreadSafeNote;

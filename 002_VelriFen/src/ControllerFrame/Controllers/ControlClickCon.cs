@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Windows.Forms;
 
 using VelriFen.Globals;
@@ -49,16 +48,6 @@ namespace VelriFen.ControllerFrame.Controllers
             {
                 cmd(sender, e);
             }
-        }
-
-        /// <summary>
-        /// 定义中$(name|值)段的值，没有时为null
-        /// </summary>
-        protected string DefField(Hashtable ctrlDic, string name)
-        {
-            string piece = ctrlDic[name] as string;
-            List<string> f = piece == null ? null : UICntEleParser.Fields(piece);
-            return f != null && f.Count > 1 ? f[1] : null;
         }
 
         /// <summary>
