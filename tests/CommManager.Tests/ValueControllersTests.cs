@@ -439,5 +439,30 @@ namespace CommManager.Tests
                 Assert.Equal(35m, num.Value);
             }
         }
+
+        [Fact]
+        public void ScrollBarWritesItsAddressAndGoesToZeroWhenItsLimitsChange()
+        {
+            var hsb = new HScrollBar { Name = "hsbS", Minimum = -50, Maximum = 50 };
+            var con = new ScrollBarCon { ID = "sb" };
+            using (var r = new Rig(new[] {
+                    "hsbS=$(s|p0|HOLDTREGR22:R)$(ParaExps|HOLDTREGR22:R)$(WriteAddr|HOLDTREGR22:R)$(LIMIT_MEM_ADDRS|HOLDTREGR23:R)$(con|sb)" },
+                new ControllerBase[] { con }, hsb))
+            {
+                con.ParentFlow = new ControllerFlow { CtrlRoot = r.frm };
+                hsb.Value = -7;
+                ushort v = 0;
+                r.mems.GetUshortValue("HOLDTREG", 22, ref v);
+                Assert.Equal(unchecked((ushort)-7), v);
+                Assert.Contains(r.frm.got, m => m.from == con);
+
+                r.mems.SetUshortValue("HOLDTREG", 23, 1);
+                r.Set(hsb, 0);
+                Assert.Equal(0, hsb.Value);
+                hsb.Value = 20;
+                r.Set(hsb, 0);
+                Assert.Equal(20, hsb.Value);
+            }
+        }
     }
 }

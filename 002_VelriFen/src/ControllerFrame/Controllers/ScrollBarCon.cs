@@ -12,6 +12,8 @@ using VelriFen.ControllerFrame.Printing;
 namespace VelriFen.ControllerFrame.Controllers {
   public class ScrollBarCon : MemChangedCon {
     public override void AddUIEle(Object ctrl, Hashtable ctrlDic) {
+      base.AddUIEle(ctrl, ctrlDic);
+      ((HScrollBar)ctrl).ValueChanged += new EventHandler(ScrollBarCon_ValueChanged);
     }
 
     /// <summary>
@@ -20,11 +22,12 @@ namespace VelriFen.ControllerFrame.Controllers {
     /// </summary>
     public override void RemoveUIEle(Object ctrl) {
       ((HScrollBar)ctrl).ValueChanged -= new EventHandler(ScrollBarCon_ValueChanged);
+      base.RemoveUIEle(ctrl);
     }
 
     public override void MsgHandlerBody(CMsg msg) {
       //handle msg if self changed, only one msg
-      if (msg.type == "Control" && msg.addiInfomation["SubType"] == "ScrollBarChange") {
+      if ("Control".Equals(msg.type) && "ScrollBarChange".Equals(msg.addiInfomation["SubType"])) {
         // ChangedValue is a delta added to the current position. The result must stay within
         // Minimum..Maximum, or the Value setter throws.
         int valuechanged = (int)msg.addiInfomation["ChangedValue"];
@@ -36,23 +39,34 @@ namespace VelriFen.ControllerFrame.Controllers {
     }
     //PM新需求在網段改變FD,FE時，改變ScrollBar使FD,FE都為0
     protected override void MemChangedControl(Object ctrl, Hashtable ctrlDic) {
-      // LIMIT_MEM_ADDRS must be present as a comma-separated list. An empty string means no
+      // $(LIMIT_MEM_ADDRS|addr,addr) is a comma-separated list. Empty or missing means no
       // watched addresses and no adjustment.
       List<string> limitMemAddrs = null;
-      if (ctrlDic["LIMIT_MEM_ADDRS"].ToString() != "")
-        limitMemAddrs = new List<string>(ctrlDic["LIMIT_MEM_ADDRS"].ToString().Split(','));
+      string limits = DefField(ctrlDic, "LIMIT_MEM_ADDRS") ?? "";
+      if (limits != "")
+        limitMemAddrs = new List<string>(limits.Split(','));
       if (limitMemAddrs != null && Mems.IsMemChanged(limitMemAddrs)) {
         ShowHScrollBarAsFRnFEZero((HScrollBar)ctrl);
       }
     }
+    /// <summary>
+    /// 滚动条显示在0的位置（在Minimum..Maximum之内）
+    /// </summary>
+    protected virtual void ShowHScrollBarAsFRnFEZero(HScrollBar sbar) {
+      sbar.Value = Math.Min(Math.Max(0, sbar.Minimum), sbar.Maximum);
+    }
     protected virtual void ScrollBarCon_ValueChanged(Object sender, EventArgs e) {
+      if (bLoading) return;
       HScrollBar sbar = (HScrollBar)sender;
       Hashtable ctrlDic = null;
       IMsgBroadCastor msgBc;
 
-      // Nothing is written here. The control's memory ranges go out as a mem-changed message,
-      // queued and broadcast at once, so ParentFlow must implement IMsgBroadCastor.
+      // The value goes to the control's write address and the bound addresses in its ranges take
+      // the new value; then the ranges go out as a mem-changed message, queued and broadcast at
+      // once. Values shown from memory (bLoading) are not sent back.
       List<MemRange> ranges = CuMm.ConsMmRangeFromCtrl(sbar, Mems);
+      SaveValueToWriteAddr(sbar, sbar.Value);
+      CuMm.CarryoutMmC2MM("Write", ranges, Mems);
       CMsg msg;
       ctrlDic = InfoDics.GetCtrlConfigDic(sbar, ParentFlow.ModCode);
       msg = MsgGenerator.Instance().GenMemChangedMsg(sbar, this, true, ranges, ranges, ctrlDic);
