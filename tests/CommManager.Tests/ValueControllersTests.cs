@@ -368,5 +368,102 @@ namespace CommManager.Tests
             }
             foreach (var f in new[] { csv.path, row.path, none.path }) File.Delete(f);
         }
+
+        class Dics : UpdateDicConBase
+        {
+            public ulong next;
+            protected override void UpdateCtrlDics() { ((MemAddress)htBusiVars["memAddress"]).ValueT.Value = next; }
+        }
+
+        [Fact]
+        public void DataMessagesOfTheFlowRefreshTheDictionariesThenTheView()
+        {
+            var num = new NumericUpDown { Name = "numD" };
+            var dics = new Dics { ID = "dic" };
+            using (var r = new Rig(new[] { "numD=$(d|p0|RW|{}|HOLDTREGR19:R|0*1~100)$(con|dic)" }, new ControllerBase[] { dics }, num))
+            {
+                var flow = new ControllerFlow { CtrlRoot = r.frm };
+                dics.ParentFlow = flow;
+                r.binder.GetCtrlDic(num)["dataIOPlace"] = 64;
+                r.binder.GetCtrlDic(num)["dataIOType"] = 2048;
+                dics.next = 42;
+                var msg = new CMsg { type = "TransData", sender = flow, from = flow };
+                msg.addiInfomation["data"] = "x";
+                flow.AddMsg(msg);
+                flow.BroadcastMsg();
+                Assert.Equal(42m, num.Value);
+                // from another sender, or without data or subtype: no refresh
+                dics.next = 7;
+                var other = new CMsg { type = "TransData", sender = r.frm, from = flow };
+                other.addiInfomation["data"] = "x";
+                r.frm.BroadcastMsg(other);
+                var empty = new CMsg { type = "Control", sender = flow, from = flow };
+                empty.addiInfomation["data"] = "";
+                empty.addiInfomation["SubType"] = "";
+                flow.BroadcastMsg(empty);
+                Assert.Equal(42m, num.Value);
+            }
+        }
+
+        [Fact]
+        public void NumericUpDownWritesItsAddressAndReloadsWhenItsLimitsChange()
+        {
+            var num = new MyNumericUpDown { Name = "numN", Maximum = 1000 };
+            var lbl = new Label { Name = "lblN" };
+            var con = new NumericUpDownCon { ID = "num" };
+            using (var r = new Rig(new[] {
+                    "numN=$(n|p0|RW|{}|HOLDTREGR20:R|0*1~100)$(ParaExps|HOLDTREGR20:R)$(WriteAddr|HOLDTREGR20:R)$(LIMIT_MEM_ADDRS|HOLDTREGR21:R)$(con|num)",
+                    "lblN=$(n|p0|HOLDTREGR20:R)$(con|lv)" },
+                new ControllerBase[] { con, new VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon { ID = "lv" } }, num, lbl))
+            {
+                con.ParentFlow = new ControllerFlow { CtrlRoot = r.frm };
+                num.Value = 12;
+                ushort v = 0;
+                Assert.True(r.mems.GetUshortValue("HOLDTREG", 20, ref v));
+                Assert.Equal(12, v);
+                Assert.Equal("12", lbl.Text);
+                Assert.Contains(r.frm.got, m => m.from == con && m.addiInfomation["MsgRanges"] is List<MemRange>);
+
+                // the limit register is seen for the first time: range and value are loaded again
+                r.mems.SetUshortValue("HOLDTREG", 21, 5);
+                r.Set(num, 30);
+                Assert.Equal(30m, num.Value);
+                Assert.Equal(100m, num.Maximum);
+                r.Set(num, 40);
+                Assert.Equal(30m, num.Value);
+
+                var ctl = new CMsg { type = "Control", from = r.frm };
+                ctl.addiInfomation["SubType"] = "numericUpDownChange";
+                ctl.addiInfomation["ChangedValue"] = 5;
+                ctl.addiInfomation["NumericUpDown"] = num;
+                con.MsgHandlerBody(ctl);
+                Assert.Equal(35m, num.Value);
+            }
+        }
+
+        [Fact]
+        public void ScrollBarWritesItsAddressAndGoesToZeroWhenItsLimitsChange()
+        {
+            var hsb = new HScrollBar { Name = "hsbS", Minimum = -50, Maximum = 50 };
+            var con = new ScrollBarCon { ID = "sb" };
+            using (var r = new Rig(new[] {
+                    "hsbS=$(s|p0|HOLDTREGR22:R)$(ParaExps|HOLDTREGR22:R)$(WriteAddr|HOLDTREGR22:R)$(LIMIT_MEM_ADDRS|HOLDTREGR23:R)$(con|sb)" },
+                new ControllerBase[] { con }, hsb))
+            {
+                con.ParentFlow = new ControllerFlow { CtrlRoot = r.frm };
+                hsb.Value = -7;
+                ushort v = 0;
+                r.mems.GetUshortValue("HOLDTREG", 22, ref v);
+                Assert.Equal(unchecked((ushort)-7), v);
+                Assert.Contains(r.frm.got, m => m.from == con);
+
+                r.mems.SetUshortValue("HOLDTREG", 23, 1);
+                r.Set(hsb, 0);
+                Assert.Equal(0, hsb.Value);
+                hsb.Value = 20;
+                r.Set(hsb, 0);
+                Assert.Equal(20, hsb.Value);
+            }
+        }
     }
 }
