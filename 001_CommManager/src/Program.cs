@@ -13,6 +13,7 @@ using VelriFen.ControllerFrame.WorkEnvironment;
 using VelriFen.Globals;
 using VelriFen.LittleDB;
 using VelriFen.LittleDB.MemDB;
+using CommManager.Controllers;
 using CommManager.Frms;
 
 namespace CommManager
@@ -122,7 +123,8 @@ namespace CommManager
 
             UICntEleParser psr = new UICntEleParser { StrRes = strRes };
             foreach (ControllerBase c in new ControllerBase[] {
-                new ComboBoxCon { ID = "cmb" }, new RadioBtnCon { ID = "rdo" }, new VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon { ID = "lbl" } })
+                new ComboBoxCon { ID = "cmb" }, new RadioBtnCon { ID = "rdo" }, new VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon { ID = "lbl" },
+                new updownDynamicAddrFmt { ID = "updown" } })
             {
                 c.Mems = mems;
                 c.env = env;

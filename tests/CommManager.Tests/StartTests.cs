@@ -42,6 +42,44 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void EditingTheUpDownWritesTheScaledRawValueAndTheLabelFollows()
+        {
+            FrmMain form = Program.Setup(BaseDir);
+            try
+            {
+                Assert.Equal(24.0m, form.numUbat.Value);
+                form.numUbat.Value = 12.5m;
+                ulong raw = 0;
+                Assert.True(form.Mems.GetAlignmentValue("HOLDTREG", 3, ref raw));
+                Assert.Equal(125ul, raw);
+                Assert.Equal("125", form.lblUbat.Text);
+            }
+            finally
+            {
+                Program.Stop(form);
+            }
+        }
+
+        [Fact]
+        public void UpDownRefusesAValueOutsideTheUnitsLimits()
+        {
+            FrmMain form = Program.Setup(BaseDir);
+            try
+            {
+                Assert.Equal(new[] { 0m, 60m }, new[] { form.numUbat.Minimum, form.numUbat.Maximum });
+                Assert.Throws<ArgumentOutOfRangeException>(() => form.numUbat.Value = 60.1m);
+                ulong raw = 0;
+                form.Mems.GetAlignmentValue("HOLDTREG", 3, ref raw);
+                Assert.Equal(240ul, raw);
+                Assert.Equal("240", form.lblUbat.Text);
+            }
+            finally
+            {
+                Program.Stop(form);
+            }
+        }
+
+        [Fact]
         public void StartWithoutSettingsFileIsRefused()
         {
             string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid());

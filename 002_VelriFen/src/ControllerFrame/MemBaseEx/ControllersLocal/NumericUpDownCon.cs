@@ -14,6 +14,7 @@ namespace VelriFen.ControllerFrame.MemBaseEx.ControllersLocal {
     }
 
     public override void LoadNumericUpdown(Control ctrl, Hashtable ctrlDic) {
+      base.LoadNumericUpdown(ctrl, ctrlDic);
     }
 
     protected override void NumericUpDownCon_ValueChanged(Object sender, EventArgs e) {
