@@ -229,6 +229,26 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void ScrollBarLoadersTakeTheDefinedRangeOrPercent()
+        {
+            var orig = new ScrollBarConOriginal { ID = "orig" };
+            var pct = new ScrollBarCon100P { ID = "p100" };
+            var hO = new HScrollBar { Name = "hsbO" };
+            var hP = new HScrollBar { Name = "hsbP", Maximum = 500 };
+            using (var s = new Setup(new[] { "hsbO=$(o|p0|RW|{}|HOLDTREGR15:R|0*1~300)$(con|orig)", "hsbP=$(p|p0|RW|{}|HOLDTREGR16:R|0*1~300)$(con|p100)" }, orig, pct))
+            {
+                s.Bind(hO, hP);
+                orig.ParentFlow = pct.ParentFlow = new ControllerFlow { CtrlRoot = s.frm };
+                s.Addr(hO).ValueT.Value = 250;
+                s.Addr(hP).ValueT.Value = 40;
+                orig.LoadScrollBarEx(hO, s.binder.GetCtrlDic(hO));
+                pct.LoadScrollBarEx(hP, s.binder.GetCtrlDic(hP));
+                Assert.Equal((300, 250), (hO.Maximum, hO.Value));
+                Assert.Equal((100, 40), (hP.Maximum, hP.Value));
+            }
+        }
+
+        [Fact]
         public void ToggleShowsAndHidesAFormAndSelectAllChecksAPanel()
         {
             var frmT = new Form();

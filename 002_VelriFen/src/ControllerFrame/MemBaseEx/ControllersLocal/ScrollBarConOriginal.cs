@@ -7,7 +7,11 @@ using VelriFen.ControllerFrame.Controllers;
 
 namespace VelriFen.ControllerFrame.MemBaseEx.ControllersLocal {
   public class ScrollBarConOriginal : ScrollBarCon {
+    /// <summary>
+    /// 按定义的范围与地址的原值载入（基类的载入）
+    /// </summary>
     public override void LoadScrollBarEx(Control ctrl, Hashtable ctrlDic) {
+      base.LoadScrollBarEx(ctrl, ctrlDic);
     }
 
     /// <summary>
@@ -26,10 +30,15 @@ namespace VelriFen.ControllerFrame.MemBaseEx.ControllersLocal {
   }
 
   /// <summary>
-  /// Behaves like ScrollBarConOriginal; both hooks are empty or identity.
+  /// A percent bar: its range is 0..100 and the address holds the percent, so the value is stored
+  /// unchanged as in ScrollBarConOriginal.
   /// </summary>
   public class ScrollBarCon100P : ScrollBarConOriginal {
     public override void LoadScrollBarEx(Control ctrl, Hashtable ctrlDic) {
+      ScrollBar sbar = (ScrollBar)ctrl;
+      sbar.Minimum = 0;
+      sbar.Maximum = 100;
+      sbar.Value = (int)((MemAddress)ctrlDic["memAddress"]).ValueT.Value.GetValueOrDefault();
     }
 
     protected override double SaveValueChange(double before, MemUnit unit) {

@@ -15,18 +15,27 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Print
         /// </summary>
         protected int leftEqualLen;
 
+        /// <summary>
+        /// "名字 = 值"：名字为寄存器定义单元的同义符（没有单元时为控件名），补足leftEqualLen位
+        /// </summary>
         protected override String GetText(Hashtable ctrlDic)
         {
-            return "";
+            MemUnit unit = null;
+            GetUnit(ctrlDic, ref unit);
+            string name = unit != null ? unit.sign : (string)ctrlDic["instanceName"];
+            return name.PadRight(leftEqualLen) + " = " + GetStrAfterEqual(ctrlDic, unit);
         }
 
-        protected virtual void GetUnit(Hashtable ctrlDic, MemUnit unit)
+        //控件表的地址在寄存器定义中的单元，没有时为null
+        protected virtual void GetUnit(Hashtable ctrlDic, ref MemUnit unit)
         {
+            unit = memUnit;
         }
 
+        //等号后为地址的原值（整数）
         protected virtual string GetStrAfterEqual(Hashtable ctrlDic, MemUnit unit)
         {
-            return "";
+            return Convert.ToString(((MemAddress)ctrlDic["memAddress"]).ValueT.Value.GetValueOrDefault());
         }
     }
 }

@@ -15,7 +15,7 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Print
     public class PrintBits2Strs : LabelViewSignPrint
     {
         /// <summary>
-        /// Returns the colTrueValue text when the unit's value at colBits2StrsIndex is non-zero.
+        /// Returns the colTrueValue text when bit colBits2StrsIndex of the unit's value is set.
         /// Otherwise it returns "", including when ctrlDic or unit is null or the text is empty.
         /// </summary>
         protected override String GetStrAfterEqual(Hashtable ctrlDic, MemUnit unit)
@@ -31,7 +31,7 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Print
                     // OverflowException for values outside 0 to 65535.
                     UInt16 bits2StrsIndex = Convert.ToUInt16(ctrlDic[ColKeyComposes.colBits2StrsIndex]);                   
 
-                    if (unit.ShowValue[bits2StrsIndex] != 0)
+                    if (((unit.memVal >> bits2StrsIndex) & 1) != 0)
                     {
                         return s1;
                     }

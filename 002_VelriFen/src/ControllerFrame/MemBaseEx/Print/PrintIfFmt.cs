@@ -7,11 +7,11 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Print
     public class PrintIfFmt : LabelViewSignPrint
     {
         /// <summary>
-        /// Supplies the text after the equals sign for conditional formatting.
+        /// 等号后为条件格式$(if|条件|格式|..)选出的文字；没有if段时为原值
         /// </summary>
         protected override string GetStrAfterEqual(Hashtable ctrlDic, MemUnit unit)
         {
-            return null;
+            return uiElePsr.ParseIfFmt(ctrlDic, mems) ?? base.GetStrAfterEqual(ctrlDic, unit);
         }
     }
 }

@@ -7,7 +7,6 @@ using VelriFen.ControllerFrame.Controllers;
 using VelriFen.WorkFlow;
 using AppCommonClassLibrary.AppCommonClass;
 using System.Windows.Forms;
-using ConversionHelper;
 using VelriFen.UCs;
 using VelriFen.ControllerFrame.MemBaseEx.Controllers;
 namespace VelriFen.ControllerFrame.MemBaseEx.Print
@@ -20,13 +19,17 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Print
 	public class PrintPercentAndValue : LabelViewSignPrint
 	{
 		/// <summary>
-		/// Builds the text shown after the equals sign for the memory unit.
+		/// 值在单元范围（Min~Max）中的百分比，括号中为换算后的实际值与单位，如"84% (50.5V)"；
+		/// 没有单元时为原值
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected override string GetStrAfterEqual(Hashtable ctrlDic, MemUnit unit)
 		{
-            // Returns null, so no text is produced after the equals sign.
-            return null;
+            if (unit == null || unit.Max == unit.Min)
+                return base.GetStrAfterEqual(ctrlDic, unit);
+            double pct = ((double)unit.memVal - unit.Min) * 100 / (unit.Max - unit.Min);
+            decimal val = (decimal)unit.memVal * (decimal)unit.ScalingFactor;
+            return System.Math.Round(pct) + "% (" + val.ToString(System.Globalization.CultureInfo.InvariantCulture) + unit.Unit + ")";
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public PrintPercentAndValue()

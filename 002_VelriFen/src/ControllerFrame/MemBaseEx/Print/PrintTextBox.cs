@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using VelriFen.Comm;
-using AppCommonClassLibrary.Comm;
 using VelriFen.LittleDB.MemDB;
 using VelriFen.Globals;
 using VelriFen.ControllerFrame.Print;
@@ -12,11 +11,11 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Print
     public class PrintTextBox : LabelViewSignPrint
     {
         /// <summary>
-        /// Always returns the same fixed label, whatever ctrlDic and unit hold.
+        /// The fixed label "参数: " followed by the value.
         /// </summary>
         protected override String GetStrAfterEqual(Hashtable ctrlDic, MemUnit unit)
         {
-            return  "参数: ";
+            return  "参数: " + base.GetStrAfterEqual(ctrlDic, unit);
         }
     }
 }
