@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using VelriFen.ControllerFrame;
 using VelriFen.ControllerFrame.Controllers;
 using VelriFen.ControllerFrame.Interface;
+using VelriFen.ControllerFrame.MemBase;
 using VelriFen.ControllerFrame.MemBaseEx.Controllers;
 using VelriFen.ControllerFrame.MemBaseEx.ControllersLocal;
 using VelriFen.ControllerFrame.MemUIRefEx;
@@ -180,13 +181,31 @@ namespace CommManager.Tests
         }
 
         [Fact]
-        public void LedColourFollowsTheRegister()
+        public void LedColourFollowsTheRegisterAndCheckBoxesShowParameterState()
         {
             var led = new LEDColorView { ID = "led" };
+            var clr = new ControlColorSwitcher { ID = "clr" };
             var lbl = new Label { Name = "lblLed", ForeColor = Color.Black, BackColor = Color.White };
-            using (var s = new Setup(new[] { "lblLed=$(led|p0|HOLDTREGR7:R)$(con|led)$(label.forcecolor||HOLDTREGR7:R[g])$(control.backcolor|p0>1|HOLDTREGR7:R[r])" }, led))
+            var chkRun = new CheckBox { Name = "chkRun" };
+            var chkRO = new CheckBox { Name = "chkRO", ForeColor = Color.Green };
+            var oldCfg = ConfigFileManager.Current;
+            ConfigFileManager.Current = UnitsCfg();
+            using (var s = new Setup(new[] { "lblLed=$(led|p0|HOLDTREGR7:R)$(con|led)$(label.forcecolor||HOLDTREGR7:R[g])$(control.backcolor|p0>1|HOLDTREGR7:R[r])",
+                "chkRun=$(ForeColor|p0|HOLDTREGR25:R)$(con|clr)", "chkRO=$(ForeColor|p0|HOLDTREGR26:R)$(con|clr)" }, led, clr))
             {
                 s.Bind(lbl);
+                var fb = MemUnitForm(s, new List<(int, int)>(), chkRun, chkRO);
+                // a writable unit is a parameter (blue), red once it differs from the value kept in mind
+                Changed(s, chkRun, 1);
+                Assert.Equal(Color.Blue.ToArgb(), chkRun.ForeColor.ToArgb());
+                fb.ConSer.DBUnitKeepInMind(MemAndCfgFileInteract.GetUnitFrmUIRef("Run"), null);
+                Changed(s, chkRun, 2);
+                Assert.Equal(Color.Red.ToArgb(), chkRun.ForeColor.ToArgb());
+                Changed(s, chkRO, 1);
+                Assert.Equal(SystemColors.ControlText.ToArgb(), chkRO.ForeColor.ToArgb());
+                s.binder.RemoveObjFromControllers(fb);
+                fb.Dispose();
+
                 foreach (var (v, fore, back) in new[] { (1, Color.Green, Color.White), (2, Color.Green, Color.Red), (0, Color.Black, Color.White) })
                 {
                     s.mems.SetUshortValue("HOLDTREG", 7, (ushort)v);
@@ -195,6 +214,76 @@ namespace CommManager.Tests
                     Assert.Equal(back.ToArgb(), lbl.BackColor.ToArgb());
                 }
             }
+            ConfigFileManager.Current = oldCfg;
+        }
+
+        // Register units of the hour/minute, date and colour controls; a form with the parameter service and the
+        // register work flow whose writer records what goes out.
+        static ConfigFile UnitsCfg()
+        {
+            var page = new MemPage();
+            foreach (var (off, unit, rw, sign) in new[] { (30, "h", RWPermission.READANDWRITE, "Hour"), (31, "min", RWPermission.READANDWRITE, "Min"),
+                (24, "", RWPermission.READANDWRITE, "Clock"), (25, "", RWPermission.READANDWRITE, "Run"), (26, "", RWPermission.READ, "State") })
+                page.Units.Add(new MemUnit { Offset = off, AddrType = MemAddress.AddressType.HOLDTREG, Unit = unit, RWRight = rw, ScalingFactor = 1, Max = 100, sign = sign });
+            var cfg = new ConfigFile();
+            cfg.Pages.Add(page);
+            return cfg;
+        }
+
+        static FrmBase MemUnitForm(Setup s, List<(int, int)> written, params Control[] ctrls)
+        {
+            var space = new MemSpace { Name = "INPREG", Len = 32, Align = 2 };
+            space.AllocateMem();
+            s.mems.MemDic["INPREG"] = space;
+            var fb = new FrmBase { ConSer = new ParaConSer { Mems = s.mems }, WorkFlow = new MemUnitWorkFlow { Mems = s.mems, Writer = (a, n) => written.Add((a.Addr, n)) } };
+            fb.Controls.AddRange(ctrls);
+            fb.Show();
+            s.binder.UpdateCtrlDic(fb);
+            return fb;
+        }
+
+        // the register of a control changes: its value is in memory and a memory-change message goes out
+        static void Changed(Setup s, Control c, ushort v)
+        {
+            var ma = s.Addr(c);
+            s.mems.SetUshortValue(ma.MemName, ma.Addr, v);
+            s.frm.BroadcastMsg(new MemChangedMsg { from = c, ctrlDic = s.binder.GetCtrlDic(c) });
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void HourMinutePairAndDatePickerFollowTheirRegisterUnits()
+        {
+            var hm = new numUpDownHourMin { ID = "hm" };
+            var dt = new DatetimePickerHourMin { ID = "dt" };
+            var nudH = new NumericUpDown { Name = "nudH" };
+            var nudM = new NumericUpDown { Name = "nudM", Maximum = 10, Value = 3 };
+            var dtp = new DateTimePicker { Name = "dtpT" };
+            var written = new List<(int, int)>();
+            var oldCfg = ConfigFileManager.Current;
+            ConfigFileManager.Current = UnitsCfg();
+            using (var s = new Setup(new[] { "nudH=$(HourL|p0|HOLDTREGR30:R)$(con|hm)", "nudM=$(HourR|p0|HOLDTREGR31:R)", "dtpT=$(HourL|p0|HOLDTREGR24:R)$(con|dt)" }, hm, dt))
+            {
+                s.Def("nudH")[HourOrMinuteCon.HourR] = nudM;
+                var fb = MemUnitForm(s, written, nudH, nudM, dtp);
+                Changed(s, nudH, 7);
+                Assert.Equal(7m, nudH.Value);
+
+                // the minute box takes its unit's range 0..59, and 0 wraps to 59
+                nudM.Value = 0;
+                Assert.Equal((59m, 59m), (nudM.Maximum, nudM.Value));
+
+                // the date goes to six registers from the picker's unit, then out in one block
+                dtp.Value = new DateTime(2024, 5, 6, 7, 8, 9);
+                Assert.Equal(new ushort[] { 2024, 5, 6, 7, 8, 9 }, s.mems.GetUshortValues("INPREG", 24, 6));
+                Assert.Equal(new[] { (24, 6) }, written);
+
+                s.binder.RemoveObjFromControllers(fb);
+                nudM.Value = 1;
+                Assert.Equal(1m, nudM.Value);
+                fb.Dispose();
+            }
+            ConfigFileManager.Current = oldCfg;
         }
 
         [Fact]

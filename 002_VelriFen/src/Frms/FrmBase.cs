@@ -18,6 +18,9 @@ namespace VelriFen.Frms
         /// <summary>子类在finally中设置本值为true</summary>
         public bool bLoadFinished = false;
         protected ToolTipContainer ttContainer = null;
+        /// <summary>参数服务与寄存器工作流（数字框对、颜色切换等控制器用）</summary>
+        public VelriFen.ControllerFrame.MemBase.ParaConSer ConSer;
+        public VelriFen.ControllerFrame.MemBase.MemUnitWorkFlow WorkFlow;
         private System.ComponentModel.IContainer components = null;
 
         public FrmBase()

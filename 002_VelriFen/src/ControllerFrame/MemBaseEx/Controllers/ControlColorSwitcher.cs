@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms.PropertyGridInternal;
 using System.Windows.Forms;
 using System.Collections;
 using System.Drawing;
@@ -16,6 +15,7 @@ using VelriFen.LittleDB;
 using VelriFen.Comm;
 using VelriFen.Globals;
 using VelriFen.Frms;
+using static VelriFen.ControllerFrame.MemBase.MemUnitPartners;
 
 namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
 {
@@ -34,12 +34,13 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
 
         public override void MsgHandlerBody(CMsg msg)
         {
-            ;
+            base.MsgHandlerBody(msg);
         }
 
         protected override void MemChangedControl(Object ctrl, Hashtable ctrlDic)
         {
             CheckBox chk = ctrl as CheckBox;
+            ctrlDic = CreateDicUI2MemElePartner(chk);
             MemUnit unit = ctrlDic[DefConName.ForeColor] as MemUnit;
             FrmBase form = chk.FindForm() as FrmBase;
             Color clr;

@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms.PropertyGridInternal;
 using System.Windows.Forms;
 using System.Collections;
 using System.Drawing;
@@ -15,7 +14,7 @@ using VelriFen.LittleDB;
 using VelriFen.Comm;
 using VelriFen.Globals;
 using VelriFen.Frms;
-using AppCommonClassLibrary.Comm;
+using static VelriFen.ControllerFrame.MemBase.MemUnitPartners;
 
 namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
 {
@@ -36,7 +35,8 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
         }
         public override void RemoveUIEle(Object ctrl)
         {
-            ;
+            NumericUpDown valueR = ctrlDics[ctrl][HourOrMinuteCon.HourR] as NumericUpDown;
+            valueR.ValueChanged -= new EventHandler(upDown_Value0Changed);
         }
 
         void upDown_Value0Changed(object sender, EventArgs e)
@@ -54,14 +54,14 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
                 return;
             }
 
-            // The casts truncate long values to int. A changed minimum also resets the value to
-            // that minimum.
-            if (valueL.Minimum != (int)memLLongVal)
+            // A changed minimum also resets the value to that minimum.
+            if (valueL.Minimum != memLLongVal)
             {
-                valueL.Minimum = (int)memLLongVal;// long => int;
+                valueL.Minimum = memLLongVal;
                 valueL.Value = valueL.Minimum;
 
             }
+            valueL.Maximum = memRLongVal;
             // When both minimum and value are zero, the value jumps to the upper bound. Each Value
             // assignment that changes the value raises ValueChanged again and re-enters this
             // handler.
@@ -69,13 +69,11 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
             {
                 valueL.Value = memRLongVal;
             }
-            
-            valueL.Maximum = (int)memRLongVal;
         }
 
         public override void MsgHandlerBody(CMsg msg)
         {
-            ;
+            base.MsgHandlerBody(msg);
         }
 
         /// <summary>
@@ -85,6 +83,7 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
         protected override void MemChangedControl(Object ctrl, Hashtable ctrlDic)
         {
             NumericUpDown valueL = ctrl as NumericUpDown;
+            ctrlDic = CreateDicUI2MemElePartner(valueL);
             MemUnit unit = (MemUnit)ctrlDic[HourOrMinuteCon.HourL];
             MemUnit right = (MemUnit)ctrlDic[HourOrMinuteCon.HourR];
             Color clr;
@@ -95,9 +94,9 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
             { return; }
             form.ConSer.DBUnitKeepInMind(unit, form.WorkFlow.log);
 
-            // The cast drops the fraction, so 2.7 becomes 2. A result outside Minimum..Maximum
-            // throws ArgumentOutOfRangeException.
-            valueL.Value = (Int32)unit.ScalingFactor;
+            // The kept raw value, scaled; the cast drops the fraction, so 2.7 becomes 2. A result
+            // outside Minimum..Maximum throws ArgumentOutOfRangeException.
+            valueL.Value = (Int32)(unit.memVal * unit.ScalingFactor);
         }
     }
 
@@ -118,7 +117,7 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
         }
         public override void RemoveUIEle(Object ctrl)
         {
-            ;
+            ((DateTimePicker)ctrl).ValueChanged -= new EventHandler(dtpk_ValueChanged);
         }
 
         void dtpk_ValueChanged(object sender, EventArgs e)
@@ -136,28 +135,30 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
             int idh = dtpk.Value.Hour;
             int idm = dtpk.Value.Minute;
             int ids = dtpk.Value.Second;
+            // The six registers start at the picker's own unit (HourL).
+            int idBase = ((MemUnit)dicUI2MemElePartner[HourOrMinuteCon.HourL]).Offset;
 
-            MemAddress mad = new MemAddress(MemAddress.AddressType.INPREG, idY);
+            MemAddress mad = new MemAddress(MemAddress.AddressType.INPREG, idBase);
             ModbusMapProc.SetRegisterValue(form.WorkFlow, mad.Offset, idY);
 
-            mad = new MemAddress(MemAddress.AddressType.INPREG, idM);
+            mad = new MemAddress(MemAddress.AddressType.INPREG, idBase + 1);
             ModbusMapProc.SetRegisterValue(form.WorkFlow, mad.Offset, idM);
 
-            mad = new MemAddress(MemAddress.AddressType.INPREG, idD);
+            mad = new MemAddress(MemAddress.AddressType.INPREG, idBase + 2);
             ModbusMapProc.SetRegisterValue(form.WorkFlow, mad.Offset, idD);
 
-            mad = new MemAddress(MemAddress.AddressType.INPREG, idh);
+            mad = new MemAddress(MemAddress.AddressType.INPREG, idBase + 3);
             ModbusMapProc.SetRegisterValue(form.WorkFlow, mad.Offset, idh);
 
-            mad = new MemAddress(MemAddress.AddressType.INPREG, idm);
+            mad = new MemAddress(MemAddress.AddressType.INPREG, idBase + 4);
             ModbusMapProc.SetRegisterValue(form.WorkFlow, mad.Offset, idm);
 
-            mad = new MemAddress(MemAddress.AddressType.INPREG, ids);
+            mad = new MemAddress(MemAddress.AddressType.INPREG, idBase + 5);
             ModbusMapProc.SetRegisterValue(form.WorkFlow, mad.Offset, ids);
 
             // All six values are set before the single six-register SetMem call, so that call sees
             // them all.
-            MemAddress addr = new MemAddress(mad.AddrType, mad.Offset - 6);
+            MemAddress addr = new MemAddress(mad.AddrType, mad.Offset - 5);
             RealNetWorkMemIO.SetMem(form.WorkFlow, addr, 6);
            
         }
@@ -170,6 +171,7 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
         protected override void MemChangedControl(Object ctrl, Hashtable ctrlDic)
         {
             DateTimePicker dtpk = ctrl as DateTimePicker;
+            ctrlDic = CreateDicUI2MemElePartner(dtpk);
             // Acts only when an HourL unit was registered for this control.
             if (!ctrlDic.ContainsKey(HourOrMinuteCon.HourL)) { return; }
             MemUnit unit = (MemUnit)ctrlDic[HourOrMinuteCon.HourL];
