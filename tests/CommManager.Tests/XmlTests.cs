@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Xml.Serialization;
 using VelriFen.Xml;
 using Xunit;
 
@@ -29,10 +28,12 @@ namespace CommManager.Tests
             }
             finally { File.Delete(path); }
 
-            string text = XmlSerialUnserial.XmlSerialization(obj, false);
-            var again = (XmlSample)new XmlSerializer(typeof(XmlSample)).Deserialize(new StringReader(text.Substring(text.IndexOf('<'))));
-            Assert.Equal(3, again.Count);
             Assert.Contains("<Name>spd</Name>", XmlSerialUnserial.XmlSerialization(obj));
+            var again = SHelper.LoadObjFromXML<XmlSample>(SHelper.SaveXmlFromObj(obj));
+            Assert.Equal(3, again.Count);
+            SHelper.XmlSerialization(obj, path);
+            try { Assert.Equal("spd", SHelper.DeXmlSerialization<XmlSample>(path).Name); }
+            finally { File.Delete(path); }
         }
 
         [Fact]
