@@ -45,7 +45,6 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
         {
             Color[] ori = htOriColors[ctrl] as Color[];
             if (ori == null) return;
-            ctrlDic = ctrlDics[ctrl];
             if (ctrl is Label && ctrlDic.ContainsKey("label.forcecolor"))
                 ((Label)ctrl).ForeColor = uiElePsr.ParseColor("label.forcecolor", ori[0], ctrlDic, mems);
             if (ctrlDic.ContainsKey("control.backcolor"))
