@@ -2,12 +2,12 @@ using System;
 using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using VelriFen;
 using VelriFen.ControllerFrame;
 using VelriFen.ControllerFrame.Controllers;
 using VelriFen.ControllerFrame.MemBase;
-using VelriFen.ControllerFrame.MemBaseEx.ControllersLocal;
 using VelriFen.WorkFlow;
 using VelriFen.LittleDB.MemDB;
 using VelriFen.UCs;
@@ -16,7 +16,6 @@ using CommManager.CusCls.General;
 using CommManager.CusCls.LXC;
 using CommManager.UCs;
 using VelriFen.ControllerFrame.MemBase.ModbusBusRWs;
-using VelriFen.LittleTools;
 using VelriFen.ModbusBus;
 using VelriFen.ModbusBase;
 using CommManager.Controllers.LXC7xxx;
@@ -66,31 +65,64 @@ namespace CommManager.Controllers.LXC7xxx
 			get;
 			set;
 		}
-		/// <summary>
-		/// The getter always returns null and the setter discards the value, so callers get nothing
-		/// from this base property.
-		/// </summary>
 		public virtual LinkModelOftenLogic LinkModelOftenLogic
 		{
 			get
 			{
-				// Overriding classes must supply a real value; code that uses this property
-				// without an override gets null.
-				return null;
+				return linkModelOftenLogic;
 			}
 			set
 			{
+				linkModelOftenLogic = value;
 			}
 		}
 
 		#region 相关组件辅助函数
 
+		/// <summary>
+		/// 控件名为"组.成员"：成员Cur（当前值标签）、Tar（目标值输入框）、Old、New（修正参数的旧值和新值标签）
+		/// 是组内一个校准点的四个控件，Res是该组显示结果的标签，Btn是开始校准的按钮
+		/// </summary>
 		public override void AddUIEle(object ctrl, Hashtable ctrlDic)
 		{
+			base.AddUIEle(ctrl, ctrlDic);
+			string group, member;
+			SplitName(ctrlDic, out group, out member);
+			GroupEle g = htGroups[group] as GroupEle ?? new GroupEle();
+			switch (member)
+			{
+				case "Cur": g.CurValueCtrl = ctrl; break;
+				case "Tar": g.TarValueCtrl = ctrl; ((Control)ctrl).TextChanged += CoordinateCon_TextChanged; break;
+				case "Old": g.OldParaCtrl = ctrl; break;
+				case "New": g.NewParaCtrl = ctrl; break;
+				case "Res": htViewLabels[group] = ctrl; return;
+				case "Btn": ((Control)ctrl).Click += CoordinateCon_Click; return;
+				default: return;
+			}
+			htGroups[group] = g;
 		}
 
 		public override void RemoveUIEle(object ctrl)
 		{
+			if (!ctrlDics.ContainsKey(ctrl))
+			{
+				return;
+			}
+			string group, member;
+			SplitName(ctrlDics[ctrl], out group, out member);
+			base.RemoveUIEle(ctrl);
+			((Control)ctrl).TextChanged -= CoordinateCon_TextChanged;
+			((Control)ctrl).Click -= CoordinateCon_Click;
+			htGroups.Remove(group);
+			htViewLabels.Remove(group);
+		}
+
+		private static void SplitName(Hashtable ctrlDic, out string group, out string member)
+		{
+			string name = (string)ctrlDic["instanceName"];
+			int index = name.LastIndexOf('.');
+			group = name.Substring(0, Math.Max(index, 0));
+			member = name.Substring(index + 1);
 		}
 
 		#endregion
@@ -98,12 +130,28 @@ namespace CommManager.Controllers.LXC7xxx
 
 		#region 初始化辅助函数
 
+		/// <summary>
+		/// 各传感器两条自定义曲线的序号来自设置（CusTempCurveIndex1等，默认0）
+		/// </summary>
 		public override void Initial()
 		{
+			base.Initial();
+			cusTempCurveIndex1 = int.Parse(AppCfg["CusTempCurveIndex1", "0"]);
+			cusTempCurveIndex2 = int.Parse(AppCfg["CusTempCurveIndex2", "0"]);
+			cusOilPaCurveIndex1 = int.Parse(AppCfg["CusOilPaCurveIndex1", "0"]);
+			cusOilPaCurveIndex2 = int.Parse(AppCfg["CusOilPaCurveIndex2", "0"]);
+			cusFuelLevelCurveIndex1 = int.Parse(AppCfg["CusFuelLevelCurveIndex1", "0"]);
+			cusFuelLevelCurveIndex2 = int.Parse(AppCfg["CusFuelLevelCurveIndex2", "0"]);
 		}
 
+		/// <summary>
+		/// 改了目标值，组里上次校准的结果不再适用
+		/// </summary>
 		private void CoordinateCon_TextChanged(object sender, EventArgs e)
 		{
+			string group, member;
+			SplitName(ctrlDics[sender], out group, out member);
+			((Label)htViewLabels[group]).Text = "";
 		}
 
 		#endregion
@@ -118,10 +166,32 @@ namespace CommManager.Controllers.LXC7xxx
 		#region 自定义的点击函数
 		public void CoordinateClr(System.Windows.Forms.Label lbl, VelriFen.UCs.CusTextBoxDouble cusTxt)
 		{
+			lbl.Text = "";
+			cusTxt.Text = "";
 		}
 
+		/// <summary>
+		/// 填了目标值的各点组成校准表交给总线；目标值用过即清掉（再点不会重复修正），新参数待结果显示
+		/// </summary>
 		private void CoordinateCon_Click(object sender, EventArgs e)
 		{
+			List<JiaoZhunFlowEle> list = new List<JiaoZhunFlowEle>();
+			foreach (DictionaryEntry de in htGroups)
+			{
+				GroupEle g = (GroupEle)de.Value;
+				CusTextBoxDouble cusTxt = (CusTextBoxDouble)g.TarValueCtrl;
+				double d;
+				if (!double.TryParse(cusTxt.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+				{
+					continue;
+				}
+				AddCoEle(list, (Label)g.CurValueCtrl, cusTxt, uiElePsr.ParseAddrs(ctrlDics[cusTxt]), false, (string)de.Key, (Label)g.OldParaCtrl, (Label)g.NewParaCtrl);
+				CoordinateClr((Label)g.NewParaCtrl, cusTxt);
+			}
+			if (list.Count > 0)
+			{
+				SendCoMsg(list, AfterCoordinateSaving, null);
+			}
 		}
 
 		#endregion
@@ -132,6 +202,7 @@ namespace CommManager.Controllers.LXC7xxx
 		#region 消息调度辅助函数，新增的一定有对消息处理的需求
 		public override void MsgHandlerBody(CMsg msg)
 		{
+			base.MsgHandlerBody(msg);
 		}
 
 
@@ -139,8 +210,12 @@ namespace CommManager.Controllers.LXC7xxx
 
 
 		#region 内存变化的辅助函数
+		/// <summary>
+		/// 当前值标签显示寄存器的值
+		/// </summary>
 		protected override void MemChangedControl(object ctrl, Hashtable ctrlDic)
 		{
+			base.MemChangedControl(ctrl, ctrlDic);
 		}
 		#endregion
 
@@ -161,12 +236,17 @@ namespace CommManager.Controllers.LXC7xxx
 				Label newParaView = null
 				)
 		{
+			JiaoZhunFlowEle ele = ConstructCoordiEle(double.Parse(lbl.Text, CultureInfo.InvariantCulture), coParaAddr,
+				double.Parse(cusTxt.Text, CultureInfo.InvariantCulture), bWriteCfgfile);
+			ele.ViewName = viewName;
+			ele.old = oldParaView;
+			ele.newL = newParaView;
+			list.Add(ele);
 		}
 
 
 		/// <summary>
-		/// Always returns null here, so a caller that adds the result to a list without checking
-		/// adds a null entry.
+		/// 修正参数的地址取地址表的第一个
 		/// </summary>
 		public JiaoZhunFlowEle ConstructCoordiEle(
 			double curValue,
@@ -174,7 +254,19 @@ namespace CommManager.Controllers.LXC7xxx
 			double coodiValue,
 			bool bWriteCfgFile)
 		{
-			return null;
+			return new JiaoZhunFlowEle
+			{
+				curValue = curValue,
+				coodiParaAddr = coodiParaAddr[0].Addr,
+				coodiValue = coodiValue,
+				bWriteCfgFile = bWriteCfgFile,
+				cusTempCurveIndex1 = cusTempCurveIndex1,
+				cusTempCurveIndex2 = cusTempCurveIndex2,
+				cusOilPaCurveIndex1 = cusOilPaCurveIndex1,
+				cusOilPaCurveIndex2 = cusOilPaCurveIndex2,
+				cusFuelLevelCurveIndex1 = cusFuelLevelCurveIndex1,
+				cusFuelLevelCurveIndex2 = cusFuelLevelCurveIndex2
+			};
 		}
 
 		/// <summary>
@@ -183,10 +275,25 @@ namespace CommManager.Controllers.LXC7xxx
 		/// </summary>
 		public void SendCoMsg(List<JiaoZhunFlowEle> list, afterProcess postProc, object para)
 		{
+			mems.exchange00k.BroadcastMsg(new JiaoZhunFlow { MsgContent = list, PostProcessor = postProc, Para = para });
 		}
 
+		/// <summary>
+		/// 在界面线程显示各点修正参数的旧值、新值（有符号数）和组的结果
+		/// </summary>
 		protected void AfterCoordinateSaving(object para, object retParas)
 		{
+			if (env.MFrm.InvokeRequired)
+			{
+				InvokeAfterProcessOnMainForm(AfterCoordinateSaving, para, retParas);
+				return;
+			}
+			foreach (JiaoZhunFlowEle ele in (List<JiaoZhunFlowEle>)retParas)
+			{
+				ele.old.Text = ele.coResult == -1 ? "" : ((short)ele.uOldCoPara).ToString();
+				ele.newL.Text = ele.coResult == 0 ? ((short)ele.uNewCoPara).ToString() : "";
+				((Label)htViewLabels[ele.ViewName]).Text = ele.coResult == 0 ? "OK" : (ele.coResult < 0 ? "No answer" : "Refused (" + ele.coResult + ")");
+			}
 		}
 		#endregion
 
@@ -242,5 +349,38 @@ namespace CommManager.CusCls
 
 		public Label old;
 		public Label newL;
+	}
+
+	/// <summary>
+	/// 校准流程（总线指令）：对表中各点读出修正参数的旧值，加上目标值与当前值之差得新值写往控制器，再读回；
+	/// coResult为结果（CModbusBus.ResultOf：0成功，异常码，-1没有应答）；RetPara为该表
+	/// </summary>
+	public class JiaoZhunFlow : ModbusBusRW
+	{
+		public override void Handling()
+		{
+			List<JiaoZhunFlowEle> list = (List<JiaoZhunFlowEle>)MsgContent;
+			foreach (JiaoZhunFlowEle ele in list)
+			{
+				ushort addr = (ushort)ele.coodiParaAddr;
+				ModbusSlaveCmd reply = Bus.Request(0x03, addr, 1);
+				if ((ele.coResult = CModbusBus.ResultOf(reply)) != 0)
+				{
+					continue;
+				}
+				ele.uOldCoPara = reply.addrCnt[0];
+				reply = Bus.Request(0x06, addr, (ushort)(ele.uOldCoPara + (int)Math.Round(ele.coodiValue - ele.curValue)));
+				if ((ele.coResult = CModbusBus.ResultOf(reply)) != 0)
+				{
+					continue;
+				}
+				reply = Bus.Request(0x03, addr, 1);
+				if ((ele.coResult = CModbusBus.ResultOf(reply)) == 0)
+				{
+					ele.uNewCoPara = reply.addrCnt[0];
+				}
+			}
+			RetPara = list;
+		}
 	}
 }

@@ -4,10 +4,8 @@ using VelriFen;
 using VelriFen.Globals;
 using VelriFen.WorkFlow;
 
-using VelriFen.GlobalLanguage;
 using VelriFen.ControllerFrame;
 using CommManager.CusCls.General;
-using VelriFen.LittleTools;
 
 namespace CommManager.CusCls.LXCNLooper
 {
@@ -16,28 +14,26 @@ namespace CommManager.CusCls.LXCNLooper
 	/// </summary>
 	public class LoopTimePitcher : IWorkAndRet
 	{
-		/// <summary>
-		/// The getter always returns null and ignores the appCfg field.
-		/// </summary>
 		public virtual SimpleCfgFile AppCfg
 		{
 			get
 			{
-				return null;
+				return appCfg;
 			}
 			set
 			{
+				appCfg = value;
 			}
 		}
 
 		protected SimpleCfgFile appCfg;
 
 		/// <summary>
-		/// Always returns null, so the workflow gets no result from this step.
+		/// 上层工作流（总线）一个循环的时间，毫秒：设置的LoopTime，默认1000
 		/// </summary>
 		public object Work(params object[] paras)
 		{
-			return null;
+			return int.Parse(appCfg["LoopTime", "1000"]);
 		}
 	}
 }
