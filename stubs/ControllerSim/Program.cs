@@ -4,10 +4,14 @@
 // another slave address gets no answer; a broadcast (address 0) is carried out without an answer; an
 // unknown function, an address outside the tables or a malformed frame gets the exception reply func|0x80.
 // Usage: mono ControllerSim.exe <port> [slave address, default 1]
+// Standard input takes one command a line, each answered with one line "addr=value" on standard output:
+// "addr=value" sets a register (as the device's own measurement would), "addr" shows it, a leading "c" means a
+// coil (value 0 or 1), and "addr!" makes a register refuse writes (exception 4, as a protected parameter does).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
+using System.Threading;
 
 namespace ControllerSim
 {
@@ -16,6 +20,7 @@ namespace ControllerSim
         const int TableSize = 1000;
         static readonly ushort[] registers = new ushort[TableSize];
         static readonly bool[] coils = new bool[TableSize];
+        static readonly bool[] refuses = new bool[TableSize];
 
         static int Main(string[] args)
         {
@@ -23,6 +28,7 @@ namespace ControllerSim
             SerialPort port = new SerialPort(args[0], 9600, Parity.None, 8, StopBits.One) { ReadTimeout = 20 };
             port.Open();
             Console.WriteLine("controller stand-in: slave {0} on {1}", slave, args[0]);
+            new Thread(Commands) { IsBackground = true }.Start();
             List<byte> frame = new List<byte>();
             byte[] buf = new byte[256];
             while (true)
@@ -44,7 +50,9 @@ namespace ControllerSim
                     continue;
                 if (f[0] != slave && f[0] != 0)
                     continue;
-                byte[] reply = Answer(f);
+                byte[] reply;
+                lock (registers)
+                    reply = Answer(f);
                 if (f[0] != 0)
                     port.Write(reply, 0, reply.Length);
             }
@@ -73,6 +81,7 @@ namespace ControllerSim
                 case 0x05: case 0x06:
                     if (f.Length != 8 || (f[1] == 0x05 && cnt != 0xFF00 && cnt != 0)) { exception = 3; break; }
                     if (addr >= TableSize) { exception = 2; break; }
+                    if (f[1] == 0x06 && refuses[addr]) { exception = 4; break; }
                     if (f[1] == 0x05) coils[addr] = cnt == 0xFF00; else registers[addr] = (ushort)cnt;
                     r.AddRange(new[] { f[2], f[3], f[4], f[5] });
                     break;
@@ -80,6 +89,7 @@ namespace ControllerSim
                     bool coil = f[1] == 0x0F;
                     if (f.Length < 9 || cnt < 1 || f[6] != (coil ? (cnt + 7) / 8 : cnt * 2) || f.Length != 9 + f[6]) { exception = 3; break; }
                     if (addr + cnt > TableSize) { exception = 2; break; }
+                    if (!coil && Array.IndexOf(refuses, true, addr, cnt) >= 0) { exception = 4; break; }
                     for (int i = 0; i < cnt; i++)
                     {
                         if (coil) coils[addr + i] = (f[7 + i / 8] >> (i % 8) & 1) == 1;
@@ -97,6 +107,30 @@ namespace ControllerSim
             r.Add((byte)crc);
             r.Add((byte)(crc >> 8));
             return r.ToArray();
+        }
+
+        static void Commands()
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                bool coil = line.StartsWith("c");
+                string[] kv = line.TrimStart('c').TrimEnd('!').Split('=');
+                int addr;
+                if (!int.TryParse(kv[0], out addr) || addr < 0 || addr >= TableSize)
+                {
+                    Console.WriteLine("? " + line);
+                    continue;
+                }
+                lock (registers)
+                {
+                    refuses[addr] |= !coil && line.EndsWith("!");
+                    if (kv.Length > 1 && coil) coils[addr] = kv[1].Trim() == "1";
+                    else if (kv.Length > 1) registers[addr] = ushort.Parse(kv[1].Trim());
+                    Console.WriteLine("{0}{1}={2}", coil ? "c" : "", addr, coil ? (coils[addr] ? 1 : 0) : registers[addr]);
+                }
+            }
         }
 
         // CRC-16/MODBUS as the device computes it: init 0xFFFF, reflected polynomial 0xA001
