@@ -13,6 +13,10 @@ using VelriFen.ControllerFrame.WorkEnvironment;
 using VelriFen.Globals;
 using VelriFen.LittleDB;
 using VelriFen.LittleDB.MemDB;
+using VelriFen.ModbusBus;
+using CommManager.Controllers.LXC7xxx;
+using CommManager.CusCls.LXC;
+using CommManager.CusCls.LXCNLooper;
 using CommManager.Frms;
 
 namespace CommManager
@@ -122,7 +126,8 @@ namespace CommManager
 
             UICntEleParser psr = new UICntEleParser { StrRes = strRes };
             foreach (ControllerBase c in new ControllerBase[] {
-                new ComboBoxCon { ID = "cmb" }, new RadioBtnCon { ID = "rdo" }, new VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon { ID = "lbl" } })
+                new ComboBoxCon { ID = "cmb" }, new RadioBtnCon { ID = "rdo" }, new VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon { ID = "lbl" },
+                new CoordinateCon { ID = "co" }, new ModbusBusCon { ID = "bus" } })
             {
                 c.Mems = mems;
                 c.env = env;
@@ -143,14 +148,24 @@ namespace CommManager
                 }
                 main.SendMemChangeMsg(kv.Value["memAddress"] as MemAddress);
             }
+
+            // 与控制器的链接（设置的LinkModel：串口或数据中心），其上的总线工作流按LoopTime读寄存器、写回修改
+            LinkModelOftenLogic link = new LinkModelOftenLogic();
+            link.LoadFromAppCfg(appCfg, strRes);
+            CoordinateCon co = (CoordinateCon)conMan["co"];
+            co.LinkModel = link.LinkModel;
+            co.LinkModelOftenLogic = link;
+            mems.SetMem("Link", link);
+            link.Start(mems, (ModbusBusCon)conMan["bus"], new LoopTimePitcher { AppCfg = appCfg });
             return form;
         }
 
         /// <summary>
-        /// 退出时解开Setup所绑定的控件与登记
+        /// 退出时停下与控制器的链接，解开Setup所绑定的控件与登记
         /// </summary>
         public static void Stop(FrmMain form)
         {
+            ((LinkModelOftenLogic)form.Mems.GetMem("Link")).Stop();
             form.env.UIControllerBinder.RemoveObjFromControllers(form);
             ValidateProcessMan.GetInstance().container.Remove(form.Mems);
             form.Dispose();

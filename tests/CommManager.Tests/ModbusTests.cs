@@ -36,9 +36,16 @@ namespace CommManager.Tests
         public SocatPair WithController()
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ControllerSim.exe");
-            sim = Process.Start(new ProcessStartInfo("mono", exe + " " + B) { UseShellExecute = false, RedirectStandardOutput = true });
+            sim = Process.Start(new ProcessStartInfo("mono", exe + " " + B) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true });
             sim.StandardOutput.ReadLine();
             return this;
+        }
+
+        /// <summary>A command line to the controller stand-in ("3=120", "3", "c0=1", "20!"); returns its answer line.</summary>
+        public string Sim(string command)
+        {
+            sim.StandardInput.WriteLine(command);
+            return sim.StandardOutput.ReadLine();
         }
 
         /// <summary>End B opened as a plain serial port, for a test that plays the device itself.</summary>

@@ -33,7 +33,7 @@ namespace CommManager.Tests
             public CMsg Find(int code) { lock (Msgs) return Msgs.FirstOrDefault(m => m.msg == code); }
         }
 
-        static ushort FreePort()
+        internal static ushort FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

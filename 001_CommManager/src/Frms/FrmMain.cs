@@ -22,6 +22,16 @@ namespace CommManager.Frms
 		public Label lblCoTempCur;
 		public CusTextBoxDouble txtCoTempTar;
 		public Button btnCoTemp;
+		public Label lblCoTempOld;
+		public Label lblCoTempNew;
+		public Label lblCoTempRes;
+		public UCBaseLocal ucCoOil;
+		public Label lblCoOilCur;
+		public CusTextBoxDouble txtCoOilTar;
+		public Label lblCoOilOld;
+		public Label lblCoOilNew;
+		public Label lblCoOilRes;
+		public Label lblLink;
 
 		public FrmMain()
 		{
@@ -39,6 +49,16 @@ namespace CommManager.Frms
 			this.lblCoTempCur = new Label();
 			this.txtCoTempTar = new CusTextBoxDouble();
 			this.btnCoTemp = new Button();
+			this.lblCoTempOld = new Label();
+			this.lblCoTempNew = new Label();
+			this.lblCoTempRes = new Label();
+			this.ucCoOil = new UCBaseLocal();
+			this.lblCoOilCur = new Label();
+			this.txtCoOilTar = new CusTextBoxDouble();
+			this.lblCoOilOld = new Label();
+			this.lblCoOilNew = new Label();
+			this.lblCoOilRes = new Label();
+			this.lblLink = new Label();
 
 			this.numUbat.Name = "numUbat";
 			this.numUbat.Location = new Point(10, 10);
@@ -56,24 +76,61 @@ namespace CommManager.Frms
 			this.ucRegs.Size = new Size(360, 100);
 			this.ucRegs.Controls.AddRange(new Control[] { this.numUbat, this.lblUbat, this.cmbMode, this.rdoRun });
 
-			// 校准组：当前值、目标值、校准按钮（名字为"组.成员"）
+			// 校准组：当前值、目标值、修正参数的旧值和新值、结果，校准按钮（名字为"组.成员"）
 			this.lblCoTempCur.Name = "coTemp.Cur";
 			this.lblCoTempCur.Location = new Point(10, 12);
+			this.lblCoTempCur.Width = 50;
 			this.txtCoTempTar.Name = "coTemp.Tar";
-			this.txtCoTempTar.Location = new Point(120, 10);
+			this.txtCoTempTar.Location = new Point(60, 10);
+			this.txtCoTempTar.Width = 50;
+			this.lblCoTempOld.Name = "coTemp.Old";
+			this.lblCoTempOld.Location = new Point(120, 12);
+			this.lblCoTempOld.Width = 50;
+			this.lblCoTempNew.Name = "coTemp.New";
+			this.lblCoTempNew.Location = new Point(170, 12);
+			this.lblCoTempNew.Width = 50;
+			this.lblCoTempRes.Name = "coTemp.Res";
+			this.lblCoTempRes.Location = new Point(220, 12);
+			this.lblCoTempRes.Width = 70;
 			this.btnCoTemp.Name = "coTemp.Btn";
 			this.btnCoTemp.Text = "Calibrate";
-			this.btnCoTemp.Location = new Point(240, 8);
+			this.btnCoTemp.Location = new Point(290, 8);
+			this.btnCoTemp.Width = 65;
 			this.ucCoTemp.Name = "ucCoTemp";
 			this.ucCoTemp.Location = new Point(10, 120);
 			this.ucCoTemp.Size = new Size(360, 40);
-			this.ucCoTemp.Controls.AddRange(new Control[] { this.lblCoTempCur, this.txtCoTempTar, this.btnCoTemp });
+			this.ucCoTemp.Controls.AddRange(new Control[] { this.lblCoTempCur, this.txtCoTempTar, this.lblCoTempOld, this.lblCoTempNew, this.lblCoTempRes, this.btnCoTemp });
+			this.lblCoOilCur.Name = "coOil.Cur";
+			this.lblCoOilCur.Location = new Point(10, 12);
+			this.lblCoOilCur.Width = 50;
+			this.txtCoOilTar.Name = "coOil.Tar";
+			this.txtCoOilTar.Location = new Point(60, 10);
+			this.txtCoOilTar.Width = 50;
+			this.lblCoOilOld.Name = "coOil.Old";
+			this.lblCoOilOld.Location = new Point(120, 12);
+			this.lblCoOilOld.Width = 50;
+			this.lblCoOilNew.Name = "coOil.New";
+			this.lblCoOilNew.Location = new Point(170, 12);
+			this.lblCoOilNew.Width = 50;
+			this.lblCoOilRes.Name = "coOil.Res";
+			this.lblCoOilRes.Location = new Point(220, 12);
+			this.lblCoOilRes.Width = 70;
+			this.ucCoOil.Name = "ucCoOil";
+			this.ucCoOil.Location = new Point(10, 160);
+			this.ucCoOil.Size = new Size(360, 40);
+			this.ucCoOil.Controls.AddRange(new Control[] { this.lblCoOilCur, this.txtCoOilTar, this.lblCoOilOld, this.lblCoOilNew, this.lblCoOilRes });
+			// 与控制器链接的状态
+			this.lblLink.Name = "lblLink";
+			this.lblLink.Location = new Point(20, 205);
+			this.lblLink.Width = 350;
 
 			this.Name = "FrmMain";
 			this.Text = "CommManager";
-			this.ClientSize = new Size(380, 170);
+			this.ClientSize = new Size(380, 230);
 			this.Controls.Add(this.ucRegs);
 			this.Controls.Add(this.ucCoTemp);
+			this.Controls.Add(this.ucCoOil);
+			this.Controls.Add(this.lblLink);
 		}
 	}
 }
