@@ -68,7 +68,7 @@ namespace CommManager.Tests
                 FrmMain form = Start("LinkModel=COM\nComPort=" + line.A);
                 try
                 {
-                    WaitFor(() => form.lblUbat.Text == "123" && !form.rdoRun.Checked);
+                    WaitFor(() => form.lblUbat.Text == "123" && form.numUbat.Value == 12.3m && !form.rdoRun.Checked);
                     ulong v = 0;
                     Assert.True(form.Mems.GetAlignmentValue("HOLDTREG", 3, ref v));
                     Assert.Equal(123UL, v);
@@ -94,6 +94,11 @@ namespace CommManager.Tests
                     WaitFor(() => form.cmbMode.SelectedIndex == 0);
                     form.cmbMode.SelectedIndex = 3;
                     WaitFor(() => line.Sim("1") == "1=3");
+                    // the read loop keeps running: an edit is not overwritten by the controller's unchanged value
+                    form.numUbat.Value = 12.5m;
+                    WaitFor(() => line.Sim("3") == "3=125");
+                    Thread.Sleep(300);
+                    Assert.Equal("3=125", line.Sim("3"));
                 }
                 finally
                 {

@@ -132,12 +132,14 @@ namespace VelriFen.ModbusBus
                     {
                         continue;
                     }
-                    ulong[] old = Mems.GetAlignmentValues(memName, unit.Offset, n);
                     for (int i = 0; i < n; i++)
                     {
                         ulong v = fucCode <= 2 ? (ulong)(reply.byteCnt[i / 8] >> (i % 8) & 1) : reply.addrCnt[i];
-                        if (old == null || old[i] != v)
+                        ulong was;
+                        // 只有控制器这边变了的才进内存，控件改了还没写出去的值不被旧值盖掉
+                        if (!lastRead.TryGetValue(memName + (unit.Offset + i), out was) || was != v)
                         {
+                            lastRead[memName + (unit.Offset + i)] = v;
                             Mems.SetAlignmentValue(memName, unit.Offset + i, v);
                             changed.Add(memName + (unit.Offset + i));
                         }
@@ -164,6 +166,11 @@ namespace VelriFen.ModbusBus
         /// <summary>
         /// 读四种寄存器空间的功能码依次为1到4
         /// </summary>
+        /// <summary>
+        /// 上次从控制器读到（或写成）的各寄存器的值，键为空间名加地址
+        /// </summary>
+        protected Dictionary<string, ulong> lastRead = new Dictionary<string, ulong>();
+
         protected static readonly string[] ReadFucCodes = { "COIL", "DISCRETE", "HOLDTREG", "INPREG" };
 
         /// <summary>
@@ -175,15 +182,25 @@ namespace VelriFen.ModbusBus
             Mems.SetAlignmentOrBitLenValue(addr, addr.ValueT.Value ?? 0);
             ulong value = 0;
             Mems.GetAlignmentValue(addr.MemName, addr.Addr, ref value);
+            int result = 1;
             if (addr.MemName == "COIL")
             {
-                return ResultOf(Request(0x05, (ushort)addr.Addr, (ushort)(value != 0 ? 0xFF00 : 0)));
+                result = ResultOf(Request(0x05, (ushort)addr.Addr, (ushort)(value != 0 ? 0xFF00 : 0)));
             }
             if (addr.MemName == "HOLDTREG")
             {
-                return ResultOf(Request(0x06, (ushort)addr.Addr, (ushort)value));
+                result = ResultOf(Request(0x06, (ushort)addr.Addr, (ushort)value));
             }
-            return 1;
+            // 写成了：控制器里就是这个值；没写成：下次读时取回控制器的值
+            if (result == 0)
+            {
+                lastRead[addr.MemName + addr.Addr] = value;
+            }
+            else
+            {
+                lastRead.Remove(addr.MemName + addr.Addr);
+            }
+            return result;
         }
 
         /// <summary>
