@@ -33,14 +33,14 @@ namespace CommManager.Tests
             return chart;
         }
 
-        static Bitmap Paint(Control c)
+        internal static Bitmap Paint(Control c)
         {
             var bmp = new Bitmap(c.Width, c.Height);
             c.DrawToBitmap(bmp, new Rectangle(0, 0, c.Width, c.Height));
             return bmp;
         }
 
-        static bool Near(Bitmap bmp, int x, int y, Color color) =>
+        internal static bool Near(Bitmap bmp, int x, int y, Color color) =>
             Enumerable.Range(-2, 5).Any(d => bmp.GetPixel(x, y + d).ToArgb() == color.ToArgb());
 
         [Fact]

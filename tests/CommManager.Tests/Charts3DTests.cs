@@ -52,15 +52,9 @@ namespace CommManager.Tests
         static YDataInfo Curve(string id, params double[] y) =>
             new YDataInfo { yID = id, arrLen = y.Length, xArr = y.Select((v, i) => (double)i).ToArray(), yArr = y };
 
-        static Bitmap Paint(Control c)
-        {
-            var bmp = new Bitmap(c.Width, c.Height);
-            c.DrawToBitmap(bmp, new Rectangle(0, 0, c.Width, c.Height));
-            return bmp;
-        }
+        static Bitmap Paint(Control c) => ChartTests.Paint(c);
 
-        static bool Near(Bitmap bmp, int x, int y, Color color) =>
-            Enumerable.Range(-2, 5).Any(d => bmp.GetPixel(x, y + d).ToArgb() == color.ToArgb());
+        static bool Near(Bitmap bmp, int x, int y, Color color) => ChartTests.Near(bmp, x, y, color);
 
         [Fact]
         public void WaterfallDrawsCurvesAtTheirDepthAndPicksTheClickedOne()

@@ -47,6 +47,36 @@ namespace CommManager.Tests
         class FlowEnv : CWorkFlowEnv { public static CWorkEnvironment Env { get { return env; } } }
         class BatchEnv : GeneralProcessFlowEnv { public static CWorkEnvironment Env { get { return env; } } }
 
+        /// <summary>
+        /// The program's registration: the main-form controller and the shared objects in memory, validation, the
+        /// controllers (initialised, in the controller set) and the form as main form.
+        /// </summary>
+        internal static MainForm Register(MemsManager mems, CWorkEnvironment env, ValidateProcessMan vman, ControllersManager conMan,
+            UICntDic uiDic, FrmBaseController frm, params ControllerBase[] cons)
+        {
+            var main = new MainForm { ID = "main", Mems = mems, env = env };
+            main.SetMem("Log", new LogFileWraper { AppCfgFile = new SimpleCfgFile() });
+            main.SetMem("uiValidateMan", vman);
+            mems.SetMem("MainForm", main);
+            mems.SetMem("CurrentEnv", env);
+            mems.SetMem("ConMan", conMan);
+            mems.SetMem("UIDic", uiDic);
+            ValidateProcessMan.GetInstance().container[mems] = vman;
+            var psr = new UICntEleParser();
+            foreach (ControllerBase c in cons)
+            {
+                c.Mems = mems;
+                c.env = env;
+                c.UIElePsr = psr;
+                c.Initial();
+                conMan.Add(c);
+            }
+            frm.Mems = mems;
+            frm.env = env;
+            mems.mainForm = frm;
+            return main;
+        }
+
         // The program's set-up: memory, main-form controller, validation, controllers, the form, then the binding.
         class Setup : IDisposable
         {
@@ -78,27 +108,8 @@ namespace CommManager.Tests
                     "cmbRO=$(ro|p0|R|HOLDTREGR5:R)$(con|cmb)", "cmbWO=$(wo|p0|W|HOLDTREGR6:R)$(con|cmb)",
                     "rdoOn=$(on|p0|HOLDTREGR2:R)$(con|rdo)", "rdoOn2=$(on|p0|HOLDTREGR2:R)$(con|rdo)",
                     "numSpd=$(spd|p0|RW|{}|HOLDTREGR3:R|0*1~100)");
-                main = new MainForm { ID = "main", Mems = mems, env = env };
-                main.SetMem("Log", new LogFileWraper { AppCfgFile = new SimpleCfgFile() });
-                main.SetMem("uiValidateMan", vman);
-                mems.SetMem("MainForm", main);
-                mems.SetMem("CurrentEnv", env);
-                mems.SetMem("ConMan", conMan);
-                mems.SetMem("UIDic", uiDic);
-                ValidateProcessMan.GetInstance().container[mems] = vman;
-                var psr = new UICntEleParser();
                 cmbCon.MsgToOtherController = pipe;
-                foreach (ControllerBase c in new ControllerBase[] { cmbCon, new RadioBtnCon { ID = "rdo" }, tip, spy })
-                {
-                    c.Mems = mems;
-                    c.env = env;
-                    c.UIElePsr = psr;
-                    c.Initial();
-                    conMan.Add(c);
-                }
-                frm.Mems = mems;
-                frm.env = env;
-                mems.mainForm = frm;
+                main = Register(mems, env, vman, conMan, uiDic, frm, cmbCon, new RadioBtnCon { ID = "rdo" }, tip, spy);
                 var panel = new Panel();
                 panel.Controls.Add(rdoOn2);
                 frm.Controls.AddRange(new Control[] { cmbA, cmbB, cmbRO, cmbWO, rdoOn, panel, num });

@@ -55,26 +55,7 @@ namespace CommManager.Tests
             {
                 uiDic = BindingTests.Load(defs);
                 var conMan = new ControllersManager();
-                var main = new MainForm { ID = "main", Mems = mems, env = env };
-                main.SetMem("Log", new LogFileWraper { AppCfgFile = new SimpleCfgFile() });
-                main.SetMem("uiValidateMan", vman);
-                mems.SetMem("MainForm", main);
-                mems.SetMem("CurrentEnv", env);
-                mems.SetMem("ConMan", conMan);
-                mems.SetMem("UIDic", uiDic);
-                ValidateProcessMan.GetInstance().container[mems] = vman;
-                var psr = new UICntEleParser();
-                foreach (ControllerBase c in cons)
-                {
-                    c.Mems = mems;
-                    c.env = env;
-                    c.UIElePsr = psr;
-                    c.Initial();
-                    conMan.Add(c);
-                }
-                frm.Mems = mems;
-                frm.env = env;
-                mems.mainForm = frm;
+                ControllersTests.Register(mems, env, vman, conMan, uiDic, frm, cons);
                 binder = new UIControllerBinderBase { ConMan = conMan, UIDic = uiDic };
             }
 

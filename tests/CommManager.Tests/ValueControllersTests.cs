@@ -42,27 +42,8 @@ namespace CommManager.Tests
             public Rig(string[] defs, ControllerBase[] cons, params Control[] ctrls)
             {
                 var uiDic = BindingTests.Load(defs);
-                var main = new MainForm { ID = "main", Mems = mems, env = env };
-                main.SetMem("Log", new LogFileWraper { AppCfgFile = new SimpleCfgFile() });
-                main.SetMem("uiValidateMan", vman);
-                mems.SetMem("MainForm", main);
-                mems.SetMem("CurrentEnv", env);
-                mems.SetMem("ConMan", conMan);
-                mems.SetMem("UIDic", uiDic);
-                ValidateProcessMan.GetInstance().container[mems] = vman;
-                var psr = new UICntEleParser();
-                foreach (ControllerBase c in cons)
-                {
-                    c.Mems = mems;
-                    c.env = env;
-                    c.UIElePsr = psr;
-                    c.Initial();
-                    conMan.Add(c);
-                }
+                ControllersTests.Register(mems, env, vman, conMan, uiDic, frm, cons);
                 first = cons[0];
-                frm.Mems = mems;
-                frm.env = env;
-                mems.mainForm = frm;
                 frm.Controls.AddRange(ctrls);
                 frm.CreateControl();
                 binder = new UIControllerBinderBase { ConMan = conMan, UIDic = uiDic };
