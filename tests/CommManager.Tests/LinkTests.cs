@@ -1,9 +1,26 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
+using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
+using CommManager.CusCls.LXC;
+using CommManager.CusCls.LXCNLooper;
 using CommManager.Frms;
+using VelriFen.ControllerFrame;
+using VelriFen.ControllerFrame.Controllers.ConRefObj;
+using VelriFen.ControllerFrame.MemBase;
+using VelriFen.ControllerFrame.MemBaseEx.Controllers;
+using VelriFen.ControllerFrame.WorkEnvironment;
+using VelriFen.Globals;
+using VelriFen.LittleDB;
+using VelriFen.LittleDB.MemDB;
+using VelriFen.Frms;
+using VelriFen.ModbusBase;
+using VelriFen.ModbusBase.TransRel;
+using VelriFen.ModbusBus;
 using Xunit;
 
 namespace CommManager.Tests
@@ -208,6 +225,119 @@ namespace CommManager.Tests
                     File.Delete(cfg);
                 }
             }
+        }
+
+        [Fact]
+        public void ALoopCutShortByAMissingAnswerStillShowsWhatItRead()
+        {
+            using (SocatPair line = new SocatPair())
+            using (SerialPort device = line.OpenB())
+            {
+                // the device answers register reads (register 3 holds 123) and never a coil read: every loop ends early
+                device.ReadTimeout = 50;
+                new Thread(() =>
+                {
+                    byte[] f = new byte[8];
+                    for (int n = 0; ; )
+                    {
+                        try { n += device.Read(f, n, 8 - n); }
+                        catch (TimeoutException) { n = 0; continue; }
+                        catch (Exception) { return; }
+                        ModbusHostCmd req = n == 8 ? (ModbusHostCmd)new ModbusHostCmd().Bytes2Bag(f) : null;
+                        if (req == null || req.fucCode != 3)
+                            continue;
+                        n = 0;
+                        byte[] r = new ModbusSlaveCmd { slaveAddr = 1, fucCode = 3, addrCnt = new[] { (ushort)(req.memAddr == 3 ? 123 : 0) } }.Bag2Bytes();
+                        device.Write(r, 0, r.Length);
+                    }
+                }) { IsBackground = true }.Start();
+                FrmMain form = Start("LinkModel=COM\nComPort=" + line.A);
+                try
+                {
+                    WaitFor(() => form.numUbat.Value == 12.3m && form.lblUbat.Text == "123");
+                }
+                finally
+                {
+                    Stop(form);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The bus as the program starts it (LinkModelOftenLogic, LoopTimePitcher) over the serial line, on a test's memory
+        /// and bus controller, the test's form as the main form that takes the refreshes; stopped after the check.
+        /// </summary>
+        static void WithBus(string port, MemBaseTests.Setup s, ModbusBusCon con, Action check)
+        {
+            SimpleCfgFile cfg = new SimpleCfgFile();
+            cfg["ComPort"] = port;
+            cfg["LoopTime"] = "100";
+            LinkModelOftenLogic link = new LinkModelOftenLogic();
+            link.LoadFromAppCfg(cfg, null);
+            Form main = CWorkEnvRef.env.MFrm;
+            CWorkEnvRef.env.MFrm = s.frm;
+            s.frm.CreateControl();
+            link.Start(s.mems, con, new LoopTimePitcher { AppCfg = cfg });
+            try
+            {
+                check();
+            }
+            finally
+            {
+                link.Stop();
+                CWorkEnvRef.env.MFrm = main;
+            }
+        }
+
+        [Fact]
+        public void ControlsRegisteredByTheirUnitsFollowTheRegistersTheBusReads()
+        {
+            var hm = new numUpDownHourMin { ID = "hm" };
+            var clr = new ControlColorSwitcher { ID = "clr" };
+            var bus = new ModbusBusCon { ID = "bus" };
+            var nudH = new NumericUpDown { Name = "nudH" };
+            var nudM = new NumericUpDown { Name = "nudM" };
+            var chkRun = new CheckBox { Name = "chkRun" };
+            var oldCfg = ConfigFileManager.Current;
+            ConfigFileManager.Current = MemBaseTests.UnitsCfg();
+            using (SocatPair line = new SocatPair().WithController())
+            using (var s = new MemBaseTests.Setup(new[] { "nudH=$(HourL|p0|HOLDTREGR30:R)$(con|hm)", "nudM=$(HourR|p0|HOLDTREGR31:R)", "chkRun=$(ForeColor|p0|HOLDTREGR25:R)$(con|clr)" }, hm, clr, bus))
+            {
+                s.Def("nudH")[HourOrMinuteCon.HourR] = nudM;
+                FrmBase fb = MemBaseTests.MemUnitForm(s, new List<(int, int)>(), nudH, nudM, chkRun);
+                line.Sim("30=9");
+                line.Sim("25=1");
+                WithBus(line.A, s, bus, () => WaitFor(() => nudH.Value == 9m && chkRun.ForeColor.ToArgb() == Color.Blue.ToArgb()));
+                s.binder.RemoveObjFromControllers(fb);
+                fb.Dispose();
+            }
+            ConfigFileManager.Current = oldCfg;
+        }
+
+        class Tenths : MemValueFormat
+        {
+            public override ulong? GetDataValue(ulong? value) { return value / 10; }
+        }
+
+        [Fact]
+        public void ALabelShowsTheValueTheBusConvertedOnce()
+        {
+            var lbl = new LabelViewCon { ID = "lbl" };
+            var bus = new ModbusBusCon { ID = "bus" };
+            var label = new Label { Name = "lblV" };
+            var oldCfg = ConfigFileManager.Current;
+            ConfigFileManager.Current = MemBaseTests.UnitsCfg();
+            using (SocatPair line = new SocatPair().WithController())
+            using (var s = new MemBaseTests.Setup(new[] { "lblV=$(v|p0|HOLDTREGR24:R)$(con|lbl)" }, lbl, bus))
+            {
+                s.Bind(label);
+                s.Addr(label).Enty.Format = new Tenths();
+                s.mems.dicFormatOutInstance.Dots.Add(24);
+                line.Sim("24=1230");
+                WithBus(line.A, s, bus, () => WaitFor(() => label.Text == "123"));
+                Assert.Equal(123ul, s.Addr(label).ValueT.Value);
+            }
+            ConfigFileManager.Current = oldCfg;
         }
     }
 }

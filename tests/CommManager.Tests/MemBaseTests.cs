@@ -200,7 +200,7 @@ namespace CommManager.Tests
 
         // Register units of the hour/minute, date and colour controls; a form with the parameter service and the
         // register work flow whose writer records what goes out.
-        static ConfigFile UnitsCfg()
+        internal static ConfigFile UnitsCfg()
         {
             var page = new MemPage();
             foreach (var (off, unit, rw, sign) in new[] { (30, "h", RWPermission.READANDWRITE, "Hour"), (31, "min", RWPermission.READANDWRITE, "Min"),
@@ -211,7 +211,7 @@ namespace CommManager.Tests
             return cfg;
         }
 
-        static FrmBase MemUnitForm(Setup s, List<(int, int)> written, params Control[] ctrls)
+        internal static FrmBase MemUnitForm(Setup s, List<(int, int)> written, params Control[] ctrls)
         {
             var space = new MemSpace { Name = "INPREG", Len = 32, Align = 2 };
             space.AllocateMem();

@@ -101,7 +101,7 @@ namespace VelriFen.ModbusBus
         }
 
         /// <summary>
-        /// 读入寄存器定义所列的寄存器（只写的除外，控制器拒绝的跳过）；没有应答时本循环结束
+        /// 读入寄存器定义所列的寄存器（只写的除外，控制器拒绝的跳过）；没有应答时本循环不再读，已读到的照样刷新
         /// </summary>
         protected void ReadLoop()
         {
@@ -112,6 +112,7 @@ namespace VelriFen.ModbusBus
             }
             ConfigFile cfg = (ConfigFile)ConfigFileManager.Current;
             List<string> changed = new List<string>();
+            bool bNoAnswer = false;
             foreach (MemPage page in cfg.Pages)
             {
                 foreach (MemUnit unit in page.Units)
@@ -119,14 +120,15 @@ namespace VelriFen.ModbusBus
                     string memName = unit.AddrType.ToString();
                     int n = Math.Max(unit.Len, 1);
                     byte fucCode = (byte)(Array.IndexOf(ReadFucCodes, memName) + 1);
-                    if (unit.RWRight == RWPermission.WRITE || fucCode == 0)
+                    if (unit.RWRight == RWPermission.WRITE || fucCode == 0 || bNoAnswer)
                     {
                         continue;
                     }
                     ModbusSlaveCmd reply = Request(fucCode, (ushort)unit.Offset, (ushort)n);
                     if (reply == null)
                     {
-                        return;
+                        bNoAnswer = true;
+                        continue;
                     }
                     if ((reply.fucCode & 0x80) != 0)
                     {
@@ -146,20 +148,22 @@ namespace VelriFen.ModbusBus
                     }
                 }
             }
-            // 绑定在变了的寄存器上的地址把内存的值带给控件（ValueT），交给Con刷新
+            // 绑定在变了的寄存器上的地址（所有已绑定的控件，也有不经dicUIRef登记的）把内存的值带给控件（ValueT），交给Con刷新
             List<MemAddress> addrs = new List<MemAddress>();
-            foreach (Hashtable ctrlDic in new List<Hashtable>(Mems.dicUIRef.Values))
+            List<Hashtable> ctrlDics = new List<Hashtable>();
+            foreach (Hashtable ctrlDic in new List<Hashtable>(UCsExCollection.GetInstance().ucCollection.Values))
             {
                 MemAddress a = ctrlDic["memAddress"] as MemAddress;
                 if (a != null && !addrs.Contains(a) && changed.Contains(a.MemName + a.Addr) && Mems.GetAlignmentOrBitLenValue(a))
                 {
                     a.ValueT.Value = a.Enty.Format.GetDataValue(a.addrValue.u64);
                     addrs.Add(a);
+                    ctrlDics.Add(ctrlDic);
                 }
             }
-            if (addrs.Count > 0)
+            if (ctrlDics.Count > 0)
             {
-                Con.ShowMems(addrs);
+                Con.ShowMems(ctrlDics);
             }
         }
 

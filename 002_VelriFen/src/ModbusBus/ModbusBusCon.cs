@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 
 using VelriFen.ControllerFrame;
@@ -23,13 +24,13 @@ namespace VelriFen.ModbusBus
             base.MsgHandlerBody(msg);
         }
 
-        public void ShowMems(List<MemAddress> addrs)
+        public void ShowMems(List<Hashtable> ctrlDics)
         {
             InvokeWaitCallBackOnMainForm(delegate(object o)
             {
-                foreach (MemAddress a in addrs)
+                foreach (Hashtable ctrlDic in ctrlDics)
                 {
-                    SendMemChangeMsg(a);
+                    SendMemChangeMsg((Hashtable)ctrlDic.Clone(), (object)null);
                 }
             }, null);
         }

@@ -91,17 +91,12 @@ namespace VelriFen.ControllerFrame.Controllers
             {
                 MemAddress mdrs = ((MemAddress)ctrlDic["memAddress"]);
                 string formatOut;
-                // 换算只用于显示，地址里的值不变
+                // ValueT里已是经地址格式换算的值（总线、AddUIEle换算过），不再换算
                 ulong? value = mdrs.ValueT.Value;
                 // 没有dataIOType时按0（十进制）显示
                 TxtBoxDecimalType dataIOType = (TxtBoxDecimalType)Convert.ToInt32(ctrlDic["dataIOType"]);
                 if (!ctrlDic.Contains(this.GetType().Name + "Format"))
                 {
-                    if (mems.dicFormatOutInstance.Dots.Contains(mdrs.Addr))
-                    {
-                        value = mdrs.Enty.Format.GetDataValue(value);
-                    }
-
                     if (dataIOType == TxtBoxDecimalType.Base64)
                     {
                         formatFuncRouteToBase64 func = (formatFuncRouteToBase64)
