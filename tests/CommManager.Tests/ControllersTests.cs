@@ -232,7 +232,6 @@ namespace CommManager.Tests
                     s.binder.GetCtrlDic(c)["dataIOType"] = 256;
                     c.SelectedIndex = 2;
                 }
-                Assert.True(s.Addr(s.cmbRO).ReadOnly && s.Addr(s.cmbWO).WriteOnly);
                 s.frm.got.Clear();
                 s.cmbCon.TrySaveControlCfgDataEach(s.cmbRO);
                 Assert.DoesNotContain(s.frm.got, m => CMsg.enumType.DicSortVerChanged.Equals(m.type));

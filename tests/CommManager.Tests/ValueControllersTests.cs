@@ -13,6 +13,7 @@ using VelriFen.Frms;
 using VelriFen.Globals;
 using VelriFen.LittleDB;
 using VelriFen.LittleDB.MemDB;
+using VelriFen.UCs;
 using VelriFen.WorkFlow;
 using VelriFen.Xml;
 using Xunit;
@@ -128,13 +129,19 @@ namespace CommManager.Tests
                 Assert.Equal(0ul, r.Addr(chkRed).ValueT.Value);
                 Assert.Equal(SystemColors.ControlText, chkRed.ForeColor);
 
-                r.Set(chkBit, 0x8);
-                Assert.True(chkBit.Checked);
-                r.Set(chkBit, 0x7);
-                Assert.False(chkBit.Checked);
+                // the bit address carries its bit alone out of the register (as the bus does), and back into it
+                var ma = r.Addr(chkBit);
+                foreach (var (reg, on) in new[] { (0x8, true), (0x7, false) })
+                {
+                    r.mems.SetUshortValue("HOLDTREG", 12, (ushort)reg);
+                    r.mems.GetAlignmentOrBitLenValue(ma);
+                    r.Set(chkBit, ma.addrValue.u64);
+                    Assert.Equal(on, chkBit.Checked);
+                }
                 chkBit.Checked = true;
-                Assert.Equal(0xFul, r.Addr(chkBit).ValueT.Value);
                 Assert.True(r.Sent(chkBit));
+                r.mems.SetAlignmentOrBitLenValue(ma, ma.ValueT.Value.Value);
+                Assert.Equal(new ushort[] { 0xF }, r.mems.GetUshortValues("HOLDTREG", 12, 1));
 
                 // a read-only register is not written: the box goes back to its value
                 r.frm.got.Clear();
@@ -143,6 +150,80 @@ namespace CommManager.Tests
                 Assert.False(chkRO.Checked);
                 Assert.Equal(before, r.Addr(chkRO).ValueT.Value);
                 Assert.False(r.Sent(chkRO));
+            }
+        }
+
+        [Fact]
+        public void ControlsOnOneRegisterKeepTheirOwnReadWrite()
+        {
+            Label lbl = new Label { Name = "lblRw" };
+            CheckBox chkRw = new CheckBox { Name = "chkRw" }, chkR = new CheckBox { Name = "chkR" };
+            using (var r = new Rig(new[] { "lblRw=$(v|p0|R|HOLDTREGR15:R)$(con|lv)", "chkRw=$(v|p0|HOLDTREGR15:R)$(con|chk)", "chkR=$(v|p0|R|HOLDTREGR15:R)$(con|chk)" },
+                new ControllerBase[] { new VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon { ID = "lv" }, new CheckBoxCon { ID = "chk" } }, lbl, chkRw, chkR))
+            {
+                chkRw.Checked = true;
+                Assert.Equal(1ul, r.Addr(chkRw).ValueT.Value);
+                Assert.True(r.Sent(chkRw));
+                Assert.True(chkR.Checked);
+                // the read-only box on the same register still refuses
+                chkR.Checked = false;
+                Assert.True(chkR.Checked);
+                Assert.Equal(1ul, r.Addr(chkR).ValueT.Value);
+            }
+        }
+
+        [Fact]
+        public void LoadingShowsTheRegisterAndWritesNothing()
+        {
+            var num = new MyNumericUpDown { Name = "numL" };
+            var hsb = new HScrollBar { Name = "hsbL" };
+            var nc = new NumericUpDownCon { ID = "num" };
+            var sc = new ScrollBarCon { ID = "sb" };
+            using (var r = new Rig(new[] { "numL=$(n|p0|RW|{}|HOLDTREGR24:R|10*1~250)$(WriteAddr|HOLDTREGR24:R)$(con|num)",
+                    "hsbL=$(s|p0|RW|{}|HOLDTREGR25:R|10*1~250)$(WriteAddr|HOLDTREGR25:R)$(con|sb)" },
+                new ControllerBase[] { nc, sc }, num, hsb))
+            {
+                nc.ParentFlow = sc.ParentFlow = new ControllerFlow { CtrlRoot = r.frm };
+                r.binder.GetCtrlDic(num)["dataIOPlace"] = 64;
+                r.binder.GetCtrlDic(num)["dataIOType"] = 2048;
+                foreach (Control c in new Control[] { num, hsb })
+                {
+                    r.mems.SetUshortValue("HOLDTREG", r.Addr(c).Addr, 180);
+                    r.Addr(c).ValueT.Value = 180;
+                }
+                nc.TryLoadControlCfgDataEach(num);
+                sc.LoadScrollBarEx(hsb, r.binder.GetCtrlDic(hsb));
+                Assert.Equal((180m, 180), (num.Value, hsb.Value));
+                Assert.Equal(new ushort[] { 180, 180 }, r.mems.GetUshortValues("HOLDTREG", 24, 2));
+                Assert.Empty(r.frm.got);
+            }
+        }
+
+        [Fact]
+        public void ANumericRangeKeepsItsDecimals()
+        {
+            var num = new NumericUpDown { Name = "numD", DecimalPlaces = 1 };
+            var con = new ControllerBase { ID = "b" };
+            using (var r = new Rig(new[] { "numD=$(d|p0|RW|{}|HOLDTREGR26:R|0.5*0.1~2.5)" }, new ControllerBase[] { con }, num))
+            {
+                r.Addr(num).ValueT.Value = 2;
+                con.LoadNumericUpdown(num, r.binder.GetCtrlDic(num));
+                Assert.Equal((0.5m, 2.5m), (num.Minimum, num.Maximum));
+            }
+        }
+
+        [Fact]
+        public void TheFirstSaveOfACustomButtonSends()
+        {
+            var btn = new CusButton { Name = "btnSave", ButtonTag = 1 };
+            var con = new ControllerBase { ID = "b" };
+            using (var r = new Rig(new[] { "btnSave=$(b|p0|HOLDTREGR27:R)$(con|b)" }, new ControllerBase[] { con }, btn))
+            {
+                r.binder.GetCtrlDic(btn)["dataIOPlace"] = 64;
+                r.binder.GetCtrlDic(btn)["dataIOType"] = 512;
+                con.TrySaveControlCfgDataEach(btn);
+                Assert.True(r.Sent(btn));
+                Assert.Equal(1ul, r.Addr(btn).ValueT.Value);
             }
         }
 
@@ -293,6 +374,34 @@ namespace CommManager.Tests
         }
 
         public class FrmOpened : FrmBaseController { }
+        public class FrmOther : Form { }
+
+        [Fact]
+        public void EachClickedControlRunsItsOwnCommand()
+        {
+            Button btnSave = new Button { Name = "btnSave" }, btnLoad = new Button { Name = "btnLoad" },
+                btnA = new Button { Name = "btnA" }, btnB = new Button { Name = "btnB" };
+            using (var r = new Rig(new[] { "btnSave=$(c|p0)$(cmd|save)$(con|click)", "btnLoad=$(c|p0)$(cmd|load)$(con|click)",
+                    "btnA=$(o|p0)$(cmd|CommManager.Tests.ValueControllersTests+FrmOpened)$(con|open)", "btnB=$(o|p0)$(cmd|CommManager.Tests.ValueControllersTests+FrmOther)$(con|open)" },
+                new ControllerBase[] { new ControlClickCon { ID = "click" }, new OpenFrm { ID = "open" } }, btnSave, btnLoad, btnA, btnB))
+            {
+                var ran = new List<string>();
+                foreach (var name in new[] { "save", "load" })
+                    r.mems.SetMem(name, (EventHandler)((o, e) => ran.Add(name + ":" + ((Control)o).Name)));
+                r.frm.Show();
+                btnSave.PerformClick();
+                btnLoad.PerformClick();
+                Assert.Equal(new[] { "save:btnSave", "load:btnLoad" }, ran);
+                btnA.PerformClick();
+                btnB.PerformClick();
+                btnA.PerformClick();
+                var forms = Application.OpenForms.Cast<Form>().Where(f => f is FrmOpened || f is FrmOther).ToList();
+                Assert.Equal(2, forms.Count);
+                Assert.Contains(forms, f => f is FrmOther);
+                forms.ForEach(f => f.Close());
+                r.frm.Close();
+            }
+        }
 
         class Export : ExportDgv2Csv
         {

@@ -109,13 +109,13 @@ namespace VelriFen.ControllerFrame
         }
         public MemAddrStatus status = new MemAddrStatus();
         public MemAddrEnty Enty = new MemAddrEnty();
-        public bool WriteOnly { get; set; }
-        public bool ReadOnly { get; set; }
         public string Info { get; set; }
         public int SortVer { get; set; }
-        // 版本自动加一
+        // 版本自动加一；初始版本（VERINITIAL）的地址先算作未变（VerNoChanged），第一次保存即为机器默认版本
         public void AutoSortVer()
         {
+            if (SortVer == helpers.CGlobalConst.VERINITIAL)
+                SortVer++;
             SortVer++;
         }
         // 按操作定版本，例如写往PLC的第ver步
@@ -211,8 +211,6 @@ namespace VelriFen.ControllerFrame
             memA.len = len;
             memA.addr = addr;
             memA.addrValue = addrValue;
-            memA.WriteOnly = WriteOnly;
-            memA.ReadOnly = ReadOnly;
             memA.Info = Info;
             memA.SortVer = SortVer;
             return memA;

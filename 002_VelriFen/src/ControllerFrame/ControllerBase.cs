@@ -609,9 +609,9 @@ namespace VelriFen.ControllerFrame
             ma.status.DataTransfer = old;
 
 
-            // Only write-only, non-read-only addresses go on to re-sort the version and announce
+            // Only write-only controls go on to re-sort the version and announce
             // DicSortVerChanged.
-            if ((ma.WriteOnly) && (!ma.ReadOnly))
+            if (uiElePsr.JustWrite(ctrlDic))
             {
                 ma.AutoSortVer();
                 msgT0.PropertiesClear();
@@ -777,38 +777,48 @@ namespace VelriFen.ControllerFrame
         /// </summary>
         public virtual void LoadScrollBarEx(object ctrl, System.Collections.Hashtable ctrlDic)
         {
-            int iMem = 0;
-            if (ctrl is HScrollBar)
+            // 载入只显示寄存器的值：设范围与值引起的变化不写回（bLoading）
+            bool bOld = bLoading;
+            bLoading = true;
+            try
             {
-                (ctrl as HScrollBar).Minimum = (Int32)(Double)ctrlDic["instanceRange.Min"];
-                (ctrl as HScrollBar).Maximum = (Int32)(Double)ctrlDic["instanceRange.Max"] - (Int32)(Double)ctrlDic["instanceRange.Initial"];
-
-                if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
+                int iMem = 0;
+                if (ctrl is HScrollBar)
                 {
-                    ((HScrollBar)ctrl).Value = (Int32)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
+                    (ctrl as HScrollBar).Minimum = (Int32)(Double)ctrlDic["instanceRange.Min"];
+                    (ctrl as HScrollBar).Maximum = (Int32)(Double)ctrlDic["instanceRange.Max"] - (Int32)(Double)ctrlDic["instanceRange.Initial"];
+
+                    if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
+                    {
+                        ((HScrollBar)ctrl).Value = (Int32)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
+                    }
+                }
+                else if (ctrl is VScrollBar)
+                {
+                    (ctrl as VScrollBar).Minimum = (Int32)(Double)ctrlDic["instanceRange.Min"];
+                    (ctrl as VScrollBar).Maximum = (Int32)(Double)ctrlDic["instanceRange.Max"] - (Int32)(Double)ctrlDic["instanceRange.Initial"];
+
+                    if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
+                    {
+                        (ctrl as VScrollBar).Value = (Int32)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
+                    }
+                }
+                // The validator setup runs for every ctrl, including ones that are neither scroll bar.
+                UIValidateMan.SetFactorVer(UIValidate.ValidateProcessMan.EnumFactorVer.UCsExLineSpeedDefatult);
+                Validaters uivl = UIValidateMan.GetValidaters(ctrl as Control,"");
+                if (
+                    uivl is UIValidate.Validated.UCsExScrollbarHorVerValidater
+                    )
+                {
+                    (uivl as UIValidate.Validated.UCsExScrollbarHorVerValidater).EnumStyleChange(
+                        UIValidate.Validated.UCsExScrollbarHorVerValidater.EnumStyle.Leglimited);
+                    uivl.ParaIn();
+                    (uivl as UIValidate.Validated.UCsExScrollbarHorVerValidater).SetRangeToLimited();
                 }
             }
-            else if (ctrl is VScrollBar)
+            finally
             {
-                (ctrl as VScrollBar).Minimum = (Int32)(Double)ctrlDic["instanceRange.Min"];
-                (ctrl as VScrollBar).Maximum = (Int32)(Double)ctrlDic["instanceRange.Max"] - (Int32)(Double)ctrlDic["instanceRange.Initial"];
-
-                if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
-                {
-                    (ctrl as VScrollBar).Value = (Int32)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
-                }
-            }
-            // The validator setup runs for every ctrl, including ones that are neither scroll bar.
-            UIValidateMan.SetFactorVer(UIValidate.ValidateProcessMan.EnumFactorVer.UCsExLineSpeedDefatult);
-            Validaters uivl = UIValidateMan.GetValidaters(ctrl as Control,"");
-            if (
-                uivl is UIValidate.Validated.UCsExScrollbarHorVerValidater
-                )
-            {
-                (uivl as UIValidate.Validated.UCsExScrollbarHorVerValidater).EnumStyleChange(
-                    UIValidate.Validated.UCsExScrollbarHorVerValidater.EnumStyle.Leglimited);
-                uivl.ParaIn();
-                (uivl as UIValidate.Validated.UCsExScrollbarHorVerValidater).SetRangeToLimited();
+                bLoading = bOld;
             }
         }
         /// <summary>
@@ -845,27 +855,37 @@ namespace VelriFen.ControllerFrame
         /// </summary>
         public virtual void LoadNumericUpdown(object ctrl, System.Collections.Hashtable ctrlDic)
         {
-            int iMem = 0;
-            if (
-                (ctrl as NumericUpDown) != null
-                )
+            // 载入只显示寄存器的值：设范围与值引起的变化不写回（bLoading）
+            bool bOld = bLoading;
+            bLoading = true;
+            try
             {
-                (ctrl as NumericUpDown).Minimum = (Decimal)(Double)ctrlDic["instanceRange.Min"];
-                (ctrl as NumericUpDown).Maximum = (Decimal)(Double)ctrlDic["instanceRange.Max"];
-
-                if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
+                int iMem = 0;
+                if (
+                    (ctrl as NumericUpDown) != null
+                    )
                 {
-                    (ctrl as NumericUpDown).Value = (Decimal)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
+                    (ctrl as NumericUpDown).Minimum = (Decimal)(Double)ctrlDic["instanceRange.Min"];
+                    (ctrl as NumericUpDown).Maximum = (Decimal)(Double)ctrlDic["instanceRange.Max"];
+
+                    if (iMem < ((MemAddress)(ctrlDic["memAddress"])).Range)
+                    {
+                        (ctrl as NumericUpDown).Value = (Decimal)((MemAddress)(ctrlDic["memAddress"])).GetValueT(iMem).Value;
+                    }
+                }
+            
+                UIValidateMan.SetFactorVer(UIValidate.ValidateProcessMan.EnumFactorVer.CusNumericUpDownDefault);
+                Validaters uivl = UIValidateMan.GetValidaters(ctrl as Control, "");
+                if (
+                    uivl is UIValidate.Validated.UCNumericUpDownValidater
+                    )
+                {
+                    (uivl as UIValidate.Validated.UCNumericUpDownValidater).SetRangeToLimited();
                 }
             }
-            
-            UIValidateMan.SetFactorVer(UIValidate.ValidateProcessMan.EnumFactorVer.CusNumericUpDownDefault);
-            Validaters uivl = UIValidateMan.GetValidaters(ctrl as Control, "");
-            if (
-                uivl is UIValidate.Validated.UCNumericUpDownValidater
-                )
+            finally
             {
-                (uivl as UIValidate.Validated.UCNumericUpDownValidater).SetRangeToLimited();
+                bLoading = bOld;
             }
         }
         #endregion
@@ -970,28 +990,38 @@ namespace VelriFen.ControllerFrame
         /// </summary>
         public void TryLoadControlCfgDataEach(Control ctrl)
         {
-            if (!ctrlDics.ContainsKey(ctrl))
-                return;
-            Int32 n = Convert.ToInt32(ctrlDics[ctrl]["dataIOPlace"]);
-            if (n != 64)
-                return;
-            n = Convert.ToInt32(ctrlDics[ctrl]["dataIOType"]);
-            switch (n)
+            // 载入只显示寄存器的值：设范围与值引起的变化不写回（bLoading）
+            bool bOld = bLoading;
+            bLoading = true;
+            try
             {
-                case 1024:
-                    {
-                        LoadTrackBar((object)ctrl, ctrlDics[(object)ctrl]);
-                        break;
-                    }
-                case 2048:
-                    {
-                        LoadNumericUpdown((object)ctrl, (System.Collections.Hashtable)ctrlDics[(object)ctrl]);
-                        break;
-                    }
-                default:
-                    {
-                        break;
-                    }
+                if (!ctrlDics.ContainsKey(ctrl))
+                    return;
+                Int32 n = Convert.ToInt32(ctrlDics[ctrl]["dataIOPlace"]);
+                if (n != 64)
+                    return;
+                n = Convert.ToInt32(ctrlDics[ctrl]["dataIOType"]);
+                switch (n)
+                {
+                    case 1024:
+                        {
+                            LoadTrackBar((object)ctrl, ctrlDics[(object)ctrl]);
+                            break;
+                        }
+                    case 2048:
+                        {
+                            LoadNumericUpdown((object)ctrl, (System.Collections.Hashtable)ctrlDics[(object)ctrl]);
+                            break;
+                        }
+                    default:
+                        {
+                            break;
+                        }
+                }
+            }
+            finally
+            {
+                bLoading = bOld;
             }
         }
         #endregion

@@ -104,7 +104,7 @@ namespace VelriFen.ControllerFrame
                     BroadMsgToOtherControllers(msgT0);
                     mems.mainForm.BroadcastMsg(msgT0);
 
-                    if (!((MemAddress)ctrlDicSignal["memAddress"]).WriteOnly)
+                    if (!uiElePsr.JustWrite(ctrlDicSignal))
                     {
                         UIValidateMan.GetValidaters(ctrl).ParaIn();
                         if (!(((RadioButton)ctrl).Checked))
@@ -140,9 +140,9 @@ namespace VelriFen.ControllerFrame
                     msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
                     BroadMsgToOtherControllers(msgT0);
                     mems.mainForm.BroadcastMsg(msgT0);
-                    // Only write-only addresses still at VERINITIAL rerun ParaIn and force the
+                    // Only write-only controls whose address is still at VERINITIAL rerun ParaIn and force the
                     // button unchecked.
-                    if (((MemAddress)ctrlDicSignal["memAddress"]).WriteOnly &&((MemAddress)ctrlDicSignal["memAddress"]).SortVer ==helpers.CGlobalConst.VERINITIAL)
+                    if (uiElePsr.JustWrite(ctrlDicSignal) &&((MemAddress)ctrlDicSignal["memAddress"]).SortVer ==helpers.CGlobalConst.VERINITIAL)
                     {
                         UIValidateMan.GetValidaters(ctrl).ParaIn();
                         if ((((RadioButton)ctrl).Checked))

@@ -292,9 +292,6 @@ namespace VelriFen.ControllerFrame
                     addrPool[addr] = ma;
                 }
                 htTmp["memAddress"] = ma;
-                string rw = UICntEleParser.FieldOf(f, "rw").ToUpperInvariant();
-                ma.ReadOnly |= rw == "R";
-                ma.WriteOnly |= rw == "W";
             }
             double min, factor, max;
             if (UICntEleParser.ParseRange(UICntEleParser.FieldOf(f, "range"), out min, out factor, out max))

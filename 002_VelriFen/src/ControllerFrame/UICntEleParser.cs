@@ -541,7 +541,7 @@ namespace VelriFen.ControllerFrame
             }
             foreach (KeyValuePair<MemAddress, double> kv in GetSaveValues(ctrlDic, mems, values))
             {
-                if (kv.Key.ReadOnly || !mems.CanWrite(kv.Key.MemName, kv.Key.Addr))
+                if (!mems.CanWrite(kv.Key.MemName, kv.Key.Addr))
                 {
                     throw new InvalidOperationException("地址不可写：" + kv.Key);
                 }

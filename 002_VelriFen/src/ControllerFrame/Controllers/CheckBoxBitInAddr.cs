@@ -11,14 +11,14 @@ namespace VelriFen.ControllerFrame.Controllers
     public class CheckBoxBitInAddr : CheckBoxSelRed
     {
         /// <summary>
-        /// 按地址值的第BitAddr位选中与否，选中时红字
+        /// 按地址的值的最低位选中与否（位地址的值已只是它那一位），选中时红字
         /// </summary>
         protected override void MemChangedControl(object ctrl, Hashtable ctrlDic)
         {
             if (ctrl is CheckBox)
             {
                 MemAddress ma = (MemAddress)ctrlDic["memAddress"];
-                (ctrl as CheckBox).Checked = (((ma.ValueT.Value ?? 0) >> ma.BitAddr) & 1) == 1;
+                (ctrl as CheckBox).Checked = ((ma.ValueT.Value ?? 0) & 1) == 1;
                 AfterChkChanged(ctrl);
             }
         }
@@ -29,11 +29,11 @@ namespace VelriFen.ControllerFrame.Controllers
         }
 
         /// <summary>
-        /// 只改地址值里的第BitAddr位，其它位不变
+        /// 只改地址的值的最低位（位地址即它那一位），其它位不变
         /// </summary>
         protected override ulong CheckedValue(CheckBox chk, MemAddress ma)
         {
-            ulong bit = 1UL << ma.BitAddr;
+            ulong bit = 1UL;
             return chk.Checked ? (ma.ValueT.Value ?? 0) | bit : (ma.ValueT.Value ?? 0) & ~bit;
         }
     }

@@ -63,9 +63,9 @@ namespace VelriFen.ControllerFrame.Controllers
             if (bLoading) return;
             Hashtable ctrlDicSignal = ctrlDics[sender];
             MemAddress ma = (MemAddress)ctrlDicSignal["memAddress"];
-            if (ma.ReadOnly)
+            if (uiElePsr.JustRead(ctrlDicSignal))
             {
-                // 只读的地址不写，控件恢复为地址的值
+                // 只读的控件不写，控件恢复为地址的值
                 bLoading = true;
                 try
                 {

@@ -15,17 +15,16 @@ namespace VelriFen.ControllerFrame.Controllers
     public class ControlClickCon : ControllerBase
     {
         /// <summary>
-        /// Name of the command run when the control is clicked.
+        /// Name of the command of the control clicked last (its own $(cmd|..)).
         /// </summary>
         protected string commandName;
 
         /// <summary>
-        /// 命令名取自定义中的$(cmd|命令名)
+        /// 点击时运行所点控件定义中的$(cmd|命令名)
         /// </summary>
         public override void AddUIEle(Object ctrl, Hashtable ctrlDic)
         {
             base.AddUIEle(ctrl, ctrlDic);
-            commandName = DefField(ctrlDic, "cmd");
             ((Control)ctrl).Click += new EventHandler(ControlClickCon_Click);
         }
 
@@ -43,6 +42,7 @@ namespace VelriFen.ControllerFrame.Controllers
         /// </summary>
         public virtual void ControlClickCon_Click(object sender, EventArgs e)
         {
+            commandName = DefField(ctrlDics[sender], "cmd");
             EventHandler cmd = commandName == null ? null : mems.GetMem(commandName) as EventHandler;
             if (cmd != null)
             {

@@ -74,25 +74,25 @@ namespace VelriFen.ControllerFrame.UIValidate
         }
 
         /// <summary>
-        /// 控件的值限定在范围内
+        /// 控件的值限定在范围内；数值框保留范围的小数
         /// </summary>
-        protected void LimitCtrl(int min, int max)
+        protected void LimitCtrl(double min, double max)
         {
             Control c = Ctrl;
             if (c is NumericUpDown)
             {
-                ((NumericUpDown)c).Minimum = min;
-                ((NumericUpDown)c).Maximum = max;
+                ((NumericUpDown)c).Minimum = (decimal)min;
+                ((NumericUpDown)c).Maximum = (decimal)max;
             }
             else if (c is ScrollBar)
             {
-                ((ScrollBar)c).Minimum = min;
-                ((ScrollBar)c).Maximum = max;
+                ((ScrollBar)c).Minimum = (int)min;
+                ((ScrollBar)c).Maximum = (int)max;
             }
             else if (c is TrackBar)
             {
-                ((TrackBar)c).Minimum = min;
-                ((TrackBar)c).Maximum = max;
+                ((TrackBar)c).Minimum = (int)min;
+                ((TrackBar)c).Maximum = (int)max;
             }
         }
 

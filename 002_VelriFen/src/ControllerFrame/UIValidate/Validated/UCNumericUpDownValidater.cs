@@ -7,7 +7,7 @@ namespace VelriFen.ControllerFrame.UIValidate.Validated
     {
         public void SetRangeToLimited()
         {
-            LimitCtrl((int)Limit("instanceRange.Min", 0), (int)Limit("instanceRange.Max", 100));
+            LimitCtrl(Limit("instanceRange.Min", 0), Limit("instanceRange.Max", 100));
         }
     }
 }
