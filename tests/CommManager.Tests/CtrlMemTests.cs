@@ -76,6 +76,43 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void ControlsInsidePanelsAndTabPagesLoadAndRefreshAndAHiddenControlShowsAgain()
+        {
+            var txt = new TextBox { Name = "txtSpeed" };
+            var lbl = new Label { Name = "lblDouble" };
+            var lblV = new Label { Name = "lblV" };
+            WithForm(new[] {
+                "txtSpeed=$(WriteAddr|HOLDTREGR2:R)$(ParaExps|HOLDTREGR2:R)",
+                "lblDouble=$(ReadAddr|HOLDTREGR2:R)$(ParaExps|HOLDTREGR2:R*2)",
+                "lblV=$(ReadAddr|HOLDTREGR4:R)$(ParaExps|HOLDTREGR4:R)$(viCode|(_lblV==1))" },
+                (form, mems) =>
+                {
+                    mems.SetUshortValue("HOLDTREG", 2, 5);
+                    var panel = new Panel();
+                    panel.Controls.Add(txt);
+                    var tab = new TabControl();
+                    tab.TabPages.Add(new TabPage { Name = "tabPage1" });
+                    tab.TabPages[0].Controls.Add(lbl);
+                    var grp = new GroupBox();
+                    grp.Controls.Add(lblV);
+                    form.Controls.AddRange(new Control[] { panel, tab, grp });
+                },
+                (form, mems) =>
+                {
+                    Assert.Equal(new[] { "5", "10" }, new[] { txt.Text, lbl.Text });
+                    txt.Text = "21";
+                    form.CtrlMemOp.TrySaveCtrlDataToMemEach(txt, mems);
+                    Assert.Equal("42", lbl.Text);
+                    foreach (var (v, shown) in new[] { (0, false), (1, true) })
+                    {
+                        mems.SetUshortValue("HOLDTREG", 4, (ushort)v);
+                        form.CtrlMemOp.ShowControlEachControledByMem(lblV, mems);
+                        Assert.Equal(shown, lblV.Visible);
+                    }
+                });
+        }
+
+        [Fact]
         public void TabPageFollowsItsVisibilityCode()
         {
             var tab = new TabControl { Name = "tabMain" };

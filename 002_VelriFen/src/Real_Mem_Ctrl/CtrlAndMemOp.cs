@@ -312,7 +312,7 @@ namespace VelriFen.Real_Mem_Ctrl {
       }
       ctrlDic = InfoDics.GetCtrlConfigDic(ctrl, null);
       msg = MsgGenerator.Instance().GenMemChangedMsg(ctrl, this, true, ranges, msgRanges, ctrlDic);
-      msgBc = ctrl.Parent as IMsgBroadCastor;
+      msgBc = ParentBroadCastor(ctrl);
       msgBc.AddMsg(msg);
     }
 
@@ -391,7 +391,7 @@ namespace VelriFen.Real_Mem_Ctrl {
 
       ctrlDic = InfoDics.GetCtrlConfigDic(ctrl, null);
       msg = MsgGenerator.Instance().GenMemChangedMsg(ctrl, this, true, ranges, ranges, ctrlDic);
-      msgBc = ctrl.Parent as IMsgBroadCastor;
+      msgBc = ParentBroadCastor(ctrl);
       msgBc.AddMsg(msg);
     }
 
@@ -453,16 +453,22 @@ namespace VelriFen.Real_Mem_Ctrl {
     }
 
     /// <summary>
-    /// Removing a control sets its Parent to null, so calling this again for a hidden control
-    /// throws on ctrl.Parent.
+    /// 控件在原处按显示条件显示或隐藏，条件再成立时又显示
     /// </summary>
     public void ShowControlEachControledByMem(Control ctrl, CommonControlMem mems) {
       string viCode = GetViCode(ctrl, mems);
-      if (IsVisibleByViCode(viCode, false, mems)) {
-        ctrl.Parent.Controls.Add(ctrl);
-      } else {
-        ctrl.Parent.Controls.Remove(ctrl);
+      ctrl.Visible = IsVisibleByViCode(viCode, false, mems);
+    }
+
+    /// <summary>
+    /// 控件可在Panel、GroupBox或TabPage里：内存变化消息交给最近的是广播者的上级（窗体）
+    /// </summary>
+    protected IMsgBroadCastor ParentBroadCastor(Control ctrl) {
+      Control parent = ctrl.Parent;
+      while (parent != null && !(parent is IMsgBroadCastor)) {
+        parent = parent.Parent;
       }
+      return parent as IMsgBroadCastor;
     }
 
     public void ShowControlRefreshedByMem(Control ctrl, List<MemRange> ranges, CommonControlMem mems) {
