@@ -102,6 +102,18 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void AByteTakesOneByteAndOnlyLeadingZeroFieldsAreDropped()
+        {
+            var bytes = BytesHelper.ToBytes(new object[] { 5, (byte)9 }).ToArray();
+            int n = bytes.Length;
+            Assert.Equal((byte)9, BytesHelper.FromBytes(typeof(byte), bytes, ref n));
+            Assert.Equal(5, BytesHelper.FromBytes(typeof(int), bytes, ref n));
+            Assert.Equal(0, n);
+            Assert.Equal("01:00:05", VelriFen.DerivedNetFrmLib.TimeSpanToString.ToString(new TimeSpan(1, 0, 5), "hh:mm:ss"));
+            Assert.Equal("02:00:03:00", VelriFen.DerivedNetFrmLib.TimeSpanToString.ToString(new TimeSpan(2, 0, 3, 0), "dd:hh:mm:ss"));
+        }
+
+        [Fact]
         public void TruncatedBufferGivesNothing()
         {
             int n = 3;

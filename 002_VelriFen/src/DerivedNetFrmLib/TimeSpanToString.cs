@@ -5,7 +5,7 @@ namespace VelriFen.DerivedNetFrmLib {
   public class TimeSpanToString {
     /// <summary>
     /// Replaces the dddd:/ddd:/dd:, hh:, mm: and ss tokens with zero-padded TimeSpan components
-    /// (Days, Hours, Minutes, Seconds, not totals). A zero day, hour or minute drops its token and
+    /// (Days, Hours, Minutes, Seconds, not totals). A leading zero day, hour or minute drops its token and
     /// colon, and zero seconds give "00". E.g. "dd:hh:mm:ss" for 0d 0h 5m 7s gives "05:07".
     /// </summary>
     public static string ToString(TimeSpan ts, string fmtStr) {
@@ -30,7 +30,7 @@ namespace VelriFen.DerivedNetFrmLib {
           }
       }
 
-      if (ts.Hours != 0) {
+      if (ts.Hours != 0 || ts.Days != 0) {
         if (res.IndexOf("hh:") != -1) {
           res = res.Replace("hh:", ts.Hours.ToString().PadLeft(2, '0') + ":");
         }  
@@ -41,7 +41,7 @@ namespace VelriFen.DerivedNetFrmLib {
           }
       }
 
-      if (ts.Minutes != 0) {
+      if (ts.Minutes != 0 || ts.Hours != 0 || ts.Days != 0) {
         if (res.IndexOf("mm:") != -1) {
           res = res.Replace("mm:", ts.Minutes.ToString().PadLeft(2, '0') + ":");
         }

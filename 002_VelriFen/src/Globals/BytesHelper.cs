@@ -21,7 +21,7 @@ namespace VelriFen.Globals
         private static readonly Dictionary<Type, Func<object, IEnumerable<byte>>> Converters = new Dictionary<Type, Func<object, IEnumerable<byte>>>()
         {
             {typeof(bool),o=>BitConverter.GetBytes((bool)o)},
-            {typeof(byte),o=>BitConverter.GetBytes((byte)o)},
+            {typeof(byte),o=>new byte[] { (byte)o }},
             {typeof(ushort) ,o=>BitConverter.GetBytes((ushort)o)},
             {typeof(uint) ,o=>BitConverter.GetBytes((uint)o)},
             {typeof(ulong) ,o=>BitConverter.GetBytes((ulong)o)},
