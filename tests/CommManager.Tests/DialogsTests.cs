@@ -109,6 +109,16 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void ProgressWindowShowsTheHintItWasOpenedWith()
+        {
+            var progressor = new Progressor();
+            progressor.Intial(3, "Loading settings");
+            Assert.Equal("Loading settings", progressor.Window.lblMessage.Text);
+            progressor.Close();
+            progressor.Dispose();
+        }
+
+        [Fact]
         public void CancelBeforeTheFirstStepWithoutCallbackClosesTheWindow()
         {
             var progressor = new Progressor();

@@ -147,5 +147,23 @@ namespace CommManager.Tests
             logger.PlaybackStop();
             Assert.Empty(logger.lsTmp);
         }
+
+        [Fact]
+        public void PlaybackFindsTheNewestBucketAtOrBeforeTheAskedTime()
+        {
+            var start = new DateTime(2024, 5, 1, 10, 0, 0);
+            var logger = new CommonDataLogor();
+            Application.DoEvents();
+            logger.RecordStart(new DataItemHeader());
+            foreach (int m in new[] { 0, 3, 7 })
+                logger.RecordItem(new DataItemString { TimeStamp = start.AddMinutes(m).ToString(), DATTO = m });
+            logger.RecordStop();
+            string header = Path.Combine(dir, "header.dat");
+            logger.SaveCompObj(new DataItemHeader { TimeStamp = start.ToString() }, header, true);
+            logger.PlaybackStart(header, false);
+            Assert.Equal(start, logger.TimeSpan2CurTime(0));
+            Assert.Equal(start.AddMinutes(3), logger.TimeSpan2CurTime(250));
+            Assert.Equal(start.AddMinutes(7), logger.TimeSpan2CurTime(500));
+        }
     }
 }

@@ -20,6 +20,7 @@ namespace VelriFen.Frms
         {
             prgress = new FrmProgress(totalEle);
             prgress.btnCancel.Click += btnCancel_Click;
+            prgress.lblMessage.Text = hintTxt;
             this.cancelBack = cancelBack;
             this.cancelPara = para;
             prgress.Show();

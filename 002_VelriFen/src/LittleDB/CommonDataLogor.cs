@@ -52,7 +52,7 @@ namespace VelriFen.LittleDB
             return;
         }
         /// <summary>
-        /// Returns a boxed DateTime. Keys are taken newest first, and the result is the last one
+        /// Returns a boxed DateTime. Keys are taken newest first, and the result is the first one
         /// whose offset from the newest key, rounded to whole seconds, lands no later than CurTime
         /// plus seconds. With no data it returns DateTime.MinValue.
         /// </summary>
@@ -66,7 +66,7 @@ namespace VelriFen.LittleDB
                      select _kv.Key;
 
             int ii = (int)Math.Round((Header.TimeStamp.CvtToDateTime()-CurTime).TotalSeconds);
-            var last = bb.LastOrDefault(x => bb.First().AddSeconds((int)Math.Round((x - bb.First()).TotalSeconds)) <= CurTime.AddSeconds(seconds)); 
+            var last = bb.FirstOrDefault(x => bb.First().AddSeconds((int)Math.Round((x - bb.First()).TotalSeconds)) <= CurTime.AddSeconds(seconds)); 
 
             return last;
         }
