@@ -397,6 +397,7 @@ namespace pictureView
                     YDataInfo t = v;
                     yValuePerPixel = (t.curvePrecision.y) / boardDrawSubRectangle.Height;
                     int arrLen = t.arrLen;
+                    if (t.pts == null || t.pts.Length < arrLen) t.pts = new System.Drawing.Point[arrLen];
 
                     if (!t.b3D)
                     {

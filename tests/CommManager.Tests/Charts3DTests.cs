@@ -153,6 +153,19 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void PolarChartDrawsItsCurves()
+        {
+            // 336x336: centre (168,168), the drawing area of 302 px spans the value 1 on either axis
+            var chart = new Polar { Size = new Size(336, 336) };
+            chart.PicLineStyle.Color = Color.Red;
+            foreach (double y in new[] { 0.25, -0.25 })
+                chart.rYDataInfoBaseMapList.AddLast(new YDataInfo { arrLen = 2, xArr = new[] { -0.25, 0.25 }, yArr = new[] { y, y } });
+            var bmp = Paint(chart);
+            Assert.True(Near(bmp, 200, 93, Color.Red));
+            Assert.True(Near(bmp, 200, 243, Color.Red));
+        }
+
+        [Fact]
         public void BodeCursorReadsBothCurvesAndTheBoxZoomsIn()
         {
             // 400x300: curve area (20,15)-(380,285), x 0..4 puts the points 90 px apart from 20

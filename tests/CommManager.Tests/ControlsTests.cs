@@ -82,6 +82,21 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void UserControlStaysPaintedAfterARepaint()
+        {
+            var square = new UCBase { Location = new Point(0, 0), Size = new Size(80, 60), BackColor = Color.Blue };
+            var round = new UCBase { Location = new Point(100, 0), Size = new Size(80, 60), BackColor = Color.Blue, Radius = 10 };
+            using (Shown(square, round))
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.Equal(Color.Blue.ToArgb(), ScreenPixel(square, 40, 30).ToArgb());
+                    Assert.Equal(Color.Blue.ToArgb(), ScreenPixel(round, 40, 30).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
         public void MainStreamReachesHandlersOfEveryOpenFormButNotWithoutALanguageString()
         {
             var uc = new UCBase { internationalDic = new Hashtable { { "ENG", new Hashtable { { "ucTarget", "Target" } } } }, Name = "ucTarget" };

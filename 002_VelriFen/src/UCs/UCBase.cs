@@ -217,6 +217,7 @@ namespace VelriFen.UCs
                 path.AddLine(rect.X, rect.Bottom - radius, rect.X, rect.Y + radius);
                 path.AddArc(rect.X, rect.Y, radius * 2, radius * 2, 180, 90);
             }
+            path.CloseFigure();
             // The region is rebuilt on every paint, so a change to Radius takes effect at the next
             // repaint.
             base.Region = new Region(path);
