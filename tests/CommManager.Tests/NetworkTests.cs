@@ -166,6 +166,39 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void ClientKeepsTheLinkWhenABagsFirstReadIsThreeBytes()
+        {
+            ushort port = FreePort();
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            var mgr = new ClientNetManager();
+            var form = new Rec();
+            mgr.msgBroadcastor = form;
+            mgr.Resolver = new BagResover();
+            try
+            {
+                mgr.OpenLinkToServer("127.0.0.1", port);
+                mgr.Start();
+                using (Socket svr = listener.AcceptSocket())
+                {
+                    byte[] bag = Token.Concat(Bag(2, 9, new byte[] { 1, 2, 3 }).GetBytes()).ToArray();
+                    svr.Send(bag, 3, SocketFlags.None);
+                    Thread.Sleep(300);
+                    svr.Send(bag.Skip(3).ToArray());
+                    WaitFor(() => form.Find(MsgCommonWithNet.RECEIVED_PROTOCAL_BAGS) != null);
+                    var got = ((ProtocalBagsPara)form.Find(MsgCommonWithNet.RECEIVED_PROTOCAL_BAGS).lParam).bags;
+                    Assert.Equal(new byte[] { 1, 2, 3 }, Assert.Single(got).Cnt);
+                    Assert.True(mgr.IsConnected);
+                }
+            }
+            finally
+            {
+                mgr.Stop();
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void ConnectToClosedPortFails()
         {
             var mgr = new ClientNetManager();

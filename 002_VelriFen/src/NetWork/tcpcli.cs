@@ -258,7 +258,7 @@ namespace VelriFen.NetWork
                     Log.Info("recvBuffer2: " + Encoding.Default.GetString(client.recvBuffer) + ", count = " + readcount + "  srcLen:" + client.recvBuffer.Length);
 
                 int i = 0, j = 0;
-                while (readcount > 1)
+                while (readcount > 5)
                 {
                     while (i < 6 && j < readcount)
                     {
