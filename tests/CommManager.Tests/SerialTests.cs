@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Runtime.Remoting;
@@ -89,6 +90,24 @@ namespace CommManager.Tests
 
                 manager.Close(entry.KeyID);
                 Assert.False(manager.IsOpened(entry.KeyID));
+            }
+        }
+
+        [Fact]
+        public void PortNamedByItsPtyPathOpensAtOnce()
+        {
+            using (SocatPair line = new SocatPair())
+            using (SerialPort device = line.OpenB())
+            {
+                Process readlink = Process.Start(new ProcessStartInfo("readlink", "-f " + line.A) { UseShellExecute = false, RedirectStandardOutput = true });
+                string pty = readlink.StandardOutput.ReadLine();   // /dev/pts/N: no "COM", not in Mono's port list
+                CSerialPortForNoProtocal port = new CSerialPortForNoProtocal();
+                Stopwatch sw = Stopwatch.StartNew();
+                Assert.True(port.Open(new CComParas { strPort = pty }));
+                Assert.InRange(sw.ElapsedMilliseconds, 0, 1000);
+                port.SendData(new byte[] { 4, 5 }, 0, 2);
+                Assert.Equal(new byte[] { 4, 5 }, ReadFrom(device, 2));
+                port.Close();
             }
         }
 

@@ -224,10 +224,10 @@ namespace VelriFen.Globals
         public bool Open(CComParas openPara)
         {
             //in linux, after reboot the linux, if the com usb is open, then a null except is thrown, so we wait for a while
-            // (up to 9 s, until the system lists the port)
+            // (up to 9 s, until the system lists the port; a path that exists opens at once)
             if (openPara.strPort.ToUpper().Contains("COM") == false)
             {
-                for (int i = 0; i < 90 && Array.IndexOf(SerialPort.GetPortNames(), openPara.strPort) < 0; i++)
+                for (int i = 0; i < 90 && Array.IndexOf(SerialPort.GetPortNames(), openPara.strPort) < 0 && !System.IO.File.Exists(openPara.strPort); i++)
                     Thread.Sleep(100);
             }
 
