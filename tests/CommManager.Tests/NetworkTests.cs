@@ -292,6 +292,41 @@ namespace CommManager.Tests
             Assert.True(Check.CheckPingNetTime("127.0.0.1"));
             Assert.False(Check.CheckPingNetTime(null));
         }
+
+        // A window message handed to the box as the display would hand it.
+        static void Send(Control box, int msg, int wParam, int lParam)
+        {
+            typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(box, new object[] { Message.Create(box.Handle, msg, (IntPtr)wParam, (IntPtr)lParam) });
+        }
+
+        [Fact]
+        public void ClickingAnywhereInAOneDigitOctetAndTypingADigitAddsIt()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
+            File.WriteAllText(path, "DataCenterIP=10.2.3.4\n");
+            var cfg = new SimpleCfgFile();
+            cfg.Open(path, false);
+            var uc = new UCDCCLinkOption { AppCfgFile = cfg };
+            using (var form = new Form())
+            {
+                form.Controls.Add(uc);
+                form.Show();
+                Application.DoEvents();
+                var box = uc.ipTextBox1.Controls[0].Controls[1];
+                for (int x = 0; x < box.Width; x++)
+                {
+                    box.Text = "2";
+                    int at = (x % 2 == 0 ? 5 : 12) << 16 | x; // every other row, so no two clicks make a double click
+                    Send(box, 0x201, 1, at);
+                    Send(box, 0x202, 0, at);
+                    Send(box, 0x102, '5', 0);
+                    Assert.Contains(box.Text, new[] { "25", "52" });
+                }
+                Assert.Equal("10.25.3.4", uc.ipTextBox1.Text);
+            }
+            File.Delete(path);
+        }
     
         [Fact]
         public void StandInRefusesWrongPasswordAndAcceptsTheSettingsOnes()

@@ -448,6 +448,9 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
                 // Bounds are checked against the text the key would give: the digit replaces the
                 // selection, so text "12" with the caret at the end and key '5' is checked as 125.
                 MaskedTextBox mtb = (MaskedTextBox)sender;
+                // Under Mono a click at the end of the text can leave the caret or the selection past
+                // it; Select puts them back inside the text before the digit is checked and inserted.
+                mtb.Select(mtb.SelectionStart, mtb.SelectionLength);
                 int newValue = Convert.ToInt32(mtb.Text.Remove(mtb.SelectionStart, mtb.SelectionLength).Insert(mtb.SelectionStart, e.KeyChar.ToString()));
                 if (this.OctetValueMIN > newValue)
                 {
