@@ -231,11 +231,11 @@ namespace CommManager.Tests
             Assert.Equal("E", Encoding.ASCII.GetString(buf.ToBytes(0, buf.Length)));
         }
 
-        [Fact]
-        public void LinkOptionsShowTheSettingsSaveWhatWasTypedAndLockWhileConnected()
+        // The link options on a shown form, loaded from a settings file that holds the given lines.
+        static void WithLinkOptions(string settings, Action<UCDCCLinkOption, string> body)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
-            File.WriteAllText(path, "DataCenterIP=10.2.3.4\nDataCenterPort=7001\n");
+            File.WriteAllText(path, settings);
             var cfg = new SimpleCfgFile();
             cfg.Open(path, false);
             var uc = new UCDCCLinkOption { AppCfgFile = cfg };
@@ -244,6 +244,16 @@ namespace CommManager.Tests
                 form.Controls.Add(uc);
                 form.Show();
                 Application.DoEvents();
+                body(uc, path);
+            }
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void LinkOptionsShowTheSettingsSaveWhatWasTypedAndLockWhileConnected()
+        {
+            WithLinkOptions("DataCenterIP=10.2.3.4\nDataCenterPort=7001\n", (uc, path) =>
+            {
                 Assert.Equal("10.2.3.4", uc.ipTextBox1.Text);
                 Assert.Equal("7001", uc.txtTCPPort.Text);
                 Assert.Equal(ClientResource.GetString("username"), uc.txtDCCUsername.Text);
@@ -263,8 +273,7 @@ namespace CommManager.Tests
                 Assert.False(uc.txtTCPPort.Enabled || uc.ipTextBox1.Enabled);
                 uc.MsgHandlerBody(new CMsg("dcc", MsgInfoEnum.CustomCmd, new CMsgPara(CxTrans.TRANS_DCC_CLOSE)));
                 Assert.True(uc.txtTCPPort.Enabled && uc.ipTextBox1.Enabled);
-            }
-            File.Delete(path);
+            });
         }
 
         static KeyPressEventArgs Press(Control box, char key)
@@ -303,16 +312,8 @@ namespace CommManager.Tests
         [Fact]
         public void ClickingAnywhereInAOneDigitOctetAndTypingADigitAddsIt()
         {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cfg");
-            File.WriteAllText(path, "DataCenterIP=10.2.3.4\n");
-            var cfg = new SimpleCfgFile();
-            cfg.Open(path, false);
-            var uc = new UCDCCLinkOption { AppCfgFile = cfg };
-            using (var form = new Form())
+            WithLinkOptions("DataCenterIP=10.2.3.4\n", (uc, path) =>
             {
-                form.Controls.Add(uc);
-                form.Show();
-                Application.DoEvents();
                 var box = uc.ipTextBox1.Controls[0].Controls[1];
                 for (int x = 0; x < box.Width; x++)
                 {
@@ -324,8 +325,7 @@ namespace CommManager.Tests
                     Assert.Contains(box.Text, new[] { "25", "52" });
                 }
                 Assert.Equal("10.25.3.4", uc.ipTextBox1.Text);
-            }
-            File.Delete(path);
+            });
         }
     
         [Fact]
