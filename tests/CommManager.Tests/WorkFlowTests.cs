@@ -34,6 +34,15 @@ namespace CommManager.Tests
             }
         }
 
+        // A workflow that holds back every message while Hold is set.
+        class HoldFlow : CWorkFlow
+        {
+            public volatile bool Hold;
+            public override bool CanAnalyzeInstruction(IMsg instruction) { return !Hold; }
+            public int Blocked { get { return ins.Count; } }
+            public void Route() { threadRoute(); }
+        }
+
         static void WaitFor(Func<bool> cond)
         {
             Assert.True(SpinWait.SpinUntil(cond, 5000));
@@ -76,6 +85,31 @@ namespace CommManager.Tests
             wf.Dispose();
             Assert.Equal(EWorkFlowState.STOPED, wf.WorkFlowState);
             Assert.Equal(4, DoneCount());
+        }
+
+        [Fact]
+        public void HeldMessageStaysQueuedOnceAndRunsWhenReleased()
+        {
+            lock (RecMsg.Done) RecMsg.Done.Clear();
+            var wf = new HoldFlow { Hold = true };
+            wf.ExeInstruction(new RecMsg("a"));
+            wf.Start();
+            Thread.Sleep(100);
+            Assert.Equal((0, 1), (DoneCount(), wf.Blocked));
+            wf.Hold = false;
+            WaitFor(() => DoneCount() == 1);
+            wf.Stop();
+
+            // the plain loop keeps a held message as well
+            wf.Hold = true;
+            wf.ExeInstruction(new RecMsg("b"));
+            var t = new Thread(wf.Route) { IsBackground = true };
+            t.Start();
+            Thread.Sleep(50);
+            wf.Hold = false;
+            WaitFor(() => DoneCount() == 2);
+            wf.WorkFlowState = EWorkFlowState.STOPPING;
+            t.Join();
         }
 
         [Fact]

@@ -211,7 +211,8 @@ namespace VelriFen.WorkFlow
                         // from zero.
                         cntNonHandling = 0;
                         //将被阻塞的指令入到ins中待后续提高其优先级。
-                        this.ins.Add((int)result);
+                        if (!this.ins.Contains((int)result))
+                            this.ins.Add((int)result);
                     }
                 }
                 else
@@ -246,9 +247,8 @@ namespace VelriFen.WorkFlow
                 if (this.workFlowState == EWorkFlowState.STOPPING)
                     break;
 
-                // Unlike threadRouteInternal, a message refused by CanAnalyzeInstruction is
-                // dropped here instead of being re-queued, and an empty queue makes the loop spin
-                // without waiting.
+                // As in threadRouteInternal, a message refused by CanAnalyzeInstruction is
+                // re-queued at the front; an empty queue makes the loop spin without waiting.
                 IMsg msg;
                 if (this.msgQueue.TryDequeue(out msg))
                 {
@@ -259,6 +259,8 @@ namespace VelriFen.WorkFlow
                         //可分析则继续解析该消息并执行相应的工作流动作
                         msg.Handling();
                     }
+                    else
+                        this.msgQueue.EnqueueWithTopLevelPriorAt(msg, 0);
                 }
             }
             //退出该函数的时间点为工作流状态为：STOPING
