@@ -37,6 +37,15 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void NonAsciiTextAndUnindentedStringsComeThroughWhole()
+        {
+            var obj = new XmlSample { Name = "温度" };
+            Assert.Contains("<Name>温度</Name>", SHelper.SaveXmlFromObj(obj));
+            Assert.Equal("温度", SHelper.LoadObjFromXML<XmlSample>("<?xml version=\"1.0\" encoding=\"utf-8\"?><XmlSample><Name>温度</Name></XmlSample>").Name);
+            Assert.Equal('<', XmlSerialUnserial.XmlSerialization(obj, false)[0]);
+        }
+
+        [Fact]
         public void MissingFileThrowsAndNullPathGivesNull()
         {
             Assert.Null(XmlSerialUnserial.DeXmlSerialization(typeof(XmlSample), null));

@@ -75,9 +75,9 @@ namespace VelriFen.Xml
             using (MemoryStream stream = new MemoryStream()) //由于serializer.Serialize需要传入一个Stream对象，所以创建一个MenoryStream
             {
                 serializer.Serialize(stream, obj); 
-                // The bytes are decoded with Encoding.Default, the system code page.
-                // LoadObjFromXML encodes with the same code page.
-                xmlDoc.LoadXml(Encoding.Default.GetString(stream.ToArray()));
+                // The serializer writes UTF-8, so the bytes are decoded as UTF-8 whatever the system code page.
+                // LoadObjFromXML encodes with UTF-8 too.
+                xmlDoc.LoadXml(Encoding.UTF8.GetString(stream.ToArray()));
             }
             // OuterXml returns the whole document, declaration included, as one string.
             return xmlDoc.OuterXml;
@@ -85,7 +85,7 @@ namespace VelriFen.Xml
 
         /// <summary>
         /// (反序列化xml)
-        /// 由于反序列化过程中是不能直接传入一个xmldocument的，所以我们可以将xmldoument先转换为string,然后通过Encoding.Default.GetBytes(data)转换为字节数组，
+        /// 由于反序列化过程中是不能直接传入一个xmldocument的，所以我们可以将xmldoument先转换为string,然后通过Encoding.UTF8.GetBytes(data)转换为字节数组，
         /// 接着创建一个MemoryStream对象，用Write方法将字节数组的内容写入到此对象里，并将Position设为0，这样它的数据就可以通过连接传递了。
         /// 通过将这一系列字符传递给XmlSerialize来分析为相应的对象了
         /// </summary>
@@ -99,7 +99,7 @@ namespace VelriFen.Xml
 
         using (MemoryStream memStream = new MemoryStream())        //创建一个MenoryStream
         {
-            memStream.Write(Encoding.Default.GetBytes(data), 0, Encoding.Default.GetBytes(data).Length);
+            memStream.Write(Encoding.UTF8.GetBytes(data), 0, Encoding.UTF8.GetBytes(data).Length);
             // Write leaves Position at the end. Without the reset, Deserialize would see an empty
             // stream and throw.
             memStream.Position = 0;

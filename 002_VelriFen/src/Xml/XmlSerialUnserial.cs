@@ -53,7 +53,7 @@ namespace VelriFen.Xml
             else
             {
                 //将obj序列化，按指定XML序列化格式器将对象转换为字符串
-                using (XmlWriter xmlWriter = XmlWriter.Create(memoryStream))
+                using (XmlWriter xmlWriter = XmlWriter.Create(memoryStream, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
                 {
                     xs.Serialize(xmlWriter, obj);
                 }
