@@ -112,6 +112,24 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void BytesArrivingWhileTheCallbackRunsComeInTheNextCall()
+        {
+            using (SocatPair line = new SocatPair())
+            using (SerialPort device = line.OpenB())
+            {
+                CSerialPortForNoProtocal port = new CSerialPortForNoProtocal();
+                List<byte> got = new List<byte>();
+                ManualResetEvent second = new ManualResetEvent(false);
+                port.dataRcved = i => { got.AddRange(i.rgus); if (got.Count == 1) { device.Write(new byte[] { 2 }, 0, 1); Thread.Sleep(300); } else second.Set(); };
+                Assert.True(port.Open(new CComParas { strPort = line.A }));
+                device.Write(new byte[] { 1 }, 0, 1);
+                Assert.True(second.WaitOne(4000));
+                Assert.Equal(new byte[] { 1, 2 }, got.ToArray());
+                port.Close();
+            }
+        }
+
+        [Fact]
         public void OpeningAMissingPortFails()
         {
             string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "vCOM9");

@@ -68,12 +68,12 @@ namespace VelriFen.Globals
                 ret++;
             if (ret >= 9999999 - 1)
                 return -2;                //等待串口返回数据超时
-            int result;
+            int result, got;
             try
             {
                 // Read is asked for every waiting byte, so the buffer must hold them all. If it is
                 // too short, Read throws and -3 is returned.
-                result = ReadCurrentDataInPort(ref Recvbuffer);  //读串口缓存
+                got = ReadCurrentDataInPort(ref Recvbuffer);  //读串口缓存
             }
             catch (Exception e)
             {
@@ -85,7 +85,7 @@ namespace VelriFen.Globals
             {
                 try
                 {
-                    result = ReadCurrentDataInPort(ref Recvbuffer);
+                    result = ReadCurrentDataInPort(ref Recvbuffer, got);
                 }
                 catch (Exception e)
                 {
@@ -112,10 +112,10 @@ namespace VelriFen.Globals
             }
             if (ret >= totalSleepSecond)
                 return -2;                //等待串口返回数据超时
-            int result;
+            int result, got;
             try
             {
-                result = ReadCurrentDataInPort(ref Recvbuffer);  //读串口缓存
+                got = ReadCurrentDataInPort(ref Recvbuffer);  //读串口缓存
             }
             catch (Exception e)
             {
@@ -126,7 +126,7 @@ namespace VelriFen.Globals
             {
                 try
                 {
-                    result = ReadCurrentDataInPort(ref Recvbuffer);
+                    result = ReadCurrentDataInPort(ref Recvbuffer, got);
                 }
                 catch (Exception e)
                 {
@@ -152,10 +152,10 @@ namespace VelriFen.Globals
             }
             if (ret >= totalSleepSecond)
                 return -2;                //等待串口返回数据超时
-            int result;
+            int result, got;
             try
             {
-                result = ReadCurrentDataInPort(ref Recvbuffer);  //读串口缓存
+                got = ReadCurrentDataInPort(ref Recvbuffer);  //读串口缓存
             }
             catch (Exception e)
             {
@@ -167,7 +167,7 @@ namespace VelriFen.Globals
             {
                 try
                 {
-                    result = ReadCurrentDataInPort(ref Recvbuffer);
+                    result = ReadCurrentDataInPort(ref Recvbuffer, got);
                 }
                 catch (Exception e)
                 {
@@ -178,11 +178,11 @@ namespace VelriFen.Globals
 
         }
         /// <summary>
-        /// Returns the number of bytes actually read.
+        /// Returns the number of bytes actually read; they are placed from offset on.
         /// </summary>
-        private int ReadCurrentDataInPort(ref byte[] Recvbuffer)
+        private int ReadCurrentDataInPort(ref byte[] Recvbuffer, int offset = 0)
         {
-            int readPosition = serialPort.Read(Recvbuffer, 0, serialPort.BytesToRead);
+            int readPosition = serialPort.Read(Recvbuffer, offset, serialPort.BytesToRead);
             return readPosition;
         }
         private int HowMuchDataInPortBuffer()
@@ -272,9 +272,6 @@ namespace VelriFen.Globals
                 strPort = serialPort.PortName
 
             });
-
-            // Clears whatever arrived after the Read so the next event starts from fresh data.
-            serialPort.DiscardInBuffer();
         }
 
         private void PollPort(object port)
