@@ -302,6 +302,17 @@ namespace CommManager.Tests
             Assert.False(Check.CheckPingNetTime(null));
         }
 
+        [Fact]
+        public void IpBoxReportsAPartChangeOnceAndReadsAnEmptiedPartAsZero()
+        {
+            var ip = new IPAddressControl { Text = "10.2.3.4" };
+            int changes = 0;
+            ip.IPAddressChanged += (s, e) => changes++;
+            ip.Controls[0].Controls[1].Text = "";   // every digit of the second part deleted
+            Assert.Equal(1, changes);
+            Assert.Equal("10.0.3.4", ip.Text);
+        }
+
         // A window message handed to the box as the display would hand it.
         static void Send(Control box, int msg, int wParam, int lParam)
         {

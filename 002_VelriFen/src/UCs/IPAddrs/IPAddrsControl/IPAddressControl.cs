@@ -277,21 +277,21 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
         {
             get
             {
-                if (Convert.ToInt32(this.mtbO1.Text) + Convert.ToInt32(this.mtbO2.Text) + Convert.ToInt32(this.mtbO3.Text) + Convert.ToInt32(this.mtbO4.Text) == 0)
+                if (Convert.ToInt32("0" + this.mtbO1.Text) + Convert.ToInt32("0" + this.mtbO2.Text) + Convert.ToInt32("0" + this.mtbO3.Text) + Convert.ToInt32("0" + this.mtbO4.Text) == 0)
                 {
                     return null;
                 }
                 // Each part is parsed and formatted again, so leading zeros are dropped: "007"
-                // gives "7".
+                // gives "7", and a part whose digits were all deleted gives "0".
                 return String.Concat(new string[]
 				{
-					Convert.ToString(Convert.ToInt32(this.mtbO1.Text)),
+					Convert.ToString(Convert.ToInt32("0" + this.mtbO1.Text)),
 					".",
-					Convert.ToString(Convert.ToInt32(this.mtbO2.Text)),
+					Convert.ToString(Convert.ToInt32("0" + this.mtbO2.Text)),
 					".",
-					Convert.ToString(Convert.ToInt32(this.mtbO3.Text)),
+					Convert.ToString(Convert.ToInt32("0" + this.mtbO3.Text)),
 					".",
-					Convert.ToString(Convert.ToInt32(this.mtbO4.Text))
+					Convert.ToString(Convert.ToInt32("0" + this.mtbO4.Text))
 				});
             }
             set
@@ -353,10 +353,6 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
         public IPAddressControl()
         {
             this.InitializeComponent();
-            this.mtbO1.TextChanged += new EventHandler(this.OnTextChanged);
-            this.mtbO2.TextChanged += new EventHandler(this.OnTextChanged);
-            this.mtbO3.TextChanged += new EventHandler(this.OnTextChanged);
-            this.mtbO4.TextChanged += new EventHandler(this.OnTextChanged);
             this.IP = "127.0.0.1";
             this.OctetValueMAX = 255;
             this.OctetValueMIN = 1;
@@ -406,6 +402,10 @@ namespace VelriFen.UCs.IPAddrs.IPAddrsControl
             pen.Color = this.tlpMain.BackColor;
             pen.Width = 1f;
             graphics3.DrawLine(pen, x3From, num, x3To, num2);
+            graphics1.Dispose();
+            graphics2.Dispose();
+            graphics3.Dispose();
+            pen.Dispose();
         }
         #region 控件事件
         private void OnMainFontChanged(object sender, EventArgs e)
