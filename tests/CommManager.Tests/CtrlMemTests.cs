@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using VelriFen.ControllerFrame;
 using VelriFen.Frms;
+using VelriFen.Real_Mem_Ctrl;
 using Xunit;
 
 namespace CommManager.Tests
@@ -151,6 +152,25 @@ namespace CommManager.Tests
                     form.CtrlMemOp.TryLoadInterationCtrlDataEach(lbl, mems);
                     Assert.Equal("1,2,3,4,11", lbl.Text);
                 });
+        }
+
+        [Fact]
+        public void AControlOnHiddenTabPagesIsBroughtIntoView()
+        {
+            var outer = new TabControl();
+            var inner = new TabControl();
+            outer.TabPages.AddRange(new[] { new TabPage(), new TabPage() });
+            inner.TabPages.AddRange(new[] { new TabPage(), new TabPage() });
+            outer.TabPages[1].Controls.Add(inner);
+            var lbl = new Label();
+            inner.TabPages[1].Controls.Add(lbl);
+            using (var form = new Form())
+            {
+                form.Controls.Add(outer);
+                form.Show();
+                new CtrlAndMemOp().VisiableTabPage(lbl);
+                Assert.Equal(new[] { 1, 1 }, new[] { outer.SelectedIndex, inner.SelectedIndex });
+            }
         }
 
         [Fact]

@@ -607,15 +607,16 @@ namespace VelriFen.Real_Mem_Ctrl {
     }
 
     /// <summary>
-    /// Walks from ctrl itself up through its parents. AddFirst leaves the outermost TabControl
-    /// first, and list stays null if the chain holds no TabControl.
+    /// Walks from ctrl itself up through its parents and keeps each TabPage on the way with its
+    /// TabControl. AddFirst leaves the outermost TabControl first, and list stays null if the
+    /// chain holds no TabPage.
     /// </summary>
     public void GetVisableTabPage(ref LinkedList<KeyValuePair<TabControl, TabPage>> list, Control ctrl) {
-      if (ctrl is TabControl) {
+      if (ctrl is TabPage && ctrl.Parent is TabControl) {
         if (list == null) {
           list = new LinkedList<KeyValuePair<TabControl, TabPage>>();
         }
-        list.AddFirst(new KeyValuePair<TabControl, TabPage>((TabControl)ctrl, GetCurTabPage((TabControl)ctrl)));
+        list.AddFirst(new KeyValuePair<TabControl, TabPage>((TabControl)ctrl.Parent, (TabPage)ctrl));
       }
       if (ctrl.Parent != null) {
         GetVisableTabPage(ref list, ctrl.Parent);
