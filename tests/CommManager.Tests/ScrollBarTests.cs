@@ -109,13 +109,16 @@ namespace CommManager.Tests
             using (uc)
             {
                 uc.SetMaxMin(110, 100);
+                uc.CreateControl();
                 var seen = new ConcurrentQueue<int>();
-                uc.ScrollValueChanged += (s, e) => seen.Enqueue(uc.Value);
+                int ui = Thread.CurrentThread.ManagedThreadId, elsewhere = 0;
+                uc.ScrollValueChanged += (s, e) => { seen.Enqueue(uc.Value); if (Thread.CurrentThread.ManagedThreadId != ui) elsewhere++; };
                 uc.FlashScrollBar();
                 var until = DateTime.Now.AddSeconds(5);
                 while ((seen.Count < 10 || uc.bInflash) && DateTime.Now < until) { Application.DoEvents(); Thread.Sleep(20); }
                 Assert.False(uc.bInflash);
                 Assert.Equal(new[] { 102, 104, 106, 108, 110, 108, 110, 108, 110, 108 }, seen.ToArray());
+                Assert.Equal(0, elsewhere);   // the bar changes on the UI thread
                 Assert.False(uc.Label1.Visible);
             }
         }

@@ -126,7 +126,7 @@ namespace VelriFen.UCs
         public void FlashScrollBar()
         {
             // FlashScrollBarInternal runs on a thread-pool thread and sets hScrollBar1.Value
-            // directly from there.
+            // through Invoke on the UI thread.
             ThreadPool.QueueUserWorkItem(this.FlashScrollBarInternal,this.hScrollBar1);
         }
 
@@ -139,6 +139,7 @@ namespace VelriFen.UCs
             for (int i = 0; i < actRange; i++)
             {
                 // Above 4/5 of the range the value drops by a quarter, otherwise it rises by 1/5.
+                this.Invoke(new MethodInvoker(delegate {
                 if (this.hScrollBar1.Value > this.hScrollBar1.Minimum + actRange * 4 / 5)
                 {
                     this.hScrollBar1.Value -= actRange / 4;
@@ -147,6 +148,7 @@ namespace VelriFen.UCs
                 {
                     this.hScrollBar1.Value += actRange / 5;
                 }
+                }));
                 System.Threading.Thread.Sleep(100);
             }
             bInflash = false;
