@@ -57,9 +57,6 @@ namespace VelriFen.UCs
             if (AppCfgFile!=null)
             {
                 ipTextBox1.Text = AppCfgFile["DataCenterIP", "127.0.0.1"];
-                // Filling the DSN list can change cmbDNS.Text, which raises cmbDNS_TextChanged and
-                // opens a database connection during the load.
-                LoadDsn();
                 if (AppCfgFile["DataCenterIPType", "IP"] == "IP")
                 {
                     this.rbtnIP.Checked = true;
@@ -80,6 +77,9 @@ namespace VelriFen.UCs
                     txtDCCUsername.Text = ClientResource.GetString("username");
                     txtDCCPwd.Text = ClientResource.GetString("password");
                 }
+                // Filling the DSN list can change cmbDNS.Text, which raises cmbDNS_TextChanged and
+                // opens a database connection during the load, with the credentials loaded above.
+                LoadDsn();
                 // When no port is stored, 6005 is shown.
                 txtTCPPort.Text = AppCfgFile["DataCenterPort", "6005"];
                 SetCtrlState();
