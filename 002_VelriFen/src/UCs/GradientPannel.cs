@@ -44,10 +44,11 @@ namespace VelriFen.UCs
         {
             // The following code is for the purpose of formatting the color to a gradient color.
             // You can change the colors by changing the color in Color.FromArgb(red:value, green:value, blue:value)
-              e.Graphics.FillRectangle(new LinearGradientBrush(ClientRectangle,
+              using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle,
                                                                Color.FromArgb(16, 76, 95),
                                                                Color.FromArgb(32, 157, 189),
-                                                               45f), ClientRectangle);
+                                                               45f))
+                  e.Graphics.FillRectangle(brush, ClientRectangle);
         }
         #endregion 
     }
