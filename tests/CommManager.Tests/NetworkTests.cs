@@ -231,6 +231,14 @@ namespace CommManager.Tests
             Assert.Equal("E", Encoding.ASCII.GetString(buf.ToBytes(0, buf.Length)));
         }
 
+        [Fact]
+        public void CoderUsesItsEncodingAndTheReceivedCount()
+        {
+            var c = new coder(coder.encodingmothord.unicode);
+            Assert.Equal(new byte[] { 0x41, 0, 0x42, 0 }, c.getencodingbytes("AB"));
+            Assert.Equal("AB", c.getencodingstring(new byte[] { 0x41, 0, 0x42, 0, 0, 0 }, 4));
+        }
+
         // The link options on a shown form, loaded from a settings file that holds the given lines.
         static void WithLinkOptions(string settings, Action<UCDCCLinkOption, string> body)
         {

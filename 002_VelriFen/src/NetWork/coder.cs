@@ -27,7 +27,7 @@ namespace VelriFen.NetWork
         /// <returns></returns>
         public virtual string getencodingstring(byte[] databytes, int size) 
         {
-            return System.Text.Encoding.Default.GetString(databytes); 
+            return getencoding().GetString(databytes, 0, size); 
         }
 		
         /// <summary>
@@ -37,7 +37,21 @@ namespace VelriFen.NetWork
         /// <returns>encoded bytes</returns>
         public virtual byte[] getencodingbytes(string datagram)
         {
-            return System.Text.Encoding.Default.GetBytes(datagram);
+            return getencoding().GetBytes(datagram);
+        }
+
+        /// <summary>
+        /// 构造时选定的编码方法对应的编码
+        /// </summary>
+        private Encoding getencoding()
+        {
+            switch (_encodingmothord)
+            {
+                case encodingmothord.unicode: return Encoding.Unicode;
+                case encodingmothord.utf8: return Encoding.UTF8;
+                case encodingmothord.ascii: return Encoding.ASCII;
+                default: return Encoding.Default;
+            }
         }
 
         /// <summary>
