@@ -232,6 +232,13 @@ namespace CommManager.Tests
         }
 
         [Fact]
+        public void TextDatagramsSplitOnTheResolversTag()
+        {
+            string raw = "a\r\nb\r\nc";
+            Assert.Equal(new[] { "a", "b", "c" }, new datagramresolver("\r\n").resolve(ref raw));
+        }
+
+        [Fact]
         public void CoderUsesItsEncodingAndTheReceivedCount()
         {
             var c = new coder(coder.encodingmothord.unicode);

@@ -34,11 +34,11 @@ namespace VelriFen.NetWork
             int index = 0;
             while (true)
             {
-                index = rawdatagram.IndexOf("\t");
+                index = endtag.Length > 0 ? rawdatagram.IndexOf(endtag, StringComparison.Ordinal) : -1;
                 if (index < 0) { if (rawdatagram.Length > 0) commands.Add(rawdatagram); break; }
 
                 commands.Add(rawdatagram.Substring(0, index));
-                rawdatagram = rawdatagram.Substring(index + 1, rawdatagram.Length - index - 1);
+                rawdatagram = rawdatagram.Substring(index + endtag.Length, rawdatagram.Length - index - endtag.Length);
             }
             
             if (commands.Count < 1) return null;
