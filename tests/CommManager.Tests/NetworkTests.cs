@@ -246,6 +246,40 @@ namespace CommManager.Tests
             Assert.Equal("AB", c.getencodingstring(new byte[] { 0x41, 0, 0x42, 0, 0, 0 }, 4));
         }
 
+        [Fact]
+        public void ServerTakesShortReadsAndLoginBytesAndClosingOneSessionKeepsTheOthers()
+        {
+            ushort port = FreePort();
+            var svr = new tcpsvr(port, 10);
+            var got = new List<string>();
+            // The program closes a client that says bye from its receive handler.
+            svr.recvdata_event += e => { string s = Encoding.ASCII.GetString((byte[])e.EventData); lock (got) got.Add(s); if (s == "bye") svr.closesession(e.client); };
+            svr.start();
+            byte[] login = Encoding.ASCII.GetBytes("ywj:`~").Concat(new byte[] { 0, 0, 3, 0x81, 0, 0, 0, 0, 0, 0xFF }).ToArray();
+            using (var a = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            using (var b = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            {
+                try
+                {
+                    a.ReceiveTimeout = b.ReceiveTimeout = 5000;
+                    a.Connect(IPAddress.Loopback, port);
+                    b.Connect(IPAddress.Loopback, port);
+                    Assert.Equal(Token, Read(a, 6).Concat(Read(b, 6)).Distinct());
+                    a.Send(login);
+                    b.Send(Encoding.ASCII.GetBytes("bye"));
+                    Assert.Empty(Read(b, 1));
+                    a.Send(Token);
+                    Assert.Equal(Token, Read(a, 6));
+                    lock (got) Assert.Contains("bye", got);
+                    lock (got) Assert.Contains(got, s => s.EndsWith(";" + string.Concat(login.Select(x => x.ToString("x2"))) + "\r\n"));
+                }
+                finally
+                {
+                    svr.stop();
+                }
+            }
+        }
+
         // The link options on a shown form, loaded from a settings file that holds the given lines.
         static void WithLinkOptions(string settings, Action<UCDCCLinkOption, string> body)
         {

@@ -284,7 +284,7 @@ namespace VelriFen.NetWork
                                 readcount = 0;
 
                             }
-                            recvd = System.Text.Encoding.Default.GetBytes(loginId.ToString() + ";" + tempHelp.ConvertHexToString(Encoding.Default.GetString(recvd), 16) + "\r\n");
+                            recvd = System.Text.Encoding.Default.GetBytes(loginId.ToString() + ";" + tempHelp.ConvertHexToString(Encoding.GetEncoding(28591).GetString(recvd), 16) + "\r\n");
                         }
                         i++;
                         break;

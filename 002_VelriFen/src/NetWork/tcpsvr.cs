@@ -427,7 +427,7 @@ namespace VelriFen.NetWork
                 int j = 0;
 
        
-                int num = BitConverter.ToInt32(client.recvBuffer, 0);
+                int num = readcount >= 4 ? BitConverter.ToInt32(client.recvBuffer, 0) : 0;
                 
 
                 while (j < readcount-4 && readcount>100 && num != 0x00930000)//浪涌会触发
@@ -482,7 +482,7 @@ namespace VelriFen.NetWork
 
                             intId = BitConverter.ToInt32(ss, 0) << 8 | devType;
 
-                            recvd = System.Text.Encoding.Default.GetBytes(intId.ToString() + ";" + tempHelp.ConvertHexToString(Encoding.Default.GetString(recvd), 16) + "\r\n");
+                            recvd = System.Text.Encoding.Default.GetBytes(intId.ToString() + ";" + tempHelp.ConvertHexToString(Encoding.GetEncoding(28591).GetString(recvd), 16) + "\r\n");
                         }
 
                     }
@@ -547,13 +547,14 @@ namespace VelriFen.NetWork
                         recvbuffer.Length, SocketFlags.None,
                         ((RecvDataInfo)(iar.AsyncState)).Session.clientsocket.Connected ? new AsyncCallback(receivedata) : null, iar.AsyncState);
             }
-            catch (ObjectDisposedException)
+            catch (Exception ex)
             {
-                //客户端异常关闭,需要关闭服务器连接，这步一定不能丢啊  ，把能用的socket都释放了不行啊
-                stop();
-                start();
-
-
+                //客户端异常关闭,需要关闭这个客户端的连接，这步一定不能丢啊  ，把能用的socket都释放了不行啊
+                session client = ((RecvDataInfo)(iar.AsyncState)).Session;
+                log.Error(" BeginReceive occur exception:" + ex.Message + ex.StackTrace);
+                closeclient(client.clientsocket, session.exittype.exceptionexit);
+                closesession(client);
+                if (clientclose != null) clientclose(new neteventargs(client));
             }
         }
 
