@@ -280,6 +280,34 @@ namespace CommManager.Tests
             }
         }
 
+        [Fact]
+        public void ServerGoesOnAcceptingAfterClientsResetOnConnect()
+        {
+            ushort port = FreePort();
+            var svr = new tcpsvr(port, 10);
+            svr.start();
+            try
+            {
+                for (int i = 0; i < 20; i++)
+                    using (var r = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                    {
+                        r.LingerState = new LingerOption(true, 0);
+                        r.Connect(IPAddress.Loopback, port);
+                    }
+                WaitFor(() => svr.sessioncount == 0);
+                using (var a = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    a.ReceiveTimeout = 5000;
+                    a.Connect(IPAddress.Loopback, port);
+                    Assert.Equal(Token, Read(a, 6));
+                }
+            }
+            finally
+            {
+                svr.stop();
+            }
+        }
+
         // The link options on a shown form, loaded from a settings file that holds the given lines.
         static void WithLinkOptions(string settings, Action<UCDCCLinkOption, string> body)
         {

@@ -250,10 +250,12 @@ namespace VelriFen.NetWork
         {
             if ( !_isrun ) return;      //防止服务器未启动而关闭
 
+            Socket client = null;
+            bool bListening = false;        //是否已开始侦听下一个客户连接
             try
             {
                 //接受客户端连接
-                Socket client = _svrsock.EndAccept(iar);
+                client = _svrsock.EndAccept(iar);
                 _clientcount++;        //记数+1
                 if (_clientcount >= _maxclient) //时间长了是会超出的，而且客户端对socket的分配机制也是比较简单，有的
                                                 //socket一直占用在会话表里得不到释放，造成socket得不到充分利用，效率比较低下
@@ -316,6 +318,7 @@ namespace VelriFen.NetWork
 
                 //开始侦听背后的另一个客户连接
                 _svrsock.BeginAccept(new AsyncCallback(acceptconn), null);
+                bListening = true;
 
                 try
                 {
@@ -341,9 +344,14 @@ namespace VelriFen.NetWork
                     }
                     #endregion
             }
-            catch( Exception )//其它异常关闭服务器
+            catch( Exception ex)//其它异常只关闭出错的客户端,服务器继续侦听
             {
-                stop();
+                log.Error("accept err:" + ex.Message + ex.StackTrace);
+                if (!bListening)
+                {
+                    if (client != null) { session s = findsession(client); if (s != null) closesession(s); else client.Close(); }
+                    try { _svrsock.BeginAccept(new AsyncCallback(acceptconn), null); } catch (ObjectDisposedException) { }
+                }
             }
         }
 
@@ -411,9 +419,6 @@ namespace VelriFen.NetWork
                     closeclient(client.clientsocket, session.exittype.normalexit);
                     closesession(client);
                     if (clientclose != null) clientclose(new neteventargs(client));
-
-                    //开始再次侦听客户端连接,这步也不能忘了
-                    _svrsock.BeginAccept(new AsyncCallback(acceptconn), null);
 
                     return;
                 }
@@ -513,9 +518,6 @@ namespace VelriFen.NetWork
                         if (clientclose != null) clientclose(new neteventargs(client));
 
                         log.Error(" EndReceive occur exception:" + ex.Message + ex.StackTrace);
-
-                        //开始下一次侦听
-                        _svrsock.BeginAccept(new AsyncCallback(acceptconn), null);
                         return;
                     }
                     //关闭客户端连接
@@ -524,8 +526,6 @@ namespace VelriFen.NetWork
                     if (clientclose != null) clientclose(new neteventargs(client));
 
                     log.Error(" EndReceive occur exception:" + ex.Message + ex.StackTrace);
-                    //开始下一次侦听
-                    _svrsock.BeginAccept( new AsyncCallback( acceptconn), null );
                 }
                 catch (Exception ex2)
                 {
