@@ -250,10 +250,12 @@ namespace VelriFen.NetWork
         {
             if ( !_isrun ) return;      //防止服务器未启动而关闭
 
+            Socket client = null;
+            bool bListening = false;        //是否已开始侦听下一个客户连接
             try
             {
                 //接受客户端连接
-                Socket client = _svrsock.EndAccept(iar);
+                client = _svrsock.EndAccept(iar);
                 _clientcount++;        //记数+1
                 if (_clientcount >= _maxclient) //时间长了是会超出的，而且客户端对socket的分配机制也是比较简单，有的
                                                 //socket一直占用在会话表里得不到释放，造成socket得不到充分利用，效率比较低下
@@ -316,6 +318,7 @@ namespace VelriFen.NetWork
 
                 //开始侦听背后的另一个客户连接
                 _svrsock.BeginAccept(new AsyncCallback(acceptconn), null);
+                bListening = true;
 
                 try
                 {
@@ -341,9 +344,14 @@ namespace VelriFen.NetWork
                     }
                     #endregion
             }
-            catch( Exception )//其它异常关闭服务器
+            catch( Exception ex)//其它异常只关闭出错的客户端,服务器继续侦听
             {
-                stop();
+                log.Error("accept err:" + ex.Message + ex.StackTrace);
+                if (!bListening)
+                {
+                    if (client != null) { session s = findsession(client); if (s != null) closesession(s); else client.Close(); }
+                    try { _svrsock.BeginAccept(new AsyncCallback(acceptconn), null); } catch (ObjectDisposedException) { }
+                }
             }
         }
 
@@ -412,9 +420,6 @@ namespace VelriFen.NetWork
                     closesession(client);
                     if (clientclose != null) clientclose(new neteventargs(client));
 
-                    //开始再次侦听客户端连接,这步也不能忘了
-                    _svrsock.BeginAccept(new AsyncCallback(acceptconn), null);
-
                     return;
                 }
 
@@ -427,7 +432,7 @@ namespace VelriFen.NetWork
                 int j = 0;
 
        
-                int num = BitConverter.ToInt32(client.recvBuffer, 0);
+                int num = readcount >= 4 ? BitConverter.ToInt32(client.recvBuffer, 0) : 0;
                 
 
                 while (j < readcount-4 && readcount>100 && num != 0x00930000)//浪涌会触发
@@ -482,7 +487,7 @@ namespace VelriFen.NetWork
 
                             intId = BitConverter.ToInt32(ss, 0) << 8 | devType;
 
-                            recvd = System.Text.Encoding.Default.GetBytes(intId.ToString() + ";" + tempHelp.ConvertHexToString(Encoding.Default.GetString(recvd), 16) + "\r\n");
+                            recvd = System.Text.Encoding.Default.GetBytes(intId.ToString() + ";" + tempHelp.ConvertHexToString(Encoding.GetEncoding(28591).GetString(recvd), 16) + "\r\n");
                         }
 
                     }
@@ -513,9 +518,6 @@ namespace VelriFen.NetWork
                         if (clientclose != null) clientclose(new neteventargs(client));
 
                         log.Error(" EndReceive occur exception:" + ex.Message + ex.StackTrace);
-
-                        //开始下一次侦听
-                        _svrsock.BeginAccept(new AsyncCallback(acceptconn), null);
                         return;
                     }
                     //关闭客户端连接
@@ -524,8 +526,6 @@ namespace VelriFen.NetWork
                     if (clientclose != null) clientclose(new neteventargs(client));
 
                     log.Error(" EndReceive occur exception:" + ex.Message + ex.StackTrace);
-                    //开始下一次侦听
-                    _svrsock.BeginAccept( new AsyncCallback( acceptconn), null );
                 }
                 catch (Exception ex2)
                 {
@@ -547,13 +547,14 @@ namespace VelriFen.NetWork
                         recvbuffer.Length, SocketFlags.None,
                         ((RecvDataInfo)(iar.AsyncState)).Session.clientsocket.Connected ? new AsyncCallback(receivedata) : null, iar.AsyncState);
             }
-            catch (ObjectDisposedException)
+            catch (Exception ex)
             {
-                //客户端异常关闭,需要关闭服务器连接，这步一定不能丢啊  ，把能用的socket都释放了不行啊
-                stop();
-                start();
-
-
+                //客户端异常关闭,需要关闭这个客户端的连接，这步一定不能丢啊  ，把能用的socket都释放了不行啊
+                session client = ((RecvDataInfo)(iar.AsyncState)).Session;
+                log.Error(" BeginReceive occur exception:" + ex.Message + ex.StackTrace);
+                closeclient(client.clientsocket, session.exittype.exceptionexit);
+                closesession(client);
+                if (clientclose != null) clientclose(new neteventargs(client));
             }
         }
 
