@@ -698,9 +698,9 @@ namespace pictureView
             else
             {
                 // Span becomes original/percent (1/0.9 of the data span), so the data fills the
-                // axis line, centred on the current centre rather than on the data.
+                // axis line, centred on the data.
                 double xCoordinateLineLengh = (xMaxOriginal.Ticks - xMinOriginal.Ticks) / this.XCoordinateLinePercent;
-                double centerCoordinate = this.xMin.Ticks + (this.xMax.Ticks - this.xMin.Ticks) / 2;
+                double centerCoordinate = this.xMinOriginal.Ticks + (this.xMaxOriginal.Ticks - this.xMinOriginal.Ticks) / 2;
                 this.xMax = new DateTime((long)(centerCoordinate + xCoordinateLineLengh / 2));
                 this.xMin = new DateTime((long)(centerCoordinate - xCoordinateLineLengh / 2));
             }
@@ -788,13 +788,13 @@ namespace pictureView
             if (this.rctPic.Contains(e.X, e.Y))
             {
                 // Selection top and bottom are turned into Y values from the picture bottom, using
-                // the scale in force before the zoom.
-                this.yMax = this.YMin + (this.rctPic.Bottom - this.leftMousePurpose.rctSelectFromMouseDown.Top) * this.yValuePerPixel;
-                this.yMin = this.YMin + (this.rctPic.Bottom - this.leftMousePurpose.rctSelectFromMouseDown.Bottom) * this.yValuePerPixel;
+                // the scale in force before the zoom; a box dragged up or left has its edges swapped.
+                this.yMax = this.YMin + (this.rctPic.Bottom - Math.Min(this.leftMousePurpose.rctSelectFromMouseDown.Top, this.leftMousePurpose.rctSelectFromMouseDown.Bottom)) * this.yValuePerPixel;
+                this.yMin = this.YMin + (this.rctPic.Bottom - Math.Max(this.leftMousePurpose.rctSelectFromMouseDown.Top, this.leftMousePurpose.rctSelectFromMouseDown.Bottom)) * this.yValuePerPixel;
 
                 // XMax must be set before XMin: both are computed from the old XMin.
-                this.XMax = new DateTime((long)(this.XMin.Ticks + (e.X - this.rctPic.Left) * this.xValuePerPixel));
-                this.XMin = new DateTime((long)(this.XMin.Ticks + (this.leftMousePurpose.rctSelectFromMouseDown.Left - this.rctPic.Left) * this.xValuePerPixel));
+                this.XMax = new DateTime((long)(this.XMin.Ticks + (Math.Max(e.X, this.leftMousePurpose.rctSelectFromMouseDown.Left) - this.rctPic.Left) * this.xValuePerPixel));
+                this.XMin = new DateTime((long)(this.XMin.Ticks + (Math.Min(e.X, this.leftMousePurpose.rctSelectFromMouseDown.Left) - this.rctPic.Left) * this.xValuePerPixel));
                 this.CalPoint();
             }
             // Clears the drawn selection rectangle.

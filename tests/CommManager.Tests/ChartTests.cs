@@ -136,5 +136,23 @@ namespace CommManager.Tests
             Assert.Equal(5, flat.YMin);
             Assert.Equal(T0.AddSeconds(5), flat.XMin);
         }
+
+        [Fact]
+        public void AreaZoomDraggedBackwardsAndTheXResetCentresOnTheData()
+        {
+            var chart = Chart(0, 10, 4);
+            chart.AreaScaleClicked();
+            Paint(chart);
+            chart.Mouse("down", 205, 150);
+            chart.Mouse("move", 105, 50);
+            chart.Mouse("up", 105, 50);
+            // the same box as AreaZoomTurnsTheDraggedBoxIntoTheRange drags forwards
+            Assert.InRange((chart.XMin - T0).TotalSeconds, 5.0, 5.001);
+            Assert.InRange((chart.XMax - T0).TotalSeconds, 9.999, 10.001);
+            Assert.InRange(chart.YMax, 8.58, 8.59);
+            Assert.InRange(chart.YMin, 4.41, 4.42);
+            chart.DrawOriginal();
+            Assert.InRange((chart.XMin - T0).TotalSeconds + (chart.XMax - chart.XMin).TotalSeconds / 2, 9.99, 10.01);
+        }
     }
 }
