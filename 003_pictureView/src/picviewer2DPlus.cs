@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Linq;
 using System.Windows.Forms;
 using pictureView.Properties;
 
@@ -581,8 +582,10 @@ namespace pictureView
                 // that is 40e6 ticks per pixel. An empty span (one point, or equal min and max)
                 // gives 0, taken as 1 so those points sit on the origin or the axis row.
                 this.xValuePerPixel = (this.XMax.Ticks - this.XMin.Ticks) * 1.0 / (PicScale.HorizontalPictureLengh * this.XCoordinateLinePercent);
+                // 对数坐标从log10|YMin|量起，YMin为0时从最小的非0绝对值量起
+                double logMin = Math.Log10(this.YMin != 0 ? Math.Abs(this.YMin) : this.yArr.Take(this.arrLen).Where(v => v != 0).Select(v => Math.Abs(v)).DefaultIfEmpty(1).Min());
                 // 对数坐标下每像素的Y值也按对数计
-                this.yValuePerPixel = (this.BXLogViewed ? Math.Log10(Math.Abs(this.YMax)) - Math.Log10(Math.Abs(this.YMin)) : this.YMax - this.YMin) * 1.0 / (PicScale.VerticalPictureLengh * this.YCoordinateLinePercent);
+                this.yValuePerPixel = (this.BXLogViewed ? Math.Log10(Math.Abs(this.YMax)) - logMin : this.YMax - this.YMin) * 1.0 / (PicScale.VerticalPictureLengh * this.YCoordinateLinePercent);
                 this.xValuePerPixel = this.xValuePerPixel == 0 ? 1 : this.xValuePerPixel;
                 this.yValuePerPixel = this.yValuePerPixel == 0 ? 1 : this.yValuePerPixel;
                 for (int i = 0; i < this.arrLen; i++)
@@ -590,8 +593,8 @@ namespace pictureView
                     this.pts[i].X = (int)((this.xArr[i].Ticks - this.XMin.Ticks) / this.xValuePerPixel + this.originalPoint.X);
                     if (this.BXLogViewed)
                     {
-                        // Log mode measures from log10|YMin|; a zero Y value gives -infinity here.
-                        this.pts[i].Y = (int)(this.originalPoint.Y - (Math.Log10(Math.Abs(this.yArr[i])) - Math.Log10(Math.Abs(this.YMin))) / this.yValuePerPixel);
+                        // Log mode measures from logMin; a zero Y value sits on the axis row.
+                        this.pts[i].Y = (int)(this.originalPoint.Y - ((this.yArr[i] == 0 ? logMin : Math.Log10(Math.Abs(this.yArr[i]))) - logMin) / this.yValuePerPixel);
                     }
                     else
                     {
@@ -616,7 +619,7 @@ namespace pictureView
                     CCoordinatePos yPos = new CCoordinatePos();
                     yPos.pos = new CCoordinate(0, this.originalPoint.Y - yLength * i / 4);
                     double yValue = yLength * i / 4 * this.yValuePerPixel;
-                    yPos.str = precisionStr2Format(this.BXLogViewed ? Math.Abs(this.YMin) * Math.Pow(10, yValue) : this.YMin + yValue, this.YCoordinatePrecisionStr);
+                    yPos.str = precisionStr2Format(this.BXLogViewed ? Math.Pow(10, logMin + yValue) : this.YMin + yValue, this.YCoordinatePrecisionStr);
                     yPos.CoordinateStrStyle = this.coordinateStrStyle;
                     this.yPointCoordinatePos.AddLast(yPos);
                 }

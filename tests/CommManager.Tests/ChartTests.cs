@@ -20,6 +20,7 @@ namespace CommManager.Tests
                 else if (what == "move") OnMouseMove(e);
                 else OnMouseUp(e);
             }
+            public Point[] Pts => pts;
         }
 
         static readonly DateTime T0 = new DateTime(2024, 1, 1, 12, 0, 0);
@@ -153,6 +154,19 @@ namespace CommManager.Tests
             Assert.InRange(chart.YMin, 4.41, 4.42);
             chart.DrawOriginal();
             Assert.InRange((chart.XMin - T0).TotalSeconds + (chart.XMax - chart.XMin).TotalSeconds / 2, 9.99, 10.01);
+        }
+
+        [Fact]
+        public void LogViewPutsZeroOnTheAxisRow()
+        {
+            var chart = Chart(0, 1, 10, 100);
+            Paint(chart);
+            chart.XLogViewClicked();
+            chart.CalPoint();
+            Assert.Equal(256, chart.Pts[0].Y);
+            // YMin back at 0: the decades count from the smallest value that is not 0
+            chart.MakeYSmaller();
+            Assert.Equal(new[] { 256, 256, 136, 16 }, chart.Pts.Select(p => p.Y));
         }
     }
 }
