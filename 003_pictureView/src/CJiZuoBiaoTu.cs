@@ -191,8 +191,8 @@ namespace pictureView
             base.CalBackGround();
             //重新计算极径
             int oldMaxR = maxR;
-            // The old radius is kept so stored radii can be rescaled by maxR / oldMaxR; an oldMaxR
-            // of 0 makes that ratio infinite or NaN.
+            // The old radius is kept so stored radii can be rescaled by maxR / oldMaxR; while either
+            // is 0 (no layout yet, or a zero size) the radii are kept as they are.
             this.maxR = (int)((Math.Min(picHeight, picWidth) * 0.9) / 2.0);
 
             int len = coordinatePos.Count;
@@ -207,7 +207,9 @@ namespace pictureView
                 {
                     // Radius 100 with maxR going from 150 to 120 becomes 80, so markers keep their
                     // place relative to the rim.
-                    Point pt = GetXYByRadiusAndAngel(current1.Value.r * maxR / oldMaxR, current1.Value.o);
+                    if (oldMaxR != 0 && maxR != 0)
+                        current1.Value.r = current1.Value.r * maxR / oldMaxR;
+                    Point pt = GetXYByRadiusAndAngel(current1.Value.r, current1.Value.o);
                     current1.Value.pt = pt;
                     current1 = current1.Next;
                 }
@@ -666,6 +668,7 @@ namespace pictureView
                 // New markers are placed from the current oPercent and rPercent, not from the
                 // mouse position.
                 newCoordinatePos.Value.o = RotationClockValue2Real(oPercent * 2 * Math.PI); ;
+                newCoordinatePos.Value.pt = GetXYByRadiusAndAngel(newCoordinatePos.Value.r, newCoordinatePos.Value.o);
 
                 //画线
                 newCoordinatePos.Value.color = this.colorLine;
@@ -687,6 +690,7 @@ namespace pictureView
                 LinkedListNode<CPolorisCoordinate> newCoordinatePos = newCoordinateList.Value.list.AddFirst(new CPolorisCoordinate());
                 newCoordinatePos.Value.r = rPercent * maxR * y2ValuePerPixel;
                 newCoordinatePos.Value.o = RotationClockValue2Real(oPercent * 2 * Math.PI); ;
+                newCoordinatePos.Value.pt = GetXYByRadiusAndAngel(newCoordinatePos.Value.r, newCoordinatePos.Value.o);
                 
                 // The colour is chosen by layer count after adding, which runs from 2 to 10.
                 switch(coordinatePos.Count)

@@ -214,5 +214,25 @@ namespace CommManager.Tests
             bode.MakeYBigger();
             Assert.Equal(0, bode.XMin);
         }
+
+        [Fact]
+        public void PolarMarkerIsPlacedWhenAddedAndKeepsItsRadiusOverRelayouts()
+        {
+            var chart = new Polar { Size = new Size(336, 336) };
+            Paint(chart);
+            chart.AddCursorClicked();
+            Assert.Equal(new Point(168, 93), chart.Markers[0]);
+            // half the size (largest radius 75): the marker stays at half of it over two relayouts
+            chart.Size = new Size(168, 168);
+            chart.AutomateScaleXY();
+            chart.AutomateScaleXY();
+            Assert.Equal(new Point(84, 47), chart.Markers[0]);
+            // and after a relayout at zero size
+            chart.Size = Size.Empty;
+            chart.AutomateScaleXY();
+            chart.Size = new Size(168, 168);
+            chart.AutomateScaleXY();
+            Assert.Equal(new Point(84, 47), chart.Markers[0]);
+        }
     }
 }
