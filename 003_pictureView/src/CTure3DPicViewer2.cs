@@ -396,7 +396,7 @@ namespace pictureView
 					SolidBrush sbr = new SolidBrush(this.PicLineStyle.Color);	
 					graphicsObject.FillPolygon(sbr,ptBuffArr);
 				}
-				if(bLineExist)
+				if(bLineExist && ptBuffArr.Length>1)
 				{
 					Pen pen = new Pen(this.PicLineStyle.Color,this.PicLineStyle.Width);
 					// The cursor curve is drawn in the cursor colour.
@@ -440,7 +440,7 @@ namespace pictureView
 				{
 					this.cursorData = dataList.Find(data);
 				}
-				if(bHLineExist)
+				if(bHLineExist && ptBuffArr.Length>1)
 				{
 					Pen pen = new Pen(this.CoordinateLineStyle.Color,this.CoordinateLineStyle.Width);
 					if(data.zValue!=this.zCursorValue)
@@ -476,8 +476,8 @@ namespace pictureView
 				}
 			}
 			//draw time text
-			//align time with view win
-			if(this.zCursorValue<this.ZMin || this.zCursorValue>this.ZMax)
+			//align time with view win, unless the cursor is on a curve
+			if((this.zCursorValue<this.ZMin || this.zCursorValue>this.ZMax) && !this.ContainsZValue(this.zCursorValue))
 				this.zCursorValue = new DateTime(this.ZMin.Ticks/10000000*10000000);//miliseconds~0
              	          
 			if(!this.bReadOnly)

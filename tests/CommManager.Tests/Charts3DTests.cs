@@ -234,5 +234,22 @@ namespace CommManager.Tests
             chart.AutomateScaleXY();
             Assert.Equal(new Point(84, 47), chart.Markers[0]);
         }
+
+        [Fact]
+        public void TimeWaterfallPaintKeepsThePickedCurveAndDrawsACurveOfOnePoint()
+        {
+            // limits from the settings: t0 - 100 s to t0 + 15 s, the curve at t0 + 20 s lies past them
+            var t0 = new DateTime(2024, 1, 1, 12, 0, 0);
+            var chart = new TimeWaterfall { Size = new Size(400, 300), ZMinOriginal = t0.AddSeconds(-100), ZMaxOriginal = t0.AddSeconds(15) };
+            chart.AddPoints(3, t0, new double[] { 0, 1, 2 }, new double[] { 2, 2, 2 });
+            chart.AddPoints(3, t0.AddSeconds(20), new double[] { 0, 1, 2 }, new double[] { 3, 3, 3 });
+            Paint(chart);
+            chart.AddCursorClicked();
+            chart.Down(200, 186);
+            Paint(chart);
+            Assert.Equal(t0.AddSeconds(20), chart.CursorTime);
+            chart.AddPoints(1, t0.AddSeconds(5), new double[] { 1 }, new double[] { 2 });
+            Paint(chart);
+        }
     }
 }
