@@ -110,8 +110,8 @@ namespace pictureView
             int nPow = (int)Math.Round(Math.Pow(10, DPointNum));
             int intPart = (int)value;
             int longIntPart = (int)Math.Round(value * nPow);
-            // Digit of the integer part at the 10^DPointNum place, for the last cell.
-            int first = intPart / nPow % 10;
+            // Top digit of the shown number, for the last cell.
+            int first = Math.Abs(longIntPart) / (int)Math.Round(Math.Pow(10, digitNum - 1)) % 10;
             for (int i = 0; i < digitNum; i++)
             {
                 // Flags the point after the units cell, DPointNum cells before the last.
@@ -137,7 +137,7 @@ namespace pictureView
             int bX = origrangeX + (int)(2 * dDPRadius + Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width));
             int bY = origrangeY + (int)(2 * dDPRadius);
             this.digitsViewer[digitNum + 1].Bounds = new Rectangle(aX, aY, bX - aX, bY - aY);
-            first = intPart / nPow % 10;                  
+            first = Math.Abs(longIntPart) / (int)Math.Round(Math.Pow(10, digitNum - 1)) % 10;                  
             this.digitsViewer[digitNum + 1].DrawDigit(first, false);//00的显示
         }
     }

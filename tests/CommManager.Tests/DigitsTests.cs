@@ -62,5 +62,14 @@ namespace CommManager.Tests
             p.DrawFloat(12345.6f, 1);
             Assert.Equal(new[] { "ABCDG", "BCFG", "ACDFG.", "ACDEFG" }, Cells(p, 4));
         }
+
+        [Fact]
+        public void PanelsCellUnderTheDigitsShowsTheTopDigit()
+        {
+            var p = Panel(4, true);
+            p.dDPRadius = 20;
+            p.DrawFloat(12.34f, 2);
+            Assert.Equal("BC", Lit(p.Controls[5]));
+        }
     }
 }
