@@ -55,6 +55,7 @@ namespace pictureView
 			// the minus sign; the modulo wraps 17 back to 0.
 			this.drawNum = (this.drawNum+1)%18;
 			DrawDigitInitialize();
+			clearDrawArea();
 			RefreshDigit();
 		}
 
@@ -94,6 +95,7 @@ namespace pictureView
 			{
 				this.drawNum = (this.drawNum+1)%18;
 				DrawDigitInitialize();
+				clearDrawArea();
 				RefreshDigit();
 			}
 			else
