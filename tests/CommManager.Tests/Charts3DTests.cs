@@ -214,5 +214,42 @@ namespace CommManager.Tests
             bode.MakeYBigger();
             Assert.Equal(0, bode.XMin);
         }
+
+        [Fact]
+        public void PolarMarkerIsPlacedWhenAddedAndKeepsItsRadiusOverRelayouts()
+        {
+            var chart = new Polar { Size = new Size(336, 336) };
+            Paint(chart);
+            chart.AddCursorClicked();
+            Assert.Equal(new Point(168, 93), chart.Markers[0]);
+            // half the size (largest radius 75): the marker stays at half of it over two relayouts
+            chart.Size = new Size(168, 168);
+            chart.AutomateScaleXY();
+            chart.AutomateScaleXY();
+            Assert.Equal(new Point(84, 47), chart.Markers[0]);
+            // and after a relayout at zero size
+            chart.Size = Size.Empty;
+            chart.AutomateScaleXY();
+            chart.Size = new Size(168, 168);
+            chart.AutomateScaleXY();
+            Assert.Equal(new Point(84, 47), chart.Markers[0]);
+        }
+
+        [Fact]
+        public void TimeWaterfallPaintKeepsThePickedCurveAndDrawsACurveOfOnePoint()
+        {
+            // limits from the settings: t0 - 100 s to t0 + 15 s, the curve at t0 + 20 s lies past them
+            var t0 = new DateTime(2024, 1, 1, 12, 0, 0);
+            var chart = new TimeWaterfall { Size = new Size(400, 300), ZMinOriginal = t0.AddSeconds(-100), ZMaxOriginal = t0.AddSeconds(15) };
+            chart.AddPoints(3, t0, new double[] { 0, 1, 2 }, new double[] { 2, 2, 2 });
+            chart.AddPoints(3, t0.AddSeconds(20), new double[] { 0, 1, 2 }, new double[] { 3, 3, 3 });
+            Paint(chart);
+            chart.AddCursorClicked();
+            chart.Down(200, 186);
+            Paint(chart);
+            Assert.Equal(t0.AddSeconds(20), chart.CursorTime);
+            chart.AddPoints(1, t0.AddSeconds(5), new double[] { 1 }, new double[] { 2 });
+            Paint(chart);
+        }
     }
 }
