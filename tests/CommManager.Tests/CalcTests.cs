@@ -322,6 +322,9 @@ namespace CommManager.Tests
             Assert.Same(dt.Rows[0], CCommon.FindDTRow(dt, new Row { RSIDX = 1, Name = "other" }));
             Assert.Equal(1, CCommon.DeleteDTRow(dt, new Row { RSIDX = 2 }));
             Assert.Equal(1, dt.Rows.Count);
+            dt.Rows.Add(3, "d");
+            CCommon.DeleteDTRowNotRIdx(dt, new Row { RSIDX = 9, Name = "d" });
+            Assert.Equal(new object[] { "o'k" }, dt.Rows.OfType<System.Data.DataRow>().Select(r => r["Name"]));
         }
 
         [Fact]

@@ -2286,12 +2286,12 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DeleteDTRowNotRIdx(DataTable dt, object obj)
         {
-            // Keeps rows where fewer than 2 reserved-type fields match and removes them. FieldType
-            // is compared with the attribute type.
+            // Removes the rows whose fields other than the [ReservedIdx] ones all match obj's, as
+            // text.
             IList<DataRow> ls = dt.Rows.OfType<DataRow>().Where(
                 dr => obj.GetType().GetFields().Where(
-                    fi => fi.FieldType == typeof(ReservedIdxAttribute)).Select(
-                        fi1 => dr[fi1.Name].ToString() == obj.GetType().GetField(fi1.Name).GetValue(obj).ToString()).Count() < 2).ToList();
+                    fi => !Attribute.IsDefined(fi, typeof(ReservedIdxAttribute))).Where(
+                        fi1 => dr[fi1.Name].ToString() != obj.GetType().GetField(fi1.Name).GetValue(obj).ToString()).Count() == 0).ToList();
             foreach (DataRow dr in ls)
             {
                 dt.Rows.Remove(dr);
