@@ -59,6 +59,7 @@ namespace CommManager.Tests
             Assert.False(calc.Calculate("(True)&(True)&(False)", true, null));
             Assert.True(calc.Calculate("(False)&(True)|(True)", true, null));
             Assert.True(calc.Calculate(" ((True)) ", true, null));
+            Assert.False(calc.Calculate("(True)&(True)&(False)|(False)", true, null));
             var vars = new Dictionary<string, object> { { "a", 3 }, { "b", 1.5 } };
             var bc = new BoolCalculator();
             Assert.Equal("True", bc.Calculate("a+1>=4", false, vars));

@@ -172,6 +172,8 @@ namespace VelriFen.Globals
                     bool operand = Calculate(operands.Dequeue(), operands.Dequeue(), oprt[0]);
                     oprt.RemoveAt(0);
                     operands.Enqueue(operand);
+                    // 中间结果移回队首，与下一个操作数按从左到右的顺序计算
+                    for (int k = 1; k < operands.Count; k++) operands.Enqueue(operands.Dequeue());
                 }
             }
 
