@@ -286,6 +286,12 @@ namespace CommManager.Tests
             CCommon.ExportKeyValue2Csv(new Dictionary<string, string> { { "a", "1" }, { "b", "2" }, { "c", "3" } }, csv, 2);
             Assert.Equal(new[] { "属性,数据,,属性,数据", "a,1,,b,2", "c,3" },
                 System.IO.File.ReadAllLines(csv, System.Text.Encoding.GetEncoding("gb2312")));
+            var dgv = new System.Windows.Forms.DataGridView { AllowUserToAddRows = false };
+            foreach (var c in new[] { "A", "B", "C" }) dgv.Columns.Add(c, c);
+            dgv.Rows.Add("1", null, "3");
+            CCommon.ExportDgv2Csv(dgv, csv);
+            Assert.Equal(new[] { "A,B,C", "1,,3" }, System.IO.File.ReadAllLines(csv));
+            Assert.Equal("--", CCommon.Dgvr2KeyValues(dgv.Rows[0])["B"]);
             System.IO.File.Delete(csv);
         }
 

@@ -331,10 +331,10 @@ namespace VelriFen.Globals
             for (int i = 0; i < dgvr.Cells.Count; i++)
             {
                 DataGridViewCell dgvc = dgvr.Cells[i];
-                // Only visible columns are included. A null cell value throws in ToString, and
+                // Only visible columns are included. An empty or null cell gives "--", and
                 // duplicate header texts throw in Add.
                 if (dgvc.OwningColumn.Visible)
-                    kvs.Add(dgvc.OwningColumn.HeaderText, string.IsNullOrEmpty(dgvc.Value.ToString()) ? "--" : dgvc.Value.ToString());
+                    kvs.Add(dgvc.OwningColumn.HeaderText, string.IsNullOrEmpty(Convert.ToString(dgvc.Value)) ? "--" : dgvc.Value.ToString());
             }
             return kvs;
         }
@@ -370,10 +370,10 @@ namespace VelriFen.Globals
                 for (int j = 0; j < dgv.ColumnCount; j++)
                 {
                     if (!dgvcs[j].Visible) continue;
-                    // A null cell is skipped together with its comma, so the values after it shift
-                    // one column to the left.
-                    if (row.Cells[dgvcs[j].Name].Value == null) continue;
-                    sw.Write(row.Cells[dgvcs[j].Name].Value.ToString());
+                    // A null cell writes nothing but keeps its comma, so the values after it stay
+                    // in their columns.
+                    if (row.Cells[dgvcs[j].Name].Value != null)
+                        sw.Write(row.Cells[dgvcs[j].Name].Value.ToString());
                     if (j != dgv.ColumnCount - 1)
                         sw.Write(",");
                 }
