@@ -357,6 +357,15 @@ namespace CommManager.Tests
                 cmb.Items.Add(new KeyValuePair<int, string>(2, "two"));
                 CCommon.SelectDDLWithValueForObjKeyValuePair(cmb, 2);
                 Assert.Equal(1, cmb.SelectedIndex);
+                CCommon.SelDDLValue(cmb, 7);
+                Assert.Equal(-1, cmb.SelectedIndex);
+                CCommon.SelectDDLWithValueForObjValueName(cmb, "one");
+                Assert.Equal(0, cmb.SelectedIndex);
+                CCommon.SelectDDLWithValueForObjKeyValuePair(cmb, 7);
+                Assert.Equal(-1, cmb.SelectedIndex);
+                var lb = new System.Windows.Forms.ListBox();
+                lb.Items.AddRange(new object[] { 1, 2 });
+                Assert.Equal(2, CCommon.FindItemInListBox(lb, 2));
                 Assert.True(CCommon.CmpLsCtrlLsCtrl(new List<System.Windows.Forms.Control> { box, cmb }, new List<System.Windows.Forms.Control> { box, cmb }));
                 Assert.False(CCommon.CmpLsCtrlLsCtrl(new List<System.Windows.Forms.Control> { box }, new List<System.Windows.Forms.Control> { cmb }));
                 var bar = new VelriFen.UCs.TrackBarEx();

@@ -2644,6 +2644,7 @@ namespace VelriFen.Globals
             {
                 IList lsA = objA as IList;
                 IList lsB = objB as IList;
+                if (lsA == null && lsB == null) return Equals(objA, objB);
                 return EqualLs(lsA, lsB);
             }
         }
@@ -2698,15 +2699,15 @@ namespace VelriFen.Globals
             foreach (object o in ddl.Items)
             {
                 Type t = o.GetType();
-                // Compares keys as UInt32. With no match, idx ends at Items.Count, which is out of
-                // range.
+                // Compares keys as UInt32. With no match, idx ends at Items.Count and nothing is
+                // selected.
                 if (t.GetProperty("Key") != null && Convert.ToUInt32(t.GetProperty("Key").GetValue(o, null)) == Convert.ToUInt32(value))
                 {
                     break;
                 }
                 idx++;
             }
-            ddl.SelectedIndex = idx;
+            ddl.SelectedIndex = idx < ddl.Items.Count ? idx : -1;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void BindDDLWithObjArr(ComboBox ddl, object[] arr, object defaultValue, string DisplyName, string ValueName)
@@ -2739,7 +2740,7 @@ namespace VelriFen.Globals
                 }
                 idx++;
             }
-            ddl.SelectedIndex = idx;
+            ddl.SelectedIndex = idx < ddl.Items.Count ? idx : -1;
 
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -2754,7 +2755,7 @@ namespace VelriFen.Globals
                 }
                 idx++;
             }
-            ddl.SelectedIndex = idx;
+            ddl.SelectedIndex = idx < ddl.Items.Count ? idx : -1;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static short GetSelDDLWithValueForObjKeyValuePair(ComboBox ddl)
