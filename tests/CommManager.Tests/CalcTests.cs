@@ -265,6 +265,11 @@ namespace CommManager.Tests
             Assert.True(CCommon.GetGPSWeiduAndJingdu("N 39 54 7 E 116 28 2 3", ref lat, ref lon));
             Assert.Equal(39.9, lat, 6);
             Assert.Equal(116.466667, lon, 6);
+            Assert.True(CCommon.GetGPSWeiduAndJingdu("S 39 54 7 W 116 28 2 3", ref lat, ref lon));
+            Assert.Equal((-39.9, -116.466667), (Math.Round(lat, 6), Math.Round(lon, 6)));
+            Assert.True(CCommon.GetGPSWeiduAndJingdu("W 116 28 2 S 39 54 7 3", ref lat, ref lon));
+            Assert.Equal((-39.9, -116.466667), (Math.Round(lat, 6), Math.Round(lon, 6)));
+            Assert.Equal((2.5, 2.5), (CCommon.RoundCus(2.5, 1), CCommon.RoundCus(2.5, 2)));
             ushort u = 0x1234;
             CCommon.SetLowByte(ref u, 0xAB);
             CCommon.SetHighByte(ref u, 0xCD);

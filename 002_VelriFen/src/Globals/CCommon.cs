@@ -1290,12 +1290,14 @@ namespace VelriFen.Globals
             bool result = true;
             Regex rgx = new Regex(@"[\d\.]+");
             MatchCollection m = rgx.Matches(gpsStr);
+            // 半球字母：w[0] 属于第一组度分，最后一个属于第二组
+            MatchCollection w = new Regex(@"[A-Za-z]+").Matches(gpsStr);
             if (m.Count < 4) return false;
             if (gpsStr.ToUpper().Trim().StartsWith(@"N") || gpsStr.ToUpper().Trim().StartsWith(@"S"))
             {
                 if (TryParseDegMin(m[0].ToString(), m[1].ToString(), out wendu))
                 {
-                    if (new[] { @"SOUTH", @"S" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
+                    if (new[] { @"SOUTH", @"S" }.Contains(w[0].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
                 }
                 else result = false;
                 // Every match is removed wherever it appears, so a number repeated in the text
@@ -1305,13 +1307,13 @@ namespace VelriFen.Globals
                 gpsStr = gpsStr.Replace(m[2].ToString(), "");
                 m = rgx.Matches(gpsStr);
                 if (m.Count < 4 || !TryParseDegMin(m[0].ToString(), m[1].ToString(), out jingdu)) result = false;
-                if (new[] { @"WEST", @"W" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) jingdu *= -1;
+                if (new[] { @"WEST", @"W" }.Contains(w[w.Count - 1].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) jingdu *= -1;
             }
             else if (gpsStr.ToUpper().Trim().StartsWith("E") || gpsStr.ToUpper().Trim().StartsWith("W"))
             {
                 if (TryParseDegMin(m[0].ToString(), m[1].ToString(), out jingdu))
                 {
-                    if (new[] { @"WEST", @"W" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase))
+                    if (new[] { @"WEST", @"W" }.Contains(w[0].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase))
                         jingdu *= -1;
                 }
                 else result = false;
@@ -1320,7 +1322,7 @@ namespace VelriFen.Globals
                 gpsStr = gpsStr.Replace(m[2].ToString(), "");
                 m = rgx.Matches(gpsStr);
                 if (m.Count < 4 || !TryParseDegMin(m[0].ToString(), m[1].ToString(), out wendu)) result = false;
-                if (new[] { @"SOUTH", @"S" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
+                if (new[] { @"SOUTH", @"S" }.Contains(w[w.Count - 1].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
             }
 
             #region 如果没有进行解析。
@@ -1450,8 +1452,8 @@ namespace VelriFen.Globals
             else if ((v * Math.Pow(10, x)) == (ushort)(v * Math.Pow(10, x)))
             {
                 if ((ushort)(v * Math.Pow(10, x)) % 2 != 0)
-                    ret = (ushort)v + 1 / Math.Pow(10, x);
-                else ret = (ushort)v;
+                    ret = (ushort)(v * Math.Pow(10, x)) / Math.Pow(10, x);
+                else ret = (ushort)(v * Math.Pow(10, x)) / Math.Pow(10, x);
             }
             else ret = Round(v, x);
             return ret;
