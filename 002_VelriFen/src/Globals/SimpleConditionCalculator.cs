@@ -144,7 +144,7 @@ namespace VelriFen.Globals
                             index++;
                             continue;
                         }
-                        else if ((i == 0 || expression[i - 1] == '(') && (j == 0 || expression[j] == ')'))
+                        else if ((i == 0 || expression[i - 1] == '(') && (j == expression.Length || expression[j] == ')'))
                         {
                             expression = "{0}";
                             index++;
