@@ -59,6 +59,7 @@ namespace CommManager.Tests
             Assert.False(calc.Calculate("(True)&(True)&(False)", true, null));
             Assert.True(calc.Calculate("(False)&(True)|(True)", true, null));
             Assert.True(calc.Calculate(" ((True)) ", true, null));
+            Assert.False(calc.Calculate("(True)&(True)&(False)|(False)", true, null));
             var vars = new Dictionary<string, object> { { "a", 3 }, { "b", 1.5 } };
             var bc = new BoolCalculator();
             Assert.Equal("True", bc.Calculate("a+1>=4", false, vars));
@@ -264,6 +265,11 @@ namespace CommManager.Tests
             Assert.True(CCommon.GetGPSWeiduAndJingdu("N 39 54 7 E 116 28 2 3", ref lat, ref lon));
             Assert.Equal(39.9, lat, 6);
             Assert.Equal(116.466667, lon, 6);
+            Assert.True(CCommon.GetGPSWeiduAndJingdu("S 39 54 7 W 116 28 2 3", ref lat, ref lon));
+            Assert.Equal((-39.9, -116.466667), (Math.Round(lat, 6), Math.Round(lon, 6)));
+            Assert.True(CCommon.GetGPSWeiduAndJingdu("W 116 28 2 S 39 54 7 3", ref lat, ref lon));
+            Assert.Equal((-39.9, -116.466667), (Math.Round(lat, 6), Math.Round(lon, 6)));
+            Assert.Equal((2.5, 2.5), (CCommon.RoundCus(2.5, 1), CCommon.RoundCus(2.5, 2)));
             ushort u = 0x1234;
             CCommon.SetLowByte(ref u, 0xAB);
             CCommon.SetHighByte(ref u, 0xCD);
@@ -285,6 +291,12 @@ namespace CommManager.Tests
             CCommon.ExportKeyValue2Csv(new Dictionary<string, string> { { "a", "1" }, { "b", "2" }, { "c", "3" } }, csv, 2);
             Assert.Equal(new[] { "属性,数据,,属性,数据", "a,1,,b,2", "c,3" },
                 System.IO.File.ReadAllLines(csv, System.Text.Encoding.GetEncoding("gb2312")));
+            var dgv = new System.Windows.Forms.DataGridView { AllowUserToAddRows = false };
+            foreach (var c in new[] { "A", "B", "C" }) dgv.Columns.Add(c, c);
+            dgv.Rows.Add("1", null, "3");
+            CCommon.ExportDgv2Csv(dgv, csv);
+            Assert.Equal(new[] { "A,B,C", "1,,3" }, System.IO.File.ReadAllLines(csv));
+            Assert.Equal("--", CCommon.Dgvr2KeyValues(dgv.Rows[0])["B"]);
             System.IO.File.Delete(csv);
         }
 
@@ -322,6 +334,9 @@ namespace CommManager.Tests
             Assert.Same(dt.Rows[0], CCommon.FindDTRow(dt, new Row { RSIDX = 1, Name = "other" }));
             Assert.Equal(1, CCommon.DeleteDTRow(dt, new Row { RSIDX = 2 }));
             Assert.Equal(1, dt.Rows.Count);
+            dt.Rows.Add(3, "d");
+            CCommon.DeleteDTRowNotRIdx(dt, new Row { RSIDX = 9, Name = "d" });
+            Assert.Equal(new object[] { "o'k" }, dt.Rows.OfType<System.Data.DataRow>().Select(r => r["Name"]));
         }
 
         [Fact]
@@ -347,6 +362,15 @@ namespace CommManager.Tests
                 cmb.Items.Add(new KeyValuePair<int, string>(2, "two"));
                 CCommon.SelectDDLWithValueForObjKeyValuePair(cmb, 2);
                 Assert.Equal(1, cmb.SelectedIndex);
+                CCommon.SelDDLValue(cmb, 7);
+                Assert.Equal(-1, cmb.SelectedIndex);
+                CCommon.SelectDDLWithValueForObjValueName(cmb, "one");
+                Assert.Equal(0, cmb.SelectedIndex);
+                CCommon.SelectDDLWithValueForObjKeyValuePair(cmb, 7);
+                Assert.Equal(-1, cmb.SelectedIndex);
+                var lb = new System.Windows.Forms.ListBox();
+                lb.Items.AddRange(new object[] { 1, 2 });
+                Assert.Equal(2, CCommon.FindItemInListBox(lb, 2));
                 Assert.True(CCommon.CmpLsCtrlLsCtrl(new List<System.Windows.Forms.Control> { box, cmb }, new List<System.Windows.Forms.Control> { box, cmb }));
                 Assert.False(CCommon.CmpLsCtrlLsCtrl(new List<System.Windows.Forms.Control> { box }, new List<System.Windows.Forms.Control> { cmb }));
                 var bar = new VelriFen.UCs.TrackBarEx();

@@ -331,10 +331,10 @@ namespace VelriFen.Globals
             for (int i = 0; i < dgvr.Cells.Count; i++)
             {
                 DataGridViewCell dgvc = dgvr.Cells[i];
-                // Only visible columns are included. A null cell value throws in ToString, and
+                // Only visible columns are included. An empty or null cell gives "--", and
                 // duplicate header texts throw in Add.
                 if (dgvc.OwningColumn.Visible)
-                    kvs.Add(dgvc.OwningColumn.HeaderText, string.IsNullOrEmpty(dgvc.Value.ToString()) ? "--" : dgvc.Value.ToString());
+                    kvs.Add(dgvc.OwningColumn.HeaderText, string.IsNullOrEmpty(Convert.ToString(dgvc.Value)) ? "--" : dgvc.Value.ToString());
             }
             return kvs;
         }
@@ -370,10 +370,10 @@ namespace VelriFen.Globals
                 for (int j = 0; j < dgv.ColumnCount; j++)
                 {
                     if (!dgvcs[j].Visible) continue;
-                    // A null cell is skipped together with its comma, so the values after it shift
-                    // one column to the left.
-                    if (row.Cells[dgvcs[j].Name].Value == null) continue;
-                    sw.Write(row.Cells[dgvcs[j].Name].Value.ToString());
+                    // A null cell writes nothing but keeps its comma, so the values after it stay
+                    // in their columns.
+                    if (row.Cells[dgvcs[j].Name].Value != null)
+                        sw.Write(row.Cells[dgvcs[j].Name].Value.ToString());
                     if (j != dgv.ColumnCount - 1)
                         sw.Write(",");
                 }
@@ -1290,12 +1290,14 @@ namespace VelriFen.Globals
             bool result = true;
             Regex rgx = new Regex(@"[\d\.]+");
             MatchCollection m = rgx.Matches(gpsStr);
+            // 半球字母：w[0] 属于第一组度分，最后一个属于第二组
+            MatchCollection w = new Regex(@"[A-Za-z]+").Matches(gpsStr);
             if (m.Count < 4) return false;
             if (gpsStr.ToUpper().Trim().StartsWith(@"N") || gpsStr.ToUpper().Trim().StartsWith(@"S"))
             {
                 if (TryParseDegMin(m[0].ToString(), m[1].ToString(), out wendu))
                 {
-                    if (new[] { @"SOUTH", @"S" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
+                    if (new[] { @"SOUTH", @"S" }.Contains(w[0].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
                 }
                 else result = false;
                 // Every match is removed wherever it appears, so a number repeated in the text
@@ -1305,13 +1307,13 @@ namespace VelriFen.Globals
                 gpsStr = gpsStr.Replace(m[2].ToString(), "");
                 m = rgx.Matches(gpsStr);
                 if (m.Count < 4 || !TryParseDegMin(m[0].ToString(), m[1].ToString(), out jingdu)) result = false;
-                if (new[] { @"WEST", @"W" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) jingdu *= -1;
+                if (new[] { @"WEST", @"W" }.Contains(w[w.Count - 1].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) jingdu *= -1;
             }
             else if (gpsStr.ToUpper().Trim().StartsWith("E") || gpsStr.ToUpper().Trim().StartsWith("W"))
             {
                 if (TryParseDegMin(m[0].ToString(), m[1].ToString(), out jingdu))
                 {
-                    if (new[] { @"WEST", @"W" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase))
+                    if (new[] { @"WEST", @"W" }.Contains(w[0].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase))
                         jingdu *= -1;
                 }
                 else result = false;
@@ -1320,7 +1322,7 @@ namespace VelriFen.Globals
                 gpsStr = gpsStr.Replace(m[2].ToString(), "");
                 m = rgx.Matches(gpsStr);
                 if (m.Count < 4 || !TryParseDegMin(m[0].ToString(), m[1].ToString(), out wendu)) result = false;
-                if (new[] { @"SOUTH", @"S" }.Contains(m[2].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
+                if (new[] { @"SOUTH", @"S" }.Contains(w[w.Count - 1].ToString().ToUpper(), StringComparer.OrdinalIgnoreCase)) wendu *= -1;
             }
 
             #region 如果没有进行解析。
@@ -1450,8 +1452,8 @@ namespace VelriFen.Globals
             else if ((v * Math.Pow(10, x)) == (ushort)(v * Math.Pow(10, x)))
             {
                 if ((ushort)(v * Math.Pow(10, x)) % 2 != 0)
-                    ret = (ushort)v + 1 / Math.Pow(10, x);
-                else ret = (ushort)v;
+                    ret = (ushort)(v * Math.Pow(10, x)) / Math.Pow(10, x);
+                else ret = (ushort)(v * Math.Pow(10, x)) / Math.Pow(10, x);
             }
             else ret = Round(v, x);
             return ret;
@@ -2286,12 +2288,12 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DeleteDTRowNotRIdx(DataTable dt, object obj)
         {
-            // Keeps rows where fewer than 2 reserved-type fields match and removes them. FieldType
-            // is compared with the attribute type.
+            // Removes the rows whose fields other than the [ReservedIdx] ones all match obj's, as
+            // text.
             IList<DataRow> ls = dt.Rows.OfType<DataRow>().Where(
                 dr => obj.GetType().GetFields().Where(
-                    fi => fi.FieldType == typeof(ReservedIdxAttribute)).Select(
-                        fi1 => dr[fi1.Name].ToString() == obj.GetType().GetField(fi1.Name).GetValue(obj).ToString()).Count() < 2).ToList();
+                    fi => !Attribute.IsDefined(fi, typeof(ReservedIdxAttribute))).Where(
+                        fi1 => dr[fi1.Name].ToString() != obj.GetType().GetField(fi1.Name).GetValue(obj).ToString()).Count() == 0).ToList();
             foreach (DataRow dr in ls)
             {
                 dt.Rows.Remove(dr);
@@ -2644,6 +2646,7 @@ namespace VelriFen.Globals
             {
                 IList lsA = objA as IList;
                 IList lsB = objB as IList;
+                if (lsA == null && lsB == null) return Equals(objA, objB);
                 return EqualLs(lsA, lsB);
             }
         }
@@ -2698,15 +2701,15 @@ namespace VelriFen.Globals
             foreach (object o in ddl.Items)
             {
                 Type t = o.GetType();
-                // Compares keys as UInt32. With no match, idx ends at Items.Count, which is out of
-                // range.
+                // Compares keys as UInt32. With no match, idx ends at Items.Count and nothing is
+                // selected.
                 if (t.GetProperty("Key") != null && Convert.ToUInt32(t.GetProperty("Key").GetValue(o, null)) == Convert.ToUInt32(value))
                 {
                     break;
                 }
                 idx++;
             }
-            ddl.SelectedIndex = idx;
+            ddl.SelectedIndex = idx < ddl.Items.Count ? idx : -1;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void BindDDLWithObjArr(ComboBox ddl, object[] arr, object defaultValue, string DisplyName, string ValueName)
@@ -2739,7 +2742,7 @@ namespace VelriFen.Globals
                 }
                 idx++;
             }
-            ddl.SelectedIndex = idx;
+            ddl.SelectedIndex = idx < ddl.Items.Count ? idx : -1;
 
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -2754,7 +2757,7 @@ namespace VelriFen.Globals
                 }
                 idx++;
             }
-            ddl.SelectedIndex = idx;
+            ddl.SelectedIndex = idx < ddl.Items.Count ? idx : -1;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static short GetSelDDLWithValueForObjKeyValuePair(ComboBox ddl)
