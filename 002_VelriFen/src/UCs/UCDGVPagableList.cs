@@ -214,9 +214,9 @@ namespace VelriFen.UCs
             //d)从dt中删除
             for (int i = 0; i < dtOriginal.Rows.Count; i++)
             {
-                // Removes only the first row already marked Deleted, not a row looked up from obj,
-                // so it depends on that row having been deleted earlier.
-                if (dtOriginal.Rows[i].RowState == DataRowState.Deleted)
+                // Removes the row of obj, marked Deleted above or earlier; other rows marked
+                // Deleted stay.
+                if (dtOriginal.Rows[i].RowState == DataRowState.Deleted && dtOriginal.Rows[i][1, DataRowVersion.Original] is IDataObjForDataGridView o && RecordKey(o) == RecordKey(obj))
                 {
                     dtOriginal.Rows.Remove(dtOriginal.Rows[i]);
                     break;
