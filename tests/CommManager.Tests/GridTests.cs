@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using VelriFen.CtrlRelCls;
 using VelriFen.Globals;
@@ -84,6 +85,28 @@ namespace CommManager.Tests
                 Send(list, EMsgCodes.UPDATE_RECORD, new Rec("r14", 140) { RowIndex = 2 });
                 list.pager.SwitchPage(1);
                 Assert.Equal(new[] { "r10=10", "r11=11", "r12=120", "r14=140" }, Shows(list));
+            }
+        }
+
+        [Fact]
+        public void PageableListDropsTheDeletedRecordsOwnRowAndSortsAllPagesOnEachHeaderClick()
+        {
+            var recs = Enumerable.Range(0, 14).Select(i => new Rec("r" + i.ToString("00"), i)).ToList();
+            var list = new UCDGVPagableList { Dock = DockStyle.Fill, RecordObj = recs[0], dtOriginal = recs[0].GetDtScheme() };
+            recs.ForEach(r => list.dtOriginal.Rows.Add(r.toDataRow(null).ItemArray));
+            list.dtOriginal.AcceptChanges();
+            list.dtOriginal.Rows[1].Delete();
+            using (Shown(list))
+            {
+                Send(list, EMsgCodes.DEL_RECORD, recs[3]);
+                Assert.Equal(new object[] { "r01" }, list.dtOriginal.Select(null, null, DataViewRowState.Deleted).Select(r => r["ID", DataRowVersion.Original]));
+
+                var click = typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (var first in new[] { "r13=13", "r00=0", "r13=13" })
+                {
+                    click.Invoke(list.Dgv, new object[] { new DataGridViewCellMouseEventArgs(2, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+                    Assert.Equal(first, Shows(list)[0]);
+                }
             }
         }
 

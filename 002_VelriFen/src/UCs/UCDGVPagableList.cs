@@ -313,6 +313,8 @@ namespace VelriFen.UCs
         /// <param name="e"></param>
         private void dataGridView1_ColumnAdded(object sender, DataGridViewColumnEventArgs e)
         {
+            //表头点击只由 SortColum 对全部页排序，dgv 不再先自行把当前页反向排序
+            e.Column.SortMode = DataGridViewColumnSortMode.Programmatic;
             if (e.Column.DataPropertyName.Contains("Title"))
             {
                 // Columns whose data property name contains "Title" get a fixed width of 50
@@ -401,8 +403,8 @@ namespace VelriFen.UCs
         /// <param name="e"></param>
         private void dataGridView1_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            // A click made right after SortColum only clears the flag, so one click never sorts
-            // twice.
+            // A click made right after SortColum was called from elsewhere only clears the flag;
+            // a click's own sort clears it too, so the next click sorts again.
             if (bSortSumbit)
             {
                 bSortSumbit = false;
@@ -410,6 +412,7 @@ namespace VelriFen.UCs
             else
             {
                 SortColum(e.ColumnIndex);
+                bSortSumbit = false;
             }
         }
 
