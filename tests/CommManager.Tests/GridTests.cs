@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
@@ -107,6 +108,38 @@ namespace CommManager.Tests
                     click.Invoke(list.Dgv, new object[] { new DataGridViewCellMouseEventArgs(2, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
                     Assert.Equal(first, Shows(list)[0]);
                 }
+            }
+        }
+
+        [Fact]
+        public void PagerKeepsItsListThroughAddUpdateRemoveAndClear()
+        {
+            var table = new DataTable();
+            table.Columns.Add("ID");
+            foreach (var id in new[] { "b", "d", "a", "e", "c" }) table.Rows.Add(id);
+            var dgv = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, DataSource = table };
+            using (Shown(dgv))
+            {
+                var pager = new DGVPager(dgv, 3);
+                Func<string> shows = () => string.Join(",", dgv.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+                DataRow added = table.NewRow();
+                added["ID"] = "f";
+                pager.AddRecord(added);
+                pager.InitialBind(1);
+                Assert.Equal("e,c,f", shows());
+
+                dgv.Sort(dgv.Columns[0], ListSortDirection.Descending);
+                pager.SwitchPage(0);
+                pager.UpdateRecord(table.Rows[0]);
+                Assert.Equal("e,d,c", shows());
+                dgv.Rows[1].Selected = true;
+                MemoryTests.ClosingBoxes(() => pager.RemoveRecord(null, "e"));
+                Assert.Equal("e,c,b", shows());
+                dgv.Rows[1].Selected = true;
+                pager.RemoveRecord("c");
+                Assert.Equal("e,b,a", shows());
+                pager.Clear();
+                Assert.Equal("", shows());
             }
         }
 

@@ -160,10 +160,13 @@ namespace VelriFen.CtrlRelCls
         public virtual void InitialBind(DataGridView dgvObj, DataTable dtInfo, int initialPage, int pageSize)
         {
             this.dgvObj = dgvObj;
+            //换了数据表才按表重建记录列表；同一张表保留列表中已有的增删和排序
+            bool bNewTable = listOfRow == null || this.dtInfo != dtInfo;
             this.dtInfo = dtInfo;
             this.pageSize = pageSize;
             this.bShowAll = false;
-            listOfRow = dtInfo.Rows.Cast<DataRow>().ToList();
+            if (bNewTable)
+                listOfRow = dtInfo.Rows.Cast<DataRow>().ToList();
 
             InitialBind(initialPage);
         }
@@ -223,6 +226,9 @@ namespace VelriFen.CtrlRelCls
         {
             bool bReverse = s == SortOrder.Descending;
             cmpColumnName = columnName;
+            //没有排序列时保持列表原有次序
+            if (columnName == null)
+                return;
             if (bReverse)
                 listOfRow.Sort(CompareABDesc);
             else
@@ -336,8 +342,9 @@ namespace VelriFen.CtrlRelCls
             {
                 try
                 {
+                    //dgv 绑定的是页表中的副本行，按值找出列表中对应的记录行
                     DataRow drThis = ((DataRowView)dgvr.DataBoundItem).Row;
-                    listOfRow.Remove(drThis);                   
+                    listOfRow.Remove(listOfRow.First(r => r.ItemArray.SequenceEqual(drThis.ItemArray)));                   
                 }
                 catch
                 {
@@ -411,7 +418,7 @@ namespace VelriFen.CtrlRelCls
         {
             this.listOfRow.Clear();
             this.dgvObj.CurrentCell = null;
-            InitialBind(this.dgvObj, this.dtInfo, 1, pageSize);
+            InitialBind(this.dgvObj, this.dtInfo, 0, pageSize);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void RemoveRecord(string value)
@@ -444,6 +451,8 @@ namespace VelriFen.CtrlRelCls
                 }
                 else
                 {
+                    //置空当前单元格会清掉选中，先记下选中的行
+                    List<DataGridViewRow> selRows = this.dgvObj.SelectedRows.Cast<DataGridViewRow>().ToList();
                     this.dgvObj.CurrentCell = null;
                     if (bDataContinue)
                     {
@@ -452,12 +461,13 @@ namespace VelriFen.CtrlRelCls
                     }
                     else
                     {
-                        InitialBind(this.dgvObj, this.dtInfo, pageNow, pageSize);
-                        foreach (DataGridViewRow dgvr in this.dgvObj.SelectedRows)
+                        //先从列表删去选中的行，再重绑当前页
+                        foreach (DataGridViewRow dgvr in selRows)
                         {
                             DataRow drThis = ((DataRowView)dgvr.DataBoundItem).Row;
-                            listOfRow.Remove(drThis);
+                            listOfRow.Remove(listOfRow.First(r => r.ItemArray.SequenceEqual(drThis.ItemArray)));
                         }
+                        InitialBind(this.dgvObj, this.dtInfo, pageNow, pageSize);
                     }
                 }
             }
