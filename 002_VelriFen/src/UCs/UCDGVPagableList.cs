@@ -82,6 +82,9 @@ namespace VelriFen.UCs
             #region 构建分页控件
             //根据编辑控件，绑定一个分页器
             pager = new DGVPager(this.dataGridView1, 10);
+            //dgv 此时可能绑定的是 dtOriginal 的空副本，分页器按 dtOriginal 分页
+            pager.dtInfo = dtOriginal;
+            pager.SwitchPage(0);
             #endregion
         }
 
@@ -96,9 +99,9 @@ namespace VelriFen.UCs
                 MessageBox.Show("数据集为空.");
                 return;
             }
-            // Binding then clearing the rows keeps the columns generated from dtOriginal while
-            // leaving the rows for the pager to fill one page at a time.
-            dataGridView1.Rows.Clear();
+            // Binding an empty copy of dtOriginal keeps the columns generated from it and clears
+            // only the display; dtOriginal's rows stay for the pager to fill one page at a time.
+            dataGridView1.DataSource = dtOriginal.Clone();
         }
 
         /// <summary>
