@@ -270,6 +270,8 @@ namespace VelriFen.UCs
                 dtOriginal.Rows.InsertAt((DataRow)obj, idxlst[0]);
 
                 /*******************************************************/
+                //该记录已在 htForRecordObj 中，先去掉旧项再由 AddObj 以同一键加入
+                htForRecordObj.Remove(RecordKey(obj));
                 AddObj(obj, false);
             
                 // AddObj has already switched to the current page; this redraws it again.
