@@ -101,6 +101,7 @@ namespace CommManager.Tests
             {
                 Send(list, EMsgCodes.DEL_RECORD, recs[3]);
                 Assert.Equal(new object[] { "r01" }, list.dtOriginal.Select(null, null, DataViewRowState.Deleted).Select(r => r["ID", DataRowVersion.Original]));
+                Assert.Equal(12, list.GetAllObjsInAllPage().Count);
 
                 var click = typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance);
                 foreach (var first in new[] { "r13=13", "r00=0", "r13=13" })
@@ -138,6 +139,8 @@ namespace CommManager.Tests
                 dgv.Rows[1].Selected = true;
                 pager.RemoveRecord("c");
                 Assert.Equal("e,b,a", shows());
+                pager.PageTo(pager.pageCount);
+                Assert.Equal(0, pager.curPage);
                 pager.Clear();
                 Assert.Equal("", shows());
             }

@@ -507,7 +507,7 @@ namespace VelriFen.CtrlRelCls
         public override void PageTo(int pageToNo)
         {
             bSkipClick = true;
-            pageNow= Convert.ToInt32(pageToNo);
+            base.PageTo(pageToNo);
         }
         #endregion
 
