@@ -435,9 +435,12 @@ namespace VelriFen.UCs
         public List<IDataObjForDataGridView> GetAllObjsInAllPage()
         {
             List<IDataObjForDataGridView> lst = new List<IDataObjForDataGridView>();
-            // Every page's rows are in dtOriginal; each holds its record in column 1.
+            // Every page's rows are in dtOriginal; each holds its record in column 1. Rows
+            // marked deleted are on no page.
             for (int i = 0; i < dtOriginal.Rows.Count; i++)
             {
+                if (dtOriginal.Rows[i].RowState == DataRowState.Deleted)
+                    continue;
                 lst.Add((IDataObjForDataGridView)dtOriginal.Rows[i][1]);
             }
             return lst;
