@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using VelriFen.CtrlRelCls;
 using VelriFen.Globals;
@@ -84,6 +86,63 @@ namespace CommManager.Tests
                 Send(list, EMsgCodes.UPDATE_RECORD, new Rec("r14", 140) { RowIndex = 2 });
                 list.pager.SwitchPage(1);
                 Assert.Equal(new[] { "r10=10", "r11=11", "r12=120", "r14=140" }, Shows(list));
+            }
+        }
+
+        [Fact]
+        public void PageableListDropsTheDeletedRecordsOwnRowAndSortsAllPagesOnEachHeaderClick()
+        {
+            var recs = Enumerable.Range(0, 14).Select(i => new Rec("r" + i.ToString("00"), i)).ToList();
+            var list = new UCDGVPagableList { Dock = DockStyle.Fill, RecordObj = recs[0], dtOriginal = recs[0].GetDtScheme() };
+            recs.ForEach(r => list.dtOriginal.Rows.Add(r.toDataRow(null).ItemArray));
+            list.dtOriginal.AcceptChanges();
+            list.dtOriginal.Rows[1].Delete();
+            using (Shown(list))
+            {
+                Send(list, EMsgCodes.DEL_RECORD, recs[3]);
+                Assert.Equal(new object[] { "r01" }, list.dtOriginal.Select(null, null, DataViewRowState.Deleted).Select(r => r["ID", DataRowVersion.Original]));
+                Assert.Equal(12, list.GetAllObjsInAllPage().Count);
+
+                var click = typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (var first in new[] { "r13=13", "r00=0", "r13=13" })
+                {
+                    click.Invoke(list.Dgv, new object[] { new DataGridViewCellMouseEventArgs(2, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+                    Assert.Equal(first, Shows(list)[0]);
+                }
+            }
+        }
+
+        [Fact]
+        public void PagerKeepsItsListThroughAddUpdateRemoveAndClear()
+        {
+            var table = new DataTable();
+            table.Columns.Add("ID");
+            foreach (var id in new[] { "b", "d", "a", "e", "c" }) table.Rows.Add(id);
+            var dgv = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, DataSource = table };
+            using (Shown(dgv))
+            {
+                var pager = new DGVPager(dgv, 3);
+                Func<string> shows = () => string.Join(",", dgv.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+                DataRow added = table.NewRow();
+                added["ID"] = "f";
+                pager.AddRecord(added);
+                pager.InitialBind(1);
+                Assert.Equal("e,c,f", shows());
+
+                dgv.Sort(dgv.Columns[0], ListSortDirection.Descending);
+                pager.SwitchPage(0);
+                pager.UpdateRecord(table.Rows[0]);
+                Assert.Equal("e,d,c", shows());
+                dgv.Rows[1].Selected = true;
+                MemoryTests.ClosingBoxes(() => pager.RemoveRecord(null, "e"));
+                Assert.Equal("e,c,b", shows());
+                dgv.Rows[1].Selected = true;
+                pager.RemoveRecord("c");
+                Assert.Equal("e,b,a", shows());
+                pager.PageTo(pager.pageCount);
+                Assert.Equal(0, pager.curPage);
+                pager.Clear();
+                Assert.Equal("", shows());
             }
         }
 

@@ -82,6 +82,9 @@ namespace VelriFen.UCs
             #region 构建分页控件
             //根据编辑控件，绑定一个分页器
             pager = new DGVPager(this.dataGridView1, 10);
+            //dgv 此时可能绑定的是 dtOriginal 的空副本，分页器按 dtOriginal 分页
+            pager.dtInfo = dtOriginal;
+            pager.SwitchPage(0);
             #endregion
         }
 
@@ -96,9 +99,9 @@ namespace VelriFen.UCs
                 MessageBox.Show("数据集为空.");
                 return;
             }
-            // Binding then clearing the rows keeps the columns generated from dtOriginal while
-            // leaving the rows for the pager to fill one page at a time.
-            dataGridView1.Rows.Clear();
+            // Binding an empty copy of dtOriginal keeps the columns generated from it and clears
+            // only the display; dtOriginal's rows stay for the pager to fill one page at a time.
+            dataGridView1.DataSource = dtOriginal.Clone();
         }
 
         /// <summary>
@@ -214,9 +217,9 @@ namespace VelriFen.UCs
             //d)从dt中删除
             for (int i = 0; i < dtOriginal.Rows.Count; i++)
             {
-                // Removes only the first row already marked Deleted, not a row looked up from obj,
-                // so it depends on that row having been deleted earlier.
-                if (dtOriginal.Rows[i].RowState == DataRowState.Deleted)
+                // Removes the row of obj, marked Deleted above or earlier; other rows marked
+                // Deleted stay.
+                if (dtOriginal.Rows[i].RowState == DataRowState.Deleted && dtOriginal.Rows[i][1, DataRowVersion.Original] is IDataObjForDataGridView o && RecordKey(o) == RecordKey(obj))
                 {
                     dtOriginal.Rows.Remove(dtOriginal.Rows[i]);
                     break;
@@ -267,6 +270,8 @@ namespace VelriFen.UCs
                 dtOriginal.Rows.InsertAt((DataRow)obj, idxlst[0]);
 
                 /*******************************************************/
+                //该记录已在 htForRecordObj 中，先去掉旧项再由 AddObj 以同一键加入
+                htForRecordObj.Remove(RecordKey(obj));
                 AddObj(obj, false);
             
                 // AddObj has already switched to the current page; this redraws it again.
@@ -313,6 +318,8 @@ namespace VelriFen.UCs
         /// <param name="e"></param>
         private void dataGridView1_ColumnAdded(object sender, DataGridViewColumnEventArgs e)
         {
+            //表头点击只由 SortColum 对全部页排序，dgv 不再先自行把当前页反向排序
+            e.Column.SortMode = DataGridViewColumnSortMode.Programmatic;
             if (e.Column.DataPropertyName.Contains("Title"))
             {
                 // Columns whose data property name contains "Title" get a fixed width of 50
@@ -401,8 +408,8 @@ namespace VelriFen.UCs
         /// <param name="e"></param>
         private void dataGridView1_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            // A click made right after SortColum only clears the flag, so one click never sorts
-            // twice.
+            // A click made right after SortColum was called from elsewhere only clears the flag;
+            // a click's own sort clears it too, so the next click sorts again.
             if (bSortSumbit)
             {
                 bSortSumbit = false;
@@ -410,6 +417,7 @@ namespace VelriFen.UCs
             else
             {
                 SortColum(e.ColumnIndex);
+                bSortSumbit = false;
             }
         }
 
@@ -427,9 +435,12 @@ namespace VelriFen.UCs
         public List<IDataObjForDataGridView> GetAllObjsInAllPage()
         {
             List<IDataObjForDataGridView> lst = new List<IDataObjForDataGridView>();
-            // Every page's rows are in dtOriginal; each holds its record in column 1.
+            // Every page's rows are in dtOriginal; each holds its record in column 1. Rows
+            // marked deleted are on no page.
             for (int i = 0; i < dtOriginal.Rows.Count; i++)
             {
+                if (dtOriginal.Rows[i].RowState == DataRowState.Deleted)
+                    continue;
                 lst.Add((IDataObjForDataGridView)dtOriginal.Rows[i][1]);
             }
             return lst;
