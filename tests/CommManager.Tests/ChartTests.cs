@@ -87,20 +87,24 @@ namespace CommManager.Tests
             Assert.Equal(0, chart.YMin, 9);
         }
 
-        [Fact]
-        public void AreaZoomTurnsTheDraggedBoxIntoTheRange()
+        [Theory]
+        [InlineData(105, 50, 205, 150)]
+        [InlineData(205, 150, 105, 50)]
+        public void AreaZoomTurnsTheDraggedBoxIntoTheRangeAndTheXResetCentresOnTheData(int x0, int y0, int x1, int y1)
         {
             var chart = Chart(0, 10, 4);
             chart.AreaScaleClicked();
             Paint(chart);
-            chart.Mouse("down", 105, 50);
-            chart.Mouse("move", 205, 150);
-            chart.Mouse("up", 205, 150);
-            // 17.998 s over 360 px and 9.998 over 240 px, counted from the origin (25,256)
+            chart.Mouse("down", x0, y0);
+            chart.Mouse("move", x1, y1);
+            chart.Mouse("up", x1, y1);
+            // 17.998 s over 360 px and 9.998 over 240 px, counted from the origin (25,256), whichever way the box is dragged
             Assert.InRange((chart.XMin - T0).TotalSeconds, 5.0, 5.001);
             Assert.InRange((chart.XMax - T0).TotalSeconds, 9.999, 10.001);
             Assert.InRange(chart.YMax, 8.58, 8.59);
             Assert.InRange(chart.YMin, 4.41, 4.42);
+            chart.DrawOriginal();
+            Assert.InRange((chart.XMin - T0).TotalSeconds + (chart.XMax - chart.XMin).TotalSeconds / 2, 9.99, 10.01);
         }
 
         [Fact]
@@ -136,24 +140,6 @@ namespace CommManager.Tests
             flat.MakeYSmaller();
             Assert.Equal(5, flat.YMin);
             Assert.Equal(T0.AddSeconds(5), flat.XMin);
-        }
-
-        [Fact]
-        public void AreaZoomDraggedBackwardsAndTheXResetCentresOnTheData()
-        {
-            var chart = Chart(0, 10, 4);
-            chart.AreaScaleClicked();
-            Paint(chart);
-            chart.Mouse("down", 205, 150);
-            chart.Mouse("move", 105, 50);
-            chart.Mouse("up", 105, 50);
-            // the same box as AreaZoomTurnsTheDraggedBoxIntoTheRange drags forwards
-            Assert.InRange((chart.XMin - T0).TotalSeconds, 5.0, 5.001);
-            Assert.InRange((chart.XMax - T0).TotalSeconds, 9.999, 10.001);
-            Assert.InRange(chart.YMax, 8.58, 8.59);
-            Assert.InRange(chart.YMin, 4.41, 4.42);
-            chart.DrawOriginal();
-            Assert.InRange((chart.XMin - T0).TotalSeconds + (chart.XMax - chart.XMin).TotalSeconds / 2, 9.99, 10.01);
         }
 
         [Fact]
