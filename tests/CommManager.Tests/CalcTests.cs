@@ -60,11 +60,20 @@ namespace CommManager.Tests
             Assert.True(calc.Calculate("(False)&(True)|(True)", true, null));
             Assert.True(calc.Calculate(" ((True)) ", true, null));
             Assert.False(calc.Calculate("(True)&(True)&(False)|(False)", true, null));
+            Assert.True(calc.Calculate("(True)|(False)&(True)|(False)", true, null));
+            var named = new SimpleConditionCalculator("(x)|(y)&(x)|(y)");
+            named.SetDelegate(s => s == "x");
+            named.ScriptParaReplacing();
+            Assert.True((bool)named.SimpleConditionCalculateDelegate(1));
             var vars = new Dictionary<string, object> { { "a", 3 }, { "b", 1.5 } };
             var bc = new BoolCalculator();
             Assert.Equal("True", bc.Calculate("a+1>=4", false, vars));
             Assert.Equal("False", bc.Calculate("a*b<4", false, vars));
             Assert.Equal("True", bc.Calculate("a!=b", false, vars));
+            calc.Calculators.Add(new BoolCalculator { Name = "a>1" });
+            calc.Calculators.Add(new BoolCalculator { Name = "b>1" });
+            Assert.True(calc.Calculate("(a>1)&(b>1)", false, vars));
+            Assert.True(calc.Calculate("(a>1)&(b>1", false, vars));
         }
 
         [Theory]

@@ -91,6 +91,7 @@ namespace VelriFen.Globals
             {
                 int indexMa2b = expression.IndexOf(")&(");//Ma2b
                 int indexMo2o = expression.IndexOf(")|(");//Mo2o
+                if (indexMo2o != -1 && indexMo2o < indexMa2b) indexMa2b = -1;//先出现的操作符先分割
 
                 if (indexMa2b == -1 && indexMo2o == -1)
                 {
@@ -146,7 +147,7 @@ namespace VelriFen.Globals
                         }
                         else if ((i == 0 || expression[i - 1] == '(') && (j == expression.Length || expression[j] == ')'))
                         {
-                            expression = "{0}";
+                            expression = "";
                             index++;
                             continue;
                         }
@@ -248,6 +249,7 @@ namespace VelriFen.Globals
             {
                 int indexMa2b = expression.IndexOf(")&(");//Ma2b
                 int indexMo2o = expression.IndexOf(")|(");//Mo2o
+                if (indexMo2o != -1 && indexMo2o < indexMa2b) indexMa2b = -1;//先出现的操作符先分割
 
                 if (indexMa2b == -1 && indexMo2o == -1)
                 {
