@@ -1,11 +1,9 @@
 using System;
-using System.Windows.Forms;
 
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing.Imaging;
-using System.Windows.Forms;
 
 using VelriFen.UCs;
 
