@@ -10,8 +10,8 @@ namespace VelriFen.UCs
         private System.ComponentModel.IContainer components = null;
         #endregion
 
-        private EventHandler dy;
-        private EventHandler dz;
+        private EventHandler arrowUpClick;
+        private EventHandler arrowDownClick;
 
         #region 自定义构造
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -40,20 +40,20 @@ namespace VelriFen.UCs
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             add
             {
-                dy += value;
+                arrowUpClick += value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             remove
             {
-                dy -= value;
+                arrowUpClick -= value;
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void UpButton()
         {
-            if (dy != null)
-                dy(this, null);
+            if (arrowUpClick != null)
+                arrowUpClick(this, null);
         }
 
         public event EventHandler ArrowDownClick
@@ -61,19 +61,19 @@ namespace VelriFen.UCs
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             add
             {
-                dz += value;
+                arrowDownClick += value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             remove
             {
-                dz -= value;
+                arrowDownClick -= value;
             }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void DownButton()
         {
-            if (dz != null)
-                dz(this, null);
+            if (arrowDownClick != null)
+                arrowDownClick(this, null);
         }
     }
 }
