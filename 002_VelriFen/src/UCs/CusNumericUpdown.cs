@@ -15,8 +15,8 @@ namespace VelriFen.UCs
 	{
         protected int maximum0, minimum0, value0, maximum1, minimum1, value1;
         protected bool bTarget0;
-        private EventHandler de;
-        private EventHandler df;
+        private EventHandler value0Changed;
+        private EventHandler value1Changed;
         protected string fmtStr;
         private IContainer components = null;
         private TextBox textBox1;
@@ -50,13 +50,13 @@ namespace VelriFen.UCs
 
         public event EventHandler Value0Changed
         {
-            add { de += value; }
-            remove { de -= value; }
+            add { value0Changed += value; }
+            remove { value0Changed -= value; }
         }
         public event EventHandler Value1Changed
         {
-            add { df += value; }
-            remove { df -= value; }
+            add { value1Changed += value; }
+            remove { value1Changed -= value; }
         }
 
         public CusNumericUpdown()
@@ -109,12 +109,12 @@ namespace VelriFen.UCs
                 if (bTarget0)
                 {
                     Value0 = val;
-                    if (de != null) de(this, null);
+                    if (value0Changed != null) value0Changed(this, null);
                 }
                 else
                 {
                     Value1 = val;
-                    if (df != null) df(this, null);
+                    if (value1Changed != null) value1Changed(this, null);
                 }
             }
             else
