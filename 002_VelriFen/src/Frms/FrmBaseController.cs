@@ -75,8 +75,7 @@ namespace VelriFen.Frms
         protected override void OnLoad(EventArgs e)
         {
 			// 不挂在主窗体下的窗体（如进度窗，FrmProgressor 不设 Mems）没有UI字典可登记
-			ControllerBase _mainForm = Mems == null ? null : (ControllerBase)Mems.GetMem("MainForm");
-			MainForm mainForm = (MainForm)_mainForm;
+			MainForm mainForm = Mems == null ? null : (MainForm)Mems.GetMem("MainForm");
 			if (mainForm != null) mainForm.SetUIDicFromDock(UIDic);
 			base.OnLoad(e);
         }
@@ -133,8 +132,7 @@ namespace VelriFen.Frms
         }
         public virtual void MsgHandler(CMsg msg)
         {
-            CMsg msgT = msg.CloneForward();
-            MsgHandlerBody(msgT);
+            MsgHandlerBody(msg.CloneForward());
         }
         #region attributes
         protected string textOri;
