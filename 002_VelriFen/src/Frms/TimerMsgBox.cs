@@ -94,8 +94,7 @@ namespace VelriFen.Frms
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static TimerMsgBox Show(string msg, string cap = "", Image img = null,int timeout = 800)
         {
-            Form parent = Form.ActiveForm;
-            return Show(parent, msg, cap, img, timeout);
+            return Show(Form.ActiveForm, msg, cap, img, timeout);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static TimerMsgBox Show(IWin32Window owner, string msg, string cap = "", Image img = null, int timeout = 800)
