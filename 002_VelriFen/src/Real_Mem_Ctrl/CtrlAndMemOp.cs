@@ -194,12 +194,7 @@ namespace VelriFen.Real_Mem_Ctrl {
     }
 
     public CtrlContent GetCtrlCntObj(Control ctrl, CommonControlMem mems) {
-      CtrlContent cCnt;
-      CtrlCfgInfoCls cCfg;
-
-      cCfg = new CtrlCfgInfoCls(ctrl);
-      cCnt = new CtrlContent(cCfg, mems);
-      return cCnt;
+      return new CtrlContent(new CtrlCfgInfoCls(ctrl), mems);
     }
 
     public PreMemContent GetFirstParaPreCnt(CtrlContent cCnt, CommonControlMem mems) {
@@ -219,10 +214,7 @@ namespace VelriFen.Real_Mem_Ctrl {
     }
 
     public PreMemContent GetFirstParaPreCnt(Control ctrl, CommonControlMem mems) {
-      CtrlContent cCnt;
-
-      cCnt = GetCtrlCntObj(ctrl, mems);
-      return GetFirstParaPreCnt(cCnt, mems);
+      return GetFirstParaPreCnt(GetCtrlCntObj(ctrl, mems), mems);
     }
 
     public List<MemRange> ConsMmRange(string mmName, int addrStart, int addrEnd) {
@@ -534,10 +526,7 @@ namespace VelriFen.Real_Mem_Ctrl {
     }
 
     public bool IsVisibleByMem(Control ctrl, CommonControlMem mems) {
-      CtrlContent cCnt;
-
-      cCnt = GetCtrlCntObj(ctrl, mems);
-      return IsVisibleByViCode(cCnt.viCode, false, mems);
+      return IsVisibleByViCode(GetCtrlCntObj(ctrl, mems).viCode, false, mems);
     }
 
     /// <summary>
