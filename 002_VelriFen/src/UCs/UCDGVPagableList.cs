@@ -134,8 +134,7 @@ namespace VelriFen.UCs
                     }
                 case (int)EMsgCodes.RELOAD_DATA://重新加载数据并显示
                     {
-                        List<IDataObjForDataGridView> lst = (List < IDataObjForDataGridView > )(msg.msgRecevied);
-                        dgvRefresh(lst);
+                        dgvRefresh((List<IDataObjForDataGridView>)(msg.msgRecevied));
                         break;
                     }
                 case (int)EMsgCodes.ADD_RECORDS://在列表控件中添加多条记录
