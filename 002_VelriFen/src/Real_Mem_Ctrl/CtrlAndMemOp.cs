@@ -285,7 +285,7 @@ namespace VelriFen.Real_Mem_Ctrl {
       // TabControl are set directly and need the UI thread.
       if (ctrl is Label)
       {
-        ((Label)ctrl).Invoke(new MethodInvoker(delegate { ctrl.Text = strings[0];}));
+        ctrl.Invoke(new MethodInvoker(delegate { ctrl.Text = strings[0];}));
       }
       if (ctrl is MemBinBase)
       {
@@ -341,7 +341,7 @@ namespace VelriFen.Real_Mem_Ctrl {
             serchnode += (nodeRe == 0) ? 12.ToString() : nodeRe.ToString();
             if (i != tag.Count - 1) serchnode += ",";
           }
-          ((Label)ctrl).Text = serchnode;
+          ctrl.Text = serchnode;
         }
         else
         {
@@ -362,7 +362,7 @@ namespace VelriFen.Real_Mem_Ctrl {
             }
             if (i != 4095) serchnode += ",";
           }
-          ((Label)ctrl).Text = serchnode;
+          ctrl.Text = serchnode;
         }
       }
     }
