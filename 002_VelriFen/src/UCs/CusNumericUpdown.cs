@@ -76,8 +76,8 @@ namespace VelriFen.UCs
             DataRow[] rows = SealData.DT_TCSZ.Select("MC = '物料计算公式'");
             if (rows.Length > 0)
             {
-                string cDelimiter0 = "@"; //定义分隔符
-                theformula = ((string)rows[0]["SZ"]).Split(cDelimiter0.ToCharArray());
+                string cDelimiter = "@"; //定义分隔符
+                theformula = ((string)rows[0]["SZ"]).Split(cDelimiter.ToCharArray());
             }
 
             if (theformula.Length > 1)
