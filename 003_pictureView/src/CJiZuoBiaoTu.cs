@@ -359,17 +359,17 @@ namespace pictureView
                 graphicsObject.DrawLine(new Pen(colorAxisLine, p.penLineFalse3DCoordinate.Width), cemtX, cemtY - maxR, cemtX, cemtY + maxR);
 
                 StringFormat strFormat = null;
-                Rectangle rcText2;
+                Rectangle rcText;
 
                 strFormat = rCoordinateStrStyle.facStrFormatCoordinateY;
-                rcText2 = new Rectangle((int)cemtX - 100, 0, 200, 52);
-                graphicsObject.DrawString(CCommonLib.StringConcisePrecesion(2 * maxR, rCoordinateStrStyle.coordinateOnStr), rCoordinateStrStyle.coordinateFontStyle.FontFromFontStyle, rCoordinateStrStyle.coordinateFontStyleBrush, rcText2, strFormat);
+                rcText = new Rectangle((int)cemtX - 100, 0, 200, 52);
+                graphicsObject.DrawString(CCommonLib.StringConcisePrecesion(2 * maxR, rCoordinateStrStyle.coordinateOnStr), rCoordinateStrStyle.coordinateFontStyle.FontFromFontStyle, rCoordinateStrStyle.coordinateFontStyleBrush, rcText, strFormat);
 
                 strFormat = rCoordinateStrStyle.facStrFormatCoordinateX;
-                rcText2 = new Rectangle((int)picWidth - 200 - 2, (int)cemtY - 26, 200, 52);
+                rcText = new Rectangle((int)picWidth - 200 - 2, (int)cemtY - 26, 200, 52);
                 // The label shows maxR scaled by the ratio of the X and Y value-per-pixel factors;
                 // when yValuePerPixel is 0 this divides by zero.
-                graphicsObject.DrawString(CCommonLib.StringConcisePrecesion(maxR / (yValuePerPixel / xValuePerPixel), rCoordinateStrStyle.coordinateOnStr), rCoordinateStrStyle.coordinateFontStyle.FontFromFontStyle, rCoordinateStrStyle.coordinateFontStyleBrush, rcText2, strFormat);
+                graphicsObject.DrawString(CCommonLib.StringConcisePrecesion(maxR / (yValuePerPixel / xValuePerPixel), rCoordinateStrStyle.coordinateOnStr), rCoordinateStrStyle.coordinateFontStyle.FontFromFontStyle, rCoordinateStrStyle.coordinateFontStyleBrush, rcText, strFormat);
             }
         }
 
