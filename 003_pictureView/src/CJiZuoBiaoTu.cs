@@ -317,8 +317,8 @@ namespace pictureView
                 graphicsObject.FillRectangle(new SolidBrush(this.colorBackground), colorRange);
 
                 //计算圆心
-                float cemtX = (int)(this.boardDrawSubRectangle.X + this.boardDrawSubRectangle.Right) / 2;
-                float cemtY = (int)(this.boardDrawSubRectangle.Y + this.boardDrawSubRectangle.Bottom) / 2;
+                float cemtX = (this.boardDrawSubRectangle.X + this.boardDrawSubRectangle.Right) / 2;
+                float cemtY = (this.boardDrawSubRectangle.Y + this.boardDrawSubRectangle.Bottom) / 2;
 
                 graphicsObject.DrawEllipse(this.penCoordinate, cemtX - maxR, cemtY - maxR, maxR * 2, maxR * 2);
 

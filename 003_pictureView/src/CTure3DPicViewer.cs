@@ -663,7 +663,7 @@ namespace pictureView
             }
             else
             {
-                xRtByZoomIn /= (double)2;
+                xRtByZoomIn /= 2;
                 // A net widening of xMax by one step after this correction.
                 xMax -= (double)3 / rightZoomInTimes * variation;
             }
@@ -713,7 +713,7 @@ namespace pictureView
             }
             else
             {
-                yRtByZoomIn /= (double)2;
+                yRtByZoomIn /= 2;
                 yMax -= (double)3 / leftZoomInTimes * variation;
             }
         }
@@ -731,7 +731,7 @@ namespace pictureView
         {
             zRangeMax -= Convert.ToInt32(zValuePerPixel * 20);
             // The top of the depth range never drops below 1.
-            zRangeMax = (Int32)(zRangeMax <= 0 ? 1 : zRangeMax);
+            zRangeMax = zRangeMax <= 0 ? 1 : zRangeMax;
             //自动更新深度范围
             zMinRange = zRangeMin = (Int32)(indicatorPosition.Y * zValuePerPixel + zMin > 0 ? indicatorPosition.Y * zValuePerPixel + zMin : zMin + 1);
         }

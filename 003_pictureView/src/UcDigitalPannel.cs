@@ -97,7 +97,7 @@ namespace pictureView
             int origrangeX = (int)((wWithSameOpt + 2 * this.dDPRadius) * digitNum + this.dDistanceFromRBToDP) / 2;//小数点所在的X坐标，考虑横坐标
             int origrangeY = this.digitsViewer[0].Height - (int)(this.digitsViewer[0].Width * dRate / 2) - 1;//小数点所在的Y坐标，考虑纵坐标
             // Box spans one cell width plus 2*radius on each side of that centre.
-            int aX = origrangeX - (int)(2 * dDPRadius) - (int)(Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width));//左上角点设置 
+            int aX = origrangeX - (int)(2 * dDPRadius) - Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width);//左上角点设置 
             int aY = origrangeY - (int)(dDPRadius);//左上角点设置
             int bX = origrangeX + (int)(2 * dDPRadius + Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width));//右下角的X坐标
             int bY = origrangeY + (int)(2 * dDPRadius);//右下角的Y坐标
@@ -115,7 +115,7 @@ namespace pictureView
             for (int i = 0; i < digitNum; i++)
             {
                 // Flags the point after the units cell, DPointNum cells before the last.
-                Boolean bPointFromLast = Convert.ToBoolean(DPointNum > 0 && i == digitNum - 1 - DPointNum);
+                Boolean bPointFromLast = DPointNum > 0 && i == digitNum - 1 - DPointNum;
                 int tmpDigit = Math.Abs(longIntPart) / (int)Math.Round(Math.Pow(10, digitNum - 1 - i)) % 10;
                 if (!bStuffZeroForHighDigit && i < digitNum - 1 - DPointNum && Math.Abs(longIntPart) < Math.Pow(10, digitNum - 1 - i))
                 {
@@ -132,7 +132,7 @@ namespace pictureView
             int wWithSameOpt = Math.Max(this.digitsViewer[0].Width, (int)this.pixelOfEmptyBetweenTwoBars);
             int origrangeX = (int)((wWithSameOpt + 2 * this.dDPRadius) * digitNum + this.dDistanceFromRBToDP) / 2;
             int origrangeY = this.digitsViewer[0].Height - (int)(this.digitsViewer[0].Width * dRate / 2) - 1;
-            int aX = origrangeX - (int)(2 * dDPRadius) - (int)(Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width));
+            int aX = origrangeX - (int)(2 * dDPRadius) - Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width);
             int aY = origrangeY - (int)(dDPRadius);
             int bX = origrangeX + (int)(2 * dDPRadius + Math.Max(wWithSameOpt, this.digitsViewer[digitNum + 1].Width));
             int bY = origrangeY + (int)(2 * dDPRadius);
