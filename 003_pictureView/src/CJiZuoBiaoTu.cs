@@ -209,8 +209,7 @@ namespace pictureView
                     // place relative to the rim.
                     if (oldMaxR != 0 && maxR != 0)
                         current1.Value.r = current1.Value.r * maxR / oldMaxR;
-                    Point pt = GetXYByRadiusAndAngel(current1.Value.r, current1.Value.o);
-                    current1.Value.pt = pt;
+                    current1.Value.pt = GetXYByRadiusAndAngel(current1.Value.r, current1.Value.o);
                     current1 = current1.Next;
                 }
 
@@ -233,9 +232,7 @@ namespace pictureView
 
             // Screen Y grows downward, so the sine term is subtracted to keep angles
             // counter-clockwise from the positive x axis.
-            Point pt = new Point(centPicX + (int)(r * Math.Cos(angle)),centPicY - (int)(r*Math.Sin(angle)));
-
-            return pt;
+            return new Point(centPicX + (int)(r * Math.Cos(angle)),centPicY - (int)(r*Math.Sin(angle)));
 
         }
 
@@ -394,9 +391,8 @@ namespace pictureView
 
             if (this.rYDataInfoBaseMapList != null)
             {
-                foreach (YDataInfo v in this.rYDataInfoBaseMapList)
+                foreach (YDataInfo t in this.rYDataInfoBaseMapList)
                 {
-                    YDataInfo t = v;
                     yValuePerPixel = (t.curvePrecision.y) / boardDrawSubRectangle.Height;
                     int arrLen = t.arrLen;
                     if (t.pts == null || t.pts.Length < arrLen) t.pts = new System.Drawing.Point[arrLen];
@@ -465,9 +461,8 @@ namespace pictureView
                 //遍历YDataInfos，以Y1的x为准确定当前xCursorIndex
                 if (this.rYDataInfoBaseMapList.Count != 0)
                 {
-                    foreach (YDataInfo v in rYDataInfoBaseMapList)
+                    foreach (YDataInfo t in rYDataInfoBaseMapList)
                     {
-                        YDataInfo t = v;
                         if (yindex == 0)
                         {
                             // Returns from the whole method, so invoker is not called when the

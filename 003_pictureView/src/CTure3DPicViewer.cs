@@ -273,8 +273,7 @@ namespace pictureView
         //将X坐标插入linkedList中
         public void AddPoints(Int32 arrLen, Int32 zValue, double[] xArr, double[] yArr)
         {
-            XYArrData tempData = new XYArrData(arrLen, zValue, xArr, yArr);
-            AddNode(tempData);
+            AddNode(new XYArrData(arrLen, zValue, xArr, yArr));
             bCalAll = true;
         }
 

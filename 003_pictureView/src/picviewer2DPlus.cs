@@ -867,8 +867,7 @@ namespace pictureView
                                     this.CursorLineStyle.X2 = (int)(this.plotViewRct.Right - this.PicScale.HorizontalPictureLengh * 0.04);
                                     this.CursorLineStyle.Y1 = this.CursorLineStyle.Y2 = this.pts[index].Y;
                                     this.DrawLine(this.CursorLineStyle, tmpGraphicsObject);
-                                    CDrawPointStyle tmp = new CDrawPointStyle(new CCoordinate(new Point(this.pts[index].X, this.pts[index].Y)), this.CursorPointStyle);
-                                    this.DrawPoint(tmp, tmpGraphicsObject);
+                                    this.DrawPoint(new CDrawPointStyle(new CCoordinate(new Point(this.pts[index].X, this.pts[index].Y)), this.CursorPointStyle), tmpGraphicsObject);
                                     // Time is recovered from the pixel, not read from xArr, so it
                                     // reflects pixel rounding.
                                     DateTime tm = new DateTime((long)(this.XMin.Ticks + (this.pts[index].X - this.rctPic.Left) * this.xValuePerPixel));
