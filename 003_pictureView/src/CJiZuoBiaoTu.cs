@@ -209,8 +209,7 @@ namespace pictureView
                     // place relative to the rim.
                     if (oldMaxR != 0 && maxR != 0)
                         current1.Value.r = current1.Value.r * maxR / oldMaxR;
-                    Point pt = GetXYByRadiusAndAngel(current1.Value.r, current1.Value.o);
-                    current1.Value.pt = pt;
+                    current1.Value.pt = GetXYByRadiusAndAngel(current1.Value.r, current1.Value.o);
                     current1 = current1.Next;
                 }
 
@@ -233,9 +232,7 @@ namespace pictureView
 
             // Screen Y grows downward, so the sine term is subtracted to keep angles
             // counter-clockwise from the positive x axis.
-            Point pt = new Point(centPicX + (int)(r * Math.Cos(angle)),centPicY - (int)(r*Math.Sin(angle)));
-
-            return pt;
+            return new Point(centPicX + (int)(r * Math.Cos(angle)),centPicY - (int)(r*Math.Sin(angle)));
 
         }
 
@@ -317,8 +314,8 @@ namespace pictureView
                 graphicsObject.FillRectangle(new SolidBrush(this.colorBackground), colorRange);
 
                 //计算圆心
-                float cemtX = (int)(this.boardDrawSubRectangle.X + this.boardDrawSubRectangle.Right) / 2;
-                float cemtY = (int)(this.boardDrawSubRectangle.Y + this.boardDrawSubRectangle.Bottom) / 2;
+                float cemtX = (this.boardDrawSubRectangle.X + this.boardDrawSubRectangle.Right) / 2;
+                float cemtY = (this.boardDrawSubRectangle.Y + this.boardDrawSubRectangle.Bottom) / 2;
 
                 graphicsObject.DrawEllipse(this.penCoordinate, cemtX - maxR, cemtY - maxR, maxR * 2, maxR * 2);
 
@@ -359,17 +356,17 @@ namespace pictureView
                 graphicsObject.DrawLine(new Pen(colorAxisLine, p.penLineFalse3DCoordinate.Width), cemtX, cemtY - maxR, cemtX, cemtY + maxR);
 
                 StringFormat strFormat = null;
-                Rectangle rcText2;
+                Rectangle rcText;
 
                 strFormat = rCoordinateStrStyle.facStrFormatCoordinateY;
-                rcText2 = new Rectangle((int)cemtX - 100, 0, 200, 52);
-                graphicsObject.DrawString(CCommonLib.StringConcisePrecesion(2 * maxR, rCoordinateStrStyle.coordinateOnStr), rCoordinateStrStyle.coordinateFontStyle.FontFromFontStyle, rCoordinateStrStyle.coordinateFontStyleBrush, rcText2, strFormat);
+                rcText = new Rectangle((int)cemtX - 100, 0, 200, 52);
+                graphicsObject.DrawString(CCommonLib.StringConcisePrecesion(2 * maxR, rCoordinateStrStyle.coordinateOnStr), rCoordinateStrStyle.coordinateFontStyle.FontFromFontStyle, rCoordinateStrStyle.coordinateFontStyleBrush, rcText, strFormat);
 
                 strFormat = rCoordinateStrStyle.facStrFormatCoordinateX;
-                rcText2 = new Rectangle((int)picWidth - 200 - 2, (int)cemtY - 26, 200, 52);
+                rcText = new Rectangle((int)picWidth - 200 - 2, (int)cemtY - 26, 200, 52);
                 // The label shows maxR scaled by the ratio of the X and Y value-per-pixel factors;
                 // when yValuePerPixel is 0 this divides by zero.
-                graphicsObject.DrawString(CCommonLib.StringConcisePrecesion(maxR / (yValuePerPixel / xValuePerPixel), rCoordinateStrStyle.coordinateOnStr), rCoordinateStrStyle.coordinateFontStyle.FontFromFontStyle, rCoordinateStrStyle.coordinateFontStyleBrush, rcText2, strFormat);
+                graphicsObject.DrawString(CCommonLib.StringConcisePrecesion(maxR / (yValuePerPixel / xValuePerPixel), rCoordinateStrStyle.coordinateOnStr), rCoordinateStrStyle.coordinateFontStyle.FontFromFontStyle, rCoordinateStrStyle.coordinateFontStyleBrush, rcText, strFormat);
             }
         }
 
@@ -394,9 +391,8 @@ namespace pictureView
 
             if (this.rYDataInfoBaseMapList != null)
             {
-                foreach (YDataInfo v in this.rYDataInfoBaseMapList)
+                foreach (YDataInfo t in this.rYDataInfoBaseMapList)
                 {
-                    YDataInfo t = v;
                     yValuePerPixel = (t.curvePrecision.y) / boardDrawSubRectangle.Height;
                     int arrLen = t.arrLen;
                     if (t.pts == null || t.pts.Length < arrLen) t.pts = new System.Drawing.Point[arrLen];
@@ -465,9 +461,8 @@ namespace pictureView
                 //遍历YDataInfos，以Y1的x为准确定当前xCursorIndex
                 if (this.rYDataInfoBaseMapList.Count != 0)
                 {
-                    foreach (YDataInfo v in rYDataInfoBaseMapList)
+                    foreach (YDataInfo t in rYDataInfoBaseMapList)
                     {
-                        YDataInfo t = v;
                         if (yindex == 0)
                         {
                             // Returns from the whole method, so invoker is not called when the
