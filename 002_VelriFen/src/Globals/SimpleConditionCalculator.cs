@@ -89,11 +89,11 @@ namespace VelriFen.Globals
             // Splits "(a)&(b)|(c)" into operands a, b, c and operators ")&(" and ")|(".
             while (expression.Length > 0)
             {
-                int indexMa2b = expression.IndexOf(")&(");//Ma2b
-                int indexMo2o = expression.IndexOf(")|(");//Mo2o
-                if (indexMo2o != -1 && indexMo2o < indexMa2b) indexMa2b = -1;//先出现的操作符先分割
+                int indexAnd = expression.IndexOf(")&(");//And
+                int indexOr = expression.IndexOf(")|(");//Or
+                if (indexOr != -1 && indexOr < indexAnd) indexAnd = -1;//先出现的操作符先分割
 
-                if (indexMa2b == -1 && indexMo2o == -1)
+                if (indexAnd == -1 && indexOr == -1)
                 {
                     // The last piece, still in its own parentheses, must parse as "True" or
                     // "False" in this path, or bool.Parse throws.
@@ -107,11 +107,11 @@ namespace VelriFen.Globals
 
                 // The operand starts just after the last '(' before the operator; with no '('
                 // LastIndexOf gives -1, so it starts at 0.
-                int nLeftParenthesis = 1 + expression.LastIndexOf("(", (indexMa2b == -1 ? indexMo2o : indexMa2b));
+                int nLeftParenthesis = 1 + expression.LastIndexOf("(", (indexAnd == -1 ? indexOr : indexAnd));
 
                 try
                 {
-                    bool operand = bool.Parse(expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexMa2b == -1 ? indexMo2o : indexMa2b)) - nLeftParenthesis));
+                    bool operand = bool.Parse(expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexAnd == -1 ? indexOr : indexAnd)) - nLeftParenthesis));
                     operands.Enqueue(operand);
                 }
                 catch (System.Exception ex)
@@ -122,9 +122,9 @@ namespace VelriFen.Globals
 
                     int index = 0;
                     string simpleOperand = null;
-                    if (nLeftParenthesis != -1 && expression.IndexOf(")", (indexMa2b == -1 ? indexMo2o : indexMa2b)) != -1)
+                    if (nLeftParenthesis != -1 && expression.IndexOf(")", (indexAnd == -1 ? indexOr : indexAnd)) != -1)
                     {
-                        simpleOperand = expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexMa2b == -1 ? indexMo2o : indexMa2b)) - nLeftParenthesis);
+                        simpleOperand = expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexAnd == -1 ? indexOr : indexAnd)) - nLeftParenthesis);
                     }
                     else
                     {
@@ -160,9 +160,9 @@ namespace VelriFen.Globals
                     break;
                 }
 
-                oprt.Add((indexMa2b == -1 ? ")|(" : ")&("));
+                oprt.Add((indexAnd == -1 ? ")|(" : ")&("));
                 // Skips ")&" or ")|" and keeps the '(' of the next operand.
-                expression = expression.Substring(indexMa2b == -1 ? indexMo2o + 2 : indexMa2b + 2);
+                expression = expression.Substring(indexAnd == -1 ? indexOr + 2 : indexAnd + 2);
             }
 
             if (isSimpleConditionExpress)
@@ -247,23 +247,23 @@ namespace VelriFen.Globals
 
             while (expression.Length > 0)
             {
-                int indexMa2b = expression.IndexOf(")&(");//Ma2b
-                int indexMo2o = expression.IndexOf(")|(");//Mo2o
-                if (indexMo2o != -1 && indexMo2o < indexMa2b) indexMa2b = -1;//先出现的操作符先分割
+                int indexAnd = expression.IndexOf(")&(");//And
+                int indexOr = expression.IndexOf(")|(");//Or
+                if (indexOr != -1 && indexOr < indexAnd) indexAnd = -1;//先出现的操作符先分割
 
-                if (indexMa2b == -1 && indexMo2o == -1)
+                if (indexAnd == -1 && indexOr == -1)
                 {
                     operands.Enqueue(Trim(expression));
                     break;
                 }
 
-                int nLeftParenthesis = 1 + expression.LastIndexOf("(", (indexMa2b == -1 ? indexMo2o : indexMa2b));
+                int nLeftParenthesis = 1 + expression.LastIndexOf("(", (indexAnd == -1 ? indexOr : indexAnd));
 
-                operands.Enqueue(expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexMa2b == -1 ? indexMo2o : indexMa2b)) - nLeftParenthesis));
+                operands.Enqueue(expression.Substring(nLeftParenthesis, expression.IndexOf(")", (indexAnd == -1 ? indexOr : indexAnd)) - nLeftParenthesis));
 
                 // Same split as Calculate, but the operands are returned as strings and the
                 // operators are dropped.
-                expression = expression.Substring(indexMa2b == -1 ? indexMo2o + 2 : indexMa2b + 2);
+                expression = expression.Substring(indexAnd == -1 ? indexOr + 2 : indexAnd + 2);
             }
 
             return operands;
