@@ -756,7 +756,7 @@ namespace VelriFen.Globals
                 ulong ul = uu;
                 for (int i = 0; i < 64; i++)
                 {
-                    ret.Add((ushort)((ulong)ul & (ulong)1));
+                    ret.Add((ushort)(ul & 1));
                     ul = (ul >> 1);
                 }
             }
@@ -790,7 +790,7 @@ namespace VelriFen.Globals
                 ulong ul = lslsUlong[i][0];
                 for (int j = 0; j < 64; j++)
                 {
-                    ret[i][j] = (ushort)((ulong)ul & (ulong)1);
+                    ret[i][j] = (ushort)(ul & 1);
                     ul = (ul >> 1);
                 }
             }
@@ -1017,7 +1017,7 @@ namespace VelriFen.Globals
                 ulong ul = ls[0];
                 for (int i = 0; i < 64; i++)
                 {
-                    ushort shortTmp = (ushort)((ulong)ul & (ulong)1);
+                    ushort shortTmp = (ushort)(ul & 1);
                     lsRe.Add(shortTmp);
                     ul = ul >> 1;
                 }
@@ -1040,7 +1040,7 @@ namespace VelriFen.Globals
                 ulong temp = ls[0];
                 for (int i = 1; i < 64; i++)
                 {
-                    ulong temp2 = (ulong)ls[i];
+                    ulong temp2 = ls[i];
                     temp2 = temp2 << i;
                     temp = temp | temp2;
                 }
@@ -1556,7 +1556,7 @@ namespace VelriFen.Globals
         {
             ushort uRetVal;
             uRetVal = BitConverter.ToUInt16(BitConverter.GetBytes(uTmp), 0);
-            uRetVal = (ushort)(uRetVal >> (ushort)8);
+            uRetVal = (ushort)(uRetVal >> 8);
             return (byte)uRetVal;
         }
         #endregion
@@ -2205,7 +2205,7 @@ namespace VelriFen.Globals
             string queryStr = GetQueryStr(dt, colName, value);
             if (string.IsNullOrWhiteSpace(queryStr)) return null;
             // Returns null when the column or value gives no query string.
-            return dt.Select(queryStr) as DataRow[];
+            return dt.Select(queryStr);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -2619,7 +2619,7 @@ namespace VelriFen.Globals
         public static void BindDDLWithObjArr(ComboBox ddl, object[] arr, int arrLen, object defaultValue, string DisplyName, string ValueName)
         {
             ddl.DataSource = null;
-            if ((arr as object[]).Length == 0)
+            if (arr.Length == 0)
             {
                 ddl.DataSource = new object[0];
                 return;
@@ -2673,11 +2673,11 @@ namespace VelriFen.Globals
                 {
                     if (!EqualLsNoOrder(objA[i] as IList, objB[i] as IList)) return false;
                 }
-                else if ((from bb in (objB as IList).OfType<object>() where bb.ToString() == objA[i].ToString() select bb).Count() != 1) return false;
+                else if ((from bb in objB.OfType<object>() where bb.ToString() == objA[i].ToString() select bb).Count() != 1) return false;
             if (typeof(IList).IsInstanceOfType(objA[0])) return true;
             foreach (object oo in objA)
             {
-                if ((from bb in (objB as IList).OfType<object>() where bb.ToString() == oo.ToString() select bb).Count() != 1) return false;
+                if ((from bb in objB.OfType<object>() where bb.ToString() == oo.ToString() select bb).Count() != 1) return false;
             }
             return true;
         }
