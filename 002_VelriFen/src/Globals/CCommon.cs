@@ -202,8 +202,7 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<DateTime> GetDTime(string input)
         {
-            List<string> ls = GetDTimeStr(input);
-            return DTimeStr2DTime(ls);
+            return DTimeStr2DTime(GetDTimeStr(input));
         }
         #endregion
 
@@ -264,8 +263,7 @@ namespace VelriFen.Globals
                         // A full Tag ending in "]" moves the date forward one day, for use as an
                         // exclusive upper bound. Example: 2020-03-01 becomes 2020-03-02.
                         tempDT = txtBox.Tag.ToString().EndsWith("]") ? tempDT.AddDays(1) : tempDT;
-                        string result = String.Format(tagStr.Replace("#", "'"), tempDT.ToString("yyyy-MM-dd").ToLower());
-                        return result;
+                        return String.Format(tagStr.Replace("#", "'"), tempDT.ToString("yyyy-MM-dd").ToLower());
                     }
                     else return "";
                 }
@@ -355,8 +353,7 @@ namespace VelriFen.Globals
             for (int i = 0; i < dgv.ColumnCount; i++)
             {
                 if (!dgvcs[i].Visible) continue;
-                string h = dgvcs[i].HeaderText;
-                sw.Write(h);
+                sw.Write(dgvcs[i].HeaderText);
                 // The separator depends on the column's position rather than on visibility, so a
                 // hidden last column leaves a trailing comma.
                 if (i != dgv.ColumnCount - 1)
@@ -392,8 +389,7 @@ namespace VelriFen.Globals
             StreamWriter sw = new StreamWriter(filePath, false, Encoding.GetEncoding("gb2312"));
             for (int i = 0; i < dgv.ColumnCount; i++)
             {
-                string h = dgv.Columns[i].HeaderText;
-                sw.Write(h);
+                sw.Write(dgv.Columns[i].HeaderText);
                 if (i != dgv.ColumnCount - 1)
                     sw.Write(",");
             }
@@ -555,8 +551,7 @@ namespace VelriFen.Globals
         {
             // Rebuilds the path from its directory and file name, which drops a trailing
             // separator. A root path gives a null directory, and Combine throws.
-            path = Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path));
-            return path;
+            return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path));
         }
         #endregion
 
@@ -565,8 +560,7 @@ namespace VelriFen.Globals
         public static string GetDirPath(string path)
         {
             // Throws when there is no backslash, because LastIndexOf returns -1.
-            int i = path.LastIndexOf('\\');
-            return path.Substring(0, i);
+            return path.Substring(0, path.LastIndexOf('\\'));
         }
         #endregion
 
@@ -613,8 +607,7 @@ namespace VelriFen.Globals
 
                     myBitmap.SetPixel(x, y, Color.FromArgb(avg, avg, avg));
                 }
-            image = (Image)myBitmap;
-            return image;
+            return myBitmap;
         }
         #endregion
 
@@ -844,8 +837,7 @@ namespace VelriFen.Globals
 
             myStream.Position = 0;
 
-            object copyObject = myFormatter.Deserialize(myStream);
-            return copyObject;
+            return myFormatter.Deserialize(myStream);
         }
         #endregion
 
@@ -1017,8 +1009,7 @@ namespace VelriFen.Globals
                 ulong ul = ls[0];
                 for (int i = 0; i < 64; i++)
                 {
-                    ushort shortTmp = (ushort)(ul & 1);
-                    lsRe.Add(shortTmp);
+                    lsRe.Add((ushort)(ul & 1));
                     ul = ul >> 1;
                 }
             }
@@ -1488,8 +1479,7 @@ namespace VelriFen.Globals
             }
             // Cuts at the first ".", so "3.9" gives 3. Leading non-digits were already removed.
             if (str.Contains('.')) str = str.Split('.')[0];
-            bool canResult = int.TryParse(str, out result);
-            return canResult;
+            return int.TryParse(str, out result);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1503,8 +1493,7 @@ namespace VelriFen.Globals
                     break;
                 }
             }
-            bool canResult = double.TryParse(str, out result);
-            return canResult;
+            return double.TryParse(str, out result);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool GetFirstUshort(string str, ref ushort result)
@@ -1517,8 +1506,7 @@ namespace VelriFen.Globals
                     break;
                 }
             }
-            bool canResult = ushort.TryParse(str, out result);
-            return canResult;
+            return ushort.TryParse(str, out result);
         }
         #endregion
         #region 类型转换
@@ -2262,8 +2250,7 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DataRow DTAddRow(DataTable dt, DataRow dr)
         {
-            DataRow drRet = dt.Rows.Add(CopyDataRow(dr).ItemArray);
-            return drRet;
+            return dt.Rows.Add(CopyDataRow(dr).ItemArray);
         }
         #endregion
 
@@ -2531,8 +2518,7 @@ namespace VelriFen.Globals
         public static Hashtable GetCodeAndStrFromEnum(Type eType, string leftCut, ResourceCulture res)
         {
             Hashtable dic = new Hashtable();
-            Type localType = eType;
-            Array arr = Enum.GetNames(localType);
+            Array arr = Enum.GetNames(eType);
             foreach (string ss in arr)
             {
                 string key = ss.Replace(leftCut, "").Trim();
@@ -2991,14 +2977,12 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static object ReflectionObj(string assemlyTypeName)
         {
-            object obj = Assembly.GetExecutingAssembly().CreateInstance(assemlyTypeName);
-            return obj;
+            return Assembly.GetExecutingAssembly().CreateInstance(assemlyTypeName);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Type ReflectionType(string assemlyTypeName)
         {
-            Type t = Type.GetType(assemlyTypeName);
-            return t;
+            return Type.GetType(assemlyTypeName);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetReflectInfo(object obj)
@@ -3043,8 +3027,7 @@ namespace VelriFen.Globals
                 {
                     double k = (ys[i] - ys[i - 1]) / (xs[i] - xs[i - 1]);
                     double b = (xs[i - 1] * ys[i] - xs[i] * ys[i - 1]) / (xs[i - 1] - xs[i]);
-                    double xValue = (yValue - b) / k;
-                    return xValue;
+                    return (yValue - b) / k;
                 }
             }
             return xs[xs.Count - 1];
@@ -3114,8 +3097,7 @@ namespace VelriFen.Globals
             double d = 0;
             // Divides by the scale parsed back from text. If that parse fails, 10 is used.
             d = GetFirstDouble(scale + "", ref d) ? d : 10;
-            string s = (value / d).ToString();
-            return s;
+            return (value / d).ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
