@@ -182,14 +182,11 @@ namespace VelriFen.Globals
         /// </summary>
         private int ReadCurrentDataInPort(ref byte[] Recvbuffer, int offset = 0)
         {
-            int readPosition = serialPort.Read(Recvbuffer, offset, serialPort.BytesToRead);
-            return readPosition;
+            return serialPort.Read(Recvbuffer, offset, serialPort.BytesToRead);
         }
         private int HowMuchDataInPortBuffer()
         {
-            int Num = 0;
-            Num = serialPort.BytesToRead;    //串口读取缓冲区的字节数
-            return Num;
+            return serialPort.BytesToRead;    //串口读取缓冲区的字节数
         }
         private void EmptyPort()
         {

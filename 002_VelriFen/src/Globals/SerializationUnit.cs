@@ -49,8 +49,7 @@ namespace VelriFen.Globals
                     continue;
                 tags[mi.Name] = v;
             }
-             byte[] bytes = SerializeObject(tags);
-            return bytes;
+            return SerializeObject(tags);
         }
 
         /// <summary>
