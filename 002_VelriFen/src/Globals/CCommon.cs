@@ -2071,35 +2071,35 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort GenCRCCode(byte[] data, int len)
         {
-            uint num1;
-            uint num2;
-            bool flag1;
-            num1 = 0xFFFF;
+            uint crc;
+            uint crcLowBitFlipped;
+            bool bLowBitZero;
+            crc = 0xFFFF;
             // len may be shorter than data.Length so a trailing checksum can be excluded; a len
             // larger than the array throws IndexOutOfRangeException.
             for (int i = 0; i < len; i++)
             {
-                num1 ^= data[i];
+                crc ^= data[i];
                 for (int j = 0; j < 8; j++)
                 {
-                    // num2 is prepared before the low bit is tested; only the branch that takes it
+                    // crcLowBitFlipped is prepared before the low bit is tested; only the branch that takes it
                     // uses its value.
-                    num2 = num1 ^ 1;
-                    flag1 = ((num1 & 1) == 0);
-                    if (!flag1)
+                    crcLowBitFlipped = crc ^ 1;
+                    bLowBitZero = ((crc & 1) == 0);
+                    if (!bLowBitZero)
                     {
-                        num1 = num2;
-                        num1 = num1 >> 1;
-                        num1 ^= 0xA001;
+                        crc = crcLowBitFlipped;
+                        crc = crc >> 1;
+                        crc ^= 0xA001;
                     }
                     else
                     {
-                        num1 = num1 >> 1;
+                        crc = crc >> 1;
                     }
                 }
             }
             // Only the low 16 bits of the uint accumulator are returned.
-            return (ushort)num1;
+            return (ushort)crc;
         }
 
         /// <summary>
@@ -2109,30 +2109,30 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort GenCRCCode(ushort[] data, int len)
         {
-            uint num1;
-            uint num2;
-            bool flag1;
-            num1 = 0xFFFF;
+            uint crc;
+            uint crcLowBitFlipped;
+            bool bLowBitZero;
+            crc = 0xFFFF;
             for (int i = 0; i < len; i++)
             {
-                num1 ^= data[i];
+                crc ^= data[i];
                 for (int j = 0; j < 8; j++)
                 {
-                    num2 = num1 ^ 1;
-                    flag1 = ((num1 & 1) == 0);
-                    if (!flag1)
+                    crcLowBitFlipped = crc ^ 1;
+                    bLowBitZero = ((crc & 1) == 0);
+                    if (!bLowBitZero)
                     {
-                        num1 = num2;
-                        num1 = num1 >> 1;
-                        num1 ^= 0xA001;
+                        crc = crcLowBitFlipped;
+                        crc = crc >> 1;
+                        crc ^= 0xA001;
                     }
                     else
                     {
-                        num1 = num1 >> 1;
+                        crc = crc >> 1;
                     }
                 }
             }
-            return (ushort)num1;
+            return (ushort)crc;
         }
         #endregion
 
