@@ -19,7 +19,7 @@ namespace VelriFen.Globals
         public static float DrawString(Graphics g, PointF pointF, string s, Font font, Brush brush)
         {
             g.DrawString(s, font, brush, pointF);
-            return new SizeF(g.MeasureString(s, font, new PointF(0, 0), StringFormat.GenericDefault)).Width;
+            return g.MeasureString(s, font, new PointF(0, 0), StringFormat.GenericDefault).Width;
         }
 
         /// <summary>
