@@ -202,8 +202,7 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<DateTime> GetDTime(string input)
         {
-            List<string> ls = GetDTimeStr(input);
-            return DTimeStr2DTime(ls);
+            return DTimeStr2DTime(GetDTimeStr(input));
         }
         #endregion
 
@@ -264,8 +263,7 @@ namespace VelriFen.Globals
                         // A full Tag ending in "]" moves the date forward one day, for use as an
                         // exclusive upper bound. Example: 2020-03-01 becomes 2020-03-02.
                         tempDT = txtBox.Tag.ToString().EndsWith("]") ? tempDT.AddDays(1) : tempDT;
-                        string result = String.Format(tagStr.Replace("#", "'"), tempDT.ToString("yyyy-MM-dd").ToLower());
-                        return result;
+                        return String.Format(tagStr.Replace("#", "'"), tempDT.ToString("yyyy-MM-dd").ToLower());
                     }
                     else return "";
                 }
@@ -355,8 +353,7 @@ namespace VelriFen.Globals
             for (int i = 0; i < dgv.ColumnCount; i++)
             {
                 if (!dgvcs[i].Visible) continue;
-                string h = dgvcs[i].HeaderText;
-                sw.Write(h);
+                sw.Write(dgvcs[i].HeaderText);
                 // The separator depends on the column's position rather than on visibility, so a
                 // hidden last column leaves a trailing comma.
                 if (i != dgv.ColumnCount - 1)
@@ -392,8 +389,7 @@ namespace VelriFen.Globals
             StreamWriter sw = new StreamWriter(filePath, false, Encoding.GetEncoding("gb2312"));
             for (int i = 0; i < dgv.ColumnCount; i++)
             {
-                string h = dgv.Columns[i].HeaderText;
-                sw.Write(h);
+                sw.Write(dgv.Columns[i].HeaderText);
                 if (i != dgv.ColumnCount - 1)
                     sw.Write(",");
             }
@@ -555,8 +551,7 @@ namespace VelriFen.Globals
         {
             // Rebuilds the path from its directory and file name, which drops a trailing
             // separator. A root path gives a null directory, and Combine throws.
-            path = Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path));
-            return path;
+            return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path));
         }
         #endregion
 
@@ -565,8 +560,7 @@ namespace VelriFen.Globals
         public static string GetDirPath(string path)
         {
             // Throws when there is no backslash, because LastIndexOf returns -1.
-            int i = path.LastIndexOf('\\');
-            return path.Substring(0, i);
+            return path.Substring(0, path.LastIndexOf('\\'));
         }
         #endregion
 
@@ -613,8 +607,7 @@ namespace VelriFen.Globals
 
                     myBitmap.SetPixel(x, y, Color.FromArgb(avg, avg, avg));
                 }
-            image = (Image)myBitmap;
-            return image;
+            return myBitmap;
         }
         #endregion
 
@@ -756,7 +749,7 @@ namespace VelriFen.Globals
                 ulong ul = uu;
                 for (int i = 0; i < 64; i++)
                 {
-                    ret.Add((ushort)((ulong)ul & (ulong)1));
+                    ret.Add((ushort)(ul & 1));
                     ul = (ul >> 1);
                 }
             }
@@ -790,7 +783,7 @@ namespace VelriFen.Globals
                 ulong ul = lslsUlong[i][0];
                 for (int j = 0; j < 64; j++)
                 {
-                    ret[i][j] = (ushort)((ulong)ul & (ulong)1);
+                    ret[i][j] = (ushort)(ul & 1);
                     ul = (ul >> 1);
                 }
             }
@@ -844,8 +837,7 @@ namespace VelriFen.Globals
 
             myStream.Position = 0;
 
-            object copyObject = myFormatter.Deserialize(myStream);
-            return copyObject;
+            return myFormatter.Deserialize(myStream);
         }
         #endregion
 
@@ -1017,8 +1009,7 @@ namespace VelriFen.Globals
                 ulong ul = ls[0];
                 for (int i = 0; i < 64; i++)
                 {
-                    ushort shortTmp = (ushort)((ulong)ul & (ulong)1);
-                    lsRe.Add(shortTmp);
+                    lsRe.Add((ushort)(ul & 1));
                     ul = ul >> 1;
                 }
             }
@@ -1040,7 +1031,7 @@ namespace VelriFen.Globals
                 ulong temp = ls[0];
                 for (int i = 1; i < 64; i++)
                 {
-                    ulong temp2 = (ulong)ls[i];
+                    ulong temp2 = ls[i];
                     temp2 = temp2 << i;
                     temp = temp | temp2;
                 }
@@ -1488,8 +1479,7 @@ namespace VelriFen.Globals
             }
             // Cuts at the first ".", so "3.9" gives 3. Leading non-digits were already removed.
             if (str.Contains('.')) str = str.Split('.')[0];
-            bool canResult = int.TryParse(str, out result);
-            return canResult;
+            return int.TryParse(str, out result);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1503,8 +1493,7 @@ namespace VelriFen.Globals
                     break;
                 }
             }
-            bool canResult = double.TryParse(str, out result);
-            return canResult;
+            return double.TryParse(str, out result);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool GetFirstUshort(string str, ref ushort result)
@@ -1517,8 +1506,7 @@ namespace VelriFen.Globals
                     break;
                 }
             }
-            bool canResult = ushort.TryParse(str, out result);
-            return canResult;
+            return ushort.TryParse(str, out result);
         }
         #endregion
         #region 类型转换
@@ -1556,7 +1544,7 @@ namespace VelriFen.Globals
         {
             ushort uRetVal;
             uRetVal = BitConverter.ToUInt16(BitConverter.GetBytes(uTmp), 0);
-            uRetVal = (ushort)(uRetVal >> (ushort)8);
+            uRetVal = (ushort)(uRetVal >> 8);
             return (byte)uRetVal;
         }
         #endregion
@@ -2083,35 +2071,35 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort GenCRCCode(byte[] data, int len)
         {
-            uint num1;
-            uint num2;
-            bool flag1;
-            num1 = 0xFFFF;
+            uint crc;
+            uint crcLowBitFlipped;
+            bool bLowBitZero;
+            crc = 0xFFFF;
             // len may be shorter than data.Length so a trailing checksum can be excluded; a len
             // larger than the array throws IndexOutOfRangeException.
             for (int i = 0; i < len; i++)
             {
-                num1 ^= data[i];
+                crc ^= data[i];
                 for (int j = 0; j < 8; j++)
                 {
-                    // num2 is prepared before the low bit is tested; only the branch that takes it
+                    // crcLowBitFlipped is prepared before the low bit is tested; only the branch that takes it
                     // uses its value.
-                    num2 = num1 ^ 1;
-                    flag1 = ((num1 & 1) == 0);
-                    if (!flag1)
+                    crcLowBitFlipped = crc ^ 1;
+                    bLowBitZero = ((crc & 1) == 0);
+                    if (!bLowBitZero)
                     {
-                        num1 = num2;
-                        num1 = num1 >> 1;
-                        num1 ^= 0xA001;
+                        crc = crcLowBitFlipped;
+                        crc = crc >> 1;
+                        crc ^= 0xA001;
                     }
                     else
                     {
-                        num1 = num1 >> 1;
+                        crc = crc >> 1;
                     }
                 }
             }
             // Only the low 16 bits of the uint accumulator are returned.
-            return (ushort)num1;
+            return (ushort)crc;
         }
 
         /// <summary>
@@ -2121,30 +2109,30 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort GenCRCCode(ushort[] data, int len)
         {
-            uint num1;
-            uint num2;
-            bool flag1;
-            num1 = 0xFFFF;
+            uint crc;
+            uint crcLowBitFlipped;
+            bool bLowBitZero;
+            crc = 0xFFFF;
             for (int i = 0; i < len; i++)
             {
-                num1 ^= data[i];
+                crc ^= data[i];
                 for (int j = 0; j < 8; j++)
                 {
-                    num2 = num1 ^ 1;
-                    flag1 = ((num1 & 1) == 0);
-                    if (!flag1)
+                    crcLowBitFlipped = crc ^ 1;
+                    bLowBitZero = ((crc & 1) == 0);
+                    if (!bLowBitZero)
                     {
-                        num1 = num2;
-                        num1 = num1 >> 1;
-                        num1 ^= 0xA001;
+                        crc = crcLowBitFlipped;
+                        crc = crc >> 1;
+                        crc ^= 0xA001;
                     }
                     else
                     {
-                        num1 = num1 >> 1;
+                        crc = crc >> 1;
                     }
                 }
             }
-            return (ushort)num1;
+            return (ushort)crc;
         }
         #endregion
 
@@ -2205,7 +2193,7 @@ namespace VelriFen.Globals
             string queryStr = GetQueryStr(dt, colName, value);
             if (string.IsNullOrWhiteSpace(queryStr)) return null;
             // Returns null when the column or value gives no query string.
-            return dt.Select(queryStr) as DataRow[];
+            return dt.Select(queryStr);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -2262,8 +2250,7 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DataRow DTAddRow(DataTable dt, DataRow dr)
         {
-            DataRow drRet = dt.Rows.Add(CopyDataRow(dr).ItemArray);
-            return drRet;
+            return dt.Rows.Add(CopyDataRow(dr).ItemArray);
         }
         #endregion
 
@@ -2531,8 +2518,7 @@ namespace VelriFen.Globals
         public static Hashtable GetCodeAndStrFromEnum(Type eType, string leftCut, ResourceCulture res)
         {
             Hashtable dic = new Hashtable();
-            Type localType = eType;
-            Array arr = Enum.GetNames(localType);
+            Array arr = Enum.GetNames(eType);
             foreach (string ss in arr)
             {
                 string key = ss.Replace(leftCut, "").Trim();
@@ -2619,7 +2605,7 @@ namespace VelriFen.Globals
         public static void BindDDLWithObjArr(ComboBox ddl, object[] arr, int arrLen, object defaultValue, string DisplyName, string ValueName)
         {
             ddl.DataSource = null;
-            if ((arr as object[]).Length == 0)
+            if (arr.Length == 0)
             {
                 ddl.DataSource = new object[0];
                 return;
@@ -2673,11 +2659,11 @@ namespace VelriFen.Globals
                 {
                     if (!EqualLsNoOrder(objA[i] as IList, objB[i] as IList)) return false;
                 }
-                else if ((from bb in (objB as IList).OfType<object>() where bb.ToString() == objA[i].ToString() select bb).Count() != 1) return false;
+                else if ((from bb in objB.OfType<object>() where bb.ToString() == objA[i].ToString() select bb).Count() != 1) return false;
             if (typeof(IList).IsInstanceOfType(objA[0])) return true;
             foreach (object oo in objA)
             {
-                if ((from bb in (objB as IList).OfType<object>() where bb.ToString() == oo.ToString() select bb).Count() != 1) return false;
+                if ((from bb in objB.OfType<object>() where bb.ToString() == oo.ToString() select bb).Count() != 1) return false;
             }
             return true;
         }
@@ -2991,14 +2977,12 @@ namespace VelriFen.Globals
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static object ReflectionObj(string assemlyTypeName)
         {
-            object obj = Assembly.GetExecutingAssembly().CreateInstance(assemlyTypeName);
-            return obj;
+            return Assembly.GetExecutingAssembly().CreateInstance(assemlyTypeName);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Type ReflectionType(string assemlyTypeName)
         {
-            Type t = Type.GetType(assemlyTypeName);
-            return t;
+            return Type.GetType(assemlyTypeName);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetReflectInfo(object obj)
@@ -3043,8 +3027,7 @@ namespace VelriFen.Globals
                 {
                     double k = (ys[i] - ys[i - 1]) / (xs[i] - xs[i - 1]);
                     double b = (xs[i - 1] * ys[i] - xs[i] * ys[i - 1]) / (xs[i - 1] - xs[i]);
-                    double xValue = (yValue - b) / k;
-                    return xValue;
+                    return (yValue - b) / k;
                 }
             }
             return xs[xs.Count - 1];
@@ -3114,8 +3097,7 @@ namespace VelriFen.Globals
             double d = 0;
             // Divides by the scale parsed back from text. If that parse fails, 10 is used.
             d = GetFirstDouble(scale + "", ref d) ? d : 10;
-            string s = (value / d).ToString();
-            return s;
+            return (value / d).ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
