@@ -89,8 +89,8 @@ namespace VelriFen.Globals
             // Splits "(a)&(b)|(c)" into operands a, b, c and operators ")&(" and ")|(".
             while (expression.Length > 0)
             {
-                int indexAnd = expression.IndexOf(")&(");//And
-                int indexOr = expression.IndexOf(")|(");//Or
+                int indexAnd = expression.IndexOf(")&(");
+                int indexOr = expression.IndexOf(")|(");
                 if (indexOr != -1 && indexOr < indexAnd) indexAnd = -1;//先出现的操作符先分割
 
                 if (indexAnd == -1 && indexOr == -1)
@@ -247,8 +247,8 @@ namespace VelriFen.Globals
 
             while (expression.Length > 0)
             {
-                int indexAnd = expression.IndexOf(")&(");//And
-                int indexOr = expression.IndexOf(")|(");//Or
+                int indexAnd = expression.IndexOf(")&(");
+                int indexOr = expression.IndexOf(")|(");
                 if (indexOr != -1 && indexOr < indexAnd) indexAnd = -1;//先出现的操作符先分割
 
                 if (indexAnd == -1 && indexOr == -1)
