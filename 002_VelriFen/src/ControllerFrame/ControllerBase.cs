@@ -694,7 +694,7 @@ namespace VelriFen.ControllerFrame
                     && (ma.status.DataTransfer)
                     )
                 {
-                    SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                    SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                     // The modal box blocks this handler until dismissed, so the Tag-specific sends
                     // wait for the user.
                     MessageBox.Show(StrRes.GetString("ButtonStrJobWillBeStop"));
@@ -702,13 +702,13 @@ namespace VelriFen.ControllerFrame
                 switch ((btn as UCs.CusButton).ButtonTag)
                 {
                     case 1:
-                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                         break;
                     case 2:
                         break;
                     case 3:
-                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
-                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                         if (
                             ((ma.status.Common) || (ma.status.Debug))
                             && (ma.status.DataTransfer)
@@ -729,7 +729,7 @@ namespace VelriFen.ControllerFrame
                 ((btn as UCs.CusButton).ButtonTag) == 1
                 )
             {
-                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 1);
                 msgT0.PropertiesClear();
                 msgT0.PropertyAdd("sortVer", ma.SortVer);
@@ -740,14 +740,14 @@ namespace VelriFen.ControllerFrame
                 ((btn as UCs.CusButton).ButtonTag) == 3
                 )
             {
-                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 1);
                 msgT0.PropertiesClear();
                 msgT0.PropertyAdd("sortVer", ma.SortVer);
                 BroadMsgToOtherControllers(msgT0);
                 mems.mainForm.BroadcastMsg(msgT0);
 
-                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 2);
                 msgT0.PropertiesClear();
                 msgT0.PropertyAdd("sortVer", ma.SortVer);

@@ -598,7 +598,7 @@ namespace VelriFen.ControllerFrame
 		/// <summary>
 		/// 发往别的进程或通讯流程的消息管道
 		/// </summary>
-		public IMsgBroadCastor exchange00k;
+		public IMsgBroadCastor commMsgPipe;
 		/// <summary>
 		/// 控件字典按地址的登记
 		/// </summary>

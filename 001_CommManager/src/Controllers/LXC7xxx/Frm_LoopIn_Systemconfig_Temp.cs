@@ -275,7 +275,7 @@ namespace CommManager.Controllers.LXC7xxx
 		/// </summary>
 		public void SendCoMsg(List<JiaoZhunFlowEle> list, afterProcess postProc, object para)
 		{
-			mems.exchange00k.BroadcastMsg(new JiaoZhunFlow { MsgContent = list, PostProcessor = postProc, Para = para });
+			mems.commMsgPipe.BroadcastMsg(new JiaoZhunFlow { MsgContent = list, PostProcessor = postProc, Para = para });
 		}
 
 		/// <summary>

@@ -65,7 +65,7 @@ namespace CommManager.CusCls.LXC
 			Bus.Con = con;
 			Bus.LoopTime = loopTime;
 			con.MsgToOtherController = Bus;
-			mems.exchange00k = Bus;
+			mems.commMsgPipe = Bus;
 			Bus.Start();
 		}
 
