@@ -99,12 +99,12 @@ namespace VelriFen.ControllerFrame
                     ((MemAddress)ctrlDicSignal["memAddress"]).ValueT.Value = (ulong)((ComboBox)sender).SelectedIndex;
                     SendMemChangeMsg(ctrlDicSignal, sender);
 
-                    CMsg msgT0 = new CMsg();
-                    msgT0.type = CMsg.enumType.DicSortVerChanged;
-                    msgT0.from = ctrlDicSignal["memAddress"];
-                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerMachineDefault")));
-                    BroadMsgToOtherControllers(msgT0);
-                    mems.mainForm.BroadcastMsg(msgT0);
+                    CMsg sortVerMsg = new CMsg();
+                    sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
+                    sortVerMsg.from = ctrlDicSignal["memAddress"];
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    BroadMsgToOtherControllers(sortVerMsg);
+                    mems.mainForm.BroadcastMsg(sortVerMsg);
                 }
             }
             #endregion

@@ -584,10 +584,10 @@ namespace VelriFen.ControllerFrame
             MemAddress ma;
             ma = (MemAddress)ctrlDic["memAddress"];
 
-            CMsg msgT0;
-            msgT0 = new CMsg();
-            msgT0.type = CMsg.enumType.DicSortVerChanged;
-            msgT0.from = ma;
+            CMsg sortVerMsg;
+            sortVerMsg = new CMsg();
+            sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
+            sortVerMsg.from = ma;
             if (((MemAddress)ctrlDic["memAddress"]).ValueT.Offset != 0)
             {
             }
@@ -614,7 +614,7 @@ namespace VelriFen.ControllerFrame
             if (uiElePsr.JustWrite(ctrlDic))
             {
                 ma.AutoSortVer();
-                msgT0.PropertiesClear();
+                sortVerMsg.PropertiesClear();
                 // After AutoSortVer, SortVer 2 again suppresses the send and announces
                 // "VerMachineDefault". Any other version announces "VerNoChanged".
                 if (ma.SortVer == 2)
@@ -623,15 +623,15 @@ namespace VelriFen.ControllerFrame
                     ma.status.DataTransfer = false;
                     SendMemChangeMsgDependFlag(ctrlDic, cmb);
                     ((MemAddress)ctrlDic["memAddress"]).status.DataTransfer = old;
-                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
                 }
                 else
                 {
-                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerNoChanged")));
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerNoChanged")));
                 }
-                // Other controllers get a copy, and the main form gets msgT0 itself.
-                BroadMsgToOtherControllers(msgT0);
-                mems.mainForm.BroadcastMsg(msgT0);
+                // Other controllers get a copy, and the main form gets sortVerMsg itself.
+                BroadMsgToOtherControllers(sortVerMsg);
+                mems.mainForm.BroadcastMsg(sortVerMsg);
             }
         }
         #endregion
@@ -666,10 +666,10 @@ namespace VelriFen.ControllerFrame
             MemAddress ma;
             ma = (MemAddress)ctrlDic["memAddress"];
 
-            CMsg msgT0;
-            msgT0 = new CMsg();
-            msgT0.type = CMsg.enumType.DicSortVerChanged;
-            msgT0.from = ma;
+            CMsg sortVerMsg;
+            sortVerMsg = new CMsg();
+            sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
+            sortVerMsg.from = ma;
 
             // AutoSortVer runs before the value is written, and verOri keeps that result for the
             // branch below.
@@ -731,10 +731,10 @@ namespace VelriFen.ControllerFrame
             {
                 SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 1);
-                msgT0.PropertiesClear();
-                msgT0.PropertyAdd("sortVer", ma.SortVer);
-                BroadMsgToOtherControllers(msgT0);
-                mems.mainForm.BroadcastMsg(msgT0);
+                sortVerMsg.PropertiesClear();
+                sortVerMsg.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(sortVerMsg);
+                mems.mainForm.BroadcastMsg(sortVerMsg);
             }
             if (
                 ((btn as UCs.CusButton).ButtonTag) == 3
@@ -742,17 +742,17 @@ namespace VelriFen.ControllerFrame
             {
                 SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 1);
-                msgT0.PropertiesClear();
-                msgT0.PropertyAdd("sortVer", ma.SortVer);
-                BroadMsgToOtherControllers(msgT0);
-                mems.mainForm.BroadcastMsg(msgT0);
+                sortVerMsg.PropertiesClear();
+                sortVerMsg.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(sortVerMsg);
+                mems.mainForm.BroadcastMsg(sortVerMsg);
 
                 SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 2);
-                msgT0.PropertiesClear();
-                msgT0.PropertyAdd("sortVer", ma.SortVer);
-                BroadMsgToOtherControllers(msgT0);
-                mems.mainForm.BroadcastMsg(msgT0); 
+                sortVerMsg.PropertiesClear();
+                sortVerMsg.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(sortVerMsg);
+                mems.mainForm.BroadcastMsg(sortVerMsg); 
             }
             ((UCs.CusButton)btn).DialogResult = DialogResult.Cancel;
         }

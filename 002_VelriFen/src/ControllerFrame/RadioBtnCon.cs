@@ -73,7 +73,7 @@ namespace VelriFen.ControllerFrame
                 Trace.WriteLine(String.Format(">>RadioBtnCon_CC{0}:({1})", DateTime.Now.Ticks, ctrl.Name));
                 System.Collections.Hashtable ctrlDicSignal = ctrlDics[ctrl];
                 ((MemAddress)ctrlDicSignal["memAddress"]).SortVer = 2;
-                CMsg msgT0;
+                CMsg sortVerMsg;
                 if (((RadioButton)ctrl).Checked == true)
                 {
                     UIValidateMan.SetFactorVer(ValidateProcessMan.EnumFactorVer.RadioButtonCheckUp);
@@ -97,12 +97,12 @@ namespace VelriFen.ControllerFrame
                     }
                     SendMemChangeMsgDependFlag(ctrlDicSignal, (object)ctrl);
 
-                    msgT0 = new CMsg();
-                    msgT0.type = CMsg.enumType.DicSortVerChanged;
-                    msgT0.from = ctrlDicSignal["memAddress"];
-                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
-                    BroadMsgToOtherControllers(msgT0);
-                    mems.mainForm.BroadcastMsg(msgT0);
+                    sortVerMsg = new CMsg();
+                    sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
+                    sortVerMsg.from = ctrlDicSignal["memAddress"];
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    BroadMsgToOtherControllers(sortVerMsg);
+                    mems.mainForm.BroadcastMsg(sortVerMsg);
 
                     if (!uiElePsr.JustWrite(ctrlDicSignal))
                     {
@@ -134,12 +134,12 @@ namespace VelriFen.ControllerFrame
                     }
                     SendMemChangeMsgDependFlag(ctrlDicSignal, (object)ctrl);
 
-                    msgT0 = new CMsg();
-                    msgT0.type = CMsg.enumType.DicSortVerChanged;
-                    msgT0.from = ctrlDicSignal["memAddress"];
-                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
-                    BroadMsgToOtherControllers(msgT0);
-                    mems.mainForm.BroadcastMsg(msgT0);
+                    sortVerMsg = new CMsg();
+                    sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
+                    sortVerMsg.from = ctrlDicSignal["memAddress"];
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    BroadMsgToOtherControllers(sortVerMsg);
+                    mems.mainForm.BroadcastMsg(sortVerMsg);
                     // Only write-only controls whose address is still at VERINITIAL rerun ParaIn and force the
                     // button unchecked.
                     if (uiElePsr.JustWrite(ctrlDicSignal) &&((MemAddress)ctrlDicSignal["memAddress"]).SortVer ==helpers.CGlobalConst.VERINITIAL)
