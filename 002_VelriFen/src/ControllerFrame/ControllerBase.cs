@@ -68,13 +68,13 @@ namespace VelriFen.ControllerFrame
             {
                 uiElePsr.AddUIEle((string)ctrlDic["UIRef.id"], null, ctrl);
             }
-            string memT0;
+            string group;
             if (ctrlDic.ContainsKey("instanceName"))
             {
                 string objID = (string)ctrlDic["instanceName"];
                 {
-                    memT0 = "UIRef.";
-                    uiElePsr.AddUIEle(memT0, objID, ctrl);
+                    group = "UIRef.";
+                    uiElePsr.AddUIEle(group, objID, ctrl);
                 }
                 if (objID.Length <= 1)
                 {
@@ -88,11 +88,11 @@ namespace VelriFen.ControllerFrame
                     objID = "null." + objID;
                     index = objID.LastIndexOf('.');
                 }
-                memT0 = objID.Substring(0, index);
-                string memT1 = objID.Substring(index + 1, objID.Length - index - 1);
+                group = objID.Substring(0, index);
+                string member = objID.Substring(index + 1, objID.Length - index - 1);
                 // A trailing dot gives an empty member name. Example: "axis." maps to
                 // uiElePsr["axis"][""].
-                uiElePsr[memT0][memT1] = ctrl;
+                uiElePsr[group][member] = ctrl;
             }
         }
         public virtual void InvokeAfterProcessOnMainForm(afterProcess processor, object para, object retPara)
@@ -130,13 +130,13 @@ namespace VelriFen.ControllerFrame
             {
                 uiElePsr.RemoveUIEle((string)ctrlDic["UIRef.id"]);
             }
-            string memT0;
+            string group;
             if (ctrlDic.ContainsKey("instanceName"))
             {
                 string objID = (string)ctrlDic["instanceName"];
                 {
-                    memT0 = "UIRef.";
-                    uiElePsr.RemoveUIEle(memT0 + objID);
+                    group = "UIRef.";
+                    uiElePsr.RemoveUIEle(group + objID);
                 }
 
                 if (objID.Length <= 1)
@@ -149,9 +149,9 @@ namespace VelriFen.ControllerFrame
                     objID = "null." + objID;
                     index = objID.LastIndexOf('.');
                 }
-                memT0 = objID.Substring(0, index);
-                string memT1 = objID.Substring(index + 1, objID.Length - index - 1);
-                uiElePsr[memT0].RemoveUIEle( memT1);
+                group = objID.Substring(0, index);
+                string member = objID.Substring(index + 1, objID.Length - index - 1);
+                uiElePsr[group].RemoveUIEle( member);
             }
         }
         public IMsgBroadCastor MsgToOtherController
