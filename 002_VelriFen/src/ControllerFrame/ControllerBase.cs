@@ -109,7 +109,7 @@ namespace VelriFen.ControllerFrame
         public virtual void RemoveControl(Control ctrl)
         {
             RemoveUIEle(ctrl);
-            foreach (Control c in (ctrl as Control).Controls)
+            foreach (Control c in ctrl.Controls)
             {
                 RemoveControl(c);
             }
@@ -166,7 +166,7 @@ namespace VelriFen.ControllerFrame
             // on msg itself.
             if (msgToOtherController != null)
             {
-                CMsg msgT = (msg as CMsg).Copy();
+                CMsg msgT = msg.Copy();
                 msgT.to = null;
                 msgToOtherController.BroadcastMsg(msgT);
             }

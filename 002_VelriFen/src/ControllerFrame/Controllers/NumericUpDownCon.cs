@@ -62,7 +62,7 @@ namespace VelriFen.ControllerFrame.Controllers {
       CMsg msg;
       ctrlDic = InfoDics.GetCtrlConfigDic(sbar, ParentFlow.ModCode);
       msg = MsgGenerator.Instance().GenMemChangedMsg(sbar, this, true, ranges, ranges, ctrlDic);
-      msgBc = ParentFlow as IMsgBroadCastor;
+      msgBc = ParentFlow;
       msgBc.AddMsg(msg);
       ParentFlow.BroadcastMsg();
     }

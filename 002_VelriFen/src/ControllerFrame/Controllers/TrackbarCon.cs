@@ -113,7 +113,7 @@ namespace VelriFen.ControllerFrame.Controllers
             GM.ThrowOnFalse(note == null || note is ThreadSafeNote);
             Hashtable ht = null;
             if (note != null)
-                ht = (note as ThreadSafeNote).CtxtData();
+                ht = note.CtxtData();
             mr.SetMemberValue(text, ht);
         }
 
