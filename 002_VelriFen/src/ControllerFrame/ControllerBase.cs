@@ -623,11 +623,11 @@ namespace VelriFen.ControllerFrame
                     ma.status.DataTransfer = false;
                     SendMemChangeMsgDependFlag(ctrlDic, cmb);
                     ((MemAddress)ctrlDic["memAddress"]).status.DataTransfer = old;
-                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerMachineDefault")));
                 }
                 else
                 {
-                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerNoChanged")));
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerNoChanged")));
                 }
                 // Other controllers get a copy, and the main form gets sortVerMsg itself.
                 BroadMsgToOtherControllers(sortVerMsg);

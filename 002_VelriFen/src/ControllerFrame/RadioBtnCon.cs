@@ -100,7 +100,7 @@ namespace VelriFen.ControllerFrame
                     sortVerMsg = new CMsg();
                     sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
                     sortVerMsg.from = ctrlDicSignal["memAddress"];
-                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerMachineDefault")));
                     BroadMsgToOtherControllers(sortVerMsg);
                     mems.mainForm.BroadcastMsg(sortVerMsg);
 
@@ -137,7 +137,7 @@ namespace VelriFen.ControllerFrame
                     sortVerMsg = new CMsg();
                     sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
                     sortVerMsg.from = ctrlDicSignal["memAddress"];
-                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerMachineDefault")));
                     BroadMsgToOtherControllers(sortVerMsg);
                     mems.mainForm.BroadcastMsg(sortVerMsg);
                     // Only write-only controls whose address is still at VERINITIAL rerun ParaIn and force the
