@@ -16,11 +16,7 @@ namespace VelriFen.ControllerFrame.MemBaseEx.Controllers
 		/// </summary>
 		protected override string GetText(Hashtable ctrlDic)
 		{
-            string strOut = "";
-
-            strOut = base.GetText(ctrlDic);
-
-            return strOut;
+            return base.GetText(ctrlDic);
 		}
 	}
 }

@@ -147,11 +147,7 @@ namespace VelriFen.ControllerFrame.MemBaseEx.ControllersLocal
         //根据C1获取B1数值
         public override double ComputeNB1fromNC1(object sender, SubGroup sg)
         {
-            double NB1 = 0;
-            NB1 = Math.Round(ValueOf(sender) / Factor(sg));
-
-
-            return NB1;
+            return Math.Round(ValueOf(sender) / Factor(sg));
         }
 
         //前台控件先按照C1和B1进行绘制，待数字框和滑块呢小数值发生变化再发送指令
