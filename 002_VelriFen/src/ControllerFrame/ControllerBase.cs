@@ -68,13 +68,13 @@ namespace VelriFen.ControllerFrame
             {
                 uiElePsr.AddUIEle((string)ctrlDic["UIRef.id"], null, ctrl);
             }
-            string memT0;
+            string group;
             if (ctrlDic.ContainsKey("instanceName"))
             {
                 string objID = (string)ctrlDic["instanceName"];
                 {
-                    memT0 = "UIRef.";
-                    uiElePsr.AddUIEle(memT0, objID, ctrl);
+                    group = "UIRef.";
+                    uiElePsr.AddUIEle(group, objID, ctrl);
                 }
                 if (objID.Length <= 1)
                 {
@@ -88,11 +88,11 @@ namespace VelriFen.ControllerFrame
                     objID = "null." + objID;
                     index = objID.LastIndexOf('.');
                 }
-                memT0 = objID.Substring(0, index);
-                string memT1 = objID.Substring(index + 1, objID.Length - index - 1);
+                group = objID.Substring(0, index);
+                string member = objID.Substring(index + 1, objID.Length - index - 1);
                 // A trailing dot gives an empty member name. Example: "axis." maps to
                 // uiElePsr["axis"][""].
-                uiElePsr[memT0][memT1] = ctrl;
+                uiElePsr[group][member] = ctrl;
             }
         }
         public virtual void InvokeAfterProcessOnMainForm(afterProcess processor, object para, object retPara)
@@ -109,7 +109,7 @@ namespace VelriFen.ControllerFrame
         public virtual void RemoveControl(Control ctrl)
         {
             RemoveUIEle(ctrl);
-            foreach (Control c in (ctrl as Control).Controls)
+            foreach (Control c in ctrl.Controls)
             {
                 RemoveControl(c);
             }
@@ -130,13 +130,13 @@ namespace VelriFen.ControllerFrame
             {
                 uiElePsr.RemoveUIEle((string)ctrlDic["UIRef.id"]);
             }
-            string memT0;
+            string group;
             if (ctrlDic.ContainsKey("instanceName"))
             {
                 string objID = (string)ctrlDic["instanceName"];
                 {
-                    memT0 = "UIRef.";
-                    uiElePsr.RemoveUIEle(memT0 + objID);
+                    group = "UIRef.";
+                    uiElePsr.RemoveUIEle(group + objID);
                 }
 
                 if (objID.Length <= 1)
@@ -149,9 +149,9 @@ namespace VelriFen.ControllerFrame
                     objID = "null." + objID;
                     index = objID.LastIndexOf('.');
                 }
-                memT0 = objID.Substring(0, index);
-                string memT1 = objID.Substring(index + 1, objID.Length - index - 1);
-                uiElePsr[memT0].RemoveUIEle( memT1);
+                group = objID.Substring(0, index);
+                string member = objID.Substring(index + 1, objID.Length - index - 1);
+                uiElePsr[group].RemoveUIEle( member);
             }
         }
         public IMsgBroadCastor MsgToOtherController
@@ -166,7 +166,7 @@ namespace VelriFen.ControllerFrame
             // on msg itself.
             if (msgToOtherController != null)
             {
-                CMsg msgT = (msg as CMsg).Copy();
+                CMsg msgT = msg.Copy();
                 msgT.to = null;
                 msgToOtherController.BroadcastMsg(msgT);
             }
@@ -584,10 +584,10 @@ namespace VelriFen.ControllerFrame
             MemAddress ma;
             ma = (MemAddress)ctrlDic["memAddress"];
 
-            CMsg msgT0;
-            msgT0 = new CMsg();
-            msgT0.type = CMsg.enumType.DicSortVerChanged;
-            msgT0.from = ma;
+            CMsg sortVerMsg;
+            sortVerMsg = new CMsg();
+            sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
+            sortVerMsg.from = ma;
             if (((MemAddress)ctrlDic["memAddress"]).ValueT.Offset != 0)
             {
             }
@@ -614,7 +614,7 @@ namespace VelriFen.ControllerFrame
             if (uiElePsr.JustWrite(ctrlDic))
             {
                 ma.AutoSortVer();
-                msgT0.PropertiesClear();
+                sortVerMsg.PropertiesClear();
                 // After AutoSortVer, SortVer 2 again suppresses the send and announces
                 // "VerMachineDefault". Any other version announces "VerNoChanged".
                 if (ma.SortVer == 2)
@@ -623,15 +623,15 @@ namespace VelriFen.ControllerFrame
                     ma.status.DataTransfer = false;
                     SendMemChangeMsgDependFlag(ctrlDic, cmb);
                     ((MemAddress)ctrlDic["memAddress"]).status.DataTransfer = old;
-                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerMachineDefault")));
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerMachineDefault")));
                 }
                 else
                 {
-                    msgT0.PropertyAdd("sortVer", Globals.IntShort.GetMem((int)env.state.DicSortVer.GetMem("VerNoChanged")));
+                    sortVerMsg.PropertyAdd("sortVer", Globals.IntShort.GetMem(env.state.DicSortVer.GetMem("VerNoChanged")));
                 }
-                // Other controllers get a copy, and the main form gets msgT0 itself.
-                BroadMsgToOtherControllers(msgT0);
-                mems.mainForm.BroadcastMsg(msgT0);
+                // Other controllers get a copy, and the main form gets sortVerMsg itself.
+                BroadMsgToOtherControllers(sortVerMsg);
+                mems.mainForm.BroadcastMsg(sortVerMsg);
             }
         }
         #endregion
@@ -666,10 +666,10 @@ namespace VelriFen.ControllerFrame
             MemAddress ma;
             ma = (MemAddress)ctrlDic["memAddress"];
 
-            CMsg msgT0;
-            msgT0 = new CMsg();
-            msgT0.type = CMsg.enumType.DicSortVerChanged;
-            msgT0.from = ma;
+            CMsg sortVerMsg;
+            sortVerMsg = new CMsg();
+            sortVerMsg.type = CMsg.enumType.DicSortVerChanged;
+            sortVerMsg.from = ma;
 
             // AutoSortVer runs before the value is written, and verOri keeps that result for the
             // branch below.
@@ -694,7 +694,7 @@ namespace VelriFen.ControllerFrame
                     && (ma.status.DataTransfer)
                     )
                 {
-                    SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                    SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                     // The modal box blocks this handler until dismissed, so the Tag-specific sends
                     // wait for the user.
                     MessageBox.Show(StrRes.GetString("ButtonStrJobWillBeStop"));
@@ -702,13 +702,13 @@ namespace VelriFen.ControllerFrame
                 switch ((btn as UCs.CusButton).ButtonTag)
                 {
                     case 1:
-                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                         break;
                     case 2:
                         break;
                     case 3:
-                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
-                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
+                        SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                         if (
                             ((ma.status.Common) || (ma.status.Debug))
                             && (ma.status.DataTransfer)
@@ -729,30 +729,30 @@ namespace VelriFen.ControllerFrame
                 ((btn as UCs.CusButton).ButtonTag) == 1
                 )
             {
-                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 1);
-                msgT0.PropertiesClear();
-                msgT0.PropertyAdd("sortVer", ma.SortVer);
-                BroadMsgToOtherControllers(msgT0);
-                mems.mainForm.BroadcastMsg(msgT0);
+                sortVerMsg.PropertiesClear();
+                sortVerMsg.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(sortVerMsg);
+                mems.mainForm.BroadcastMsg(sortVerMsg);
             }
             if (
                 ((btn as UCs.CusButton).ButtonTag) == 3
                 )
             {
-                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 1);
-                msgT0.PropertiesClear();
-                msgT0.PropertyAdd("sortVer", ma.SortVer);
-                BroadMsgToOtherControllers(msgT0);
-                mems.mainForm.BroadcastMsg(msgT0);
+                sortVerMsg.PropertiesClear();
+                sortVerMsg.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(sortVerMsg);
+                mems.mainForm.BroadcastMsg(sortVerMsg);
 
-                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.exchange00k);
+                SendMemChangeMsgDependFlag(ctrlDic, btn, btn, mems.commMsgPipe);
                 ma.AutoSortVer(OpValType.Write2Plc, 2);
-                msgT0.PropertiesClear();
-                msgT0.PropertyAdd("sortVer", ma.SortVer);
-                BroadMsgToOtherControllers(msgT0);
-                mems.mainForm.BroadcastMsg(msgT0); 
+                sortVerMsg.PropertiesClear();
+                sortVerMsg.PropertyAdd("sortVer", ma.SortVer);
+                BroadMsgToOtherControllers(sortVerMsg);
+                mems.mainForm.BroadcastMsg(sortVerMsg); 
             }
             ((UCs.CusButton)btn).DialogResult = DialogResult.Cancel;
         }

@@ -1,133 +1,37 @@
-using System;
+using VelriFen.ControllerFrame.Controllers;
 using System.Collections;
-using System.Windows.Forms;
+using VelriFen.ControllerFrame.WorkEnvironment;
 using VelriFen.WorkFlow;
+using VelriFen.LittleDB;
 using VelriFen.Globals;
-using VelriFen.ControllerFrame.MemUIRefEx;
-using VelriFen.ControllerFrame.MemBaseEx;
 using VelriFen.ControllerFrame.UIValidate;
-using VelriFen.ControllerFrame.Interface;
-using VelriFen.LittleDB.MemDB;
-
-using MyIvTextBoxNameSpace;
-using VelriFen.ControllerFrame.MemBaseEx.DRDisplay.Controllers;
-using AppCommonClassLibrary.AppCommonClass;
-using Spring.Context;
+using System.Windows.Forms;
+using VelriFen.UCs;
 namespace VelriFen.ControllerFrame.Controllers
 {
-    namespace ConRefObj
-    {
-        /// <summary>
-        /// Formats a memory value as label text. Other controllers reuse it through
-        /// IGetTextFromHashTable.
-        /// </summary>
-        public class LabelViewCon : MemChangedCon,IGetTextFromHashTable
-        {
-            public override void AddUIEle(object ctrl, Hashtable ctrlDic)
-            {
-                // Any SortVer set earlier on a label's address is overwritten with 2 before
-                // registration.
-                if (ctrl is Label)
-                {
-                    (ctrlDic["memAddress"] as MemAddress).SortVer = 2;
-                }
-                base.AddUIEle(ctrl, ctrlDic);
-            }
-            public override void MsgHandlerBody(CMsg msg)                
-            {
-                switch (msg.type)
-                {
-                    case CMsg.enumType.MemChanged:
-                        {
-                            System.Collections.Hashtable ctrlDic = ((MemChangedMsg)msg).ctrlDic;
-                            if (ctrlDic == null) return;
-                            // ctrlDics is null until UpdateCtrlDic has run, and then no label is
-                            // updated.
-                            System.Collections.Generic.Dictionary<object, Hashtable> dic = ctrlDics;
-                            if (dic == null)
-                            {
-                                return;
-                            }
-                            foreach (object ctrl in dic.Keys)
-                            {
-                                if (ctrlDics[ctrl]["memAddress"] == ctrlDic["memAddress"] && IsBoundToMe(ctrl))
-                                {
-                                    MemChangedControl(ctrl, ctrlDics[ctrl]);
-                                }
-                            }
-                            break;
-                        }
-                    default:
-                        {
-                            break;
-                        }
-                }
-            }
-            #region UI Changed Response
-            protected override void MemChangedControl(object ctrl, System.Collections.Hashtable ctrlDic)
-            {
-                if (
-                    ctrl is Label
-                    )
-                {
-                    (ctrl as Label).Text = GetTextFromCtrlDic(ctrlDic);
-                }
-            }
-            /// <summary>
-            /// 控件表的地址在当前寄存器配置里的定义单元，memVal为地址的值；没有定义时为null
-            /// </summary>
-            protected MemUnit memUnit;
-
-
-
-            #region DataIO
-            /// <summary>
-            /// A "&lt;runtime type name&gt;Format" entry in ctrlDic overrides all other formatting.
-            /// Example: a LabelViewDateTime looks for "LabelViewDateTimeFormat". Otherwise Base64
-            /// types go to "DicFormatFunc0.ByBase64" and all others to DRFashion.FormatValue with
-            /// dataIOType.
-            /// </summary>
-            protected virtual string GetText(System.Collections.Hashtable ctrlDic)
-            {
-                MemAddress mdrs = ((MemAddress)ctrlDic["memAddress"]);
-                string formatOut;
-                // ValueT里已是经地址格式换算的值（总线、AddUIEle换算过），不再换算
-                ulong? value = mdrs.ValueT.Value;
-                // 没有dataIOType时按0（十进制）显示
-                TxtBoxDecimalType dataIOType = (TxtBoxDecimalType)Convert.ToInt32(ctrlDic["dataIOType"]);
-                if (!ctrlDic.Contains(this.GetType().Name + "Format"))
-                {
-                    if (dataIOType == TxtBoxDecimalType.Base64)
-                    {
-                        formatFuncRouteToBase64 func = (formatFuncRouteToBase64)
-                        mems.GetMem("DicFormatFunc0.ByBase64");
-                        formatOut = (string)func(mems, value.Value.ToString(), null);
-                    }
-                    else
-                    {
-                        formatOut = DRFashion.FormatValue(value.Value, dataIOType);
-                    }
-                }
-                else
-                {
-                    formatOut = (string)((IGetFormatHandler)ctrlDic[this.GetType().Name + "Format"]).
-                        FormatHandler(mdrs.ValueT.Value.Value.ToString());
-                }
-                return formatOut;
-            }
-            #endregion
-            #endregion
-            #region implement iinterface
-            public string GetTextFromCtrlDic(System.Collections.Hashtable ctrlDic)
-            {
-                memUnit = MemAndCfgFileInteract.GetMemUnit(ctrlDic, mems);
-                if (memUnit != null)
-                {
-                    memUnit.memVal = ((MemAddress)ctrlDic["memAddress"]).ValueT.Value ?? 0;
-                }
-                return GetText(ctrlDic);
-            }
-            #endregion
-        }
-    }
+	///<summary>
+	///<para>实现Label的Text属性显示，其第一行显示地址名字，第二行显示值</para>
+	///<para>通过这样一个控制器将数据库从这种显示控件剥离出来</para>
+	///<para>这样做的好处就在于数据与控件分离得更加清楚</para>
+	///<para>如果想再做其他界面显示，也会相对容易</para>
+	///<para>为此，必须增加通过一个Hashtable将quickReceiver，以及subCtrlname作为参数增加到Ctrl的实现</para>
+	///</summary>
+	public class LabelViewCon : VelriFen.ControllerFrame.Controllers.ConRefObj.LabelViewCon
+	{
+		/// <summary>
+		/// Builds the label text from the controller parameters in ctrlDic.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		protected override string GetText(Hashtable ctrlDic)
+		{
+            // 名字：寄存器定义单元的同义符，没有定义时为地址的说明或地址本身
+            MemAddress ma = (MemAddress)ctrlDic["memAddress"];
+            string name = memUnit != null ? memUnit.sign : (ma.Info ?? ma.ToString());
+            return name + "\n" + base.GetText(ctrlDic);
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public LabelViewCon()
+		{
+		}
+	}
 }
