@@ -57,7 +57,7 @@ namespace CommManager.CusCls.LXC
 		}
 
 		/// <summary>
-		/// 总线读写mems，经con刷新控件并显示链接状态；控件改了的寄存器由con、其余的写请求经mems.exchange00k交给总线
+		/// 总线读写mems，经con刷新控件并显示链接状态；控件改了的寄存器由con、其余的写请求经mems.commMsgPipe交给总线
 		/// </summary>
 		public void Start(MemsManager mems, ModbusBusCon con, IWorkAndRet loopTime)
 		{
