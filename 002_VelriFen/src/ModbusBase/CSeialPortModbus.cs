@@ -273,7 +273,7 @@ namespace VelriFen.ModbusBase
         /// </summary>
         public void SendData(object data)
         {
-            IProtocalBag22BARR bag = data as IProtocalBag22BARR;
+            IProtocalBagBytesConvertible bag = data as IProtocalBagBytesConvertible;
             byte[] bytes = bag != null ? bag.Bag2Bytes() : data as byte[];
             if (bytes == null)
                 return;

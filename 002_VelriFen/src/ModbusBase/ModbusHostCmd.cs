@@ -8,7 +8,7 @@ using VelriFen.Communication;
 
 namespace VelriFen.ModbusBase
 {
-    public class ModbusHostCmd : IProtocalBag22BARR
+    public class ModbusHostCmd : IProtocalBagBytesConvertible
     {
         public bool bSuccess;
 	//从机地址

@@ -17,7 +17,7 @@ namespace VelriFen.ModbusBase
     /// Base Modbus frame: subclasses fill the bytes between the slave address and function code and
     /// the CRC.
     /// </summary>
-    public class ModbusSlaveCmd : IProtocalBag22BARR
+    public class ModbusSlaveCmd : IProtocalBagBytesConvertible
 	{
         public List<byte> byteFormatFucCode = new List<byte>() { 0x01, 0x02, 0x03, 0x04 };
         public List< byte> byteLenOfTwoByte = new List<byte>() { 0x10 };

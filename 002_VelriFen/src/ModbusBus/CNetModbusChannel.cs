@@ -118,7 +118,7 @@ namespace VelriFen.ModbusBus
         /// </summary>
         public void SendData(object data)
         {
-            IProtocalBag22BARR bag = data as IProtocalBag22BARR;
+            IProtocalBagBytesConvertible bag = data as IProtocalBagBytesConvertible;
             SendDataBytes(bag != null ? bag.Bag2Bytes() : (byte[])data);
         }
 
