@@ -1,7 +1,0 @@
-using System.Xml.Serialization;
-using AppCommonClassLibrary.AppCommonClass;
-using VelriFen.CtrlRelCls;
-
-namespace VelriFen.LittleDB.MemDB
-{
-}

@@ -1,7 +1,0 @@
-using VelriFen.WorkFlow;
-using AppCommonClassLibrary.AppCommonClass;
-using VelriFen.Globals;
-
-namespace VelriFen.NetWork
-{ 
-}
