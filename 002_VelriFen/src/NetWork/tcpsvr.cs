@@ -223,7 +223,7 @@ namespace VelriFen.NetWork
                 };
                 neteventargs sendargs = new neteventargs(recvdataclient, info);
 
-                if (((SendInfo)info).finishedLen >= newdatagram.Length)//如果一帧传完了
+                if (info.finishedLen >= newdatagram.Length)//如果一帧传完了
                 {
                     if (callbak != null) callbak(para, newdatagram.Length - offset, newdatagram.Length - offset);
                     recvdataclient.clientsocket.BeginSend(info.data, info.finishedLen, info.data.Length - info.finishedLen, 
@@ -401,7 +401,7 @@ namespace VelriFen.NetWork
                         return;
                 }
 
-                session client = (session)(((RecvDataInfo)(iar.AsyncState)).Session);
+                session client = ((RecvDataInfo)(iar.AsyncState)).Session;
                 if (client == null)
                 {
                     return;
@@ -510,7 +510,7 @@ namespace VelriFen.NetWork
                 try
                 {
                     RecvDataInfo rdInfo = (RecvDataInfo)(iar.AsyncState);
-                    session client = (session)(rdInfo.Session);
+                    session client = rdInfo.Session;
                     if (client.clientsocket == null)
                     {
                         closeclient(rdInfo.SocketCtx, session.exittype.exceptionexit);
