@@ -50,7 +50,7 @@ namespace VelriFen.NetWork
 
         public virtual List<object> resolve(CusByteArray recvData)
         {
-            List<object> commands1 = new List<object>();  
+            List<object> commands = new List<object>();  
             int start = 0;
             recvData.curIdx = 0;
             while (true)
@@ -63,7 +63,7 @@ namespace VelriFen.NetWork
                 else
                 {
                     //标记前没有内容(如问候/心跳)时不产生空报文
-                    if (ret > start) commands1.Add(recvData.toBytes(start, ret - start));
+                    if (ret > start) commands.Add(recvData.toBytes(start, ret - start));
                     recvData.curIdx = ret + "!@#$%^".Length;
                     start = recvData.curIdx;
                     continue;
@@ -71,13 +71,13 @@ namespace VelriFen.NetWork
             }
             //去掉已解析的部分,不完整的报文留待下次
             recvData.CutFront(start);
-            if (commands1.Count < 1)
+            if (commands.Count < 1)
             {
                 return null;
             }
             else
             {
-                return commands1;
+                return commands;
             }
         }
  
