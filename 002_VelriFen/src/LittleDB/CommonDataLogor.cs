@@ -66,9 +66,7 @@ namespace VelriFen.LittleDB
                      select _kv.Key;
 
             int ii = (int)Math.Round((Header.TimeStamp.CvtToDateTime()-CurTime).TotalSeconds);
-            var last = bb.FirstOrDefault(x => bb.First().AddSeconds((int)Math.Round((x - bb.First()).TotalSeconds)) <= CurTime.AddSeconds(seconds)); 
-
-            return last;
+            return bb.FirstOrDefault(x => bb.First().AddSeconds((int)Math.Round((x - bb.First()).TotalSeconds)) <= CurTime.AddSeconds(seconds));
         }
 
         public void PlaybackStop()

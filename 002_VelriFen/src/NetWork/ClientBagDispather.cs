@@ -82,8 +82,7 @@ namespace VelriFen.NetWork
             {
                 case MsgCommonWithNet.RECEIVED_PROTOCAL_BAGS:
                     // lParam must be a ProtocalBagsPara, or the cast throws.
-                    ProtocalBagsPara para = (ProtocalBagsPara)msg.lParam;
-                    AddProtocalBagsToQueue(para.bags);
+                    AddProtocalBagsToQueue(((ProtocalBagsPara)msg.lParam).bags);
                     break;
                 default:
                     if (frmMsgBroadcastor != null)

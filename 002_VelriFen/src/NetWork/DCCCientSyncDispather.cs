@@ -146,9 +146,7 @@ namespace VelriFen.NetWork
             base.AfterProcessMsgQueue();
             if (iIsWaitingRetBag > 0)
             {
-                DateTime nowT = DateTime.Now;
-                TimeSpan ts = nowT - dtSendTime;
-                if (ts.TotalSeconds >= responseTime)
+                if ((DateTime.Now - dtSendTime).TotalSeconds >= responseTime)
                 {
                     GlobalRef.globalRef.AddMsg(CMsg.BUSY_WAITTING_TIMEOUT, null, true);                    
                     iIsWaitingRetBag = 0;
